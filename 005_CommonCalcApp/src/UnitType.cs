@@ -1,0 +1,15 @@
+namespace CommonCalcApp
+{
+    /// <summary>
+    /// Values start at 1, so default(UnitType) is 0, which matches no member and falls into the
+    /// metric fallback of the UnitType constructor.
+    /// </summary>
+    public enum UnitType
+    {
+        Metric =1,
+        ImperialMixed = 2,
+        Imperial = 3,
+        Custom = 4,
+        NA = 5
+    }
+}

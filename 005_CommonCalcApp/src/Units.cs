@@ -1,0 +1,100 @@
+namespace CommonCalcApp
+{
+    /// <summary>
+    /// Units used by the leakage calculations. Each member has a fixed explicit value starting at
+    /// 1, so zero, the default of an uninitialized field, matches no unit. Existing numbers should
+    /// stay as they are if values are stored or exchanged as integers.
+    /// </summary>
+    public enum Units
+    {
+        Celsius = 1,
+        CFM = 2,
+        CFMPer100SqFt = 3,
+        CFMPer1000SqFt = 4,
+        CFMPerSqFt = 5,
+        CFMPerSqIn = 6,
+        CubicFeet = 7,
+        CubicMeters = 8,
+        CubicMetersPerHour = 9,
+        CubicMetersPerMinute = 10,
+        CubicMetersPerSecond = 11,
+        CubicMetersPerSecondPerSqM = 12,
+        CubicMetersPerHourPerSqM = 13,
+        /// <summary>
+        /// The spelling stands as it is, because renaming a member breaks code and text that refer
+        /// to it by name.
+        /// </summary>
+        Farenheit = 14,
+        Feet = 15,
+        FeetPerSecond = 16,
+        Inches = 17,
+        InchesOfMercury = 18,
+        InchesOfWater = 19,
+        Kilograms = 20,
+        KilometersPerHour = 21,
+        KiloPascals = 22,
+        Kelvin = 23,
+        Knots = 24,
+        Liters = 25,
+        LitersPerSecond = 26,
+        LitersPerSecondPerSqM = 27,
+        Meters = 28,
+        MetersPerSecond = 29,
+        Millibars = 30,
+        MilesPerHour = 31,
+        Pascals = 32,
+        Pounds = 33,
+        PoundsPerSquareFoot = 34,
+        PoundsPerSquareInch = 35,
+        SquareCentimeters = 36,
+        SquareFeet = 37,
+        SquareInches = 38,
+        SquareMeters = 39,
+        SquareMillimeters = 40,
+        SquareFeetPerCubicFeet = 41,
+        SquareInchesPerCubicFeet = 42,
+        SquareMetersPerCubicMeters = 43,
+        SquareCentimetersPerCubicMeters = 44,
+
+        /// <summary>
+        /// Flow-coefficient units: flow divided by a pressure raised to the flow exponent n, so the
+        /// exponent is not part of the unit and must be carried with the value.
+        /// </summary>
+        CFMPerPascalsToPowern = 45,
+        CubicMetersPerHourPerPascalsToPowern = 46,
+        CubicMetersPerSecondPerPascalsToPowern = 47,
+        CubicMetersPerMinutePerPascalsToPowern = 48,
+        LitersPerSecondPerPascalsToPowern = 49,
+        CFMPerInchesOfWaterToPowern = 50,
+        CubicMetersPerHourPerInchesOfWaterToPowern = 51,
+        CubicMetersPerSecondPerInchesOfWaterToPowern = 52,
+        CubicMetersPerMinutePerInchesOfWaterToPowern = 53,
+        LitersPerSecondPerInchesOfWaterToPowern = 54,
+        CFMPerPoundsPerSquareFootToPowern = 55,
+        CubicMetersPerHourPerPoundsPerSquareFootToPowern = 56,
+        CubicMetersPerSecondPerPoundsPerSquareFootToPowern = 57,
+        CubicMetersPerMinutePerPoundsPerSquareFootToPowern = 58,
+        LitersPerSecondPerPoundsPerSquareFootToPowern = 59,
+        /// <summary>
+        /// Declared by this name within the square-inch group.
+        /// </summary>
+        CFMPerPoundsPerInchFootToPowern = 60,
+        CubicMetersPerHourPerPoundsPerSquareInchToPowern = 61,
+        CubicMetersPerSecondPerPoundsPerSquareInchToPowern = 62,
+        CubicMetersPerMinutePerPoundsPerSquareInchToPowern = 63,
+        LitersPerSecondPerPoundsPerSquareInchToPowern = 64,
+        CFMPerPToPowern = 65,
+        CubicMetersPerHourPerPToPowern = 66,
+        CubicMetersPerSecondPerPToPowern = 67,
+        CubicMetersPerMinutePerPToPowern = 68,
+        LitersPerSecondPerPToPowern = 69,
+
+        /// <summary>
+        /// Mass flow units continue the numbering after the coefficient units.
+        /// </summary>
+        KilogramsPerSecond = 70,
+        KilogramsPerMinute = 71,
+        PoundsPerMinute = 72,
+        PoundsPerSecond = 73
+    }
+}

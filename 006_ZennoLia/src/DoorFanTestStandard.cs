@@ -1,0 +1,35 @@
+namespace ZennoLia
+{
+    public enum DoorFanTestStandard
+    {
+        ASTM,
+        ASTM1827,
+        ASTM3158,
+        ATTMA,
+        CGSB,
+        CATitle24,
+        DW143,
+        EN12237EU,
+        EN13829,
+        EN13829BE,
+        EN13829DE,
+        EN13829SE,
+        EN13829NL,
+        EN13829EU,
+        FDE51,
+        ICC_380,
+        ICC_380_Commercial,
+        IECC_Residential,
+        IECC_Commercial,
+        ISO9972EU,
+        ISO9972FR,
+        ISO9972NL,
+        ISO9972BE,
+        NEN1026,
+        NEN1027,
+        RESDUCT,
+        RESNETChapter8,
+        SMACNA,
+        USACE,
+    }
+}

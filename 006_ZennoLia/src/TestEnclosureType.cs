@@ -1,0 +1,14 @@
+namespace ZennoLia
+{
+    public enum TestEnclosureType
+    {
+        House,
+        ResidentialLowRise,
+        ResidentialHighRise,
+        Office,
+        CommercialLowRise,
+        CommercialHighRise,
+        Duct,
+        CommercialDuct,
+    }
+}

@@ -1,0 +1,27 @@
+using DM32SDKBase;
+
+namespace rCloud.Common
+{
+    public static class EnumHelper
+    {
+        /// <summary>
+        /// Any state not listed maps to the default value of DM32ClientConnectionState.
+        /// </summary>
+        public static DM32ClientConnectionState ToDM32ClientConnectionState(this IDMGaugeLib.GaugeConnectionState gaugeConnectionState)
+        {
+            switch (gaugeConnectionState)
+            {
+                case IDMGaugeLib.GaugeConnectionState.NotConnected:
+                    return DM32ClientConnectionState.NotConnected;
+                case IDMGaugeLib.GaugeConnectionState.Detaching:
+                    return DM32ClientConnectionState.Detaching;
+                case IDMGaugeLib.GaugeConnectionState.Attaching:
+                    return DM32ClientConnectionState.Attaching;
+                case IDMGaugeLib.GaugeConnectionState.Ready:
+                    return DM32ClientConnectionState.Ready;
+                default:
+                    return default(DM32ClientConnectionState);
+            }
+        }
+    }
+}

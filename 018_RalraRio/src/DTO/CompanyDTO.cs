@@ -1,0 +1,5 @@
+using RalraRio.Enums;
+
+namespace RalraRio.DTO
+{
+}

@@ -1,0 +1,11 @@
+namespace RalraRio.Enums
+{
+    public enum EnumBuildingUse
+    {
+        /// <summary>
+        /// Domestic is 0, the default for an unset value.
+        /// </summary>
+        Domestic,
+        Commercial
+    }
+}

@@ -1,0 +1,14 @@
+namespace RalraRio.Enums
+{
+    public enum EnumDuctTestComplianceCategory
+    {
+        /// <summary>
+        /// Implicit values run 0 to 4 in the order listed; inserting a member renumbers later ones.
+        /// </summary>
+        New,
+        Replacement,
+        Alteration,
+        ReplacementUsingSmokeTest,
+        AlterationUsingSmokeTest
+    }
+}

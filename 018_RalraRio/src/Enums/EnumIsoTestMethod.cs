@@ -1,0 +1,12 @@
+namespace RalraRio.Enums
+{
+    public enum EnumISOTestMethod
+    {
+        /// <summary>
+        /// Method1 has value 0, not 1, because numbering is implicit.
+        /// </summary>
+        Method1,
+        Method2,
+        Method3
+    }
+}

@@ -1,0 +1,12 @@
+namespace RalraRio.Enums
+{
+    public enum EnumTestPressurizationType
+    {
+        /// <summary>
+        /// Unknown is 0; Depressurization is 1 and Pressurization 2 implicitly.
+        /// </summary>
+        Unknown = 0,
+        Depressurization,
+        Pressurization
+    }
+}

@@ -1,0 +1,12 @@
+namespace RalraRio.Enums
+{
+    public enum EnumTestResultCompliant
+    {
+        /// <summary>
+        /// Unknown is 0; Yes is 1 and No is 2 implicitly.
+        /// </summary>
+        Unknown = 0,
+        Yes,
+        No
+    }
+}

@@ -1,0 +1,14 @@
+namespace RalraRio.Enums
+{
+    public enum EnumTestTargetComparison
+    {
+        /// <summary>
+        /// Unknown is 0; the four comparisons take explicit values 1 to 4.
+        /// </summary>
+        Unknown = 0,
+        IsLessThan=1,
+        IsLessThanOrEqual=2,
+        GreaterThan=3,
+        GreaterThanOrEqualTo=4
+    }
+}

@@ -1,0 +1,20 @@
+namespace RalraRio.Enums
+{
+    public enum EnumTestTypePassFailResultUnit
+    {
+        /// <summary>
+        /// NotApplicable is 0; implicit values follow the listed order, so reordering changes
+        /// stored numbers.
+        /// </summary>
+        NotApplicable,
+        ACH,
+        CFM,
+        CFM100,
+        CFMPerSquareFoot,
+        UserSelectable,
+        M3HM2,
+        FT2FT2SLA,
+        FT2FT2NLA,
+        IN2ELA
+    }
+}

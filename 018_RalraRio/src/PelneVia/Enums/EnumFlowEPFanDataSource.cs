@@ -1,0 +1,13 @@
+namespace PelneVia.Enums
+{
+        public enum EnumFlowEPFanDataSource
+        {
+            /// <summary>
+            /// Unknown is 0, so a default-initialised value reads as Unknown.
+            /// </summary>
+            Unknown                     =0,
+            FactoryDefault              =1,
+            Excalibur                   =2,
+            UserEntered                  =3
+        }
+}

@@ -1,0 +1,14 @@
+namespace TaldeRen
+{
+    /// <summary>
+    /// The target platform the output is formatted for; it is passed through to every creator.
+    /// </summary>
+    public enum FormatFor
+    {
+        Default = 0,
+        ASPNetFramework = 1,
+        XamarinIOS = 2,
+        XamarinAndroid = 3,
+        XamarinWindows = 4
+    }
+}
