@@ -45,7 +45,7 @@ namespace CommonCalcApp
                 && theAirFlow > 0
                 && incomingAirFlowRefPa > 0d)
             {
-                airFlowRefConfidence = theRegression.AirFlowConfidence(airFlowReferencePressurePa: incomingAirFlowRefPa);
+                airFlowRefConfidence = theRegression.AirFlowConfidence(incomingAirFlowRefPa);
                 // The confidence is a half-width in log space, so the bounds are asymmetric: a
                 // confidence of 0.1 gives about 1.105 and 0.905 times the flow.
                 airFlowUpperConfidence = theAirFlow * Math.Exp(1.0d * airFlowRefConfidence);
@@ -210,7 +210,7 @@ namespace CommonCalcApp
             {
                 double CqRef = 0.61;
 
-                double interceptCenvLps = Conversion.UnitConvert(interceptCenv_m3s, Units.CubicMetersPerSecond, Units.LitersPerSecond).Value;
+                double interceptCenvLps = Conversion.UnitConvert(interceptCenv_m3s, Units.CubicMetersPerSecond, Units.LitersPerSecond);
 
                 double uncertainL = 0;
                 double powerN = 0.68;
@@ -341,8 +341,8 @@ namespace CommonCalcApp
             {
                 // As with flow, the bounds use exponential factors around the area, so they are
                 // asymmetric.
-                eflaLowerConfidence = theELA * Math.Exp(-1.0d * theRegressionResult.EFLAConfidence(eflaReferencePressurePa: eflaReferencePa));
-                eflaUpperConfidence = theELA * Math.Exp(1.0d * theRegressionResult.EFLAConfidence(eflaReferencePressurePa: eflaReferencePa));
+                eflaLowerConfidence = theELA * Math.Exp(-1.0d * theRegressionResult.EFLAConfidence(eflaReferencePa));
+                eflaUpperConfidence = theELA * Math.Exp(1.0d * theRegressionResult.EFLAConfidence(eflaReferencePa));
                 // The uncertainty is the upper excursion only, exp(conf) - 1, and not the sinh
                 // average used for flow.
                 eflaUncertainty = (eflaUpperConfidence - theELA) / theELA;

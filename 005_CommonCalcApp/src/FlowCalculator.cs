@@ -74,7 +74,7 @@ namespace CommonCalcApp
                 else
                 {
                     localCalcedFlow = calcFlowObj.DirectEntryFlow;
-                    localCalcedFlowCFM = Conversion.UnitConvert(localCalcedFlow, Units.CubicMetersPerHour, Units.CFM).Value;
+                    localCalcedFlowCFM = Conversion.UnitConvert(localCalcedFlow, Units.CubicMetersPerHour, Units.CFM);
                     localIsMaxFlow = (localCalcedFlowCFM >= rangeObject.MaxFlowCFM) || (localCalcedFlow > 99999);
                     calcFlowObj.SetDirectEntryFlow(localCalcedFlow, localIsMaxFlow);
                 }
@@ -112,8 +112,8 @@ namespace CommonCalcApp
             // effect.
             rawFlow = ReturnFanPressureCorrected(rawRoomPressure, rawFanPressure, needsInvertedAdjustment, isSelfRef);
 
-            double localK = Conversion.UnitConvert(K, KUnits, Units.CFM).Value;//convert to CFM and N
-            double localK3 = Conversion.UnitConvert(K3, KUnits, Units.CFM).Value;
+            double localK = Conversion.UnitConvert(K, KUnits, Units.CFM);//convert to CFM and N
+            double localK3 = Conversion.UnitConvert(K3, KUnits, Units.CFM);
 
             double theRoomPressure = Math.Abs(rawRoomPressure);
             double theFanPressure = Math.Abs(rawFlow);
@@ -144,13 +144,13 @@ namespace CommonCalcApp
                     // A negative base with a fractional N makes Math.Pow return NaN, so NegFP is
                     // set in this branch.
                     localFlowCFM = Math.Pow(theFanPressure - (theRoomPressure * K1), N) * (localK + (localK3 * theFanPressure)) * K4;
-                    tempCalcedFlow = Conversion.UnitConvert(localFlowCFM, Units.CFM, Units.CubicMetersPerHour).Value;
+                    tempCalcedFlow = Conversion.UnitConvert(localFlowCFM, Units.CFM, Units.CubicMetersPerHour);
                     NegFP = true;
                 }
                 else
                 {
                     localFlowCFM = Math.Pow(theFanPressure - (theRoomPressure * K1), N) * (localK + (localK3 * theFanPressure)) * K4;
-                    tempCalcedFlow = Conversion.UnitConvert(localFlowCFM, Units.CFM, Units.CubicMetersPerHour).Value;
+                    tempCalcedFlow = Conversion.UnitConvert(localFlowCFM, Units.CFM, Units.CubicMetersPerHour);
                     NegFP = tempCalcedFlow < 0;
                 }
                 #endregion
@@ -211,17 +211,17 @@ namespace CommonCalcApp
             }
             else
             {
-                double localPolynomialCoA = Conversion.UnitConvert(co_a, KUnits, Units.CFM).Value;
+                double localPolynomialCoA = Conversion.UnitConvert(co_a, KUnits, Units.CFM);
 
-                double localPolynomialCoB = Conversion.UnitConvert(co_b, KUnits, Units.CFM).Value;
+                double localPolynomialCoB = Conversion.UnitConvert(co_b, KUnits, Units.CFM);
 
-                double localPolynomialCoC = Conversion.UnitConvert(co_c, KUnits, Units.CFM).Value;
+                double localPolynomialCoC = Conversion.UnitConvert(co_c, KUnits, Units.CFM);
 
-                double localPolynomialCoD = Conversion.UnitConvert(co_d, KUnits, Units.CFM).Value;
+                double localPolynomialCoD = Conversion.UnitConvert(co_d, KUnits, Units.CFM);
 
                 double localPolynomialCoG = co_g; // not unit converted
 
-                double localPolynomialCoF = Conversion.UnitConvert(co_f, KUnits, Units.CFM).Value;
+                double localPolynomialCoF = Conversion.UnitConvert(co_f, KUnits, Units.CFM);
 
                 double theRoomPressure = Math.Abs(rawRoomPressure);
                 double theFanPressure = Math.Abs(rawFlow);
@@ -240,7 +240,7 @@ namespace CommonCalcApp
                     // the corrected fan pressure.
                     localCalcedFlow = (localPolynomialCoA * Math.Pow(theFanPressure, 3)) + (localPolynomialCoB * Math.Pow(theFanPressure, 2)) + (localPolynomialCoC * theFanPressure) + localPolynomialCoD + ((localPolynomialCoG - theRoomPressure) * localPolynomialCoF);
                     localCalcedFlowCFM = localCalcedFlow;
-                    localCalcedFlow = Conversion.UnitConvert(localCalcedFlow, Units.CFM, Units.CubicMetersPerHour).Value;
+                    localCalcedFlow = Conversion.UnitConvert(localCalcedFlow, Units.CFM, Units.CubicMetersPerHour);
                     NegFP = localCalcedFlow < 0;
                     #endregion
                 }

@@ -118,12 +118,12 @@ namespace CommonCalcApp
             double correctedFlow = measuredFlow_m3h;
             if (useLookupTable)
             {
-                double localFlow = Conversion.UnitConvert(measuredFlow_m3h, Units.CubicMetersPerHour, Units.CFM).Value;
+                double localFlow = Conversion.UnitConvert(measuredFlow_m3h, Units.CubicMetersPerHour, Units.CFM);
 
                 // The lookup is passed the depressurize flag, which is the opposite of
                 // isPressurize.
                 double correctingFactor = Conversion.CorrectionFactorLookup(temperatureInside_C, temperatureOutside_C, elevationMetres, (!isPressurize));
-                correctedFlow = Conversion.UnitConvert(localFlow * correctingFactor, Units.CFM, Units.CubicMetersPerHour).Value;
+                correctedFlow = Conversion.UnitConvert(localFlow * correctingFactor, Units.CFM, Units.CubicMetersPerHour);
             }
             else
             {

@@ -152,8 +152,7 @@ namespace CommonCalcApp
                 Results.XBar = Ln(XValues[0]);
                 Results.YBar = Ln(YValues[0]);
                 Results.SumOfLnPsquared = Math.Pow(Results.XBar, 2);
-                // Xbar was cleared to zero above, so this is simply ln(P)².
-                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Xbar), 2);
+                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Results.XBar), 2);
                 Results.Intercept = Math.Exp(Results.YBar - Results.XBar * DefaultSlope);
                 Results.InterceptCL = Conversion.UnitConvert(Results.Intercept, Units.CubicMetersPerSecond, Units.CubicMetersPerHour);
                 Results.CorrelationR2 = 1;
@@ -289,7 +288,7 @@ namespace CommonCalcApp
                 Results.XBar = Ln(XValues[0]);
                 Results.YBar = Ln(YValues[0]);
                 Results.SumOfLnPsquared = Math.Pow(Results.XBar, 2);
-                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Xbar), 2);
+                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Results.XBar), 2);
                 // In this method InterceptCL always equals Intercept, with no m³/h conversion,
                 // unlike the standard, NFPA and ISO single-point branches.
                 Results.InterceptCL = Results.Intercept;
@@ -882,7 +881,7 @@ namespace CommonCalcApp
                 Results.XBar = Ln(XValues[0]);
                 Results.YBar = Ln(YValues[0]);
                 Results.SumOfLnPsquared = Math.Pow(Results.XBar, 2);
-                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Xbar), 2);
+                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Results.XBar), 2);
                 Results.InterceptCL = Conversion.UnitConvert(Results.Intercept, Units.CubicMetersPerSecond, Units.CubicMetersPerHour);
                 Results.CorrelationR2 = 1;
                 Results.CorrelationR = 1;
@@ -992,7 +991,7 @@ namespace CommonCalcApp
                 Results.XBar = Ln(XValues[0]);
                 Results.YBar = Ln(YValues[0]);
                 Results.SumOfLnPsquared = Math.Pow(Results.XBar, 2);
-                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Xbar), 2);
+                Results.SumOfLnPdiffsquared = Math.Pow((Ln(XValues[0]) - Results.XBar), 2);
                 Results.InterceptCL = Conversion.UnitConvert(Results.Intercept, Units.CubicMetersPerSecond, Units.CubicMetersPerHour);
                 Results.CorrelationR2 = 1;
                 Results.CorrelationR = 1;

@@ -5,5 +5,5 @@ namespace CommonResourcesLib
     /// <summary>
     /// NA is the default value of the enum.
     /// </summary>
-    public enum AppTypes { NA, Dev, FanTestic, Fire, BAT, rCloud};
+    public enum AppTypes { NA, Dev, FanTestic, Fire, BAT, rCloud, Orifice};
 }

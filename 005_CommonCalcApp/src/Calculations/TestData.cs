@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace Calculations
+namespace CommonCalcApp.Calculations
 {
     public class TestData : List<DataPoint>
     {

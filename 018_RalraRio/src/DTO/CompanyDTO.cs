@@ -1,5 +1,10 @@
+using System.Runtime.Serialization;
 using RalraRio.Enums;
 
 namespace RalraRio.DTO
 {
+    [DataContract]
+    public class CompanyDTO : CompanyLiteDTO
+    {
+    }
 }

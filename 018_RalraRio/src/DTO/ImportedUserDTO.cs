@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace RalraRio.DTO
+{
+    [DataContract]
+    public class ImportedUserDTO : BaseDTOClass
+    {
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using CommonCalcApp;
+
+namespace CommonCalcApp.Tests
+{
+    public class ConversionAndRegressionTests
+    {
+        [Theory]
+        [InlineData(100.0, Units.CFM, Units.CubicMetersPerHour, 169.9)]
+        [InlineData(249.09, Units.Pascals, Units.InchesOfWater, 1.0)]
+        [InlineData(100.0, Units.Celsius, Units.Farenheit, 212.0)]
+        [InlineData(50.0, Units.Pascals, Units.Pascals, 50.0)]
+        public void UnitConvert_GivesTheValueInTheTargetUnit(double value, Units from, Units to, double expected)
+        {
+            Assert.Equal(expected, Conversion.UnitConvert(value, from, to), 1);
+        }
+
+        [Fact]
+        public void UnitConvert_OfANullValueIsZero()
+        {
+            Assert.Equal(0, Conversion.UnitConvert((double?)null, Units.CFM, Units.LitersPerSecond));
+        }
+
+        static (double[] pressures, double[] flows) Readings(double c, double n)
+        {
+            double[] pressures = { 10, 20, 30, 40, 50, 60 };
+            return (pressures, pressures.Select(p => c * Math.Pow(p, n)).ToArray());
+        }
+
+        [Fact]
+        public void StandardRegression_GivesNAndCOfTheReadings()
+        {
+            var (pressures, flows) = Readings(0.012, 0.65);
+            RegressionResult result = new Regression().GenerateStandardRegression(pressures, flows, 0.65);
+
+            Assert.Equal(0.65, result.CalculatedSlope, 6);
+            Assert.Equal(0.012, result.Intercept, 6);
+            Assert.Equal(1.0, result.CorrelationR2, 6);
+            Assert.Equal(6, result.PointsUsed);
+        }
+
+        [Fact]
+        public void SinglePoint_UsesTheDefaultSlopeAndHasNoSpread()
+        {
+            RegressionResult result = new Regression().GenerateStandardRegression(new[] { 50.0 }, new[] { 0.1 }, 0.65);
+
+            Assert.Equal(0.65, result.CalculatedSlope);
+            Assert.Equal(0.1 / Math.Pow(50, 0.65), result.Intercept, 9);
+            Assert.Equal(0, result.SumOfLnPdiffsquared);
+            Assert.Equal(0, result.AirFlowConfidence(50));
+        }
+
+        [Fact]
+        public void Regression_RefusesUnpairedValues()
+        {
+            Assert.Throws<Exception>(() => new Regression().GenerateStandardRegression(new[] { 10.0, 20.0 }, new[] { 1.0 }, 0.65));
+        }
+
+        [Fact]
+        public void Confidence_IsZeroBelowThreePointsAndGrowsWithScatter()
+        {
+            var (pressures, flows) = Readings(0.012, 0.65);
+            flows[1] *= 1.05;
+            flows[4] *= 0.96;
+            RegressionResult scattered = new Regression().GenerateStandardRegression(pressures, flows, 0.65);
+            RegressionResult twoPoints = new Regression().GenerateStandardRegression(pressures.Take(2).ToArray(), flows.Take(2).ToArray(), 0.65);
+
+            Assert.True(scattered.AirFlowConfidence(50) > 0);
+            Assert.Equal(0, twoPoints.AirFlowConfidence(50));
+        }
+    }
+}
