@@ -89,24 +89,24 @@ namespace PrilaVel
           case 0:
             {
               //FT
-              translated = FT_NoParamKey.TryTranslate(key, ref theTranslatedString, titleCase);
+              translated = FT_NoParamKey.TryTranslate(key, out theTranslatedString, titleCase);
 
               if (!translated)
               {
                 //RC
-                translated = RC_NoParamKey.TryTranslate(key, ref theTranslatedString, titleCase);
+                translated = RC_NoParamKey.TryTranslate(key, out theTranslatedString, titleCase);
               }
 
               if (!translated)
               {
                 //API
-                translated = API_NoParamKey.TryTranslate(key, ref theTranslatedString, titleCase);
+                translated = API_NoParamKey.TryTranslate(key, out theTranslatedString, titleCase);
               }
 
               if (!translated)
               {
                 //Portal
-                translated = Portal_NoParamKey.TryTranslate(key, ref theTranslatedString, titleCase);
+                translated = Portal_NoParamKey.TryTranslate(key, out theTranslatedString, titleCase);
               }
 
               break;
@@ -114,26 +114,26 @@ namespace PrilaVel
           case 1:
             {
               //FT
-              translated = FT_OneParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+              translated = FT_OneParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
 
               // RC's one-parameter table takes the single value, not the array. It is the only
               // lookup here called that way.
               if (!translated)
               {
                 //RC
-                translated = RC_OneParamKey.TryTranslate(key, theParams[0], ref theTranslatedString, titleCase);
+                translated = RC_OneParamKey.TryTranslate(key, theParams[0], out theTranslatedString, titleCase);
               }
 
               if (!translated)
               {
                 //API
-                translated = API_OneParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = API_OneParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               if (!translated)
               {
                 //Portal
-                translated = Portal_OneParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = Portal_OneParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               break;
@@ -141,18 +141,18 @@ namespace PrilaVel
           case 2:
             {
               //FT
-              translated = FT_TwoParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+              translated = FT_TwoParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
 
               if (!translated)
               {
                 //RC
-                translated = RC_TwoParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = RC_TwoParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               if (!translated)
               {
                 //Portal
-                translated = Portal_TwoParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = Portal_TwoParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               break;
@@ -160,12 +160,12 @@ namespace PrilaVel
           case 3:
             {
               //FT
-              translated = FT_ThreeParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+              translated = FT_ThreeParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
 
               if (!translated)
               {
                 //RC
-                translated = RC_ThreeParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = RC_ThreeParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               break;
@@ -173,12 +173,12 @@ namespace PrilaVel
           case 4:
             {
               //FT
-              translated = FT_FourParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+              translated = FT_FourParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
 
               if (!translated)
               {
                 //RC
-                translated = RC_FourParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = RC_FourParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               break;
@@ -186,12 +186,12 @@ namespace PrilaVel
           case 5:
             {
               //FT
-              translated = FT_FiveParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+              translated = FT_FiveParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
 
               if (!translated)
               {
                 //RC
-                translated = RC_FiveParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = RC_FiveParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               break;
@@ -199,19 +199,19 @@ namespace PrilaVel
           case 6:
             {
               //FT
-              translated = FT_SixParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+              translated = FT_SixParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
 
               if (!translated)
               {
                 //RC
-                translated = RC_SixParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+                translated = RC_SixParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               }
 
               break;
             }
           case 7: //only RC has 7, for now.
             {
-              translated = RC_SevenParamKey.TryTranslate(key, theParams, ref theTranslatedString, titleCase);
+              translated = RC_SevenParamKey.TryTranslate(key, theParams, out theTranslatedString, titleCase);
               break;
             }
           // Parameter counts above seven leave the text null, so the fallback below reports the
@@ -278,7 +278,7 @@ namespace PrilaVel
     /// on a found value, so an unknown-key text is never formatted. A value with more placeholders
     /// than values throws FormatException.
     /// </summary>
-    public static string Translate(CultureInfo cultureInfo, string key, bool titleCase, bool upperCase, params string[] replacementValues)
+    public static string Translate(CultureInfo cultureInfo, string key, bool titleCase = false, bool upperCase = false, params string[] parms)
     {
       string value;
       if (string.IsNullOrWhiteSpace(key))
@@ -301,7 +301,7 @@ namespace PrilaVel
       }
       else
       {
-        value = string.Format(value, replacementValues);
+        value = string.Format(value, parms);
       }
 
       if (titleCase)

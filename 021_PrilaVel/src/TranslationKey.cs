@@ -70,6 +70,23 @@ namespace PrilaVel
 
     }
 
+    /// <summary>
+    /// What the key tables call: the shared instance takes the key, the values and the table's own
+    /// count, so values of another count fail the count check and give BadParams.
+    /// </summary>
+    protected static bool TryTranslateKey(string theKey, string[] theParams, int requiredParams, out string theTranslatedString, bool titleCase)
+    {
+      theTranslatedString = null;
+      SetKeyAndParams(theKey, theParams);
+
+      if (_singleInstance != null)
+      {
+        _singleInstance._requiredNumberOfParameters = requiredParams;
+      }
+
+      return TryTranslateSingleInstance(LocalizationManager.CurrentCulture, ref theTranslatedString, titleCase);
+    }
+
     protected static void ResetSingleInstanceSuccess()
     {
       if (_singleInstance != null)
