@@ -18,6 +18,7 @@ using static CommonCalcApp.Conversion;
 using PrilaVel;
 using AutoTestManagement.TestClasses;
 using System.Xml.Serialization;
+using Range = DM32SDKBase.Range;
 
 namespace AutoTestManagement
 {

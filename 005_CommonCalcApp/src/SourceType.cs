@@ -8,6 +8,7 @@ namespace CommonCalcApp
         Manual,
         AutoTest,
         NA,
-        Error
+        Error,
+        NotDefined = NA
     }
 }

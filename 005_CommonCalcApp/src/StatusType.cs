@@ -13,6 +13,10 @@ namespace CommonCalcApp
         NoFlow = 4,
         LowFlow = 5,
         NA = 6,
-        Error = 7
+        Error = 7,
+        Unknown = 8,
+
+        NotStarted = NotDone,
+        InProgress = SomeReadings
     }
 }

@@ -10,6 +10,8 @@ namespace CommonCalcApp
         Depressurize = 2,
         NA = 3,
         ABT,
-        Error
+        Error,
+        Outward = Pressurize,
+        Inward = Depressurize
     }
 }

@@ -5,7 +5,7 @@ namespace CommonCalcApp
     /// </summary>
     public static class UnitInfoExtensions
     {
-        public static string GetNumericStringFormat(this UnitInfo unitInfo, bool isAverage, bool forSLA = false)
+        public static string GetNumericStringFormat(this UnitInfo unitInfo, bool isAverage = true, bool forSLA = false)
         {
             return UnitInfo.GetNumericStringFormat(unitInfo.UnitEnum, isAverage, forSLA);
         }

@@ -10,6 +10,14 @@ namespace CommonCalcApp
         ImperialMixed = 2,
         Imperial = 3,
         Custom = 4,
-        NA = 5
+        NA = 5,
+
+        /// <summary>
+        /// Other names callers use: US is CFM with Pascals, the others the metric set.
+        /// </summary>
+        US = ImperialMixed,
+        MKS = Metric,
+        SI = Metric,
+        Airport = Metric
     }
 }

@@ -95,6 +95,56 @@ namespace CommonCalcApp
         KilogramsPerSecond = 70,
         KilogramsPerMinute = 71,
         PoundsPerMinute = 72,
-        PoundsPerSecond = 73
+        PoundsPerSecond = 73,
+
+        /// <summary>
+        /// Other names the calling parts use for the units above; each has the value of the unit it
+        /// names.
+        /// </summary>
+        Pa = Pascals,
+        PA = Pascals,
+        Pascal = Pascals,
+        Pressure = Pascals,
+        Flow = CFM,
+        cfm50 = CFM,
+        hPa = Millibars,
+        InHg = InchesOfMercury,
+        inHg = InchesOfMercury,
+        kPa = KiloPascals,
+        Kilopascal = KiloPascals,
+        InH2O = InchesOfWater,
+        F = Farenheit,
+        Fahrenheit = Farenheit,
+        DegreeFahrenheit = Farenheit,
+        C = Celsius,
+        DegreeCelsius = Celsius,
+        CFMPer100SquareFeet = CFMPer100SqFt,
+        CFMPerSquareFoot = CFMPerSqFt,
+        CubicMetersPerHourPerSquareMeter = CubicMetersPerHourPerSqM,
+        cm2 = SquareCentimeters,
+        Lps10x4m2atFlowxm2 = SquareCentimeters,
+        Lps10x2m2atFlowxm2 = SquareCentimeters,
+        M2 = SquareMeters,
+        m2_m4 = SquareMeters,
+        M3 = CubicMeters,
+        m3s = CubicMetersPerSecond,
+        m3PerSecond = CubicMetersPerSecond,
+        /// <summary>
+        /// The flow fit is made in m³/s and its coefficients are stored in m³/h (Regression.cs), so
+        /// the flow handed to the fit (Lsec, amSecond) is m³/s and the fit's own units (English,
+        /// Regression, cmsSecond) are m³/h.
+        /// </summary>
+        Lsec = CubicMetersPerSecond,
+        amSecond = CubicMetersPerSecond,
+        Metric = CubicMetersPerSecond,
+        English = CubicMetersPerHour,
+        Regression = CubicMetersPerHour,
+        cmsSecond = CubicMetersPerHour,
+        /// <summary>
+        /// ReturnEFLA_m2 takes its coefficient in m³/s, whatever this name says.
+        /// </summary>
+        M3PerHourPerPa = CubicMetersPerSecond,
+        LPS50 = LitersPerSecond,
+        LPSm250 = LitersPerSecondPerSqM
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using CommonResourcesLib;
 using CommonCalcApp;
 
 namespace ZennoLia
@@ -123,10 +122,10 @@ namespace ZennoLia
 					returnSet = new UnitSet(UnitType.MKS);
 				}
 				// This check runs after the unit type is chosen, so for SMACNA it changes the
-				// metric set rather than replacing it.
+				// metric set's pressure unit to inches of water rather than replacing the set.
 				if (IsSMACNA)
 				{
-					returnSet.SetFlowUnit(new UnitInfo(Units.InH2O, "PressureUnit"));
+					returnSet.SetPressureUnit(new UnitInfo(Units.InH2O, "PressureUnit"));
 				}
 			}
 			else if (IsFire)
@@ -837,7 +836,7 @@ namespace ZennoLia
 			_standardTestProcedureStepsChoice = incomingChoice;
 		}
 
-		public virtual void SetTestProcedureStepsChoice(bool isRepeatedSingle, bool isSingle)
+		public virtual void SetTestProcedureStepsChoice(bool isRepeatedSingle = false, bool isSingle = false)
 		{
 			TestProcedureSteps testChoice = TestProcedureSteps.MultiPointWithBaselineBeforeAndAfter;
 

@@ -11,7 +11,7 @@ namespace DM32SDK.Droid
         /// Checks authorization after the base constructor has run, so an unauthorized call still
         /// runs base setup before throwing.
         /// </summary>
-        public DM32Gauge(DM32ClientType clientConnection, DM32Manager manager, string serial, string connectionName)
+        public DM32Gauge(DM32ClientType clientConnection, DM32Manager manager, string serial, string connectionName = null)
             : base(clientConnection, (DM32ManagerBase)manager, serial, connectionName)
         {
             if (!manager.IsAuthorized())

@@ -221,6 +221,14 @@ namespace DM32SDK.Droid
             CreateGaugeMonitor(removeDisconnected);
         }
 
+        /// <summary>
+        /// The form the app calls, by parameter name; it removes no disconnected gauges.
+        /// </summary>
+        public void Initialize(TaskScheduler uiContext, string[] apiKey, string xmlPath, PrivoMex.IDebugLogger debugLogger, bool isDebugRun = false)
+        {
+            Initialize(uiContext, apiKey, xmlPath, false, debugLogger);
+        }
+
         private void PopulateDm32Devices(string xmlPath)
         {
             XDocument dm32DeviceXml;
@@ -450,12 +458,12 @@ namespace DM32SDK.Droid
                 {
                     try
                     {
-                        if (socket.Connected)
+                        // Re-arms the receive on the same args (a UDP socket is never Connected);
+                        // Dispose in DiscoverTcpGauges makes the next call fail or complete with
+                        // an error, which ends the loop.
+                        if (!socket.ReceiveFromAsync(e))
                         {
-                            // Re-arms the receive on the same args; Dispose in DiscoverTcpGauges
-                            // makes the next call fail or complete with an error, which ends the
-                            // loop.
-                            socket.ReceiveFromAsync(e);
+                            ReceiveFromComplete(socket, e);
                         }
                     }
 
@@ -491,9 +499,9 @@ namespace DM32SDK.Droid
                     // acting on receive completions.
                     e.Completed += ReceiveFromComplete;
 
-                    if (e.UserToken is Socket socket)
+                    if (e.UserToken is Socket socket && !socket.ReceiveFromAsync(e))
                     {
-                        socket.ReceiveFromAsync(e);
+                        ReceiveFromComplete(socket, e);
                     }
                 }
             }
@@ -561,7 +569,10 @@ namespace DM32SDK.Droid
 
                         sendArgs.Completed += SendToComplete;
 
-                        socket.SendToAsync(sendArgs);
+                        if (!socket.SendToAsync(sendArgs))
+                        {
+                            SendToComplete(socket, sendArgs);
+                        }
 
                         if (!_sendtoDone.SafeWaitHandle.IsClosed)
                         {

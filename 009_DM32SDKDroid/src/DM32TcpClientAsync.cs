@@ -577,13 +577,15 @@ namespace DM32SDK.Droid
 
             try
             {
-                // The Wait result is ignored. If it times out, the worker keeps running, and the
-                // buffer is read and cleared while that worker may still be adding to it.
-                Task.Run(() => SendCommandInternal(opCode, data)).Wait(5000);
+                // The worker's own result is taken when it finished with a reply (it may already
+                // have cleared the buffer). If the wait times out, the worker keeps running, and
+                // the buffer is read and cleared while that worker may still be adding to it.
+                var sendTask = Task.Run(() => SendCommandInternal(opCode, data));
+                sendTask.Wait(5000);
 
                 lock (_responseBuffer)
                 {
-                    response = _responseBuffer.LastOrDefault(s => s.Contains(opCode));
+                    response = sendTask.IsCompleted && sendTask.Result.Length > 0 ? sendTask.Result : _responseBuffer.LastOrDefault(s => s.Contains(opCode));
                 }
 
                 // The buffer is cleared either way. On a miss, ClearBuffer also drains unread

@@ -1,5 +1,4 @@
 using System;
-using Selsato.LoggingService;
 
 namespace DM32SDKBase
 {

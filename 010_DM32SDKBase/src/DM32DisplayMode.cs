@@ -259,6 +259,16 @@ namespace DM32SDKBase
         }
 
         /// <summary>
+        /// Indexes into <see cref="SafeDisplayModes"/> for the flow modes.
+        /// </summary>
+        public enum DisplayModeEnum
+        {
+            flowCFM50 = 3,
+            flowLS = 4,
+            flowM3Hr = 6
+        }
+
+        /// <summary>
         /// The set of possibe dimension values.
         /// </summary>
         public enum DimensionRequired

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Selsato.LoggingService;
 using System.Text.RegularExpressions;
 
 namespace DM32SDKBase
@@ -162,9 +161,9 @@ namespace DM32SDKBase
                             buildString = "0";
                         }
 
-                        // A letter suffix on the build is cut off. For "12b", a build of "12B"
-                        // gives 12; lower-case letters are not in the table.
-                        var charIndex = buildString.IndexOfAny(alpha);
+                        // A letter suffix on the build is cut off, in either case: "12B1" and
+                        // "12b1" both give 12.
+                        var charIndex = buildString.ToUpperInvariant().IndexOfAny(alpha);
 
                         if (charIndex < 0)
                         {

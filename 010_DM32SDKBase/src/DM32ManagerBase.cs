@@ -368,7 +368,7 @@ namespace DM32SDKBase
 		/// Any value other than TCP or Serial, such as Both, runs serial and TCP discovery together
 		/// and completes when both finish.
 		/// </summary>
-		public Task DiscoverGaugesAsync(DM32DiscoverMethod discoverType, bool fullRefresh = true)
+		public Task DiscoverGaugesAsync(DM32DiscoverMethod discoverType = DM32DiscoverMethod.TCP, bool fullRefresh = true)
 		{
 			switch (discoverType)
 			{
@@ -630,9 +630,8 @@ namespace DM32SDKBase
 		}
 
 		/// <summary>
-		/// Despite the name, this returns the entry for the model with the lowest minimum firmware
-		/// version. It returns null if no entry has that name, and throws if the device list is
-		/// empty.
+		/// Returns the entry for the model with the highest minimum firmware version. It returns
+		/// null if no entry has that name, and throws if the device list is empty.
 		/// </summary>
 		public static Device GetLatestDevice(string model, bool forDM32X)
 		{
@@ -664,7 +663,7 @@ namespace DM32SDKBase
 					}
 					else
 					{
-						if (DM32FirmwareHelpers.GetDM32VersionNumeric(latestFirmwarevDevice.MinFWVersion) >
+						if (DM32FirmwareHelpers.GetDM32VersionNumeric(latestFirmwarevDevice.MinFWVersion) <
 							DM32FirmwareHelpers.GetDM32VersionNumeric(d.MinFWVersion))
 						{
 							latestFirmwarevDevice = d;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Selsato.LoggingService;
 
 namespace DM32SDKBase
 {

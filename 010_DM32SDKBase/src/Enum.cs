@@ -135,7 +135,9 @@ namespace DM32SDKBase
 	public enum JogDirection
 	{
 		Down = 0,
-		Up = 1
+		Up = 1,
+		left = Down,
+		right = Up
 	}
 
 	/// <summary>
@@ -148,13 +150,24 @@ namespace DM32SDKBase
 		Connected = 1,
 		Disconnected = 2,
 		Reconnecting = 3,
-		CannotReconnect = 4
+		CannotReconnect = 4,
+		None = 5,
+		Faulted = 6,
+		Disconnecting = 7,
+		NotConnected = 8,
+		Attaching = 9,
+		Detaching = 10,
+		Ready = 11
 	}
 
 	public enum DM32ClientType
 	{
 		TCP = 0,
-		Serial = 1
+		Serial = 1,
+		DM32TcpClient = 2,
+		TcpAsync = 3,
+		rPad = 4,
+		M32 = 5
 	}
 
 	public enum DM32DiscoverMethod

@@ -12,7 +12,12 @@ namespace IDMGaugeLib
         Connected,
         Disconnected,
         Reconnecting,
-        CannotReconnect
+        CannotReconnect,
+        Connecting,
+        NotConnected,
+        Detaching,
+        Attaching,
+        Ready
     }
 
     /// <summary>

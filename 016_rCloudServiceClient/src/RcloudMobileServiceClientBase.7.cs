@@ -10,7 +10,6 @@ using Microsoft.WindowsAzure.MobileServices.SQLiteStore;
 using System.Net.Http;
 using System.Threading;
 using Newtonsoft.Json.Linq;
-using OnlineServices;
 using rCloudServiceClient.Utils;
 using rCloudServiceClient.DataModel;
 using System.Net.NetworkInformation;
@@ -375,7 +374,8 @@ namespace rCloudServiceClient
 
             bool isSafeToDelete = false;
 
-            int count = 0;
+            // A failed count call leaves -1, so the fan is not reported safe to delete.
+            int count = -1;
 
             // Records of this company id are always reported as not deletable, and no server call
             // is made for them.

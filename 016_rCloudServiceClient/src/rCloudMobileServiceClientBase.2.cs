@@ -3,18 +3,12 @@ using Microsoft.WindowsAzure.MobileServices.Sync;
 using Newtonsoft.Json;
 using rCloudServiceClient.DataModel;
 using rCloudServiceClient.Utils;
-using SelsatoOnlineService.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web;
-using SelsatoOnlineService.Model;
-using SelsatoOnlineService.Model.dtoModels;
-using SelsatoUtilities;
-using SelsatoDataModel;
 
 namespace rCloudServiceClient
 {

@@ -1,12 +1,8 @@
-using CommonCalcApp.Calc;
-using CommonModelObjectLibrary.DataModel.SurfaceTypes;
 using Microsoft.WindowsAzure.MobileServices;
 using Microsoft.WindowsAzure.MobileServices.SQLiteStore;
 using Microsoft.WindowsAzure.MobileServices.Sync;
 using rCloudServiceClient.DataModel;
 using rCloudServiceClient.Utils;
-using rCloudServiceClient.DataModel.Enums;
-using PelneVia.DataTransferObjects.Signatories;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -133,48 +129,59 @@ namespace rCloudServiceClient
 
                      // Child tables are pulled one test at a time, in sequence. Each query id ends
                      // in the test id, so every test keeps its own incremental-sync watermark per
-                     // table.
+                     // table. Each table semaphore is released after its pull, ready for the next test.
                      foreach (var testId in testIds)
                     {
                         // baseline/pressure for tests
                         await _baselineSemaphore.WaitAsync();
                         await _baselineTable.PullAsync($"techBaselines{testId}", _baselineTable.Where(b => b.TestId == testId), token).ConfigureAwait(false);
+                        _baselineSemaphore.Release();
 
                         await _pressureSemaphore.WaitAsync();
                         await _pressureTable.PullAsync($"techPressures{testId}", _pressureTable.Where(b => b.TestId == testId), token).ConfigureAwait(false);
+                        _pressureSemaphore.Release();
 
                         // test data sets
                         await _testDataSetSemaphore.WaitAsync();
                         await _testDataSetTable.PullAsync($"testSets{testId}", _testDataSetTable.Where(b => b.TestId == testId), token).ConfigureAwait(false);
+                        _testDataSetSemaphore.Release();
 
                         // title 24 duct and blower Tests
                         await _title24DuctTestSemaphore.WaitAsync();
                         await _title24DuctTestTable.PullAsync($"t24DuctTests{testId}", _title24DuctTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _title24DuctTestSemaphore.Release();
 
                         await _title24BlowerTestSemaphore.WaitAsync();
                         await _title24BlowerDoorTestTable.PullAsync($"t24DuctTests{testId}", _title24BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _title24BlowerTestSemaphore.Release();
 
                         await _attmaBlowerTestSemaphore.WaitAsync();
                         await _attmaBlowerDoorTestTable.PullAsync($"attmaTests{testId}", _attmaBlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _attmaBlowerTestSemaphore.Release();
 
                         // iso tests
                         await _iso9972BlowerTestSemaphore.WaitAsync();
                         await _iso9972BlowerDoorTestTable.PullAsync($"isoTests{testId}", _iso9972BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _iso9972BlowerTestSemaphore.Release();
 
                         // exhaust Tests
                         await _exhaustFanTestDataSetSemaphore.WaitAsync();
                         await _exhaustFanTestDataSetTable.PullAsync($"exhaustSets{testId}", _exhaustFanTestDataSetTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _exhaustFanTestDataSetSemaphore.Release();
 
                         // 380 Blower and Duct Tests
                         await _resnet380BlowerTestSemaphore.WaitAsync();
                         await _resnet380BlowerDoorTestTable.PullAsync($"r380BDTests{testId}", _resnet380BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _resnet380BlowerTestSemaphore.Release();
 
                         await _resnet380DuctTestSemaphore.WaitAsync();
                         await _resnet380DuctTestTable.PullAsync($"r380DuctTests{testId}", _resnet380DuctTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _resnet380DuctTestSemaphore.Release();
 
                         //380 - 2019 Blower Door Tests
                         await _resnet380_2019BlowerTestSemaphore.WaitAsync();
                         await _resnet380_2019BlowerDoorTestTable.PullAsync($"r380_2019BDTests{testId}", _resnet380_2019BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
+                        _resnet380_2019BlowerTestSemaphore.Release();
                     }
                 }
                 else

@@ -10,7 +10,6 @@ using Microsoft.WindowsAzure.MobileServices;
 using Microsoft.WindowsAzure.MobileServices.Sync;
 using Newtonsoft.Json.Linq;
 using Microsoft.WindowsAzure.MobileServices.SQLiteStore;
-using Microsoft.WindowsAzure.MobileServices.Eventing;
 
 /*
  * Client SDK for accessing all RCloud services that have mobile clients.
@@ -21,6 +20,7 @@ using rCloudServiceClient.DataModel;
 using IxlaNex.DTO;
 using RalraRio.DTO;
 using RalraRio.Enums;
+using RalraRio;
 
 namespace rCloudServiceClient
 {

@@ -8,11 +8,10 @@ using rCloudServiceClient.DataModel;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using CommonCalcApp;
+using DM32SDKBase;
 using System.Collections;
-using TestConstants = CommonCalcApp.CalcApp.TestConstants;
 using rCloudServiceClient.Utils;
 using System.ComponentModel.DataAnnotations;
-using PelneVia.General;
 using PelneVia.Enums;
 
 #if !DEBUG

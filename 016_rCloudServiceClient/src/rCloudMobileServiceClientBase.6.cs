@@ -13,9 +13,9 @@ using Newtonsoft.Json.Linq;
 
 using RalraRio.DTO;
 using RalraRio.Enums;
+using RalraRio;
 
 using rCloudServiceClient.DataModel;
-using rCloudServiceClient.Interfaces;
 using rCloudServiceClient.Utils;
 
 namespace rCloudServiceClient
@@ -74,7 +74,7 @@ namespace rCloudServiceClient
                         string.IsNullOrEmpty(webApiResult.ResultMessage) &&
                         webApiResult.DTO.FirmwareModelId == selsatoFanId)
                     {
-                        resultFlowEPFan = webApiResult.DTO.GetFlowEPForFanResultDTOToModel();
+                        resultFlowEPFan = ConversionHelpers.GetFlowEPForFanResultDTOToModel(webApiResult.DTO);
                     }
                 }
 

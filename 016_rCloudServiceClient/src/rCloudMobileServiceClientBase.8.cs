@@ -58,6 +58,6 @@ namespace rCloudServiceClient
             return connected;
         }
 
-        private void LogDebugMessage(string message) { }
+        private void LogDebugMessage(string message) { _debugLogger.LogDebugMessage(message); }
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.WindowsAzure.MobileServices;
 using Microsoft.WindowsAzure.MobileServices.Sync;
-using PelneVia.Model;
 using System;
 using System.Linq;
 using System.Threading;
@@ -178,9 +177,9 @@ namespace rCloudServiceClient
 					// The test must be inserted first, because each child record below copies
 					// test.Id and test.TechnicianId after the insert.
 					await _testTable.InsertAsync(test).ConfigureAwait(false);
-					if (test.TestLocation != null && !string.IsNullOrEmpty(test.TestLocation.Id))
+					if (test.TestLocation != null && string.IsNullOrEmpty(test.TestLocationId))
 					{
-						test.TestLocation.Id = test.TestLocationId;
+						test.TestLocationId = test.TestLocation.Id;
 					}
 
 					// Each child table is inserted only when its data is present; which ones are

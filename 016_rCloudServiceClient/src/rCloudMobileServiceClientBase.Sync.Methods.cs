@@ -411,10 +411,6 @@ namespace rCloudServiceClient
             try
             {
                 //Get the factory flow EP's
-                var fansQuery = this._flowEPFanTable
-                    .Where(t => (t.DataSource == (int)DataSource.MasterDatabase && t.SelsatoCompanyId == "00000001-0001-0001-0001-000000000001"))
-                    .Take(0) // retrieve __count
-                    .IncludeTotalCount();
                 // Compare against local values to see if a Pull is required. If so, Pull the new data
                 var localQueryResult = await this._flowEPFanTable
                     .Where(t => t.IsFactoryDefault && t.SelsatoCompanyId == "00000001-0001-0001-0001-000000000001")

@@ -2,7 +2,6 @@ namespace rCloudServiceClient
 {
     using CommonCalcApp;
     using Microsoft.WindowsAzure.MobileServices;
-    using SelsatoOnline;
     using rCloudServiceClient.DataModel;
     using System;
     using System.Collections.Generic;

@@ -14,10 +14,10 @@ using Microsoft.WindowsAzure.MobileServices.SQLiteStore;
 using rCloudServiceClient.DataModel;
 using rCloudServiceClient.Handlers;
 using rCloudServiceClient.Utils;
-using PelneVia.DataModel;
 using PrivoMex;
 using IxlaNex;
 using IxlaNex.Enum;
+using StringHelpers = GallaLia.Utils;
 
 #endregion
 
@@ -439,24 +439,26 @@ namespace rCloudServiceClient
             if (logger == null) _debugLogger = new DefaultDebugLogger();
             else _debugLogger = logger;
 
-            this.RCLOUDAPPURL = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.Live.RCloudServiceAddress);
-            this.RCLOUDAPPKEY = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.Live.RCloudServiceApplicationKey);
-            this.FindExcaliburDataForSerialApiRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburGetFlowEPForFanRoute).Remove(0, 4);
-            this.ExcaliburCalibrationPdfApiRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburCalibrationBySerialNumberRoute).Remove(0, 4);
-            this.CheckExcaliburDataApiRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburCheckBySerialNumberRoute).Remove(0, 4);
-            this.GaugeCheckBySerialNumberApiRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburGaugeCheckBySerialNumberRoute).Remove(0, 4);
-            this.GaugeCalibrationBySerialNumberApiRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburGaugeCalibrationBySerialNumberRoute).Remove(0, 4);
-            this.AddErrorReportRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.AddErrorReportRouteNoPrefix);
-            this.GetTechnicianLocationsStatsApiRoute = StringHelpers.UnscrambleString(
-                retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.GetTechnicianLocationsStats);
-            this.AccountLoginApiRoute = StringHelpers.UnscrambleString(
-                retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.AccountLogin);
-            this.GetTestCountForFlowEPFanApiRoute = StringHelpers.UnscrambleString(
-               retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.QueryGetTestCountForFlowEPFan);
-            this.GetTestCountForTechnicianApiRoute = StringHelpers.UnscrambleString(
-                retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.QueryGetTestCountForTechnician);
-            this.GetFactoryFlowEPFanCountApiRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.QueryGetFactoryDefaultFlowEPFans);
-            this.AppVersionsApiRoute = StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.WebApiRoutes.AppVersionsPublished);
+            // With the RCLOUD_SERVICE_URL setting the address comes from it, and each scrambled value
+            // is kept as it stands as the name of its route; without it they are unscrambled.
+            string serviceUrl = Environment.GetEnvironmentVariable("RCLOUD_SERVICE_URL");
+            string Unscramble(string scrambled, int prefixLength = 0) => string.IsNullOrEmpty(serviceUrl)
+                ? StringHelpers.UnscrambleString(retroString, scrambled).Remove(0, prefixLength) : scrambled;
+
+            this.RCLOUDAPPURL = string.IsNullOrEmpty(serviceUrl) ? StringHelpers.UnscrambleString(retroString, SelsatoOnlineServiceAddresses.Live.RCloudServiceAddress) : serviceUrl.TrimEnd('/');
+            this.RCLOUDAPPKEY = Unscramble(SelsatoOnlineServiceAddresses.Live.RCloudServiceApplicationKey);
+            this.FindExcaliburDataForSerialApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburGetFlowEPForFanRoute, 4);
+            this.ExcaliburCalibrationPdfApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburCalibrationBySerialNumberRoute, 4);
+            this.CheckExcaliburDataApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburCheckBySerialNumberRoute, 4);
+            this.GaugeCheckBySerialNumberApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburGaugeCheckBySerialNumberRoute, 4);
+            this.GaugeCalibrationBySerialNumberApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.ExcaliburGaugeCalibrationBySerialNumberRoute, 4);
+            this.AddErrorReportRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.AddErrorReportRouteNoPrefix);
+            this.GetTechnicianLocationsStatsApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.GetTechnicianLocationsStats);
+            this.AccountLoginApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.AccountLogin);
+            this.GetTestCountForFlowEPFanApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.QueryGetTestCountForFlowEPFan);
+            this.GetTestCountForTechnicianApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.QueryGetTestCountForTechnician);
+            this.GetFactoryFlowEPFanCountApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.QueryGetFactoryDefaultFlowEPFans);
+            this.AppVersionsApiRoute = Unscramble(SelsatoOnlineServiceAddresses.WebApiRoutes.AppVersionsPublished);
 
             this._authenticationExpiredDelegate = authExpiredDelegate;
             this._authHeaderHandler = new RcloudAuthTokenHeaderHandler(this, RCLOUDAPPKEY, _debugLogger);

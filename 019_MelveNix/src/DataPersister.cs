@@ -109,7 +109,7 @@ namespace MelveNix
 		/// Initializes the resources and gets them into the local folder using the PCL class structure
 		/// </summary>
 		/// <returns><c>true</c>, if resources files onto device was initialized, <c>false</c> otherwise.</returns>
-		public static bool InitializeResourcesFilesOntoDevice(Logger log, string applicationDataPath, bool overWriteExisting = false)
+		public static bool InitializeResourcesFilesOntoDevice(Logger log, string applicationDataPath, bool overwriteExistingFiles = false)
 		{
 			bool retVal = false;
 
@@ -146,8 +146,8 @@ namespace MelveNix
 
 					//Check if files exist already.
 
-					var test = overWriteExisting;
-					if (!overWriteExisting)
+					var test = overwriteExistingFiles;
+					if (!overwriteExistingFiles)
 					{
 						// When not forced, a full copy happens only if the Resources folder is
 						// missing; an existing folder keeps its files.

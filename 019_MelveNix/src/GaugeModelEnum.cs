@@ -8,6 +8,8 @@ namespace MelveNix
         DM2,
         DM32, 
         DM32X,
-        Unknown
+        Unknown,
+        Micromanometer2 = DM2,
+        GaugeTypeUndefined = Unknown
     }   // end of GaugeModelEnum enum
 }

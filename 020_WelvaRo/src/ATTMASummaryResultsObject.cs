@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using static ZennoLia.DataRow;
-using static ZennoLia.TestDataXmlConstants;
 
 namespace WelvaRo
 {

@@ -848,7 +848,7 @@ namespace WelvaRo
 
         this.ReferencePaEFLA = incomingReferencePa;
 
-        // The EFLA formula takes the intercept in m3/h/Pa together with the air density, and
+        // The EFLA formula takes the intercept in m3/s/Pa^n together with the air density, and
         // returns square metres. Both are converted here and below.
         testEFLA = DataSetResultsCalculator.ReturnEFLA_m2( Conversion.UnitConvert( this.SampleRegressionResult.InterceptCL, Units.Regression, Units.M3PerHourPerPa ), incomingReferencePa, SampleRegressionResult.CalculatedSlope, StandardDensityOfAirUsed );
         successfulCalcs = testEFLA.HasValue;
@@ -983,7 +983,7 @@ namespace WelvaRo
 
         this.ReferencePaEQLA = incomingReferencePa;
 
-        // The EQLA formulas take the intercept in m3/h/Pa. Their m2 result is converted to the
+        // The EQLA formulas take the intercept in m3/s/Pa^n. Their m2 result is converted to the
         // leakage unit below.
         double _interceptCL = Conversion.UnitConvert( this.SampleRegressionResult.InterceptCL, Units.Regression, Units.M3PerHourPerPa );
         if( isATTMA )

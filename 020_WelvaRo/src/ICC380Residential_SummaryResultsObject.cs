@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static ZennoLia.DataRow;
-using static ZennoLia.TestDataXmlConstants;
 using ZennoLia;
 
 namespace WelvaRo

@@ -150,10 +150,7 @@ namespace WelvaRo
 
 
                         recalculateDataResults = resultsToReturn.ReCalculateResultsForAllSets(
-                            incomingStandard: standard,
-                            updateComplianceToOnlyKeepResidentialOccupancies: true,
-                            occupancyValueToKeep: 1.0,//Not actually needed in this case as we keep ALL from UpdateComplianceBasedOnOccupancies() in the ProcessResultCalculator but used if the Standard requires it
-                            updateOccupancies: false);
+                            incomingStandard: standard);
 
 
 
@@ -164,13 +161,8 @@ namespace WelvaRo
                         if (_DataSetResultsCalculated)
                         {
                             results = resultsToReturn.CalculateSummaryResults(
-                                checkForASTM: standard,
-                                checkAndChangStandards: true,//We are already in charge of the standard choice so no need to have the data recal
-                                UpdateOccupanciesWithNbrOfBedrooms: false,
-                                occupancyValueToKeep: 1.0,//This value is used ONLY in the case os CGSB and this test is for US standards
-                                updateComplianceToOnlyKeepResidentialOccupancies: false,
-                                onlyDoBasicMainSummary: true,
-                                usingManual: false,
+                                incomingStandard: standard,
+                                changingStandard: true,//We are already in charge of the standard choice so no need to have the data recal
                                 forDucts: false);
 
                             _SummaryResultsCalculated = ((results.Count == 1) && (results[0] == CalculationErrorCodes.NoError));

@@ -222,7 +222,7 @@ namespace WelvaRo
 
                 // The reading is forwarded even when no collection is attached. In that case the
                 // null-conditional makes this a no-op, but the dwell time below is still added.
-                _fanGroupReadingsCollection?.AddGaugeReading(theReading: theReading, logMsg: ref logMsg, forAuto: false, isLinkedToStab: true);
+                _fanGroupReadingsCollection?.AddGaugeReading(aReading: theReading, logMsg: ref logMsg, needToPutIntoRangeSpecificCollections: false);
 
                 // Only primary readings add dwell time, so several gauges read at the same moment
                 // count that interval once.
@@ -235,7 +235,7 @@ namespace WelvaRo
                 // recompute once at the end.
                 if (recalculateTotals || success)
                 {
-                    ComputeAveragesByReadingForAllGaugeSerials(incomingIsManual: theReading.IsManual, forStaticPoint: true);
+                    ComputeAveragesByReadingForAllGaugeSerials(usingManualEntry: theReading.IsManual, forStaticPoint: true);
                 }
             }
             else

@@ -1,6 +1,5 @@
 namespace WelvaRo
 {
-    using PrilaVel;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -374,7 +374,7 @@ namespace WelvaRo
                         SecondsPointMeasuredOver += aReadingInfo.SecondsDwellTime;
                     }
                     //add reading to appropriate FanReadingCollectionInfo
-                    TargetGroupReadingsCollectionInfo.AddGaugeReading(aReadingInfo, ref logMsg, add: true, recalculateTotals: true);
+                    TargetGroupReadingsCollectionInfo.AddGaugeReading(aReadingInfo, ref logMsg, needToPutIntoRangeSpecificCollections: true, recalculateTotals: true);
                     _needsReCalculationOfMeasuredRoomPressureAvg = recalculateTotals;
                     _needsReCalculationOfRawCalculatedFlowAvg = recalculateTotals;
                     _needsReCalculationOfBaselineCorrectedFlowAvg = recalculateTotals;
@@ -426,7 +426,7 @@ namespace WelvaRo
                     {
                         SecondsPointMeasuredOver += aReadingInfo.SecondsDwellTime;
                     }
-                    TargetGroupReadingsCollectionInfo.AddGaugeReading( aReadingInfo, ref logMsg, add: true, recalculateTotals: recalculateTotals,  incomingBaseline: incomingBaseline);
+                    TargetGroupReadingsCollectionInfo.AddGaugeReading( aReadingInfo, ref logMsg, needToPutIntoRangeSpecificCollections: true, recalculateTotals: recalculateTotals,  incomingBaseline: incomingBaseline);
                     _needsReCalculationOfMeasuredRoomPressureAvg = recalculateTotals;
                     _needsReCalculationOfRawCalculatedFlowAvg = recalculateTotals;
                     _needsReCalculationOfBaselineCorrectedFlowAvg = recalculateTotals;
@@ -595,7 +595,7 @@ namespace WelvaRo
             if (useCorrectionFactor)
             {
                 // In the correction-factor path the regression gets the raw summed flow, converted
-                // from CFM to litres per second. For example, 1000 CFM gives about 471.9 L/s.
+                // from CFM to m3/s. For example, 1000 CFM gives about 0.4719 m3/s.
                 FlowToPassToRegression_m3s = Conversion.UnitConvert(RawCalculatedFlowAvg, Units.CFM, Units.Lsec);
             }
             else

@@ -492,6 +492,8 @@ namespace WelvaRo
                     double r2_2004AT = 0.0;
                     double deltaP2004AT = 0.0;
                     double flow2004AT = 0.0;
+                    double interceptCLLower2004AT = 0.0;
+                    double interceptCLUpper2004AT = 0.0;
 
                     bool _isCGSB = false;
                     bool _isCGSB2019 = false;
@@ -503,7 +505,7 @@ namespace WelvaRo
                         // check for 2019 multipoint extension
                         _isCGSB2019 = aStandard.IsCGSB2019;
 
-                        errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref _errorMessage, ref _TargetSetRegression, isCGSB: _isCGSB, isCGSB2019: _isCGSB2019, viscosityExt: viscosityExteriorC, viscosityInt: viscosityInteriorC);
+                        errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref _errorMessage, ref _TargetSetRegression, isCGSB: _isCGSB, usesViscosity: _isCGSB2019, averageOutsideViscosity: viscosityExteriorC, averageInsideViscosity: viscosityInteriorC);
                     }
                     else if (aStandard.IsFire)
                     {
@@ -523,16 +525,16 @@ namespace WelvaRo
                             }
                             else
                             {
-                                errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept_NFPA(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), ref interceptNFPA, ref lowPressureChi2, ref criticalChi2, ref lowPressureSlopeNFPA, ref correctedFlow2004ATpos, ref correctedFlow2004ATneg, ref error2004AT, ref r2_2004AT, ref deltaP2004AT, ref flow2004AT, ref _errorMessage, ref _TargetSetRegression);
+                                errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept_NFPA(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), ref interceptNFPA, ref lowPressureChi2, ref criticalChi2, ref lowPressureSlopeNFPA, ref correctedFlow2004ATpos, ref correctedFlow2004ATneg, ref error2004AT, ref r2_2004AT, ref deltaP2004AT, ref flow2004AT, ref interceptCLLower2004AT, ref interceptCLUpper2004AT, ref _errorMessage, ref _TargetSetRegression);
                             }
                         }
                         else if (aStandard.IsISO2015 || aStandard.IsASISO)
                         {
-                            errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept_ISO14520_2015(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref interceptNFPA, ref lowPressureChi2, ref criticalChi2, ref lowPressureSlopeNFPA, ref correctedFlow2004ATpos, ref correctedFlow2004ATneg, ref error2004AT, ref r2_2004AT, ref deltaP2004AT, ref flow2004AT, ref _errorMessage, ref _TargetSetRegression);
+                            errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept_ISO14520_2015(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref interceptNFPA, ref lowPressureChi2, ref criticalChi2, ref lowPressureSlopeNFPA, ref correctedFlow2004ATpos, ref correctedFlow2004ATneg, ref error2004AT, ref r2_2004AT, ref deltaP2004AT, ref flow2004AT, ref interceptCLLower2004AT, ref interceptCLUpper2004AT, ref _errorMessage, ref _TargetSetRegression);
                         }
                         else if (aStandard.IsEN15004 || aStandard.IsISO)
                         {
-                            errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept_ISO14520_old(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref interceptNFPA, ref lowPressureChi2, ref criticalChi2, ref lowPressureSlopeNFPA, ref correctedFlow2004ATpos, ref correctedFlow2004ATneg, ref error2004AT, ref r2_2004AT, ref deltaP2004AT, ref flow2004AT, ref _errorMessage, ref _TargetSetRegression);
+                            errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept_ISO14520_old(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref interceptNFPA, ref lowPressureChi2, ref criticalChi2, ref lowPressureSlopeNFPA, ref correctedFlow2004ATpos, ref correctedFlow2004ATneg, ref error2004AT, ref r2_2004AT, ref deltaP2004AT, ref flow2004AT, ref interceptCLLower2004AT, ref interceptCLUpper2004AT, ref _errorMessage, ref _TargetSetRegression);
                         }
                     }
                     else
@@ -541,7 +543,7 @@ namespace WelvaRo
                         // argument, and isCGSB stays false.
                         _isCGSB2019 = aStandard.IsASTM2019;
 
-                        errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref _errorMessage, ref _TargetSetRegression, isCGSB: _isCGSB, isCGSB2019: _isCGSB2019, viscosityExt: viscosityExteriorC, viscosityInt: viscosityInteriorC);
+                        errorCode = CalculationsMultiPoint.CalculateSlopeAndIntercept(aStaticPressureCorrection, _pressureArray, _flowArray, aStandard.ReturnDefaultSlopeN(), isPressurize, _dhStandard, densityIn, densityOut, ref _errorMessage, ref _TargetSetRegression, isCGSB: _isCGSB, usesViscosity: _isCGSB2019, averageOutsideViscosity: viscosityExteriorC, averageInsideViscosity: viscosityInteriorC);
                     }
                     success = errorCode == CalculationErrorCodes.ConversionSuccessful;
                 }
@@ -570,8 +572,8 @@ namespace WelvaRo
 
                     if (t.HasValidPressureAndFlow)
                     {
-                        // The flow is converted between units here and then passed as
-                        // normalFlow_m3s.
+                        // The flow is converted from m3/s to the m3/h of the fit's Cenv and then
+                        // passed as correctedFlow_m3h.
                         double flowAvgm3s = Conversion.UnitConvert(t.FlowToPassToRegression_m3s, Units.amSecond, Units.cmsSecond);
 
                         // When the converted flow is zero, errorCode still holds the value from
@@ -579,7 +581,7 @@ namespace WelvaRo
                         if (flowAvgm3s != 0.0)
                         {
                             errorCode = CalculationsMultiPoint.CalculateExpectedEnvelopeFlowAndError(TargetSetRegression, t.CorrectedRoomPressureAvg,
-                            normalFlow_m3s: flowAvgm3s, expectedFlowReturnValue: ref flowReturn, errorReturnValue: ref errorReturn);
+                            correctedFlow_m3h: flowAvgm3s, expectedFlow_m3h: ref flowReturn, errorFromExpected_percent: ref errorReturn);
                         }
 
                         t.ExpectedFlowAvg = flowReturn;

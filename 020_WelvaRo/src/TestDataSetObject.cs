@@ -271,7 +271,7 @@ namespace WelvaRo
         /// <summary>
         /// Recalculate for the current fan group situation. Generally after a manual edit or started/stopped data.
         /// </summary>
-        public CalculationErrorCodes RecalculateFlowValues(bool usingManual, bool reCalculateReadings)
+        public CalculationErrorCodes RecalculateFlowValues(bool usingManual, bool reCalculateReadings = false)
         {
             Trace.WriteLine("TestDataSetObject.RecalculateFlowValues starting");
             CalculationErrorCodes resultStatus = CalculationErrorCodes.Success;

@@ -9,8 +9,8 @@ namespace PeldaRel
     public static class LocationServicesExtensions
     {
         /// <summary>
-        /// Pressure arrives in inches of mercury and is stored in kPa rounded to three decimals, so
-        /// 30.00 inHg gives about 101.592.
+        /// Pressure arrives in hPa and is stored in kPa rounded to three decimals, so 1013 hPa
+        /// gives 101.3.
         /// </summary>
         public static WeatherConditionsBase ToWeatherConditionsBase(this CurrentCondition condition)
         {
@@ -19,7 +19,7 @@ namespace PeldaRel
                 OutdoorTempF = (float)condition.TempF,
                 WindSpeedMph = (float)condition.WindSpeedMph,
                 AtmosphericPressurekPa =
-                        Math.Round(Conversion.UnitConvert((double)condition.Pressure, Units.inHg, Units.kPa),3),
+                        Math.Round(Conversion.UnitConvert((double)condition.Pressure, Units.hPa, Units.kPa),3),
                 RelativeHumidity = condition.Humidity
             };
         }

@@ -127,7 +127,7 @@ namespace TaldeRen
             AddPromptAndValueRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "UniquePropertyId"), test.ATTMABlowerDoorTest.UniquePropertyId);
 
             // Add legal description row
-            AddPromptAndValueRow(firstRow, LocalizationManager.Translate(_cultureInfo, "Bldg_Legal"), test.ATTMABlowerDoorTest.LegalPlot);
+            AddPromptAndValueRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Bldg_Legal"), test.ATTMABlowerDoorTest.LegalPlot);
         }
 
         /// <summary>
@@ -252,11 +252,11 @@ namespace TaldeRen
             string text = "";
             // Only Depressurize and Pressurize get a direction-specific heading. None and any
             // other value fall through to the generic results heading.
-            if (pressurizationType == EnumTestPressurizationType.Depressurize)
+            if (pressurizationType == EnumTestPressurizationType.Depressurization)
             {
                 text = LocalizationManager.Translate(_cultureInfo, "DepressurizeResults", true);
             }
-            else if (pressurizationType == EnumTestPressurizationType.Pressurize)
+            else if (pressurizationType == EnumTestPressurizationType.Pressurization)
             {
                 text = LocalizationManager.Translate(_cultureInfo, "PressurizeResults", true);
             }
@@ -457,11 +457,11 @@ namespace TaldeRen
         {
             // Method A is the default for any value other than B or C.
             string method = LocalizationManager.Translate(_cultureInfo, "MethodA");
-            if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.ATDMethodB)
+            if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.MethodB)
             {
                 method = LocalizationManager.Translate(_cultureInfo, "MethodB");
             }
-            else if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.ATDMethodC)
+            else if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.MethodC)
             {
                 method = LocalizationManager.Translate(_cultureInfo, "MethodC");
             }

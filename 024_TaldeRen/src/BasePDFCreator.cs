@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using Syncfusion.Compression;
 using Syncfusion.DocIO.DLS;
 using Syncfusion.DocIORenderer;
 using Syncfusion.Pdf;
@@ -239,7 +238,7 @@ namespace TaldeRen
         /// Applies the default 20-point margins. ClientWidth, used for column widths, is measured
         /// inside these margins, so they must be set before rows are added.
         /// </summary>
-        protected WSection AddSectionToWordDocument(WordDocument wordDocument, PageOrientation pageOrientation)
+        protected WSection AddSectionToWordDocument(WordDocument wordDocument, PageOrientation pageOrientation = PageOrientation.Portrait)
         {
             WSection section = wordDocument.AddSection() as WSection;
             section.PageSetup.Orientation = pageOrientation;                    
@@ -378,7 +377,7 @@ namespace TaldeRen
             paragraph.AppendText("           ");
             return paragraph;
         }
-        protected IWParagraph AddDocumentHeaderParagraphToSection(WSection section, string headerValue, bool addSpacerParagraphAfter)
+        protected IWParagraph AddDocumentHeaderParagraphToSection(WSection section, string headerValue, bool addSpacerParagraphAfter = false)
         {
             IWParagraph paragraph = section.AddParagraph();
             paragraph.ApplyStyle(ParaStyle_DocumentTitleText);
@@ -478,7 +477,7 @@ namespace TaldeRen
         /// any inner exception message and any stack trace, one bordered two-column row each. Every
         /// failure while building it is swallowed, so callers can receive null.
         /// </summary>
-        protected MemoryStream CreateExceptionReportPDF(Exception exception, string title, string subject, string author, string function)
+        protected MemoryStream CreateExceptionReportPDF(Exception exception, string title, string subject, string author, string function = "CreatePDFReport")
         {
             MemoryStream memoryStreamPDFDocument = null;
             // The exception must not be null, because its Message is read here before the try

@@ -123,11 +123,11 @@ namespace TaldeRen
 
             // A comparison value not listed here adds no operator, so the label runs straight into
             // the number, as in "Target100 CFM".
-            if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.EqualTo)
+            if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.Equal)
                 targetString += ": ";
-            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.LessThan)
+            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.IsLessThan)
                 targetString += " < ";
-            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.LessThanOrEqualTo)
+            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.IsLessThanOrEqual)
                 targetString += " <= ";
             else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.GreaterThan)
                 targetString += " > ";
@@ -149,7 +149,7 @@ namespace TaldeRen
 
             // Only Compliant counts as a pass; every other compliance value, including any
             // undetermined state, is printed as Fail.
-            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Compliant)
+            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Yes)
             {
                 AddParagraphToCell(cell,
                     LocalizationManager.Translate(_cultureInfo, "Pass", false, false),
@@ -328,7 +328,7 @@ namespace TaldeRen
 
             // This repeats the rule from the compliance table: anything other than Compliant is
             // printed as Fail.
-            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Compliant)
+            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Yes)
                 AddParagraphToCell(row.Cells[1],
                     LocalizationManager.Translate(_cultureInfo, "Pass", true, false),
                     ParaStyle_PassComplianceSmall);

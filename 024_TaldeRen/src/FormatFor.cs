@@ -9,6 +9,9 @@ namespace TaldeRen
         ASPNetFramework = 1,
         XamarinIOS = 2,
         XamarinAndroid = 3,
-        XamarinWindows = 4
+        XamarinWindows = 4,
+        // The names the Android app passes (015 PDFReporting).
+        A4 = XamarinAndroid,
+        A4_TABLET = XamarinAndroid
     }
 }

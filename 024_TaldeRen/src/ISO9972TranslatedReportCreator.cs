@@ -225,11 +225,11 @@ namespace TaldeRen
             // Pressurize and Depressurize get direction-specific captions; every other value,
             // including Combined, falls back to the generic caption.
             string combinedHeader;
-            if (pressurizationType == EnumTestPressurizationType.Depressurize)
+            if (pressurizationType == EnumTestPressurizationType.Depressurization)
             {
                 combinedHeader = LocalizationManager.Translate(_cultureInfo, "DepressurizeResults", true);
             }
-            else if (pressurizationType == EnumTestPressurizationType.Pressurize)
+            else if (pressurizationType == EnumTestPressurizationType.Pressurization)
             {
                 combinedHeader = LocalizationManager.Translate(_cultureInfo, "PressurizeResults", true);
             }
@@ -343,11 +343,11 @@ namespace TaldeRen
             }
             CreateFlowPerAreaCell(row.Cells[1], flowPerArea);
             double upConf = 0, lowConf = 0;
-            // Factors for a value of 1 give a single ratio to turn CFM per m² into display flow
-            // per display area; e.g. with CFM and m² as the display units both factors are 1 and
-            // the value is unchanged.
+            // Factors for a value of 1 give a single ratio to turn CFM per ft² into display flow
+            // per display area, as the value cell does; e.g. with CFM and ft² as the display units
+            // both factors are 1 and the value is unchanged.
             double convertToCFM50 = Conversion.UnitConvert((double)1, Units.CFM, _unitSet.FlowUnit.UnitEnum);
-            double convertToSquarePerM2 = Conversion.UnitConvert((double)1, Units.m2_m4, _unitSet.SquarePermeabilityUnit.UnitEnum);
+            double convertToSquarePerM2 = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
             String specificLeakageUnitMeasurementPerArea = $"{_unitSet.FlowUnit.Display}/{_unitSet.SquarePermeabilityUnit.Display}";
             // Unlike the air-flow row, flowPerArea is read with .Value with no null check, so a
             // null value throws here and the whole report becomes an exception report.
@@ -366,14 +366,14 @@ namespace TaldeRen
             AddParagraphToCellConvertHtml(row.Cells[0],
                 LocalizationManager.Translate(_cultureInfo, "EffectiveLeakageAreaAtNPa", false, false,
                 new []{correctedFlowRefPressureValue}), ParaStyle_BoldNormalText);
-            // The effective leakage area is stored in cm² and converted to the display area unit
-            // before the limits are computed.
+            // The effective leakage area is stored in in², as the value cell reads it, and converted
+            // to the display area unit before the limits are computed.
             CreateSquareLeakageCell(row.Cells[1], effectiveLeakageArea);
             double upConf = 0, lowConf = 0;
             String uncertaintyUnits = _unitSet.SquareLeakageUnit.Display;
             // Calls .Value without a null check, so a missing effective leakage area ends in the
             // exception report.
-            double convertElaAreaToCmSquare = Conversion.UnitConvert(effectiveLeakageArea.Value, Units.cm2, _unitSet.SquareLeakageUnit.UnitEnum);
+            double convertElaAreaToCmSquare = Conversion.UnitConvert(effectiveLeakageArea.Value, Units.SquareInches, _unitSet.SquareLeakageUnit.UnitEnum);
             DataSetResultsCalculator.CalculateUpperAndLowerConfidences(effectiveLeakageAreaUncert != null ? effectiveLeakageAreaUncert.Value / 100 : 0, convertElaAreaToCmSquare,
                 ref lowConf, ref upConf);
             CreateUnconvertedCell(row.Cells[2], lowConf, uncertaintyUnits, _squareLeakageFormat);
@@ -399,11 +399,11 @@ namespace TaldeRen
             }
             CreateSpecificLeakageAreaCell(row.Cells[1], specificLeakageArea);
             double upConf = 0, lowConf = 0;
-            // Despite its name, this factor converts cm² to the display leakage-area unit; the
-            // result is leakage area per envelope or floor area.
+            // Despite its name, this factor converts in² to the display leakage-area unit; with the
+            // ft² factor the limits are in the value cell's unit, leakage area per envelope or floor area.
             double convertToCFM50 =
-                Conversion.UnitConvert((double)1, Units.cm2, _unitSet.SquareLeakageUnit.UnitEnum);
-            double convertToSquarePerM2 = Conversion.UnitConvert((double)1, Units.m2_m4, _unitSet.SquarePermeabilityUnit.UnitEnum);
+                Conversion.UnitConvert((double)1, Units.SquareInches, _unitSet.SquareLeakageUnit.UnitEnum);
+            double convertToSquarePerM2 = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
             String specificLeakageUnitMeasurementPerArea = $"{_unitSet.SquareLeakageUnit.Display}/{_unitSet.SquarePermeabilityUnit.Display}";
             // Calls .Value without a null check, so a missing specific leakage area ends in the
             // exception report.

@@ -6,6 +6,7 @@ namespace TaldeRen
     public enum MapsSiteProvider
     {
         Google,
-        Bing
+        Bing,
+        GoogleMaps = Google
     }
 }

@@ -262,8 +262,8 @@ namespace TaldeRen
                     }
                 }
 
-                // Stored flow is in m³/s and is converted to the chosen flow unit.
-                var avgFlow = Conversion.UnitConvert(pressureTargets[i].AvgFlow, Units.m3PerSecond, _unitSet.FlowUnit.UnitEnum);
+                // Stored flow is in CFM and is converted to the chosen flow unit.
+                var avgFlow = Conversion.UnitConvert(pressureTargets[i].AvgFlow, Units.CFM, _unitSet.FlowUnit.UnitEnum);
                 AddParagraphToCell(avgFlowRow.Cells[cellPointer], avgFlow.ToString(_flowFormat, _cultureInfo.NumberFormat), ParaStyle_NormalText);
                 AddBorderToCell(avgFlowRow.Cells[cellPointer], BorderStyle.Single, false, false, false, true);
                 if (i == endIndex)

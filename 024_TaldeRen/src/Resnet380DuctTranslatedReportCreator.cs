@@ -164,7 +164,9 @@ namespace TaldeRen
 
             WTable table = AddTableToSection(testResultsPage, TableStyle_NoBorderLines);
 
-            List<float> tableWidths = new List<float> { 50, 50 };
+            // A label column, then one column per point shown.
+            List<float> tableWidths = CreateEqualColumnWidths(endIndex - startIndex + 1, 50f);
+            tableWidths.Insert(0, 50f);
             WTableRow testDataSetHeaderRow = AddFirstRowToTable(testResultsPage, table, tableWidths);
 
             AddParagraphToCell(testDataSetHeaderRow.Cells[0], LocalizationManager.Translate(_cultureInfo, "MeasuredPressureUnits", false, false, new string[] { _unitSet.PressureUnit.Display }), ParaStyle_NormalText);
@@ -221,9 +223,9 @@ namespace TaldeRen
                     }
                 }
 
-                // Stored flow is in cubic meters per hour and stored pressures are in pascals;
-                // both are converted to the unit set before formatting.
-                double roundedFlow = Conversion.UnitConvert(pressureTargets[i].AvgFlow, Units.CubicMetersPerHour, _unitSet.FlowUnit.UnitEnum);
+                // Stored flow is in CFM and stored pressures are in pascals; both are converted
+                // to the unit set before formatting.
+                double roundedFlow = Conversion.UnitConvert(pressureTargets[i].AvgFlow, Units.CFM, _unitSet.FlowUnit.UnitEnum);
                 AddParagraphToCell(flowRow.Cells[columnIndex], roundedFlow.ToString(_flowFormat, _cultureInfo.NumberFormat), ParaStyle_NormalText);
                 AddBorderToCell(flowRow.Cells[columnIndex], BorderStyle.Single, false, false, false, true);
 

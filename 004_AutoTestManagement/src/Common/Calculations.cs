@@ -1,6 +1,7 @@
 using DM32SDKBase;
 using System;
 using static AutoTestManagement.Common.Extensions;
+using Range = DM32SDKBase.Range;
 
 namespace AutoTestManagement.Common
 {

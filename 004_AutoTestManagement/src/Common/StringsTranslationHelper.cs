@@ -65,22 +65,19 @@ namespace AutoTestManagement.Common
         }
 
         /// <summary>
-        /// Five-parameter form. It goes through RC_FourParamKey with a five-element array, so the
-        /// key must be one that lookup accepts with five values.
+        /// Five-parameter form. It goes through RC_FiveParamKey with a five-element array.
         /// </summary>
         protected static string TranslateFiveParamString(string key, string param0, string param1, string param2, string param3, string param4)
         {
             string result = "Not translated";
             // The array length must match the placeholder count of the key's text; the five values
             // keep the argument order.
-            if (!RC_FourParamKey.TryTranslate(key,
+            if (!RC_FiveParamKey.TryTranslate(key,
                         new string[5] { param0, param1, param2, param3, param4 },
                         out result, false))
             {
-                // The log text names the three-parameter method, so a miss from this method is
-                // logged under that name.
                 DM32ManagerBase.Logger.LogDebugMessage(
-                    "StringsTranslationHelper.TranslateThreeParamString - Unable to translate string for key: " + key);
+                    "StringsTranslationHelper.TranslateFiveParamString - Unable to translate string for key: " + key);
             }
             return result;
 

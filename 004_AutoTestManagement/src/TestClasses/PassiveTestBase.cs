@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
+using Range = DM32SDKBase.Range;
 
 namespace AutoTestManagement.TestClasses
 {
@@ -160,6 +161,22 @@ namespace AutoTestManagement.TestClasses
         public PassiveTestBase() : base(false)
         {
             FlowUnitInfo = _nativeUnitInfo;
+        }
+
+        /// <summary>
+        /// Puts the gauge in the state IsGaugePrepared checks: display locked, the template's
+        /// pressure units and time averaging.
+        /// </summary>
+        protected override Task<bool> PrepareGaugeForTestAsync()
+        {
+            if (_activeGauge == null || !_activeGauge.IsConnected || _activeGauge.Reconnecting)
+            {
+                return Task.FromResult(false);
+            }
+            _activeGauge.SetDisplayLock(true);
+            _activeGauge.SetChannelAUnits(Template.ChannelAUnits.Index);
+            _activeGauge.SetTimeAveraging(Template.TimeAvgInterval);
+            return Task.FromResult(true);
         }
 
         protected override void IntitializeTestSets()

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using static AutoTestManagement.Common.Extensions;
+using Range = DM32SDKBase.Range;
 
 namespace AutoTestManagement.TestClasses
 {
@@ -684,7 +685,7 @@ namespace AutoTestManagement.TestClasses
 		/// </summary>
 		/// <param name="commands">Gauge commands to get the properties for.</param>
 		/// <returns>A <see cref="CurrentGaugeProperties"/> object with the requested properties.</returns>
-		internal CurrentGaugeProperties UpdateCustomGaugeProperties(IEnumerable<GaugeCommand> commands)
+		internal CurrentGaugeProperties UpdateCustomGaugeProperties(params GaugeCommand[] commands)
 		{
 			//don't try to update properties if the gauge reference doesn't exist or if it's not connected.
 			CurrentGaugeProperties properties = new CurrentGaugeProperties(false, false, 0, 0, 0, null, null, null, null, 0, 0);

@@ -1,5 +1,4 @@
 using RalraRio;
-using PelneVia.Dtos;
 using System;
 
 namespace rCloudServiceClient.DataModel

@@ -1,5 +1,5 @@
-using PelneVia.Dtos;
 using RalraRio.Enums;
+using EnumTestPointsType = rCloudServiceClient.DataModel.TestPointsTypeNames;
 using System;
 
 

@@ -517,7 +517,7 @@ namespace rCloudServiceClient.DataModel
             get
             {
                 if (TestDateOffsetMinutes > -600 && TestDateOffsetMinutes < -300)
-                    return Utils.TimeZoneHelpers.GetUsaTimeZoneAbbreviation(TestDate, TestDateOffsetMinutes);
+                    return RalraRio.Utils.TimeZoneHelpers.GetUsaTimeZoneAbbreviation(TestDate, TestDateOffsetMinutes);
                 else
                     return "UTC" + (TestDateOffsetMinutes / 60);
 

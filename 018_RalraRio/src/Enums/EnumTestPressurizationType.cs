@@ -7,6 +7,8 @@ namespace RalraRio.Enums
         /// </summary>
         Unknown = 0,
         Depressurization,
-        Pressurization
+        Pressurization,
+        Combined,
+        None = Unknown
     }
 }

@@ -7,6 +7,9 @@ namespace RalraRio.Enums
         /// </summary>
         Unknown = 0,
         Yes,
-        No
+        No,
+        none = Unknown,
+        Pass = Yes,
+        Fail = No
     }
 }

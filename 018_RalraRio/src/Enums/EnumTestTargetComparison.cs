@@ -9,6 +9,9 @@ namespace RalraRio.Enums
         IsLessThan=1,
         IsLessThanOrEqual=2,
         GreaterThan=3,
-        GreaterThanOrEqualTo=4
+        GreaterThanOrEqualTo=4,
+        Equal=5,
+        none = Unknown,
+        LessThan = IsLessThan
     }
 }

@@ -8,6 +8,9 @@ namespace RalraRio.Enums
         Unknown,
         Successful,
         Error,
-        Exception
+        Exception,
+        SuccessfulWithWarning,
+        FailWithoutException,
+        Success = Successful
     }
 }

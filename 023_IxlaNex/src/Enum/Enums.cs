@@ -15,7 +15,9 @@ namespace IxlaNex.Enum
         WebApiNet,
         WebApiCore,
         ASPNet,
-        ASPCore
+        ASPCore,
+        WindowsPhone,
+        UWP
     }
 
     public enum ReportType
@@ -24,7 +26,9 @@ namespace IxlaNex.Enum
         UnhandledException,
         HandledException,
         DebugInformation,
-        StatisticalInformation
+        StatisticalInformation,
+        Error,
+        LoggedError
     }
 
     /// <summary>
@@ -56,6 +60,9 @@ namespace IxlaNex.Enum
         DM32FirmwareSetup,
         SelsatoPortal,
         SelsatoReportViewer,
-        SystemChecker
+        SystemChecker,
+        rCloudAppUWP = rCloudUWP,
+        rCloudAppIOS = rCloudIOS,
+        rCloudAppAndroid = rCloudAndroid
     }
 }

@@ -23,6 +23,7 @@ namespace rCloud.Common
         private static readonly double _mapViewCenterLonDefault = -1;
         private static readonly string _initialSyncCompletedForUsersDefault = string.Empty;
         private static readonly bool _includePhotosInReportDefault = true;
+        private static readonly int _resultsDecimalPrecisionDefault = 2;
 
         /// <summary>
         /// Gets/sets whether the user has checked the Remember Login option
@@ -107,6 +108,14 @@ namespace rCloud.Common
         }
 
 
+        /// <summary>
+        /// Gets/sets the number of decimals test results are rounded to before they are stored.
+        /// </summary>
+        public static int ResultsDecimalPrecision
+        {
+            get => Preferences.Get(nameof(ResultsDecimalPrecision), _resultsDecimalPrecisionDefault);
+            set => Preferences.Set(nameof(ResultsDecimalPrecision), value);
+        }
 
         /// <summary>
         /// Map view settings are not restored here; ResetMapViewSettings does that separately.

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using CommonCalcApp;
 using rCloud.DataManagement;
-using rCloud.DataManagement.Helpers;
 using rCloud.ViewModel;
 using rCloudMobile.Droid;
 

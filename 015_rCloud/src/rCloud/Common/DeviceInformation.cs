@@ -1,9 +1,5 @@
-using Android.App;
-using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using System;
 
 namespace rCloud.Common

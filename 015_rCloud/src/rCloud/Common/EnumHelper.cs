@@ -19,6 +19,14 @@ namespace rCloud.Common
                     return DM32ClientConnectionState.Attaching;
                 case IDMGaugeLib.GaugeConnectionState.Ready:
                     return DM32ClientConnectionState.Ready;
+                case IDMGaugeLib.GaugeConnectionState.Connected:
+                    return DM32ClientConnectionState.Connected;
+                case IDMGaugeLib.GaugeConnectionState.Disconnected:
+                    return DM32ClientConnectionState.Disconnected;
+                case IDMGaugeLib.GaugeConnectionState.Reconnecting:
+                    return DM32ClientConnectionState.Reconnecting;
+                case IDMGaugeLib.GaugeConnectionState.CannotReconnect:
+                    return DM32ClientConnectionState.CannotReconnect;
                 default:
                     return default(DM32ClientConnectionState);
             }

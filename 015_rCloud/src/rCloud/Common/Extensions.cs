@@ -13,7 +13,6 @@ using IDMGaugeLib;
 using LocalStorageAccess.Droid;
 using LocalStorageAccess;
 using ZennoLia;
-using Point = rCloud.TestClasses.Point;
 
 namespace rCloud.Common
 {

@@ -1,4 +1,3 @@
-using Android.Content;
 using SolnoVik;
 using System;
 using System.IO;

@@ -367,7 +367,7 @@ namespace rCloud.Common
 
         private bool ValidateNoDoubles(ValidationChecks format)
         {
-            if ((format & ValidationChecks.IncludesSymbol) != 0)
+            if ((format & ValidationChecks.NoDoubles) != 0)
             {
                 string fieldValue = GetFieldValue();
 

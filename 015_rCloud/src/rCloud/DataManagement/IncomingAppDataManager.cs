@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using Android.Content;
-using Android.OS;
 using CommonCalcApp;
 using Newtonsoft.Json;
 using rCloud;

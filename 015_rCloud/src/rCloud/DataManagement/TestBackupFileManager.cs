@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
 using LocalStorageAccess;
@@ -139,17 +140,14 @@ namespace rCloud.DataManagement
 
             if (!string.IsNullOrEmpty(test.Picture))
             {
-                // Looks for the picture inside the backup folder, so the copy only succeeds if the
-                // picture is already there.
-                var savedTestPicturePath = Path.Combine(testFolder.Path, test.Picture);
+                // The picture is one of the test's photos, found by its file name.
+                var savedTestPicturePath = test.ImagePaths.FirstOrDefault(p => Path.GetFileName(p) == test.Picture);
                 ICrossFileInfo testPicture = File.Exists(savedTestPicturePath) ? await FileHelpers.TryGetFileFromPathAsync(savedTestPicturePath) : null;
                 if (testPicture != null)
                 {
                     try
                     {
-                        // Not awaited, so its exceptions are not caught here, and the file count
-                        // below may run before the copy ends.
-                        testPicture.CopyAsync(testFolder);
+                        await testPicture.CopyAsync(testFolder);
                     }
                     catch (System.Exception ex)
                     {

@@ -23,6 +23,17 @@ namespace rCloud.DataManagement
         public static CultureInfo CurrentCulture { get; private set; }
 
 #region Everything Localization Related
+        /// <summary>
+        /// Called once at app start: follows every later culture change, then sets up the
+        /// localization library, whose default culture reaches the handler at once.
+        /// </summary>
+        public static void InitializeLocalizationLibrary()
+        {
+            LocalizationManager.CultureChanged -= AppLevelUpdatesWhenCultureChanged;
+            LocalizationManager.CultureChanged += AppLevelUpdatesWhenCultureChanged;
+            LocalizationManager.InitializeLocalizationProvider();
+        }
+
         public static void AppLevelUpdatesWhenCultureChanged(object sender, System.EventArgs e)
         {
             App.LogDebugMessage($"{CLASSNAME}.AppLevelUpdatesWhenCultureChanged - Starting");

@@ -1,7 +1,6 @@
 using System;
 using AutoTestManagement;
 using CommonCalcApp;
-using CommonCalcApp.Common;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using rCloudMobile.Droid;

@@ -71,11 +71,11 @@ namespace rCloud.DataManagement
 				return _azureService ?? (_azureService = SimpleIoc.Default.GetService(typeof(IRcloudMobileServiceClient)) as IRcloudMobileServiceClient);
 			}
 		}
-		private IRetrotecGeoCodingAndWeatherService LocationService
+		private ISelsatoGeoCodingAndWeatherService LocationService
 		{
 			get
 			{
-				return SimpleIoc.Default.GetService(typeof(IRetrotecGeoCodingAndWeatherService)) as IRetrotecGeoCodingAndWeatherService;
+				return SimpleIoc.Default.GetService(typeof(ISelsatoGeoCodingAndWeatherService)) as ISelsatoGeoCodingAndWeatherService;
 			}
 		}
 
@@ -610,7 +610,7 @@ namespace rCloud.DataManagement
                         int retrotecFanId = 0;
                         // A fan without a retrotec id is not filtered by device list here. It is
                         // filtered only by the model check below.
-                        if (displayFan.TryGetRetrotecFanId(out retrotecFanId))
+                        if (displayFan.TryGetSelsatoFanId(out retrotecFanId))
                         {
                             if (!dm32xDeviceIds.Contains(retrotecFanId))
                             {
@@ -758,7 +758,7 @@ namespace rCloud.DataManagement
 			{
 				int retrotedFanId;
 				// A fan whose retrotec id cannot be parsed is reported as not found.
-				if (doorFan.TryGetRetrotecFanId(out retrotedFanId))
+				if (doorFan.TryGetSelsatoFanId(out retrotedFanId))
 				{
 					found = await Instance.AzureService.CustomFlowEPFanExistsForSerialAsync(doorFan.SerialNumber, retrotedFanId, dontSync);
 				}
@@ -794,7 +794,7 @@ namespace rCloud.DataManagement
 				int retrotecFanId;
 				// Without a parseable retrotec id the method returns null, with no factory
 				// fallback.
-				if (doorFan.TryGetRetrotecFanId(out retrotecFanId))
+				if (doorFan.TryGetSelsatoFanId(out retrotecFanId))
 				{
                     // verify that this fan retrotec id is in the list of DM32X Devices
                     if (Droid.App.IsDM32XAndroid)
@@ -852,7 +852,7 @@ namespace rCloud.DataManagement
 			try
 			{
 				int retrotecFanId;
-				if (doorFan.TryGetRetrotecFanId(out retrotecFanId))
+				if (doorFan.TryGetSelsatoFanId(out retrotecFanId))
 				{
 					excaliburResult = await GetExcaliburFlowEPForSerial(doorFan.SerialNumber, retrotecFanId, dontSync);
 				}
@@ -1135,10 +1135,10 @@ namespace rCloud.DataManagement
 
 			// The insert needs a serial, a model, a technician and a retrotec id above 0;
 			// otherwise false is returned and nothing is sent.
-			if (!string.IsNullOrEmpty(flowEPFan.SerialNumber) && !string.IsNullOrEmpty(flowEPFan.Model) && Instance.CurrentUserTechnician != null && flowEPFan.RetrotecFanId > 0)
+			if (!string.IsNullOrEmpty(flowEPFan.SerialNumber) && !string.IsNullOrEmpty(flowEPFan.Model) && Instance.CurrentUserTechnician != null && flowEPFan.SelsatoFanId > 0)
 			{
 				flowEPFan.TechnicianId = Instance.CurrentUserTechnician.Id;
-				flowEPFan.RetrotecCompanyId = Instance.CurrentUserTechnician.RetrotecCompanyId;
+				flowEPFan.SelsatoCompanyId = Instance.CurrentUserTechnician.SelsatoCompanyId;
 				flowEPFan.DataSource = EnumFlowEPFanDataSource.UserEntered;
 
 				// Each flow range gets the same technician as its parent fan.
@@ -1183,9 +1183,9 @@ namespace rCloud.DataManagement
 				flowEPFan.SerialNumber = fanSerial;
 				flowEPFan.Make = fanMake;
 				flowEPFan.Model = fanModel;
-				flowEPFan.RetrotecFanId = retrotecFanId;
+				flowEPFan.SelsatoFanId = retrotecFanId;
 				flowEPFan.TechnicianId = Instance.CurrentUserTechnician.Id;
-				flowEPFan.RetrotecCompanyId = Instance.CurrentUserTechnician.RetrotecCompanyId;
+				flowEPFan.SelsatoCompanyId = Instance.CurrentUserTechnician.SelsatoCompanyId;
 
 				foreach (FlowEPRange range in flowEPFan.FlowEPRanges)
 				{
@@ -1234,9 +1234,9 @@ namespace rCloud.DataManagement
 			{
 				flowEPFan.SerialNumber = doorFan.SerialNumber;
 				flowEPFan.Model = doorFan.Model;
-				flowEPFan.RetrotecFanId = retrotecFanId;
+				flowEPFan.SelsatoFanId = retrotecFanId;
 				flowEPFan.TechnicianId = Instance.CurrentUserTechnician.Id;
-				flowEPFan.RetrotecCompanyId = Instance.CurrentUserTechnician.RetrotecCompanyId;
+				flowEPFan.SelsatoCompanyId = Instance.CurrentUserTechnician.SelsatoCompanyId;
 
 				foreach (FlowEPRange range in flowEPFan.FlowEPRanges)
 				{
@@ -1662,7 +1662,7 @@ namespace rCloud.DataManagement
 			if (string.IsNullOrEmpty(test.TechnicianId) && Instance.CurrentUserTechnician != null)
 			{
 				test.TechnicianId = Instance.CurrentUserTechnician.Id;
-				test.CompanyId = Instance.CurrentUserTechnician.RetrotecCompanyId;
+				test.CompanyId = Instance.CurrentUserTechnician.SelsatoCompanyId;
 			}
 
 			if (test.Technician == null && Instance.CurrentUserTechnician != null)
@@ -1726,7 +1726,7 @@ namespace rCloud.DataManagement
 
 				if (string.IsNullOrEmpty(test.CompanyId))
 				{
-					test.CompanyId = Instance.CurrentUserTechnician.RetrotecCompanyId;
+					test.CompanyId = Instance.CurrentUserTechnician.SelsatoCompanyId;
 				}
 			}
 
@@ -2871,7 +2871,7 @@ namespace rCloud.DataManagement
 		/// <remarks>
 		/// This is not scalable beyond 1000 photos!
 		/// 
-		/// See <see cref="RetrotecStorageManager.GetFolderFilesCountAsync(string, string)"/>
+		/// See <see cref="SelsatoStorageManager.GetFolderFilesCountAsync(string, string)"/>
 		/// </remarks>
 		/// <param name="test"></param>
 		/// <returns></returns>
@@ -2882,7 +2882,7 @@ namespace rCloud.DataManagement
 			string containername = test.TechnicianId.ToLower().Replace("-", "");
 			string onlineFolderName = test.Id.ToString();
 
-			return RetrotecStorageManager.GetFolderFilesCountAsync(containername, onlineFolderName);
+			return SelsatoStorageManager.GetFolderFilesCountAsync(containername, onlineFolderName);
 		}
 
 		/// <summary>
@@ -2923,7 +2923,7 @@ namespace rCloud.DataManagement
 					else
 					{
 						//download files from cloud storage into folder
-						await RetrotecStorageManager.DownloadFolderFiles(containername, onlineFolderName, testImageFolderPath);
+						await SelsatoStorageManager.DownloadFolderFiles(containername, onlineFolderName, testImageFolderPath);
 					}
 				}
 			}
@@ -2983,7 +2983,7 @@ namespace rCloud.DataManagement
 					else
 					{
 						//download files from cloud storage into folder
-						await RetrotecStorageManager.DownloadFolderFiles(containername, onlineFolderName, testImageFolder?.Path);
+						await SelsatoStorageManager.DownloadFolderFiles(containername, onlineFolderName, testImageFolder?.Path);
 					}
 				}
 			}
@@ -3012,7 +3012,7 @@ namespace rCloud.DataManagement
 				    string containername = test.TechnicianId.ToLower().Replace("-", "");
 				    string onlineFolderName = test.Id.ToString();
 
-				    await RetrotecStorageManager.DownloadFolderFiles(containername, onlineFolderName, testImageFolderPath);
+				    await SelsatoStorageManager.DownloadFolderFiles(containername, onlineFolderName, testImageFolderPath);
 			}
 		}
 
@@ -3047,8 +3047,8 @@ namespace rCloud.DataManagement
 
 					string containername = test.TechnicianId.ToLower().Replace("-", "");
 
-					await RetrotecStorageManager.CheckDownloadFile(
-						Droid.App.GetResourceString("RetrotecStorageHost"),
+					await SelsatoStorageManager.CheckDownloadFile(
+						Droid.App.GetResourceString("SelsatoStorageHost"),
 						containername,
 						test.Id,
 						userFolderPath,
@@ -3112,7 +3112,7 @@ namespace rCloud.DataManagement
 			// count.
 			if (test.ImageStoreSas != null && photos.Count > 0)
 			{
-				recordsAffected = await RetrotecStorageManager.UploadFiles(test.Id, photos, test.ImageStoreUrl, test.ImageStoreSas);
+				recordsAffected = await SelsatoStorageManager.UploadFiles(test.Id, photos, test.ImageStoreUrl, test.ImageStoreSas);
 			}
 
 			return recordsAffected;

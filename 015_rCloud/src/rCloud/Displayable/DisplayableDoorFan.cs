@@ -9,7 +9,6 @@ using rCloud.Model;
 
 using rCloudMobile.Droid;
 
-using rCloudServiceClient.Helpers;
 
 using PelneVia.Enums;
 

@@ -16,9 +16,7 @@ using rCloud.DataManagement;
 using rCloud.TestClasses;
 
 using rCloudMobile.Droid;
-using rCloudMobile.Droid.Services.Manage;
 
-using SelsatoAutoTestManagement;
 
 namespace rCloud.Displayable
 {

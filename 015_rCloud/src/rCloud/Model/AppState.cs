@@ -1,5 +1,4 @@
 using AutoTest.Droid;
-using rCloudMobile.Droid.Models;
 using System;
 
 namespace rCloud.Model

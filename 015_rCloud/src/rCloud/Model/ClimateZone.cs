@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
-using LocalizationHelper;
 using rCloudServiceClient.DataModel;
 using RalraRio.Enums;
 

@@ -5,7 +5,6 @@ using rCloud.Displayable;
 using rCloudMobile.Droid;
 using rCloudServiceClient.DataModel;
 using ZennoLia;
-using RalraRio.Models.UnitConverted;
 using PeldaRel;
 using System;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using rCloud.BaseClasses;
 using rCloud.StringClasses;
 using rCloudMobile.Droid;
 using RalraRio.DTO;

@@ -1,12 +1,10 @@
 using System;
 using System.ComponentModel;
 using rCloud.Displayable;
-using rCloud.Interfaces;
 using rCloudServiceClient.DataModel;
 using CommonCalcApp;
 using System.Xml.Serialization;
 using rCloud.DataManagement;
-using rCloud.Serialization;
 
 namespace rCloud.Model
 {
@@ -180,6 +178,9 @@ namespace rCloud.Model
 	    }
 		
 
+        public const string ElevationFtPropertyName = "ElevationFt";
+        public const string FloorAreaSqFtPropertyName = "FloorAreaSqFt";
+        public const string EnvelopeSurfaceAreaSqFtPropertyName = "EnvelopeSurfaceAreaSqFt";
         public const string CubicUnitPropertyName = "CubicUnit";
         UnitInfo _cubicUnit = null;
         public UnitInfo CubicUnit

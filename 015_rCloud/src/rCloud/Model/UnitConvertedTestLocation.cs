@@ -4,7 +4,6 @@ using rCloudServiceClient.DataModel;
 using CommonCalcApp;
 using System.Xml.Serialization;
 using rCloud.DataManagement;
-using rCloud.Serialization;
 
 namespace rCloud.Model
 {

@@ -1,4 +1,3 @@
-using Android.Content;
 using rCloud.DataManagement;
 using rCloudMobile.Droid;
 using System;
@@ -17,7 +16,6 @@ using System.Xml;
 using System.Xml.Linq;
 using rCloudMobile.Droid.Services;
 using AutoTest.Droid;
-using rCloudMobile.Droid.Models;
 using LocalStorageAccess;
 using LocalStorageAccess.DataManagement;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using CommonCalcApp;
-using CommonModelObjectLibrary;
 using static CommonCalcApp.Conversion;
 
 namespace rCloud.TestClasses

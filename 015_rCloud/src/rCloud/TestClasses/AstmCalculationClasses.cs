@@ -2,7 +2,6 @@ using CommonCalcApp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonModelObjectLibrary;
 
 namespace rCloud.TestClasses
 {

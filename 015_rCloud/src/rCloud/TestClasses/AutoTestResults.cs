@@ -2,7 +2,6 @@ using DM32SDKBase;
 using Newtonsoft.Json;
 using rCloud.DataManagement;
 using rCloud.Model;
-using rCloud.TestClasses.LeakageTest;
 using rCloudMobile.Droid;
 using ZennoLia;
 using RalraRio.Enums;
@@ -441,7 +440,7 @@ namespace rCloud.TestClasses
                 double overallSlope = ICCRESNET380Result.OverallSlope;
                 if (template.TestPointsType == AutoTestManagement.TestPoints.SinglePoint)
                 {
-                    if (template.EnclosureType == EnclosureTypes.WholeBuilding) { overallSlope = 0.65; } else { overallSlope = 0.6; }
+                    if (template.EnclosureType == EnclosureType.House) { overallSlope = 0.65; } else { overallSlope = 0.6; }
                 }
 
                 ComplianceRequirement resnet380CompliantReq = null;
@@ -572,7 +571,7 @@ namespace rCloud.TestClasses
                 AutoTestAccuracyLevel accuracyLevel = AutoTestAccuracyLevels.Standard;
 
                 double overallSlope = 0;
-                if (template.EnclosureType == EnclosureTypes.WholeBuilding)
+                if (template.EnclosureType == EnclosureType.House)
                 {
                     overallSlope = 0.65;
                 }
@@ -794,7 +793,7 @@ namespace rCloud.TestClasses
                 double overallSlope = ASTME779Result.OverallSlope;
                 if (template.TestPointsType == AutoTestManagement.TestPoints.SinglePoint)
                 {
-                    if (template.EnclosureType == EnclosureTypes.WholeBuilding) { overallSlope = 0.65; } else { overallSlope = 0.6; }
+                    if (template.EnclosureType == EnclosureType.House) { overallSlope = 0.65; } else { overallSlope = 0.6; }
                 }
                 double flowRefPressure = template.FanFlowRefPressure;
 
@@ -898,7 +897,7 @@ namespace rCloud.TestClasses
                 double overallSlope = ASTME779Result.OverallSlope;
                 if (template.TestPointsType == AutoTestManagement.TestPoints.SinglePoint)
                 {
-                    if (template.EnclosureType == EnclosureTypes.WholeBuilding) { overallSlope = 0.65; } else { overallSlope = 0.6; }
+                    if (template.EnclosureType == EnclosureType.House) { overallSlope = 0.65; } else { overallSlope = 0.6; }
                 }
                 double flowRefPressure = template.FanFlowRefPressure;
 
@@ -962,7 +961,7 @@ namespace rCloud.TestClasses
                 double overallSlope = ASTME779Result.OverallSlope;
                 if (template.TestPointsType == AutoTestManagement.TestPoints.SinglePoint)
                 {
-                    if (template.EnclosureType == EnclosureTypes.WholeBuilding) { overallSlope = 0.65; } else { overallSlope = 0.6; }
+                    if (template.EnclosureType == EnclosureType.House) { overallSlope = 0.65; } else { overallSlope = 0.6; }
                 }
                 double flowRefPressure = template.FanFlowRefPressure;
 

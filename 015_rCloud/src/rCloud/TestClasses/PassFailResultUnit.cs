@@ -1,6 +1,5 @@
 using DM32SDKBase;
 using Newtonsoft.Json;
-using RetrotecDataModelLib.TestModels.Entities;
 using System;
 using System.Collections.Generic;
 

@@ -5,7 +5,6 @@ using rCloud.StringClasses;
 using CommonCalcApp;
 using RalraRio.Enums;
 using PrilaVel;
-using rCloud.Schema;
 
 namespace rCloud.TestClasses
 {

@@ -1,7 +1,6 @@
 using AutoTestManagement;
 using RalraRio.Enums;
-using RalraRio.Test;
-using rCloudMobile.Droid.App;
+using static rCloudMobile.Droid.App;
 
 namespace rCloud.TestClasses
 {
@@ -158,7 +157,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.IECC:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.IECCBlowerDoorTest;
                             break;
                         case EnclosureType.Duct:
@@ -172,7 +171,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.IECC380:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.IECCBlowerDoorTest;
                             break;
                         case EnclosureType.Duct:
@@ -184,7 +183,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.RESNET3802016:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.RESNET380BlowerDoorTest;
                             break;
                         case EnclosureType.Duct:
@@ -196,7 +195,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.RESNET3802019:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.RESNET3802019BlowerDoorTest;
                             break;
                     }
@@ -205,7 +204,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.RESNETChapter8:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.RESNETBlowerDoorTest;
                             break;
                         case EnclosureType.Duct:
@@ -217,7 +216,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.Title24:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.CATitle24BlowerDoorTest;
                             break;
                         case EnclosureType.Duct:
@@ -233,7 +232,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.Weatherization:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.WeatherizationBlowerDoorTest;
                             break;
                     }
@@ -242,7 +241,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.ATTMA:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.ATTMABlowerDoorTest;
                             break;
                     }
@@ -251,7 +250,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.Generic:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.BlowerDoorTest;
                             break;
                     }
@@ -260,7 +259,7 @@ namespace rCloud.TestClasses
                 case RCloudStandard.ISO9972:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.ISO9972BlowerDoorTest;
                             break;
                     }
@@ -283,7 +282,7 @@ namespace rCloud.TestClasses
                 case EnumTestStandardVariant.ISO9972EU:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.ISO9972EUBlowerDoorTest;
                             break;
                     }
@@ -292,7 +291,7 @@ namespace rCloud.TestClasses
                 case EnumTestStandardVariant.ISO9972FR:
                     switch (enclosureType)
                     {
-                        case EnclosureType.BlowerDoor:
+                        case EnclosureType.House:
                             retVal = AppStrings.Template.ISO9972FRBlowerDoorTest;
                             break;
                     }

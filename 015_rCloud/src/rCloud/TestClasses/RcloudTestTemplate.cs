@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using AutoTestManagement;
 using Newtonsoft.Json;
-using RalraRio.Templates;
-using RalraRio.Test;
 using RalraRio.Enums;
 
 namespace rCloud.TestClasses

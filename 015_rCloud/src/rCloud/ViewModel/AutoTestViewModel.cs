@@ -1,7 +1,5 @@
 using AutoTestManagement;
 using AutoTestManagement.TestClasses;
-using Android.App;
-using Android.Content;
 using CommonCalcApp;
 using CommonResourcesLib;
 using DM32SDKBase;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using AppMessages;
 using CommonCalcApp;
 using DialogService;
 using GalaSoft.MvvmLight.Command;

@@ -1195,7 +1195,7 @@ namespace rCloud.ViewModel
 
                     int savedFanId = 0;
                     Device device = null;
-                    if (SelectedSavedDoorFan != null && SelectedSavedDoorFan.TryGetRetrotecFanId(out savedFanId))
+                    if (SelectedSavedDoorFan != null && SelectedSavedDoorFan.TryGetSelsatoFanId(out savedFanId))
                     {
                         device = DM32ManagerBase.GetDeviceForFirmware(savedFanId, ConnectedGauge.FirmwareVersion, ConnectedGauge.IsDM32X);
                     }
@@ -2038,7 +2038,7 @@ namespace rCloud.ViewModel
             foreach (var d in this.MyDoorFans)
             {
                 int tempFanId;
-                if (d.TryGetRetrotecFanId(out tempFanId) && tempFanId == doorFanId)
+                if (d.TryGetSelsatoFanId(out tempFanId) && tempFanId == doorFanId)
                 {
                     retrotecFanId = tempFanId;
                     savedFan = d;
@@ -2059,7 +2059,7 @@ namespace rCloud.ViewModel
                 int reFanId;
                 // If the fan has no Retrotec ID, reFanId is 0 and the device for ID 0 is
                 // requested.
-                selectedSavedFan.TryGetRetrotecFanId(out reFanId);
+                selectedSavedFan.TryGetSelsatoFanId(out reFanId);
 
                 var device = DM32ManagerBase.GetDeviceForFirmware(reFanId, ConnectedGauge.FirmwareVersion, ConnectedGauge.IsDM32X);
                 SelectedDevice = device;
@@ -2397,7 +2397,7 @@ namespace rCloud.ViewModel
                         // The device is rebuilt from the chosen fan's ID, not from the gauge's
                         // device index. When the fan came from the preference fallback, the two
                         // can differ.
-                        this.SelectedSavedDoorFan.TryGetRetrotecFanId(out doorFanId);
+                        this.SelectedSavedDoorFan.TryGetSelsatoFanId(out doorFanId);
                         App.LogDebugMessage($"{CLASSNAME}.SetSelectedEquipment - Got back ID: {doorFanId} for SelectedSavedDoorFan.Setting SelectedSavedDevice based on that.");
 
                         SelectedDevice = DM32ManagerBase.GetDeviceForFirmware(doorFanId, ConnectedGauge.FirmwareVersion, ConnectedGauge.IsDM32X);
@@ -2763,7 +2763,7 @@ namespace rCloud.ViewModel
                     {
                         var fan = this.MyDoorFans[i];
                         int fanId;
-                        if (fan.TryGetRetrotecFanId(out fanId))
+                        if (fan.TryGetSelsatoFanId(out fanId))
                         {
                             // An incompatible fan is removed here and may then be removed again
                             // below when its ID is also missing from the device list.

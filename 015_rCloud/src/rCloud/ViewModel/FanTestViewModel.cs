@@ -298,7 +298,7 @@ namespace rCloud.ViewModel
 			if (fanTest.Test.TestLocation == null)
 			{
 				App.LogDebugMessage($"{CLASSNAME}.SetCurrentFanTestAsync() - TestLocation is NULL. Looking up test data.");
-				await LookupTestDataAsync(fanTest.Test);
+				await LookupTestDataAsync(fanTest);
 			}
             // Photo URIs are built before the test becomes current, so ImagesLoaded fires while
             // CurrentFanTest still holds the previous test.
@@ -310,11 +310,10 @@ namespace rCloud.ViewModel
 
 		#region Data Plot Methods
 
-		private async Task LookupTestDataAsync(Test test)
+		private async Task LookupTestDataAsync(FanTest fanTest)
 		{
-			// This assigns only the local parameter, so the looked-up test is dropped and the
-			// caller's fanTest.Test keeps a null TestLocation.
-			test = await UserDataManager.LookupTestAsync(test.Id);
+			// A failed lookup keeps the test the caller already holds.
+			fanTest.Test = await UserDataManager.LookupTestAsync(fanTest.Test.Id, false) ?? fanTest.Test;
 		}
 
 

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Android.Content;
 
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -1396,10 +1395,10 @@ namespace rCloud.ViewModel
                     sortedLocations = tempFanTestLocations.OrderByDescending(l => l.Title);
                     break;
                 case MAINPAGESORT_DATE_ASC:
-                    sortedLocations = tempFanTestLocations.OrderByDescending(l => l.MostRecent);
+                    sortedLocations = tempFanTestLocations.OrderBy(l => l.MostRecent);
                     break;
                 default:
-                    sortedLocations = tempFanTestLocations.OrderBy(l => l.MostRecent);
+                    sortedLocations = tempFanTestLocations.OrderByDescending(l => l.MostRecent);
                     break;
             }
 

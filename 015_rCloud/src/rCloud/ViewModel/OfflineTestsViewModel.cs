@@ -51,7 +51,7 @@ namespace rCloud.ViewModel
 
         private List<LocalFanTest> _selectedOfflineTests = new List<LocalFanTest>();
         private readonly ObservableCollection<LocalTestTypeGroup> _fanTestCategoryGroups = new ObservableCollection<LocalTestTypeGroup>();
-        private IRetrotecGeoCodingAndWeatherService _locationService;
+        private ISelsatoGeoCodingAndWeatherService _locationService;
         private IRcloudMobileServiceClient _azureService;
         private IRcloudNavigationService _navigationService;
         private string _locationAddress1 = "";
@@ -778,7 +778,7 @@ namespace rCloud.ViewModel
             }
         }
 
-        public OfflineTestsViewModel(IRetrotecGeoCodingAndWeatherService locationService, IRcloudMobileServiceClient azureService, IRcloudNavigationService navService)
+        public OfflineTestsViewModel(ISelsatoGeoCodingAndWeatherService locationService, IRcloudMobileServiceClient azureService, IRcloudNavigationService navService)
         {
             _azureService = azureService;
             _locationService = locationService;

@@ -11,10 +11,8 @@ using DM32SDKBase;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using IDMGaugeLib;
-using LocalizationHelperLib;
 using MvvmLightAppCompat.Threading;
 using Newtonsoft.Json;
-using RalraRio.Common;
 using RalraRio.Enums;
 using rCloud;
 using rCloud.Common;
@@ -26,7 +24,6 @@ using rCloud.TestClasses;
 using rCloudMobile.Droid;
 using rCloudServiceClient;
 using rCloudServiceClient.DataModel;
-using rCloudServiceClientBase.Models;
 
 namespace rCloud.ViewModel
 {
@@ -1383,7 +1380,7 @@ namespace rCloud.ViewModel
 
             // Test volume
             double testVolume = 0;
-            if (AutoTestTemplate.EnclosureType == EnumTestType.RESNET
+            if (AutoTestTemplate.EnclosureType == EnclosureType.House
                 && DoubleHelper.TryParseIfNotEmpty(TestSetupVM.TestedAreaVolume, NumberStyles.Number, TranslationManager.CurrentCulture.NumberFormat, out testVolume))
             {
                 if (UnitsManager.CurrentUnitSet.CubicUnit.UnitEnum != Units.Cubic_Feet)

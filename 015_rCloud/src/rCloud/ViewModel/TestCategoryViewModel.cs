@@ -19,7 +19,6 @@ using rCloud.Common;
 using rCloud.Model;
 using rCloud.Services;
 using rCloud.DataManagement;
-using rCloud.StringClasses.UnitSystems;
 
 using rCloudMobile.Droid;
 

@@ -867,7 +867,7 @@ namespace rCloud.ViewModel
       {
         await App.ShowMessageAsync(
           VMStrings.OneParameter.FanCertificateForSerialNotFound(fanSerial) +
-          Environment.NewLine + Environment.NewLine + VMStrings.RetrotecFanCertificateDisclaimer, DialogStrings.NotFound);
+          Environment.NewLine + Environment.NewLine + VMStrings.SelsatoFanCertificateDisclaimer, DialogStrings.NotFound);
       }
       // IsBusy is cleared only on normal completion. An exception from the lookup or download
       // leaves it set, which blocks later certificate requests.

@@ -9,13 +9,8 @@ using System;
 using System.Collections.Generic;
 using rCloud.Common;
 using System.Collections.ObjectModel;
-using rCloud.StringInterfaces;
 using RalraRio.Enums;
-using rCloudBase;
-using rCloud.FormLibrary;
-using ReportingService;
 using rCloud.Services;
-using rCloud.CalcEngine;
 using AutoTestManagement;
 
 namespace rCloud.ViewModel

@@ -1,12 +1,10 @@
 using AutoTestManagement;
 using CommonCalcApp;
-using CommonModelObjectLibrary.Models;
 using DM32SDKBase;
 using GalaSoft.MvvmLight;
 using MvvmLightAppCompat.Threading;
 using rCloud.Common;
 using rCloud.DataManagement;
-using rCloud.Helper;
 using rCloud.Model;
 using rCloud.StringClasses;
 using rCloud.TestClasses;
@@ -181,7 +179,7 @@ namespace rCloud.ViewModel
             bool fanLocationValidation;
             // Fan location is enforced only for a building enclosure whose template requires it.
             // Unspecified is treated the same as no selection.
-            if (AutoTestTemplate.EnclosureType == EnclosureType.Building)
+            if (AutoTestTemplate.EnclosureType == EnclosureType.House)
             {
                 if (AutoTestTemplate?.IsTestFanInstallLocationRequired == true)
                 {

@@ -11,15 +11,12 @@ using Newtonsoft.Json;
 
 using rCloud.Model;
 using rCloud.DataManagement;
-using rCloud.Database;
 using rCloud.Common;
 using rCloud.TestClasses;
 using AutoTestManagement;
 using rCloudMobile.Droid.Helpers;
-using rCloudMobile.Droid.Model;
 using rCloudServiceClient;
 using rCloudMobile.Droid;
-using rCloudApp.TestDataManagement;
 
 namespace rCloud.ViewModel
 {
@@ -442,7 +439,7 @@ namespace rCloud.ViewModel
             }
             NewTestHasPassFailCriteria = selectedTemplate.HasPassFailCriteria;
 
-            if (selectedTemplate.RequiresVolume || selectedTemplate.RequiresFloorArea || selectedTemplate.RequiresFloorArea)
+            if (selectedTemplate.RequiresVolume || selectedTemplate.RequiresFloorArea || selectedTemplate.RequiresEnvelopeArea)
             {
                 NewTestRequiresBuildingDimensions = true;
             }
@@ -463,7 +460,7 @@ namespace rCloud.ViewModel
             // show it only when pass/fail criteria are required.
             PassFailParametersTitleText = ((selectedTemplate.IsRESNET380Template()
                                            || AutoTestTemplate.IsRESNET3802019Template())
-                                           && selectedTemplate.EnclosureType == EnclosureType.BlowerDoor)
+                                           && selectedTemplate.EnclosureType == EnclosureType.House)
                 ? VMStrings.EnterAdditionalComplianceParameters :
                 selectedTemplate.IsPassFailCriteriaRequired
                     ? VMStrings.EnterAdditionalComplianceParameters
@@ -490,7 +487,7 @@ namespace rCloud.ViewModel
             // templates take it from the first suggested direction set, which must exist.
             if (!selectedTemplate.IsDualDirectionMultiPoint)
             {
-                if ((selectedTemplate.EnclosureType == EnclosureType.Duct) || (selectedTemplate.EnclosureType == EnclosureType.BlowerDoor))
+                if ((selectedTemplate.EnclosureType == EnclosureType.Duct) || (selectedTemplate.EnclosureType == EnclosureType.House))
                 {
                     // Filter manually because Duct Leakage define push as Supply direction and draw as Return direction
                     if (selectedTemplate.SuggestedTestDirectionSets[0] == TestDirection.Push)
@@ -509,7 +506,7 @@ namespace rCloud.ViewModel
             {
                 SelectedGaugeLocation = GaugeLocations.FirstOrDefault(g => g.EnumGaugeLocation == RalraRio.Enums.EnumGaugeLocation.Internally);
             }
-            else if (selectedTemplate.EnclosureType == EnclosureType.BlowerDoor)
+            else if (selectedTemplate.EnclosureType == EnclosureType.House)
             {
                 SelectedGaugeLocation = GaugeLocations.FirstOrDefault(g => g.EnumGaugeLocation == RalraRio.Enums.EnumGaugeLocation.Indoor);
             }

@@ -66,7 +66,8 @@ public class ViewModelLocator
     {
         // Must come first: every ServiceLocator.Current call in this class goes through this
         // provider, and without it those calls have no container to ask.
-        CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
+        var locator = new rCloud.Common.SimpleIocServiceLocator(GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
+        CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => locator);
 
         // Callback handed to the service client for an expired session. It only forwards to
         // MainViewModel.AuthenticationExpired and returns whatever user that task yields.

@@ -57,6 +57,7 @@ using System.Threading;
 using PrivoMex;
 using System.Net.Http.Headers;
 using Xamarin.Essentials;
+using ExhaustFanTestResult = AutoTestManagement.TestClasses.PassiveTestBase;
 
 namespace rCloudMobile.Droid
 {

@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using SearchView = AndroidX.AppCompat.Widget.SearchView;
 using View = Android.Views.View;
 
 namespace rCloudMobile.Droid

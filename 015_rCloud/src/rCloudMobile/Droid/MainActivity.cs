@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 
 using Android;
 using Android.App;
+using Activity = Android.App.Activity;
 using Android.Content;
 using Android.Content.PM;
 using Android.Gms.Maps;
@@ -17,7 +18,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using AndroidX.AppCompat.Graphics.Drawable;
 using AndroidX.AppCompat.Widget;
 using AndroidX.CoordinatorLayout.Widget;
 using AndroidX.Core.App;
@@ -44,9 +44,7 @@ using MvvmLightAppCompat.Views;
 using rCloud;
 using rCloud.Common;
 using rCloud.DataManagement;
-using rCloud.DevicesInterface;
 using rCloud.Model;
-using rCloud.Resources.Droid;
 using rCloud.Services;
 using rCloud.StringClasses;
 using rCloud.ViewModel;
@@ -525,8 +523,8 @@ namespace rCloudMobile.Droid
             }
 
             var fromLogin = sync != null ? sync.FromLogin : false;
-            // A sync runs only when sync arguments were passed. A plain resume does not sync.
-            var doSync = sync != null;
+            // A sync runs only when sync arguments asking for one were passed. A plain resume does not sync.
+            var doSync = sync != null && sync.DoSync;
 
             // The task is not awaited, so the page loads in the background and resume is not
             // blocked.

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Android.OS;
 using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight;
-using rCloudMobile.Shared.Resources;
 
 namespace rCloudMobile.Droid
 {

@@ -14,14 +14,12 @@ using AndroidX.Fragment.App;
 using GalaSoft.MvvmLight.Helpers;
 using Google.Android.Material.TextField;
 using rCloud.Common;
-using rCloud.Database;
 using rCloud.Displayable;
 using rCloud.Model;
 using rCloud.StringClasses;
 using rCloud.ViewModel;
 using PeldaRel;
 using rCloudMobile.Droid.Common;
-using rCloudMobile.Droid.Activity;
 using rCloudMobile.Droid.Fragments;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 using View = Android.Views.View;
@@ -396,12 +394,12 @@ namespace rCloudMobile.Droid
         }
 
         /// <summary>
-        /// Only the Success popup is handled, and it shows a "saved" toast. Marshalled to the UI
+        /// Only the address-saved popup is handled, and it shows a "saved" toast. Marshalled to the UI
         /// thread because the view model may raise the event from a background thread.
         /// </summary>
         private void VM_StartShowPopup(object sender, PopupEventArgs e)
         {
-            if (e.Target == PopupTargetEnum.Success)
+            if (e.Target == PopupEventArgsTarget.AddressSavedPopup)
             {
                 Activity.RunOnUiThread(() =>
                 {

@@ -13,7 +13,6 @@ using System;
 using System.Linq;
 using rCloud.Common;
 using Google.Android.Material.TextField;
-using rCloudMobile.Shared.Resources;
 
 namespace rCloudMobile.Droid
 {

@@ -11,7 +11,6 @@ using Android.OS;
 using System;
 using rCloud.Common;
 using Google.Android.Material.TextField;
-using rCloudMobile.Shared.Resources;
 
 namespace rCloudMobile.Droid
 {

@@ -10,7 +10,6 @@ using AndroidX.Core.Content;
 using AutoTestManagement;
 using GalaSoft.MvvmLight.Helpers;
 using rCloud.Model;
-using rCloudMobile.Core;
 using rCloudMobile.Droid.Common;
 using rCloudMobile.Droid.Fragments;
 using rCloud.ViewModel;

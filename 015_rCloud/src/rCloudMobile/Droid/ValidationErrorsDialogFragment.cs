@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using Android.Text.Method;
-using CommonCalcApp.Model;
 
 namespace rCloudMobile.Droid
 {

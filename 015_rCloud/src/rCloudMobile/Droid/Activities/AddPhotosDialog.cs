@@ -8,7 +8,6 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using GalaSoft.MvvmLight.Helpers;
 using rCloud.ViewModel;
-using rCloudMobile.Core.Helpers;
 using rCloudMobile.Droid.Adapters;
 using rCloudMobile.Droid.Common;
 

@@ -14,14 +14,9 @@ using GalaSoft.MvvmLight.Helpers;
 using rCloud;
 using rCloud.Common;
 using rCloud.DataManagement;
-using rCloud.Exceptions;
 using rCloud.TestClasses;
 using rCloud.ViewModel;
-using rCloudMobile.Droid.Base;
 using rCloudMobile.Droid.Common;
-using rCloudMobile.Droid.Common.Dialogs;
-using rCloudMobile.Droid.Common.Fragments;
-using rCloudMobile.Droid.Dialogs;
 
 namespace rCloudMobile.Droid.Activities
 {

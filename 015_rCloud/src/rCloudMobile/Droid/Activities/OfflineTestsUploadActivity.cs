@@ -24,9 +24,7 @@ using rCloud.StringClasses;
 
 using rCloudMobile.Droid.Common;
 using rCloudMobile.Droid.Adapters;
-using rCloudMobile.Droid.ViewHolders;
 using rCloudMobile.Droid.Fragments;
-using rCloudMobile.Droid.Extensions;
 
 namespace rCloudMobile.Droid.Activities
 {

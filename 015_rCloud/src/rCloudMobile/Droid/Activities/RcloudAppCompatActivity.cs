@@ -9,7 +9,6 @@ using GalaSoft.MvvmLight.Messaging;
 using LocalizationHelper.Droid;
 using MvvmLightAppCompat.Views;
 using NetworkHelper.Droid;
-using rCloudMobile.Common;
 using rCloudMobile.Droid.Interfaces;
 using PrilaVel;
 using System;
@@ -22,7 +21,7 @@ using Java.Util;
 using Object = Java.Lang.Object;
 using rCloud;
 using rCloud.DataManagement;
-using App = rCloudMobile.Common.App;
+using App = rCloudMobile.Droid.App;
 
 namespace rCloudMobile.Droid.Activities;
 

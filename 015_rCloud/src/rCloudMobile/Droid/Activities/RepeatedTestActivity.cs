@@ -14,8 +14,7 @@ using rCloud.Common;
 using rCloud.DataManagement;
 using rCloudMobile.Droid.Activities;
 using rCloudMobile.Droid.Common;
-using rCloudMobile.ViewModel;
-using App = rCloudMobile.Common.App;
+using App = rCloudMobile.Droid.App;
 
 namespace rCloudMobile.Droid.Activities
 {

@@ -13,7 +13,6 @@ using Android.Widget;
 using GalaSoft.MvvmLight.Helpers;
 using rCloud.DataManagement;
 using rCloudMobile.Droid.Common;
-using rCloudMobile.Droid.Views;
 using static rCloudMobile.Droid.Common.Converters;
 using rCloudMobile.Droid.Helpers;
 using rCloudMobile.Droid.Fragments;

@@ -7,7 +7,6 @@ using Android.Graphics;
 using MvvmLightAppCompat;
 using Android.Net;
 using Android.Graphics.Drawables;
-using Android.Graphics.Drawables.Shapes;
 using Android.Animation;
 using static Android.Views.Animations.Animation;
 using Animation = Android.Views.Animations.Animation;

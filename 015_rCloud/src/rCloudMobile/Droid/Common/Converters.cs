@@ -7,11 +7,9 @@ using Xamarin.Essentials;
 using rCloud.Common;
 using GalaSoft.MvvmLight.Views;
 using rCloud.StringClasses;
-using rCloud.Classes;
 using rCloud.TestClasses;
 using rCloud.DataManagement;
 using rCloudServiceClient.DataModel;
-using rCloudServiceClient.Services;
 
 namespace rCloudMobile.Droid.Common
 {

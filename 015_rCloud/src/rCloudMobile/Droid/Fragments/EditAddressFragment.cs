@@ -7,11 +7,8 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using GalaSoft.MvvmLight.Helpers;
-using Java.Interop;
 using rCloud.Common;
 using rCloud.Model;
-using rCloud.Model.UnitSupport;
-using rCloud.Validation;
 using static AndroidX.AppCompat.Widget.Toolbar;
 using AView = Android.Views.View;
 

@@ -9,7 +9,6 @@ using GalaSoft.MvvmLight.Helpers;
 using rCloud.ViewModel;
 using Android.Views;
 using rCloud.Common;
-using rCloud.Classes;
 using AppCompatToolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 

@@ -1,0 +1,33 @@
+// Does the Android host's part of starting the program, through stubs/Android, and no more: the
+// main thread's loop, the [Application] class and its OnCreate, then the MainLauncher activity.
+// The app's log goes to the console (logcat). As on a device, an exception no handler takes
+// ends the process.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.OS;
+
+Looper.PrepareMainLooper();
+
+var app = new rCloudMobile.Droid.App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
+app.OnCreate();
+
+Type launcher = typeof(rCloudMobile.Droid.App).Assembly.GetTypes()
+    .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+app.StartActivity(new Intent(app, launcher).AddFlags(ActivityFlags.NewTask));
+
+new Thread(() =>
+{
+    while (AndroidHost.Crashes.Count == 0)
+    {
+        Thread.Sleep(200);
+    }
+    Looper.MainLooper.Quit();
+}) { IsBackground = true }.Start();
+
+Looper.Loop();
+Console.WriteLine("Process ended: " + AndroidHost.Crashes[0].Message);
+return 1;
