@@ -68,6 +68,8 @@ namespace Gauge.Tests
 
 		static Rig()
 		{
+			// The TCP client blocks a pool thread per command and wait; tests run side by side.
+			System.Threading.ThreadPool.SetMinThreads(64, 64);
 			lock (DM32ManagerBase.AllDM32Devices)
 			{
 				if (DM32ManagerBase.AllDM32Devices.Count == 0)

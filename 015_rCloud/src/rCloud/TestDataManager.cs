@@ -8,7 +8,6 @@ using IDMGaugeLib;
 using rCloud.Displayable;
 using rCloud.ViewModel;
 using rCloudServiceClient;
-using rCloudServiceClient.DataManagement;
 using rCloudServiceClient.DataModel;
 using AutoTestManagement;
 using GalaSoft.MvvmLight.Ioc;

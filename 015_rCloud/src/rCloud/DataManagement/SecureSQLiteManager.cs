@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using LocalStorageAccess;
-using LocalStorageAccess.DataRecords;
 using rCloud.Common;
 using rCloudMobile.Droid;
 using SQLite;

@@ -9,6 +9,7 @@ using CommonCalcApp;
 using DM32SDKBase;
 
 using GalaSoft.MvvmLight;
+using ObservableObject = GalaSoft.MvvmLight.ObservableObject;
 
 using MvvmLightAppCompat.Threading;
 

@@ -2,6 +2,7 @@ using System;
 using AutoTestManagement.Common;
 using CommonCalcApp;
 using DM32SDKBase;
+using Range = DM32SDKBase.Range;
 using DM32SDK.Droid;
 
 namespace rCloud.Model

@@ -3,6 +3,7 @@ namespace rCloud.Model {
     using System.ComponentModel;
     using CommonCalcApp;
     using DM32SDKBase;
+    using Range = DM32SDKBase.Range;
 
     /// <summary>
     /// Display copy of a FlowEPRange. K, K3 and the A to F coefficients are held in FlowUnit; N,

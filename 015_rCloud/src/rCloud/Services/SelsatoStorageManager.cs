@@ -17,7 +17,6 @@ using System.Xml.Linq;
 using rCloudMobile.Droid.Services;
 using AutoTest.Droid;
 using LocalStorageAccess;
-using LocalStorageAccess.DataManagement;
 
 namespace rCloud.Services
 {

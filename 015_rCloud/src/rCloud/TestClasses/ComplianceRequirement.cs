@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalaSoft.MvvmLight;
-using VMStrings = rCloudMobile.Droid.App.Locator.TestResults.VMStrings;
 
 namespace rCloud.TestClasses
 {
@@ -11,6 +10,8 @@ namespace rCloud.TestClasses
     /// </summary>
     public class ComplianceRequirement : ObservableObject
     {
+        static rCloud.StringClasses.TestResultsStrings VMStrings => rCloudMobile.Droid.App.Locator.TestResults.VMStrings;
+
         public string Description { get; set; }
         public bool IsMultiChoice { get; set; }
         public List<string> Choices { get; set; }
