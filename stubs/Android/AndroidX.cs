@@ -92,20 +92,15 @@ namespace AndroidX.Fragment.App
         public Context Context => Manager?.Host;
         public Resources Resources => (Context ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to a context.")).Resources;
         public FragmentManager ParentFragmentManager => Manager ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not associated with a fragment manager.");
-        public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to an activity.");
-        public Context RequireContext() => RequireActivity();
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
         public View View { get; internal set; }
         public string Tag { get; internal set; }
-        public int Id => ContainerId;
         public Bundle Arguments { get; set; }
         public bool HasOptionsMenu { get; set; }
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
         public bool IsAdded => Manager != null && Manager.Added.Contains(this);
         public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
         public bool IsHidden { get; internal set; }
-        public bool IsResumed => State == Stage.Resumed;
         public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsAttachedToWindow && View.Visibility == ViewStates.Visible;
 
         public virtual void OnAttach(Context context) { }
@@ -122,7 +117,6 @@ namespace AndroidX.Fragment.App
         public virtual void OnDetach() { }
         public virtual void OnPrepareOptionsMenu(IMenu menu) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
 
         internal virtual View CreateView() => OnCreateView(LayoutInflater.From(Context), Container, null);
         internal virtual void ViewDestroyed() { }
@@ -141,7 +135,7 @@ namespace AndroidX.Fragment.App
         public bool Cancelable { get; set; } = true;
         public int Theme => _theme;
         public void SetStyle(int style, int theme) => _theme = theme;
-        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(RequireContext(), _theme);
+        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Context, _theme);
         public virtual void OnDismiss(IDialogInterface dialog) { if (!_dismissed) Dismiss(); }
         public virtual void OnCancel(IDialogInterface dialog) { }
 
@@ -186,15 +180,11 @@ namespace AndroidX.Fragment.App
         internal FragmentManager(FragmentActivity host) { Host = host; }
 
         public int BackStackEntryCount => _backStack.Count;
-        public IList<Fragment> Fragments => Added.ToList();
-        public bool IsStateSaved => StateSaved;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => Added.LastOrDefault(f => f.Tag == tag);
-        public Fragment FindFragmentById(int id) => Added.LastOrDefault(f => f.ContainerId == id);
         public void PopBackStack() => Looper.MainLooper.Post(() => Pop(null, 0));
         public bool PopBackStackImmediate() => Pop(null, 0);
         public bool PopBackStackImmediate(string name, int flags) => Pop(name, flags);
-        public bool ExecutePendingTransactions() => false;
 
         bool Pop(string name, int flags)
         {
@@ -296,7 +286,7 @@ namespace AndroidX.Fragment.App
 
         public int Commit() => Commit(false);
         public int CommitAllowingStateLoss() => Commit(true);
-        public void CommitNow() { Check(false); Run(); }
+        internal void CommitNow() { Check(false); Run(); }
         int Commit(bool allowStateLoss)
         {
             Check(allowStateLoss);
@@ -592,8 +582,6 @@ namespace AndroidX.RecyclerView.Widget
         public void AddItemDecoration(ItemDecoration decor) => _decorations.Add(decor);
         public void SetItemAnimator(ItemAnimator animator) => Animator = animator;
         public void SmoothScrollToPosition(int position) => ScrollPosition = position;
-        public void ScrollToPosition(int position) => ScrollPosition = position;
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(h => h.Position == position);
 
         void Changed()
         {
@@ -651,7 +639,6 @@ namespace AndroidX.ViewPager2.Widget
         public ViewPager2(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int OffscreenPageLimit { get; set; } = -1;
         public int CurrentItem { get; private set; }
-        public bool UserInputEnabled { get; set; } = true;
         internal event Action<int> PageSelected;
 
         public RecyclerView.Adapter Adapter

@@ -61,9 +61,8 @@ namespace Android.App
         public bool NoHistory { get; set; }
         public string Theme { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
-        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ApplicationAttribute : Attribute { public bool Debuggable { get; set; } public string Icon { get; set; } public string Label { get; set; } public string Theme { get; set; } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ApplicationAttribute : Attribute { public bool Debuggable { get; set; } public string Icon { get; set; } public string Label { get; set; } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
     {
@@ -152,7 +151,6 @@ namespace Android.App
         protected virtual void OnSaveInstanceState(Bundle outState) => Application.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
         protected virtual void OnDestroy() => Application.Dispatch(c => c.OnActivityDestroyed(this));
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
-        protected virtual void OnNewIntent(Intent intent) { }
 
         internal void PerformCreate(Bundle b) => OnCreate(b);
         internal void PerformStart() => OnStart();
@@ -167,13 +165,10 @@ namespace Android.App
         public virtual void SetContentView(View view) => Window.SetContentView(view);
         public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById<T>(id);
         public View FindViewById(int id) => Window.DecorView.FindViewById(id);
-        public View CurrentFocus => Window.DecorView.FindFocus();
 
         public override void StartActivity(Intent intent) => AndroidHost.StartActivity(this, intent, -1);
         public void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.StartActivity(this, intent, requestCode);
         public void StartActivityForResult(Intent intent, int requestCode, Bundle options) => AndroidHost.StartActivity(this, intent, requestCode);
-        public void SetResult(Result resultCode) => SetResult(resultCode, null);
-        public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
         public void Finish() => AndroidHost.Finish(this);
         public void FinishAffinity() => AndroidHost.FinishAffinity();
         public void Recreate() => AndroidHost.Recreate(this);
@@ -186,7 +181,6 @@ namespace Android.App
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public void InvalidateOptionsMenu() { if (State == Stage.Resumed) AndroidHost.CreateOptionsMenu(this); }
         internal virtual void PrepareOptionsMenu(IMenu menu) => OnPrepareOptionsMenu(menu);
         internal virtual bool SelectOptionsItem(IMenuItem item) => OnOptionsItemSelected(item);
 
@@ -333,7 +327,6 @@ namespace Android.App
         static readonly Dictionary<string, Dictionary<string, int>> ResourceIds = new Dictionary<string, Dictionary<string, int>>();
         internal static readonly List<Activity> Task = new List<Activity>();
         internal static readonly List<Dialog> Dialogs = new List<Dialog>();
-        internal static readonly List<BroadcastReceiver> Receivers = new List<BroadcastReceiver>();
         static readonly List<Exception> CrashList = new List<Exception>();
         static readonly List<string> MessageList = new List<string>();
 
@@ -683,9 +676,4 @@ namespace Android.App
             }
         }
     }
-}
-
-namespace Android.Content.PM
-{
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
 }

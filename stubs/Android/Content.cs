@@ -60,10 +60,8 @@ namespace Android.Content
 
         public virtual void UnregisterReceiver(BroadcastReceiver receiver)
         {
-            if (!AndroidHost.Receivers.Remove(receiver)) throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
+            throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
         }
-
-        public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { AndroidHost.Receivers.Add(receiver); return null; }
     }
 
     public class ContextWrapper : Context
@@ -73,8 +71,6 @@ namespace Android.Content
         public ContextWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
         public Context BaseContext { get; internal set; }
     }
-
-    public class IntentFilter : Java.Lang.Object { public IntentFilter(string action) { Action = action; } public string Action { get; } }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
@@ -124,16 +120,11 @@ namespace Android.Content
 
         public Intent PutExtra(string name, string value) { _extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, int value) { _extras.Values[name] = value; return this; }
-        public Intent PutExtra(string name, bool value) { _extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, IParcelable value) { _extras.Values[name] = value; return this; }
         public Intent PutExtra(string name, Java.Lang.Object value) { _extras.Values[name] = value; return this; }
-        public Intent PutExtras(Bundle extras) { foreach (var kv in extras.Values) _extras.Values[kv.Key] = kv.Value; return this; }
         public void RemoveExtra(string name) => _extras.Values.Remove(name);
-        public bool HasExtra(string name) => _extras.Values.ContainsKey(name);
         public string GetStringExtra(string name) => _extras.Get(name) as string;
         public int GetIntExtra(string name, int defaultValue) => _extras.Get(name) is int i ? i : defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => _extras.Get(name) is bool b ? b : defaultValue;
-        public Java.Lang.Object GetParcelableExtra(string name) => _extras.Get(name) as Java.Lang.Object;
 
         public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser).PutExtra(ExtraIntent, target).PutExtra(ExtraTitle, title);
 
@@ -292,7 +283,6 @@ namespace Android.Content
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             return File.Create(path);
         }
-        public Stream OpenInputStream(Net.Uri uri) => File.OpenRead(FilePath(uri));
     }
 }
 

@@ -15,7 +15,6 @@ namespace Xamarin.Essentials
     public static class Platform
     {
         public static void Init(Application application) { }
-        public static void Init(Activity activity, Bundle bundle) { }
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults) { }
     }
 
@@ -23,18 +22,14 @@ namespace Xamarin.Essentials
     public static class Preferences
     {
         static global::Android.Content.ISharedPreferences Prefs => Application.Context.GetSharedPreferences(AndroidHost.PackageName + ".xamarinessentials", global::Android.Content.FileCreationMode.Private);
-        public static bool ContainsKey(string key) => Prefs.Contains(key);
         public static void Remove(string key) => Prefs.Edit().Remove(key).Apply();
-        public static void Clear() => Prefs.Edit().Clear().Apply();
         public static string Get(string key, string defaultValue) => Prefs.GetString(key, defaultValue);
         public static bool Get(string key, bool defaultValue) => Prefs.GetBoolean(key, defaultValue);
         public static int Get(string key, int defaultValue) => Prefs.GetInt(key, defaultValue);
-        public static long Get(string key, long defaultValue) => Prefs.GetLong(key, defaultValue);
         public static double Get(string key, double defaultValue) => Prefs.GetString(key, null) is string s ? double.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static void Set(string key, string value) { if (value == null) Remove(key); else Prefs.Edit().PutString(key, value).Apply(); }
         public static void Set(string key, bool value) => Prefs.Edit().PutBoolean(key, value).Apply();
         public static void Set(string key, int value) => Prefs.Edit().PutInt(key, value).Apply();
-        public static void Set(string key, long value) => Prefs.Edit().PutLong(key, value).Apply();
         public static void Set(string key, double value) => Prefs.Edit().PutString(key, value.ToString("R", CultureInfo.InvariantCulture)).Apply();
     }
 
@@ -81,7 +76,6 @@ namespace Xamarin.Essentials
         public FileBase(string fullPath) { FullPath = fullPath; FileName = Path.GetFileName(fullPath); }
         public string FullPath { get; }
         public string FileName { get; }
-        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
     }
     public class FileResult : FileBase { public FileResult(string fullPath) : base(fullPath) { } }
 

@@ -155,7 +155,6 @@ namespace Google.Android.Material.TextField
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Error { get; set; }
         public string Hint { get; set; }
-        public bool ErrorEnabled { get; set; }
     }
 }
 

@@ -19,19 +19,12 @@ namespace Android.Graphics
     {
         readonly int _argb;
         public Color(int argb) { _argb = argb; }
-        public Color(int r, int g, int b) : this(unchecked((int)0xFF000000) | (r << 16) | (g << 8) | b) { }
         public int ToArgb() => _argb;
-        public byte A => (byte)(_argb >> 24);
-        public byte R => (byte)(_argb >> 16);
-        public byte G => (byte)(_argb >> 8);
-        public byte B => (byte)_argb;
         public static implicit operator int(Color c) => c._argb;
         public static Color Green => new Color(unchecked((int)0xFF008000));
         public static Color Maroon => new Color(unchecked((int)0xFF800000));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
         public static Color White => new Color(-1);
-        public static Color Black => new Color(unchecked((int)0xFF000000));
-        public static Color Transparent => new Color(0);
         /// <summary>#RGB, #RRGGBB or #AARRGGBB.</summary>
         public static Color ParseColor(string colorString)
         {
@@ -115,7 +108,6 @@ namespace Android.Graphics.Drawables
         public int ResourceId { get; }
     }
     public class BitmapDrawable : Drawable { public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; } public Bitmap Bitmap { get; } }
-    public class ColorDrawable : Drawable { public ColorDrawable(Color color) { Color = color; } public Color Color { get; } }
 }
 
 namespace Android.Animation
@@ -132,7 +124,6 @@ namespace Android.Animation
             Looper.MainLooper.PostDelayed(() => AnimationEnd?.Invoke(this, EventArgs.Empty), Duration);
         }
         internal virtual void Apply() { }
-        public Animator SetDuration(long duration) { Duration = duration; return this; }
     }
     public class ObjectAnimator : Animator
     {

@@ -190,7 +190,15 @@ namespace GalaSoft.MvvmLight.Helpers
 
         public string LastName => _path[_path.Length - 1].Name;
         /// <summary>The object holding the last member, or null when the path is broken.</summary>
-        public object Owner { get { var o = _root; for (var i = 0; i < _path.Length - 1 && o != null; i++) o = Get(o, _path[i]); return o; } }
+        public object Owner
+        {
+            get
+            {
+                var o = _root;
+                for (var i = 0; i < _path.Length - 1; i++) { if (o == null && !IsStatic(_path[i])) return null; o = Get(o, _path[i]); }
+                return o;
+            }
+        }
 
         static object Get(object o, MemberInfo m) => m is PropertyInfo p ? p.GetValue(o) : ((FieldInfo)m).GetValue(o);
 

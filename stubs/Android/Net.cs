@@ -16,7 +16,7 @@ namespace Android.Net
         readonly string _text;
         Uri(string text) { _text = text; }
         public static Uri Parse(string uriString) => new Uri(uriString ?? throw new ArgumentNullException(nameof(uriString)));
-        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
+        internal static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
         public string Scheme { get { var i = _text.IndexOf(':'); return i > 0 && _text.Take(i).All(c => char.IsLetterOrDigit(c) || c == '+' || c == '-' || c == '.') ? _text.Substring(0, i) : null; } }
         System.Uri Parsed => System.Uri.TryCreate(_text, UriKind.Absolute, out var u) ? u : null;
         public string Host => Parsed?.Host;
@@ -107,7 +107,6 @@ namespace Android.Net.Wifi
         internal WifiManager(DeviceState device) { _device = device; }
         public WifiInfo ConnectionInfo => new WifiInfo(_device.WifiSsid ?? "<unknown ssid>",
             _device.WifiAddress == null ? 0 : BitConverter.ToInt32(_device.WifiAddress.GetAddressBytes().Take(4).ToArray(), 0) is var raw && BitConverter.IsLittleEndian ? raw : System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(raw));
-        public bool IsWifiEnabled => _device.WifiSsid != null;
 
         // Hidden platform methods that apps reach by reflection.
         int GetWifiApState() => _device.WifiApState;
@@ -130,10 +129,10 @@ namespace Android.Locations
     public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
     public class LocationManager : Java.Lang.Object
     {
-        public const string GpsProvider = "gps", NetworkProvider = "network";
+        public const string GpsProvider = "gps";
         readonly DeviceState _device;
         internal LocationManager(DeviceState device) { _device = device; }
         public bool IsLocationEnabled => _device.LocationEnabled;
-        public bool IsProviderEnabled(string provider) => _device.LocationEnabled && (provider == GpsProvider || provider == NetworkProvider);
+        public bool IsProviderEnabled(string provider) => _device.LocationEnabled && provider == GpsProvider;
     }
 }

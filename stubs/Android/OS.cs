@@ -50,10 +50,11 @@ namespace Android.OS
                 {
                     if (_main == null)
                     {
-                        var ready = new ManualResetEventSlim();
-                        var thread = new Thread(() => { PrepareMainLooper(); ready.Set(); Loop(); }) { IsBackground = true, Name = "main" };
-                        Monitor.Exit(Gate);
-                        try { thread.Start(); ready.Wait(); } finally { Monitor.Enter(Gate); }
+                        Looper started = null;
+                        using var ready = new ManualResetEventSlim();
+                        new Thread(() => { Prepare(); started = _mine; ready.Set(); Loop(); }) { IsBackground = true, Name = "main" }.Start();
+                        ready.Wait();
+                        _main = started;
                     }
                     return _main;
                 }
@@ -116,14 +117,7 @@ namespace Android.OS
         internal readonly Dictionary<string, object> Values;
         public Bundle() { Values = new Dictionary<string, object>(); }
         public Bundle(Bundle b) { Values = b == null ? new Dictionary<string, object>() : new Dictionary<string, object>(b.Values); }
-        public bool ContainsKey(string key) => Values.ContainsKey(key);
-        public ICollection<string> KeySet() => Values.Keys;
-        public object Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
-        public string GetString(string key) => Get(key) as string;
-        public int GetInt(string key, int defaultValue = 0) => Get(key) is int i ? i : defaultValue;
-        public void PutString(string key, string value) => Values[key] = value;
-        public void PutInt(string key, int value) => Values[key] = value;
-        public void Remove(string key) => Values.Remove(key);
+        internal object Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
     }
 
     public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33 }

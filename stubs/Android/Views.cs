@@ -50,7 +50,6 @@ namespace Android.Views
         public virtual bool Enabled { get => _enabled; set { _enabled = value; RefreshDrawableState(); } }
         public bool Clickable { get; set; } = true;
         public bool Focusable { get; set; } = true;
-        public bool IsFocused => (RootView as Window.DecorFrame)?.Focused == this;
         public float Alpha { get; set; } = 1f;
         public Java.Lang.Object Tag { get; set; }
         public IViewParent Parent { get; internal set; }
@@ -100,8 +99,6 @@ namespace Android.Views
         public bool PostDelayed(Action action, long delayMillis) { Looper.MainLooper.PostDelayed(action, delayMillis); return true; }
 
         public bool RequestFocus() { if (!Focusable || !IsShown) return false; if (RootView is Window.DecorFrame d) d.Focused = this; return true; }
-        internal View FindFocus() => (RootView as Window.DecorFrame)?.Focused;
-        public void ClearFocus() { if (RootView is Window.DecorFrame d && d.Focused == this) d.Focused = null; }
         public void RequestLayout() { }
         public void Invalidate() { }
         public void SetBackgroundColor(Color color) => BackgroundColor = color;
@@ -114,15 +111,6 @@ namespace Android.Views
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(widthMeasureSpec & 0x3FFFFFFF, heightMeasureSpec & 0x3FFFFFFF);
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
-        /// <summary>Gives the view a size, as a layout pass would, and tells the LayoutChange listeners.</summary>
-        public void Layout(int left, int top, int right, int bottom)
-        {
-            var args = new LayoutChangeEventArgs { Left = left, Top = top, Right = right, Bottom = bottom, OldTop = Top, OldBottom = Bottom, OldRight = Width };
-            Top = top; SetMeasuredDimension(right - left, bottom - top);
-            OnLayout(true, left, top, right, bottom);
-            LayoutChange?.Invoke(this, args);
-        }
-
         protected virtual int[] OnCreateDrawableState(int extraSpace) => Enabled ? new int[extraSpace] : new int[extraSpace];
         protected static int[] MergeDrawableStates(int[] baseState, int[] additionalState)
         {
@@ -230,7 +218,6 @@ namespace Android.Views
         internal ViewPropertyAnimator(View view) { _view = view; }
         public ViewPropertyAnimator SetDuration(long duration) => this;
         public ViewPropertyAnimator TranslationY(float value) { _view.TranslationY = value; return this; }
-        public ViewPropertyAnimator Alpha(float value) { _view.Alpha = value; return this; }
     }
 
     public static class ViewAnimationUtils
@@ -547,8 +534,6 @@ namespace Android.Views.InputMethods
     [Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
     public class InputMethodManager : Java.Lang.Object
     {
-        public bool IsKeyboardShown { get; private set; }
-        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) { var was = IsKeyboardShown; IsKeyboardShown = false; return was && windowToken != null; }
-        public bool ShowSoftInput(View view, int flags) { IsKeyboardShown = true; return true; }
+        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) => windowToken != null;
     }
 }

@@ -409,8 +409,6 @@ namespace Android.Widget
         public Spinner(Context context) : base(context) { }
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void SetSelection(int position, bool animate) => SetSelection(position);
-        /// <summary>The opened drop-down list: the adapter's drop-down views.</summary>
-        public IList<View> DropDownViews() => Enumerable.Range(0, Count).Select(i => Adapter.GetDropDownView(i, null, this)).ToList();
     }
 
     public class ExpandableListView : ListView

@@ -67,7 +67,7 @@ namespace Gauge.Tests
 				StandardAccuracyMaximum = 5,
 				ReducedAccuracyMaximum = 10,
 				AccuracyLevelBasedOn = AccuracyLevelBase.BaselineRange,
-				TargetPressureSampleDuration = 3,
+				TargetPressureSampleDuration = 2,
 				StabilizationTimeout = 20,
 				DefaultMode = DM32DisplayMode.SafeDisplayModes[3]
 			};
@@ -80,7 +80,7 @@ namespace Gauge.Tests
 			Assert.Equal(2, set.BaselineBefore.Readings.Count);
 			Assert.Equal(0, set.BaselineBefore.AverageBaseline, 1);
 			var target = set.InducedPressureTargets.Single();
-			Assert.Equal(3, target.Readings.Count);
+			Assert.Equal(2, target.Readings.Count);
 			Assert.All(target.Readings, r => Assert.Equal(-50, r.PrA, 0));
 			Assert.All(target.Readings, r => Assert.InRange(r.Flow, 1800, 2000));
 			Assert.Equal("1000", target.DeviceName);

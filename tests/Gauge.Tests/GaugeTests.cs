@@ -11,11 +11,13 @@ namespace Gauge.Tests
 	public class GaugeTests
 	{
 		[Theory]
-		[InlineData(false, "2.4 Build 71", 204071)]
-		[InlineData(true, "2.5.51B1", 205051)]
-		public void Connect_reads_serial_firmware_and_calibration_date(bool dm32X, string firmware, int numeric)
+		[InlineData(false, null, "2.4 Build 71", 204071)]
+		[InlineData(true, null, "2.5.51B1", 205051)]
+		[InlineData(true, "DM32X version 2.5.51b1 | rev G", "2.5.51b1", 205051)]
+		public void Connect_reads_serial_firmware_and_calibration_date(bool dm32X, string firmwareReply, string firmware, int numeric)
 		{
 			using var sim = Rig.StartGauge(dm32X, "654321");
+			sim.Settings.FirmwareReply = firmwareReply;
 			var gauge = Rig.Connect(sim, new TestManager());
 
 			Assert.Equal("654321", gauge.SerialNumber);
@@ -116,6 +118,13 @@ namespace Gauge.Tests
 			Assert.True(manager.ConnectGauge(gauge));
 			Assert.True(gauge.SetFanSpeed(60));
 			Assert.Equal(60, gauge.GetFanSpeed());
+		}
+
+		[Fact]
+		public void The_latest_device_is_the_one_for_the_newest_firmware()
+		{
+			new TestManager();
+			Assert.Equal("2.0.0", DM32ManagerBase.GetLatestDevice("TrueFlow", false).MinFWVersion);
 		}
 
 		[Fact]

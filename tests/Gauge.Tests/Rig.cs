@@ -63,7 +63,9 @@ namespace Gauge.Tests
 				new Range("1000", 1, "Ring 1", 0.5, 100, 0, 0, 0, 1, 5),
 				new Range("1000", 2, "Ring 2", 0.5, 40, 0, 0, 0, 1, 5)
 			}, "1.0.0"),
-			new Device(3, "Generic", "Exhaust", new List<Range> { new Range("Exhaust", 0, "Open", 0.5, 20, 0, 0, 0, 1, 1) }, "1.0.0")
+			new Device(3, "Generic", "Exhaust", new List<Range> { new Range("Exhaust", 0, "Open", 0.5, 20, 0, 0, 0, 1, 1) }, "1.0.0"),
+			new Device(5, "Generic", "TrueFlow", new List<Range> { new Range("TrueFlow", 0, "Open", 0.5, 60, 0, 0, 0, 1, 1) }, "1.0.0"),
+			new Device(5, "Generic", "TrueFlow", new List<Range> { new Range("TrueFlow", 0, "Open", 0.5, 62, 0, 0, 0, 1, 1) }, "2.0.0")
 		};
 
 		static Rig()

@@ -2978,7 +2978,7 @@ namespace rCloud.DataManagement
 						// A report opened offline gets an in-app notice rather than a blocking
 						// dialog, so report generation continues without photos.
 						Messenger.Default.Send(new InAppNotificationMessage(Instance, "FanTestView",
-							@"Unable to get test photos. An online connection is required to download photos for this report. You can change the 'Include photos in test reports' setting in rCloud's Settings page, or open the report again when you are online."));
+							@"Unable to get test photos. An online connection is required to download photos for this report. You can change the 'Include photos in test reports' setting in rCloud's Settings page, or open the report again when you are online.", TimeSpan.FromSeconds(10)));
 					}
 					else
 					{

@@ -120,8 +120,8 @@ namespace rCloud.Model
             {
                 double? flow;
                 // Flow is computed from fresh random A and B samples, so it changes on every read.
-                // holeFlowArea is 0, so no hole area is included.
-                flow = Calculations.CalculateDM32CFM(DM32FirmwareVersionNumeric, PressureA, PressureB, Device, Range, holeFlowArea: 0);
+                // holeAreaSQIN is 0, so no hole area is included.
+                flow = Calculations.CalculateDM32CFM(DM32FirmwareVersionNumeric, PressureA, PressureB, Device, Range, holeAreaSQIN: 0);
 
                 double displayFlow = 0;
                 // Display unit is matched by name against SafeDisplayModes; any name not matched

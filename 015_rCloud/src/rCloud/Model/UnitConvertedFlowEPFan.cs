@@ -4,6 +4,7 @@ namespace rCloud.Model {
     using System.Linq;
     using CommonCalcApp;
     using DM32SDKBase;
+    using Range = DM32SDKBase.Range;
     using rCloudServiceClient.DataModel;
 
     /// <summary>

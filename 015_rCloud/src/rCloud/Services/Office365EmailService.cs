@@ -48,6 +48,7 @@ namespace rCloud.Services
             // tell whether the mail was sent.
             try
             {
+                using (var mailClient = new SmtpClient())
                 {
 #pragma warning disable CS0618 // Type or member is obsolete
                     // Port 587 with the boolean overload, which MailKit has marked obsolete; with

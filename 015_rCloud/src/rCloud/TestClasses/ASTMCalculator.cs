@@ -190,7 +190,7 @@ namespace rCloud.TestClasses
       // Airflow at the reference pressure is Q = C·P^n. For example, with C = 0.01 m³/s/Paⁿ, n =
       // 0.65 and P = 50 Pa, the result is about 0.127 m³/s.
       correctedCfm = correctedC * Math.Pow(theInputs.AirFlowRefPa, correctN);
-      var i_EXP_term = regResult.AirFlowConfidence(theInputs.AirFlowRefPa, regResult.Results);
+      var i_EXP_term = Regression.AirFlowConfidence(theInputs.AirFlowRefPa, regResult.Results);
       // This expression equals sinh(i_EXP_term).
       double uncert = (Math.Exp(1 * i_EXP_term) - Math.Exp(-1 * i_EXP_term)) * 0.5;
 

@@ -2099,7 +2099,7 @@ namespace rCloud.ViewModel
                 System.Globalization.NumberStyles.Number,
                 rCloud.DataManagement.TranslationManager.CurrentCulture.NumberFormat, out outdoorTemp);
 
-            LocationConditions locationConditions = new LocationConditions(indoorTemp, outdoorTemp);
+            LocationConditions locationConditions = new LocationConditions(indoorTemp, outdoorTemp, null, null);
             if (UnitsManager.CurrentUnitSet.TemperatureUnit.UnitEnum != UnitsManager.RCloudNativeUnits.TemperatureUnit.UnitEnum)
             {
                 // Temperatures are converted to native units and rounded to whole degrees. For

@@ -150,7 +150,7 @@ namespace rCloud.ViewModel
                     // remains.
                     if (uploadCount > 0)
                     {
-                        await App.ShowMessageAsync(VMStrings.OneParameter.NTestsUploaded(uploadCount.ToString()));
+                        await App.ShowMessageAsync(VMStrings.OneParameter.NTestsUploaded(uploadCount.ToString()), null);
                     }
                     UploadsPendingText = "";
                 }
@@ -467,7 +467,7 @@ namespace rCloud.ViewModel
                     foreach (var doorFan in fansWithUpdates)
                     {
                         fan = doorFan;
-                        var returnValue = await UserDataManager.GetExcaliburFlowEPFanAsync(fan);
+                        var returnValue = await UserDataManager.GetExcaliburFlowEPFanAsync(fan, false);
                         if (returnValue != null)
                         {
                             fan.FlowEPFan = new UnitConvertedFlowEPFan(returnValue, rCloud.DataManagement.UnitsManager.CurrentUnitSet.FlowUnit);

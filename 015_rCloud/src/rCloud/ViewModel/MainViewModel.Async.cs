@@ -339,7 +339,7 @@ namespace rCloud.ViewModel
 
                                 // The equipment chosen above is recorded in the test manager and
                                 // saved to state.
-                                equipmentSetupVM.TestManagerSetTestEquipment(saveState: true);
+                                equipmentSetupVM.TestManagerSetTestEquipment(bypassTestCompleteCheck: true);
                             }
                             else
                             {

@@ -63,7 +63,7 @@ namespace rCloud.ViewModel
         /// </summary>
         public IEnumerable<Device> CurrentDevices => DM32ManagerBase.GetDeviceList(GaugeFirmwareVersion, App.IsDM32XAndroid);
         public IEnumerable<Device> NewFanDevices => CurrentDevices;
-        static string GaugeFirmwareVersion => App.Locator.EquipmentSetup?.ActiveGauge?.FirmwareVersion;
+        static string GaugeFirmwareVersion => App.Locator.EquipmentSetup?.ConnectedGauge?.FirmwareVersion;
 
         string _newDoorFanName, _newDoorFanSerialNumber, _newDoorFanModel;
         public string NewDoorFanName { get => _newDoorFanName; set => Set(ref _newDoorFanName, value); }

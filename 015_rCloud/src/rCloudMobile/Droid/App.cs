@@ -48,7 +48,6 @@ using MimeKit.Encodings;
 using System.Collections;
 using Google.Android.Material.Snackbar;
 using Syncfusion.Licensing;
-using LocalStorageAccess.DataModel;
 using MelveNix;
 using PeldaRel;
 using NetworkHelper.Droid;

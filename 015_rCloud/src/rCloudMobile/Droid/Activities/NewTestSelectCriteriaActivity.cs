@@ -1806,6 +1806,15 @@ namespace rCloudMobile.Droid.Activities
             VM.StartShowPopup += VM_StartShowPopup;
         }
 
+        /// <summary>
+        /// When the system UI (soft keyboard, bars) changes under a field, the field is laid out
+        /// again so it settles in the panned window.
+        /// </summary>
+        private void UpdateSoftInputView(object sender)
+        {
+            (sender as Android.Views.View)?.RequestLayout();
+        }
+
         // view adapter
         private Android.Views.View GetPassFailChoicesAdapter(int position, PassFailDeterminerChoice choice, Android.Views.View convertView)
         {
