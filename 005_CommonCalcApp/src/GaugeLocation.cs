@@ -9,6 +9,13 @@ namespace CommonCalcApp
         Inside,
         Outside,
         NA,
-        Error
+        Error,
+        /// <summary>
+        /// The program's names: upstream is the gauge inside (duct tests and an inside choice),
+        /// downstream outside; its calculation asks OutsideExposed for "gauge inside".
+        /// </summary>
+        Upstream = Inside,
+        OutsideExposed = Inside,
+        Downstream = Outside
     }
 }

@@ -18,6 +18,11 @@ namespace CommonCalcApp
         US = ImperialMixed,
         MKS = Metric,
         SI = Metric,
-        Airport = Metric
+        Airport = Metric,
+        /// <summary>
+        /// The program's settings show British as the mixed set and English as the imperial one.
+        /// </summary>
+        British = ImperialMixed,
+        English = Imperial
     }
 }

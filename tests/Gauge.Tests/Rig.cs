@@ -17,12 +17,17 @@ namespace Gauge.Tests
 	}
 
 	/// <summary>
-	/// A manager that starts behind the licence check: it sets the log, the UI context and the
-	/// monitor the way Initialize does after a key passes, and loads no key.
+	/// A manager that starts behind the licence check: it sets the log, the UI context, the
+	/// device table and the monitor the way Initialize does after a key passes, and loads no key.
 	/// </summary>
 	public sealed class TestManager : DM32ManagerBase
 	{
 		public static readonly ListLogger Log = new ListLogger();
+
+		static TestManager()
+		{
+			foreach (var d in Rig.Devices) { AllDM32Devices.Add(d); AllDM32XDevices.Add(d); }
+		}
 
 		public TestManager(bool removeDisconnected = false)
 		{
@@ -72,13 +77,6 @@ namespace Gauge.Tests
 		{
 			// The TCP client blocks a pool thread per command and wait; tests run side by side.
 			System.Threading.ThreadPool.SetMinThreads(64, 64);
-			lock (DM32ManagerBase.AllDM32Devices)
-			{
-				if (DM32ManagerBase.AllDM32Devices.Count == 0)
-				{
-					foreach (var d in Devices) { DM32ManagerBase.AllDM32Devices.Add(d); DM32ManagerBase.AllDM32XDevices.Add(d); }
-				}
-			}
 		}
 
 		public static GaugeSimulator StartGauge(bool dm32X = false, string serial = "123456") =>

@@ -590,8 +590,8 @@ namespace rCloud
                     double interceptCLUpperConf = 0;
                     // ATTMA regression values are requested directly in cfm75, while the other
                     // standards convert the whole result to native display units first.
-                    results.ReturnRegressionValuesForFlowUnit(CommonCalcApp.Units.cfm75, out interceptCEnv, out interceptCL, out slope,
-                                                    out interceptCEnvLowerConf, out interceptCEnvUpperConf, out interceptCLLowerConf, out interceptCLUpperConf);
+                    results.ReturnRegressionValuesForFlowUnit(CommonCalcApp.Units.cfm75, ref interceptCEnv, ref interceptCL, ref slope,
+                                                    ref interceptCEnvLowerConf, ref interceptCEnvUpperConf, ref interceptCLLowerConf, ref interceptCLUpperConf);
 
                     newTest = new TestDataSet
                     {
@@ -640,8 +640,8 @@ namespace rCloud
                     double interceptCEnvUpperConf = 0;
                     double interceptCLLowerConf = 0;
                     double interceptCLUpperConf = 0;
-                    displayCalculationResults.ReturnRegressionValuesForFlowUnit(displayUnits.FlowUnit.UnitEnum, out interceptCEnv, out interceptCL, out slope,
-                                                        out interceptCEnvLowerConf, out interceptCEnvUpperConf, out interceptCLLowerConf, out interceptCLUpperConf);
+                    displayCalculationResults.ReturnRegressionValuesForFlowUnit(displayUnits.FlowUnit.UnitEnum, ref interceptCEnv, ref interceptCL, ref slope,
+                                                        ref interceptCEnvLowerConf, ref interceptCEnvUpperConf, ref interceptCLLowerConf, ref interceptCLUpperConf);
 
                     newTest = new TestDataSet
                     {
@@ -723,8 +723,8 @@ namespace rCloud
                     double interceptCEnvUpperConf = 0;
                     double interceptCLLowerConf = 0;
                     double interceptCLUpperConf = 0;
-                    displayCalculationResults.ReturnRegressionValuesForFlowUnit(displayUnits.FlowUnit.UnitEnum, out interceptCEnv, out interceptCL, out slope,
-                                                        out interceptCEnvLowerConf, out interceptCEnvUpperConf, out interceptCLLowerConf, out interceptCLUpperConf);
+                    displayCalculationResults.ReturnRegressionValuesForFlowUnit(displayUnits.FlowUnit.UnitEnum, ref interceptCEnv, ref interceptCL, ref slope,
+                                                        ref interceptCEnvLowerConf, ref interceptCEnvUpperConf, ref interceptCLLowerConf, ref interceptCLUpperConf);
 
                     newTest = new TestDataSet
                     {
@@ -767,8 +767,8 @@ namespace rCloud
                         Slope = Math.Round(displayCalculationResults.SampleRegressionResult.CalculatedSlope, 6),
                         SlopeLowConf = Math.Round(displayCalculationResults.SampleRegressionResult.SlopeN_LowerConfidence, 6),
                         SlopeUpConf = Math.Round(displayCalculationResults.SampleRegressionResult.SlopeN_UpperConfidence, 6),
-                        SpecificLeakageAreaFloor = Math.Round(displayCalculationResults.SpecificLeakageAreaResult, 8),
-                        NormalizedLeakageArea = Math.Round(displayCalculationResults.NormalizedLeakageAreaResult, 8),
+                        SpecificLeakageAreaFloor = Math.Round(displayCalculationResults.SLAResult, 8),
+                        NormalizedLeakageArea = Math.Round(displayCalculationResults.NLAResult, 8),
                         TechnicianId = technician.Id,
                         TestDirection = (test.TestSets[testSetIndex].TestDirection == AutoTestManagement.TestDirection.Depressurization ? EnumTestPressurizationType.Depressurization : EnumTestPressurizationType.Pressurization),
                         TestSetNumber = testSetIndex
@@ -808,8 +808,8 @@ namespace rCloud
                     double interceptCEnvUpperConf = 0;
                     double interceptCLLowerConf = 0;
                     double interceptCLUpperConf = 0;
-                    displayCalculationResults.ReturnRegressionValuesForFlowUnit(displayUnits.FlowUnit.UnitEnum, out interceptCEnv, out interceptCL, out slope,
-                                                        out interceptCEnvLowerConf, out interceptCEnvUpperConf, out interceptCLLowerConf, out interceptCLUpperConf);
+                    displayCalculationResults.ReturnRegressionValuesForFlowUnit(displayUnits.FlowUnit.UnitEnum, ref interceptCEnv, ref interceptCL, ref slope,
+                                                        ref interceptCEnvLowerConf, ref interceptCEnvUpperConf, ref interceptCLLowerConf, ref interceptCLUpperConf);
 
                     newTest = new TestDataSet
                     {
@@ -917,8 +917,8 @@ namespace rCloud
                         double attmaRefFlow = 0;
                         double attmaQC = 0;
                         bool attmaTargetHasPoints = false;
-                        attmaTPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, out attmaRefFlow, out attmaQC, out attmaFlow,
-                                    out attmaIntermediateFlow, out attmaCorrectedFlow, out attmaError, out attmaTargetIsLowFlow, out attmaTargetHasPoints);
+                        attmaTPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, ref attmaRefFlow, ref attmaQC, ref attmaFlow,
+                                    ref attmaIntermediateFlow, ref attmaCorrectedFlow, ref attmaError, ref attmaTargetIsLowFlow, ref attmaTargetHasPoints);
 
 
                         // All four standards convert their target flows with the same source and
@@ -941,8 +941,8 @@ namespace rCloud
                         double isoRefFlow = 0;
                         double isoQC = 0;
                         bool isoTargetHasPoints = false;
-                        isoTPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, out isoRefFlow, out isoQC, out isoFlow,
-                                    out isoIntermediateFlow, out isoCorrectedFlow, out isoError, out isoTargetIsLowFlow, out isoTargetHasPoints);
+                        isoTPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, ref isoRefFlow, ref isoQC, ref isoFlow,
+                                    ref isoIntermediateFlow, ref isoCorrectedFlow, ref isoError, ref isoTargetIsLowFlow, ref isoTargetHasPoints);
 
                         avgFlow = UnitsManager.UnitConvertAndRound(isoFlow, CommonCalcApp.Units.PascalHumidified, CommonCalcApp.Units.cfm75, 6);
                         error = Math.Round(isoError, 6);
@@ -962,8 +962,8 @@ namespace rCloud
                         double r380RefFlow = 0;
                         double r380QC = 0;
                         bool r380TargetHasPoints = false;
-                        r380TPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, out r380RefFlow, out r380QC, out r380Flow,
-                                    out r380IntermediateFlow, out r380CorrectedFlow, out r380Error, out r380TargetIsLowFlow, out r380TargetHasPoints);
+                        r380TPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, ref r380RefFlow, ref r380QC, ref r380Flow,
+                                    ref r380IntermediateFlow, ref r380CorrectedFlow, ref r380Error, ref r380TargetIsLowFlow, ref r380TargetHasPoints);
 
                         avgFlow = UnitsManager.UnitConvertAndRound(r380Flow, CommonCalcApp.Units.PascalHumidified, CommonCalcApp.Units.cfm75, 6);
                         error = Math.Round(r380Error, 6);
@@ -982,8 +982,8 @@ namespace rCloud
                         double e779RefFlow = 0;
                         double e779QC = 0;
                         bool e779TargetHasPoints = false;
-                        e779TPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, out e779RefFlow, out e779QC, out e779Flow,
-                                    out e779IntermediateFlow, out e779CorrectedFlow, out e779Error, out e77TargetIsLowFlow, out e779TargetHasPoints);
+                        e779TPInfo.ReturnFlowsAndRoomPressuresForTargetPoint(currentInduced.TargetPressure, ref e779RefFlow, ref e779QC, ref e779Flow,
+                                    ref e779IntermediateFlow, ref e779CorrectedFlow, ref e779Error, ref e77TargetIsLowFlow, ref e779TargetHasPoints);
 
                         avgFlow = UnitsManager.UnitConvertAndRound(e779Flow, CommonCalcApp.Units.PascalHumidified, CommonCalcApp.Units.cfm75, 6);
                         error = Math.Round(e779Error, 6);

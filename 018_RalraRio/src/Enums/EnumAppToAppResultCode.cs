@@ -6,6 +6,7 @@ namespace RalraRio.Enums
         /// Success is 0, so a default-initialised result reads as Success.
         /// </summary>
         Success = 0,
-        Failure = 1
+        Failure = 1,
+        Rejected = Failure
     }
 }

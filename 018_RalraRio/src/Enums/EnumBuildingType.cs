@@ -7,6 +7,7 @@ namespace RalraRio.Enums
         /// </summary>
         StandAlone=1,
         Attached=2,
-        MfgHome=3
+        MfgHome=3,
+        SingleFamily = StandAlone
     }
 }

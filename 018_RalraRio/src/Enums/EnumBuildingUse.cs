@@ -6,6 +6,7 @@ namespace RalraRio.Enums
         /// Domestic is 0, the default for an unset value.
         /// </summary>
         Domestic,
-        Commercial
+        Commercial,
+        Residential = Domestic
     }
 }

@@ -8,6 +8,11 @@ namespace RalraRio.Enums
         DefaultAirflowMethod,
         CoolingSystemMethod,
         HeatingSystemMethod,
-        MeasuredAirflowMethod
+        MeasuredAirflowMethod,
+        AHUMeasured = MeasuredAirflowMethod,
+        /// <summary>
+        /// Below every member, which are list indexes from 0: the app's import takes values above it.
+        /// </summary>
+        Unknown = -1
     }
 }

@@ -6,6 +6,10 @@ namespace RalraRio.Enums
         /// SingleFamily is 0, the default for an unset value.
         /// </summary>
         SingleFamily,
-        MultiFamily
+        MultiFamily,
+        /// <summary>
+        /// Below every member, which are list indexes from 0: the app's import takes values above it.
+        /// </summary>
+        Unknown = -1
     }
 }

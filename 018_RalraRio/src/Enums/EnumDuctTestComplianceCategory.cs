@@ -9,6 +9,10 @@ namespace RalraRio.Enums
         Replacement,
         Alteration,
         ReplacementUsingSmokeTest,
-        AlterationUsingSmokeTest
+        AlterationUsingSmokeTest,
+        /// <summary>
+        /// Below every member, which are list indexes from 0: the app's import takes values above it.
+        /// </summary>
+        Unknown = -1
     }
 }

@@ -8,5 +8,9 @@ namespace RalraRio.Enums
         TestFinal,
         TestRoughInAHU,
         TestRoughInNoAHU,
+        /// <summary>
+        /// Below every member, which are list indexes from 0: the app's import takes values above it.
+        /// </summary>
+        Unknown = -1
     }
 }

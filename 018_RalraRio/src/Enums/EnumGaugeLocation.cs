@@ -8,6 +8,9 @@ namespace RalraRio.Enums
         Unknown = 0,
         Inside,
         Outside,
-        NotApplicable
+        NotApplicable,
+        Indoor = Inside,
+        Internally = Inside,
+        Upstream = Inside
     }
 }

@@ -7,6 +7,10 @@ namespace RalraRio.Enums
         /// </summary>
         Method1,
         Method2,
-        Method3
+        Method3,
+        ISO_1 = Method1,
+        ISO_2 = Method2,
+        ISO_3 = Method3,
+        WholeBuilding = Method1
     }
 }

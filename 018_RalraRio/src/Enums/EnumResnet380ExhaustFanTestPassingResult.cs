@@ -6,6 +6,7 @@ namespace RalraRio.Enums
         /// Numbering starts at 1; 1 is strict greater-than and 2 includes equality.
         /// </summary>
         CFMIsGreaterThan = 1,
-        CFMIsGreaterThanOrEqualTo = 2
+        CFMIsGreaterThanOrEqualTo = 2,
+        Pass = CFMIsGreaterThanOrEqualTo
     }
 }

@@ -15,6 +15,16 @@ namespace RalraRio.Enums
         EffectiveLeakageThan = 7,
         EffectiveLeakageLessThanOrEqual = 8,
         NormalizedLeakageLessThan = 9,
-        NormalizedLessThanOrEqual = 10
+        NormalizedLessThanOrEqual = 10,
+        Ach50LessThan = ACH50LessThan,
+        Ach50LessThanOrEqualTo = ACH50LessThanOrEqual,
+        CorretedFlowLessThan = CFMLessThan,
+        CorretedFlowLessThanOrEqualTo = CFMLessThanOrEqual,
+        SLALessThan = SpecificLeakageLessThan,
+        SLALessThanOrEqualTo = SpecificLeakageThanOrEqual,
+        ELALessThan = EffectiveLeakageThan,
+        ELALessThanOrEqualTo = EffectiveLeakageLessThanOrEqual,
+        NLALessThan = NormalizedLeakageLessThan,
+        NLALessThanOrEqualTo = NormalizedLessThanOrEqual
     }
 }

@@ -6,6 +6,8 @@ namespace RalraRio.Enums
         /// Ok is 0, the default for an unset value.
         /// </summary>
         Ok,
-        Cancelled
+        Cancelled,
+        Completed = Ok,
+        Failed = Cancelled
     }
 }

@@ -10,6 +10,7 @@ namespace RalraRio.Enums
         BackDoor,
         GarageDoor,
         Window,
-        Other
+        Other,
+        FanInDoorway = FrontDoor
     }
 }

@@ -9,6 +9,12 @@ namespace RalraRio.Enums
         Depressurization,
         Pressurization,
         Combined,
-        None = Unknown
+        None = Unknown,
+        Undefined = Unknown,
+        Depressurize = Depressurization,
+        Pressurize = Pressurization,
+        Pressure = Depressurization,
+        Supply = Pressurization,
+        Return = Depressurization
     }
 }

@@ -10,6 +10,9 @@ namespace RalraRio.Enums
         No,
         none = Unknown,
         Pass = Yes,
-        Fail = No
+        Fail = No,
+        Undefined = Unknown,
+        Compliant = Yes,
+        NonCompliant = No
     }
 }

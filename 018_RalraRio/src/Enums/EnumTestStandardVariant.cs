@@ -7,6 +7,12 @@ namespace RalraRio.Enums
         /// </summary>
         None,
         ISO9972EU,
-        ISO9972FR
+        ISO9972FR,
+        Unknown = None,
+        EU = ISO9972EU,
+        EU_Standard = ISO9972EU,
+        EU1One = ISO9972EU,
+        EU3One = ISO9972EU,
+        FR = ISO9972FR
     }
 }

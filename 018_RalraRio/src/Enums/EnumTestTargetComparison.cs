@@ -12,6 +12,14 @@ namespace RalraRio.Enums
         GreaterThanOrEqualTo=4,
         Equal=5,
         none = Unknown,
-        LessThan = IsLessThan
+        LessThan = IsLessThan,
+        None = Unknown,
+        NotSet = Unknown,
+        LessThanTarget = IsLessThan,
+        LessThanOrEqual = IsLessThanOrEqual,
+        LessThanOrEqualTo = IsLessThanOrEqual,
+        LessThanOrEqualTarget = IsLessThanOrEqual,
+        GreaterThanTarget = GreaterThan,
+        GreaterThanOrEqualTarget = GreaterThanOrEqualTo
     }
 }

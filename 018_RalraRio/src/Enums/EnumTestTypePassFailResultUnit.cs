@@ -15,6 +15,13 @@ namespace RalraRio.Enums
         M3HM2,
         FT2FT2SLA,
         FT2FT2NLA,
-        IN2ELA
+        IN2ELA,
+        Undefined = NotApplicable,
+        CFMFT2 = CFMPerSquareFoot,
+        SLA = FT2FT2SLA,
+        FT2FT2 = FT2FT2SLA,
+        NLA = FT2FT2NLA,
+        Percent = FT2FT2NLA,
+        ELA = IN2ELA
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using RalraRio;
 using RalraRio.DTO;
 using GallaLia;
 using RalraRio.Enums;

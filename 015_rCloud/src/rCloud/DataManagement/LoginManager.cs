@@ -265,19 +265,19 @@ namespace rCloud.DataManagement
                 // message.
                 switch (e.LoginServiceResponse)
                 {
-                    case LoginServiceResponse.UserHasNoActiveMembership:
+                    case LoginServiceResponse.NoRcloudAccount:
                         errMsg = VMStrings.OneParameter.YouDontHaveRcloudMembership(RCLOUDREGISTERURL);
                         break;
-                    case LoginServiceResponse.UserNotActive:
+                    case LoginServiceResponse.NotActivated:
                         errMsg = VMStrings.YourAccountHasNotBeenActivated;
                         break;
-                    case LoginServiceResponse.Timeout:
+                    case LoginServiceResponse.ResponseTimeout:
                         errMsg = VMStrings.TheRcloudServiceTookTooLong;
                         break;
-                    case LoginServiceResponse.NoTechnicianRecordForUser:
+                    case LoginServiceResponse.TechnicianNotFound:
                         errMsg = VMStrings.NoTechnicianRecordFound;
                         break;
-                    case LoginServiceResponse.UnknownError:
+                    case LoginServiceResponse.Unauthorized:
                         errMsg = VMStrings.CheckUsernamePassword;
                         break;
                     default:

@@ -14,7 +14,7 @@ namespace rCloud.DataManagement
         /// <summary>
         /// Unit set treated as the native one; it is also the starting current set.
         /// </summary>
-        static readonly UnitSet _nativeUnitSet = new UnitSet(UnitType.Pressure, Units.CelciusCompType, Units.StaticHumanOut, Units.Inch_H2OUnits, Units.Pa, Units.Inch_H2OUnits, Units.AirChangesHour, Units.NcfmArea, Units.Ncfm, Units.Cm2, Units.MetersPerSecond, Units.M2, Units.Watts);
+        static readonly UnitSet _nativeUnitSet = new UnitSet(UnitType.ImperialMixed, Units.Pounds, Units.Feet, Units.SquareFeet, Units.SquareInches, Units.SquareFeet, Units.CubicFeet, Units.CFM, Units.Farenheit, Units.Pascals, Units.PoundsPerMinute, Units.CFMPerSqFt, Units.MilesPerHour);
         public static UnitSet RCloudNativeUnits { get { return _nativeUnitSet; } }
 
         /// <summary>

@@ -610,7 +610,7 @@ namespace rCloud.TestClasses
                     int? elevation = inputs.Elevation;
                     double? elevation_ft = elevation;
 
-                    ResultsCalculator_RESNET_CH8.CalculateRepeatedSinglePoint(tpc, averageTemp_f, averageOutdoorTemp_f, elevation_ft, isDepressurized, ref overallPr, ref overallFlow, ref uncertainty_result, ref std_deviation_result, delPr, exponent);
+                    ResultsCalculator_RESNET_CH8.CalculateRepeatedSinglePoint(tpc, averageTemp_f, averageOutdoorTemp_f, elevation_ft, isDepressurized, out overallPr, out overallFlow, out uncertainty_result, out std_deviation_result, delPr, exponent);
 
                     nominalFlowResult = overallPr;
                     correctedFlow = overallFlow;

@@ -454,8 +454,8 @@ namespace rCloud.ViewModel
         #region ctor
         public ExhaustFanTestViewModel(IRcloudMobileServiceClient azureService, IRcloudNavigationService navigationService) : base(azureService, navigationService)
         {
-            _paNumFormat = UnitInfo.GetNumericStringFormat(Units.Pa);
-            _cfmNumFormat = UnitInfo.GetNumericStringFormat(Units.cfm);
+            _paNumFormat = UnitInfo.GetNumericStringFormat(Units.Pa, false);
+            _cfmNumFormat = UnitInfo.GetNumericStringFormat(Units.cfm, false);
             _paUnitDisplay = UnitInfo.GetDisplayForUnit(Units.Pa);
             _cfmUnitDisplay = UnitInfo.GetDisplayForUnit(Units.cfm);
             _exhaustFanLocations = new ObservableCollection<ExhaustFanLocation>();

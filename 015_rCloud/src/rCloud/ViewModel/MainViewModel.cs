@@ -1136,7 +1136,7 @@ namespace rCloud.ViewModel
         /// </summary>
         internal void TestSendAppUri()
         {
-            IncomingTestState incomingState = IncomingTestState.GetSampleResnetBlowerDoorTestData();
+            var incomingState = IncomingTestState.GetSampleResnetBlowerDoorTestData();
             string serializedData = Newtonsoft.Json.JsonConvert.SerializeObject(incomingState);
             // UTF-16 JSON bytes are base64-encoded and then URL-encoded, so the payload survives
             // as a single query value.

@@ -84,6 +84,13 @@ namespace rCloud.ViewModel
 
         public int AutoTestTemplateId { get; set; }
 
+        /// <summary>
+        /// The test the data manager holds, as the results screen shows it.
+        /// </summary>
+        [JsonIgnore]
+        [XmlIgnore]
+        public Test SelectedTest => TestDataManager.Instance.Test;
+
         [JsonIgnore]
         [XmlIgnore]
         internal TestSetupViewModel TestSetupVM => App.Locator.TestSetup;

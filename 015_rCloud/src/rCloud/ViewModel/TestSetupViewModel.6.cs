@@ -190,7 +190,7 @@ namespace rCloud.ViewModel
                         // The lower bound test leaves out Unknown and anything below it. The upper
                         // bound test on the next condition keeps the index inside the list, so no
                         // out-of-range lookup can happen.
-                        if ((int)incomingStateData.Title24DuctTestParameters.ComplianceCategory > (int)EnumTitle24DuctTestComplianceType.Unknown)
+                        if ((int)incomingStateData.Title24DuctTestParameters.ComplianceCategory > (int)EnumDuctTestComplianceCategory.Unknown)
                         {
                             if ((int)incomingStateData.Title24DuctTestParameters.ComplianceCategory <
                                 DuctTestComplianceCategoryList.Count)
@@ -199,7 +199,7 @@ namespace rCloud.ViewModel
                                 // list, so the list order must match the enum order. Values at or
                                 // below Unknown are skipped, and values at or past Count are
                                 // skipped too. For example, with a list of 4 entries, only values
-                                // 1 to 3 are accepted, assuming Unknown is 0.
+                                // 0 to 3 are accepted, as Unknown is -1.
                                 DuctTestComplianceCategory = DuctTestComplianceCategoryList[(int)incomingStateData.Title24DuctTestParameters.ComplianceCategory];
                             }
                         }
@@ -207,7 +207,7 @@ namespace rCloud.ViewModel
 
                     if (incomingStateData.Title24DuctTestParameters.BuildingType.HasValue)
                     {
-                        if ((int)incomingStateData.Title24DuctTestParameters.BuildingType > (int)EnumTitle24BuildingType.Unknown)
+                        if ((int)incomingStateData.Title24DuctTestParameters.BuildingType > (int)EnumDuctTestBuildingType.Unknown)
                         {
                             if ((int)incomingStateData.Title24DuctTestParameters.BuildingType <
                                 Title24BuildingTypes.Count)
@@ -221,7 +221,7 @@ namespace rCloud.ViewModel
 
                     if (incomingStateData.Title24DuctTestParameters.CodeStandard.HasValue)
                     {
-                        if ((int)incomingStateData.Title24DuctTestParameters.CodeStandard > (int)EnumCodeStandard.Unknown)
+                        if ((int)incomingStateData.Title24DuctTestParameters.CodeStandard > (int)EnumDuctTestCodeStandard.Unknown)
                         {
                             if ((int)incomingStateData.Title24DuctTestParameters.CodeStandard <
                                 Title24CodeStandards.Count)

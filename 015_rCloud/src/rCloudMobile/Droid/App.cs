@@ -80,7 +80,8 @@ namespace rCloudMobile.Droid
 
 		public static AllStrings AppStrings { get; } = new AllStrings();
 
-		private const string RCLOUDAPPURL = "https://app-backend.example/";
+		// The reachability check asks the service address the RCLOUD_SERVICE_URL setting gives, when set.
+		private static readonly string RCLOUDAPPURL = System.Environment.GetEnvironmentVariable("RCLOUD_SERVICE_URL") ?? "https://app-backend.example/";
 		private const string CLASSNAME = "App";
 
 		/// <summary>
@@ -721,7 +722,7 @@ namespace rCloudMobile.Droid
 					// This is a synchronous request with a 5000 ms timeout. Only an HTTP 200
 					// counts as reachable; any other status, a timeout or a thrown error gives
 					// false.
-					HttpWebRequest myReq = new HttpWebRequest(new System.Uri(RCLOUDAPPURL));
+					HttpWebRequest myReq = WebRequest.CreateHttp(new System.Uri(RCLOUDAPPURL));
 					myReq.Timeout = 5000;
 
 					myResp = (HttpWebResponse)myReq.GetResponse();

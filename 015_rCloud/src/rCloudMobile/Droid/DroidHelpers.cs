@@ -305,7 +305,7 @@ namespace rCloudMobile.Droid
 
         #region Handle Sizes
 
-        public static int DpsToPixels(this Context context, int dps)
+        public static int DpsToPixels(this Context context, float dps)
         {
             if (context == null)
             {

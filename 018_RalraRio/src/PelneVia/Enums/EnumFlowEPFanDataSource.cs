@@ -8,6 +8,14 @@ namespace PelneVia.Enums
             Unknown                     =0,
             FactoryDefault              =1,
             Excalibur                   =2,
-            UserEntered                  =3
+            UserEntered                  =3,
+            Factory = FactoryDefault,
+            ExcaliburDataSource = Excalibur,
+            Selsato = Excalibur,
+            User = UserEntered,
+            /// <summary>
+            /// Parameters from a custom flow equation, shown apart from user-entered ones.
+            /// </summary>
+            Custom = 4
         }
 }

@@ -7,6 +7,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
 using AutoTestManagement;
+using GalaSoft.MvvmLight.Helpers;
 using rCloud;
 using rCloud.Model;
 using rCloud.TestClasses;

@@ -19,9 +19,10 @@ namespace rCloudMobile.Droid.Common
         private const string CLASSNAME = "NetworkMonitor";
 
         /// <summary>
-        /// Endpoint the reachability probe requests. Only an HTTP 200 from it counts as online.
+        /// Endpoint the reachability probe requests: the service address the RCLOUD_SERVICE_URL
+        /// setting gives, when set. Only an HTTP 200 from it counts as online.
         /// </summary>
-        private const string _testFileUrl = "https://cloudservice.example/";
+        private static readonly string _testFileUrl = System.Environment.GetEnvironmentVariable("RCLOUD_SERVICE_URL") ?? "https://cloudservice.example/";
 
         // Android may not detect when the internet connection is down unless it is actually trying to connect.
         // Since the Android documentation warns against regular connectivty checks there really isn't any 
@@ -185,11 +186,9 @@ namespace rCloudMobile.Droid.Common
                 HttpWebResponse response = null;
                 try
                 {
-                    HttpWebRequest webRequest = new(new Uri(_testFileUrl))
-                    {
-                        // set timeout for 5 seconds
-                        Timeout = 5000
-                    };
+                    HttpWebRequest webRequest = WebRequest.CreateHttp(new System.Uri(_testFileUrl));
+                    // set timeout for 5 seconds
+                    webRequest.Timeout = 5000;
                     response = (HttpWebResponse)webRequest.GetResponse();
                     if (response != null)
                     {
