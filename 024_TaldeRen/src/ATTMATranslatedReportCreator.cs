@@ -252,11 +252,11 @@ namespace TaldeRen
             string text = "";
             // Only Depressurize and Pressurize get a direction-specific heading. None and any
             // other value fall through to the generic results heading.
-            if (pressurizationType == EnumTestPressurizationType.Depressurization)
+            if (pressurizationType == EnumTestPressurizationType.Depressurize)
             {
                 text = LocalizationManager.Translate(_cultureInfo, "DepressurizeResults", true);
             }
-            else if (pressurizationType == EnumTestPressurizationType.Pressurization)
+            else if (pressurizationType == EnumTestPressurizationType.Pressurize)
             {
                 text = LocalizationManager.Translate(_cultureInfo, "PressurizeResults", true);
             }
@@ -457,11 +457,11 @@ namespace TaldeRen
         {
             // Method A is the default for any value other than B or C.
             string method = LocalizationManager.Translate(_cultureInfo, "MethodA");
-            if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.MethodB)
+            if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.ATDMethodB)
             {
                 method = LocalizationManager.Translate(_cultureInfo, "MethodB");
             }
-            else if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.MethodC)
+            else if (test.ATTMABlowerDoorTest.ATTMATestMethod == EnumATTMATestMethod.ATDMethodC)
             {
                 method = LocalizationManager.Translate(_cultureInfo, "MethodC");
             }

@@ -120,7 +120,7 @@ namespace TaldeRen
 			// When the test type lets the user choose, the unit recorded on the test decides which
 			// formula is shown.
 			EnumTestTypePassFailResultUnit passFailUnit;
-			if (testDTO.TestType.PassFailResultUnit == EnumTestTypePassFailResultUnit.UserSelectable)
+			if (testDTO.TestType.PassFailResultUnit == EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitUserSelected)
 			{
 				passFailUnit = testDTO.UserSelectedPassFailUnit;
 			}
@@ -131,23 +131,23 @@ namespace TaldeRen
 
 			string targetText = LocalizationManager.Translate(_cultureInfo, "Target", true, false);
 			// Any comparison not listed leaves "Target" with no separator before the value.
-			if (testDTO.TestTargetComparison == EnumTestTargetComparison.Equal)
+			if (testDTO.TestTargetComparison == EnumTestTargetComparison.TestTargetComparisonEqual)
 			{
 				targetText += ": ";
 			}
-			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.IsLessThan)
+			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.TestTargetComparisonLessThan)
 			{
 				targetText += " < ";
 			}
-			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.IsLessThanOrEqual)
+			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.TestTargetComparisonLessThanOrEqual)
 			{
 				targetText += " <= ";
 			}
-			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.GreaterThan)
+			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.TestTargetComparisonGreaterThan)
 			{
 				targetText += " > ";
 			}
-			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.GreaterThanOrEqualTo)
+			else if (testDTO.TestTargetComparison == EnumTestTargetComparison.TestTargetComparisonGreaterThanOrEqual)
 			{
 				targetText += " >= ";
 			}
@@ -160,7 +160,7 @@ namespace TaldeRen
 
 			switch (passFailUnit)
 			{
-				case EnumTestTypePassFailResultUnit.ACH:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitAch:
 				{
 					string volumeDisplay = UnitInfo.GetDisplayForUnit(Units.CubicFeet);
 					targetText += string.Format("{0} ACH{1}", testDTO.TestTarget, referencePressure);
@@ -177,7 +177,7 @@ namespace TaldeRen
 					}
 					break;
 				}
-				case EnumTestTypePassFailResultUnit.CFM:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitCfm:
 				{
 					int decimals = UnitInfo.GetNumberOfRoundingDecimals(Units.CFM, true);
 					string numberFormat = UnitInfo.GetNumericStringFormat(Units.CFM, true, false);
@@ -185,11 +185,11 @@ namespace TaldeRen
 					resultText = resultText + Math.Round(testDTO.AdjustedFlowResult, decimals).ToString(numberFormat, _cultureInfo.NumberFormat) + " " + _CFMDisplay;
 					// The formula shows "<" only for a LessThan target. Every other comparison is
 					// written as "<=".
-					string comparison = testDTO.TestTargetComparison == EnumTestTargetComparison.IsLessThan ? "<" : "<=";
+					string comparison = testDTO.TestTargetComparison == EnumTestTargetComparison.TestTargetComparisonLessThan ? "<" : "<=";
 					formulaText = string.Format("({0} {1} {2} {3}: {4} {5})", Math.Round(testDTO.AdjustedFlowResult, decimals).ToString(numberFormat, _cultureInfo.NumberFormat), _CFMDisplay, comparison, LocalizationManager.Translate(_cultureInfo, "Target", true, false), testDTO.TestTarget, _CFMDisplay);
 					break;
 				}
-				case EnumTestTypePassFailResultUnit.CFM100:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitCfmPer100SquareFeet:
 				{
 					int decimals = UnitInfo.GetNumberOfRoundingDecimals(Units.CFMPer100SquareFeet, true);
 					string numberFormat = UnitInfo.GetNumericStringFormat(Units.CFMPer100SquareFeet, true, false);
@@ -204,7 +204,7 @@ namespace TaldeRen
 					formulaText = string.Format("({0} {1} * 100 / {2} {3})", Math.Round(testDTO.AdjustedFlowResult, decimals).ToString(numberFormat, _cultureInfo.NumberFormat), _CFMDisplay, testDTO.SquareFootage, areaDisplay);
 					break;
 				}
-				case EnumTestTypePassFailResultUnit.CFMPerSquareFoot:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitAirPermeability:
 				{
 					int decimals = UnitInfo.GetNumberOfRoundingDecimals(Units.CFMPerSquareFoot, true);
 					string numberFormat = UnitInfo.GetNumericStringFormat(Units.CFMPerSquareFoot, true, false);
@@ -226,7 +226,7 @@ namespace TaldeRen
 					formulaText = "(" + correctedFlowText + " / " + envelopeArea + ")";
 					break;
 				}
-				case EnumTestTypePassFailResultUnit.M3HM2:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitAirPermeabilityMetric:
 				{
 					int decimals = UnitInfo.GetNumberOfRoundingDecimals(Units.CubicMetersPerHourPerSquareMeter, true);
 					string numberFormat = UnitInfo.GetNumericStringFormat(Units.CubicMetersPerHourPerSquareMeter, true, false);
@@ -240,7 +240,7 @@ namespace TaldeRen
 					formulaText = "(" + correctedFlowText + " / " + envelopeArea + ")";
 					break;
 				}
-				case EnumTestTypePassFailResultUnit.FT2FT2SLA:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitSpecificLeakageArea:
 				{
 					string ratioDisplay = "ft²/ft²";
 					int decimals = 8;
@@ -255,7 +255,7 @@ namespace TaldeRen
 					formulaText = string.Format("(0.00694 * {0} / {1})", effectiveLeakageArea, testDTO.SquareFootage);
 					break;
 				}
-				case EnumTestTypePassFailResultUnit.FT2FT2NLA:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitNormalizedLeakageArea:
 				{
 					string ratioDisplay = "ft²/ft²";
 					int decimals = 8;
@@ -272,7 +272,7 @@ namespace TaldeRen
 					formulaText = "(" + Math.Round(specificLeakageArea, decimals).ToString(numberFormat, _cultureInfo.NumberFormat) + " * (" + testDTO.NumberOfStoreys + ")<sup>0.4</sup>)";
 					break;
 				}
-				case EnumTestTypePassFailResultUnit.IN2ELA:
+				case EnumTestTypePassFailResultUnit.TestTypePassFailResultUnitEffectiveLeakageArea:
 				{
 					int decimals = UnitInfo.GetNumberOfRoundingDecimals(Units.SquareInches, true);
 					string numberFormat = UnitInfo.GetNumericStringFormat(Units.SquareInches, true, false);
@@ -294,7 +294,7 @@ namespace TaldeRen
 			WTableRow row = AddFirstRowToTable(section, table, columnWidths);
 			WTableCell cell = row.Cells[0];
 			// Any result other than Pass is shown as Fail.
-			if (testDTO.ResultComplaint == EnumTestResultCompliant.Yes)
+			if (testDTO.ResultComplaint == EnumTestResultCompliant.TestResultCompliantPass)
 			{
 				AddParagraphToCell(cell, LocalizationManager.Translate(_cultureInfo, "Pass", false, false), ParaStyle_PassComplianceLarge);
 				FormatPassFailComplianceCell(cell, _passComplianceColor);
@@ -687,10 +687,10 @@ namespace TaldeRen
 			{
 				switch (testDataSet.TestDirection)
 				{
-					case EnumTestPressurizationType.Depressurization:
+					case EnumTestPressurizationType.TestPressurizationTypeDepressurize:
 						direction = LocalizationManager.Translate(_cultureInfo, "Depressurize", false, false);
 						break;
-					case EnumTestPressurizationType.Pressurization:
+					case EnumTestPressurizationType.TestPressurizationTypePressurize:
 						direction = LocalizationManager.Translate(_cultureInfo, "Pressurize", false, false);
 						break;
 				}
@@ -702,15 +702,15 @@ namespace TaldeRen
 		{
 			string gaugeLocation = _unknownTranslation;
 			// Any other gauge location prints the Unknown translation.
-			if (testDataSet.GaugeLocation == EnumGaugeLocation.Outside)
+			if (testDataSet.GaugeLocation == EnumGaugeLocation.GaugeLocationOutside)
 			{
 				gaugeLocation = LocalizationManager.Translate(_cultureInfo, "Outside", true, false);
 			}
-			else if (testDataSet.GaugeLocation == EnumGaugeLocation.Inside)
+			else if (testDataSet.GaugeLocation == EnumGaugeLocation.GaugeLocationInside)
 			{
 				gaugeLocation = LocalizationManager.Translate(_cultureInfo, "Inside", false, false);
 			}
-			else if (testDataSet.GaugeLocation == EnumGaugeLocation.NotApplicable)
+			else if (testDataSet.GaugeLocation == EnumGaugeLocation.GaugeLocationNotApplicable)
 			{
 				gaugeLocation = LocalizationManager.Translate(_cultureInfo, "NotApplicable", false, false);
 			}
@@ -1004,11 +1004,11 @@ namespace TaldeRen
 		protected void CreateComplianceVerificationRow(WTableRow row, string compliancePoint, EnumTestPressurizationType? pressurizationType)
 		{
 			AddParagraphToCell(row.Cells[0], compliancePoint, ParaStyle_NormalText);
-			if (pressurizationType == EnumTestPressurizationType.Depressurization)
+			if (pressurizationType == EnumTestPressurizationType.TestPressurizationTypeDepressurize)
 			{
 				AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Depressurize", false, false), ParaStyle_NormalText);
 			}
-			else if (pressurizationType == EnumTestPressurizationType.Pressurization)
+			else if (pressurizationType == EnumTestPressurizationType.TestPressurizationTypePressurize)
 			{
 				AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Pressurize", false, false), ParaStyle_NormalText);
 			}
@@ -1023,15 +1023,15 @@ namespace TaldeRen
 			AddParagraphToCell(row.Cells[0], compliancePoint, ParaStyle_NormalText);
 			if (ventStatus.HasValue)
 			{
-				if (ventStatus == EnumVentStatus.Unvented)
+				if (ventStatus == EnumVentStatus.VentStatusUnvented)
 				{
 					AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Unvented", false, false), ParaStyle_NormalText);
 				}
-				else if (ventStatus == EnumVentStatus.Vented)
+				else if (ventStatus == EnumVentStatus.VentStatusVented)
 				{
 					AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Vented", false, false), ParaStyle_NormalText);
 				}
-				else if (ventStatus == EnumVentStatus.Unspecified)
+				else if (ventStatus == EnumVentStatus.VentStatusUnspecified)
 				{
 					AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Unspecified", false, false), ParaStyle_NormalText);
 				}
@@ -1051,15 +1051,15 @@ namespace TaldeRen
 			AddParagraphToCell(row.Cells[0], compliancePoint, ParaStyle_NormalText);
 			if (doorStatus.HasValue)
 			{
-				if (doorStatus == EnumDoorStatus.Closed)
+				if (doorStatus == EnumDoorStatus.DoorStatusClosed)
 				{
 					AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Closed", false, false), ParaStyle_NormalText);
 				}
-				else if (doorStatus == EnumDoorStatus.Open)
+				else if (doorStatus == EnumDoorStatus.DoorStatusOpen)
 				{
 					AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Open", false, false), ParaStyle_NormalText);
 				}
-				else if (doorStatus == EnumDoorStatus.Unspecified)
+				else if (doorStatus == EnumDoorStatus.DoorStatusUnspecified)
 				{
 					AddParagraphToCell(row.Cells[1], LocalizationManager.Translate(_cultureInfo, "Unspecified", false, false), ParaStyle_NormalText);
 				}
@@ -1156,7 +1156,7 @@ namespace TaldeRen
 				// Factory-default parameters show no certificate or creation date. The other
 				// sources show the certificate, when it has text, and the parameters' creation
 				// date before the fan rows.
-				if (flowEPFan.DataSource == EnumFlowEPFanDataSource.FactoryDefault)
+				if (flowEPFan.DataSource == EnumFlowEPFanDataSource.FlowEPFanDataSourceFactoryDefault)
 				{
 					AddSectionHeaderParagraph(section, LocalizationManager.Translate(_cultureInfo, "FanCalibration", true, false, new string[] { LocalizationManager.Translate(_cultureInfo, "FactoryDefault", true, false) }));
 					table = AddTableToSection(section, TableStyle_NoBorderLines);
@@ -1164,7 +1164,7 @@ namespace TaldeRen
 				}
 				else
 				{
-					if (flowEPFan.DataSource == EnumFlowEPFanDataSource.UserEntered)
+					if (flowEPFan.DataSource == EnumFlowEPFanDataSource.FlowEPFanDataSourceCustom)
 					{
 						AddSectionHeaderParagraph(section, LocalizationManager.Translate(_cultureInfo, "FanCalibration", true, false, new string[] { LocalizationManager.Translate(_cultureInfo, "Custom", true, false) }));
 					}
@@ -1185,7 +1185,7 @@ namespace TaldeRen
 
 				AddPromptAndValueRow(row, LocalizationManager.Translate(_cultureInfo, "FanModel", true, false), test.FanModel != null ? test.FanModel : "");
 				AddPromptAndValueRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "FanSerialNumber", true, false), test.FanSerial != null ? test.FanSerial : "");
-				if (flowEPFan.DataSource == EnumFlowEPFanDataSource.FactoryDefault)
+				if (flowEPFan.DataSource == EnumFlowEPFanDataSource.FlowEPFanDataSourceFactoryDefault)
 				{
 					// For factory defaults this row shows the translated label with an empty value
 					// instead of a date.

@@ -123,11 +123,11 @@ namespace TaldeRen
 
             // A comparison value not listed here adds no operator, so the label runs straight into
             // the number, as in "Target100 CFM".
-            if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.Equal)
+            if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.EqualTo)
                 targetString += ": ";
-            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.IsLessThan)
+            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.LessThan)
                 targetString += " < ";
-            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.IsLessThanOrEqual)
+            else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.LessThanOrEqualTo)
                 targetString += " <= ";
             else if (exhaustFanTestDataSet.TestTargetComparison == EnumTestTargetComparison.GreaterThan)
                 targetString += " > ";
@@ -149,7 +149,7 @@ namespace TaldeRen
 
             // Only Compliant counts as a pass; every other compliance value, including any
             // undetermined state, is printed as Fail.
-            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Yes)
+            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Compliant)
             {
                 AddParagraphToCell(cell,
                     LocalizationManager.Translate(_cultureInfo, "Pass", false, false),
@@ -328,7 +328,7 @@ namespace TaldeRen
 
             // This repeats the rule from the compliance table: anything other than Compliant is
             // printed as Fail.
-            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Yes)
+            if (exhaustFanTestDataSet.ResultCompliant == EnumTestResultCompliant.Compliant)
                 AddParagraphToCell(row.Cells[1],
                     LocalizationManager.Translate(_cultureInfo, "Pass", true, false),
                     ParaStyle_PassComplianceSmall);

@@ -225,11 +225,11 @@ namespace TaldeRen
             // Pressurize and Depressurize get direction-specific captions; every other value,
             // including Combined, falls back to the generic caption.
             string combinedHeader;
-            if (pressurizationType == EnumTestPressurizationType.Depressurization)
+            if (pressurizationType == EnumTestPressurizationType.Depressurize)
             {
                 combinedHeader = LocalizationManager.Translate(_cultureInfo, "DepressurizeResults", true);
             }
-            else if (pressurizationType == EnumTestPressurizationType.Pressurization)
+            else if (pressurizationType == EnumTestPressurizationType.Pressurize)
             {
                 combinedHeader = LocalizationManager.Translate(_cultureInfo, "PressurizeResults", true);
             }

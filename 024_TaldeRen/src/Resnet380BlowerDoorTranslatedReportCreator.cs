@@ -294,11 +294,11 @@ namespace TaldeRen
             string sectionTitle = "";
             // Pressurization direction picks the title. Any value other than Minus or Plus gets
             // the generic "Results" title.
-            if (pressurizationType == EnumTestPressurizationType.Depressurization)
+            if (pressurizationType == EnumTestPressurizationType.Minus)
             {
                 sectionTitle = LocalizationManager.Translate(_cultureInfo, "DepressurizeResults", true);
             }
-            else if (pressurizationType == EnumTestPressurizationType.Pressurization)
+            else if (pressurizationType == EnumTestPressurizationType.Plus)
             {
                 sectionTitle = LocalizationManager.Translate(_cultureInfo, "PressurizeResults", true);
             }

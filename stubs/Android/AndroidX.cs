@@ -41,7 +41,6 @@ namespace AndroidX.Activity
         readonly Action _fallback;
         internal OnBackPressedDispatcher(Action fallback) { _fallback = fallback; }
         public void AddCallback(OnBackPressedCallback onBackPressedCallback) { onBackPressedCallback.Dispatcher = this; Callbacks.Add(onBackPressedCallback); }
-        public bool HasEnabledCallbacks() => Callbacks.Any(c => c.Enabled);
         /// <summary>The most recently added enabled callback takes the back press; with none, the activity finishes.</summary>
         public void OnBackPressed()
         {
@@ -536,9 +535,6 @@ namespace AndroidX.RecyclerView.Widget
             public void NotifyItemInserted(int position) => Changed?.Invoke();
             public void NotifyItemRemoved(int position) => Changed?.Invoke();
             public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Changed?.Invoke();
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Changed?.Invoke();
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed?.Invoke();
-            public void NotifyItemMoved(int fromPosition, int toPosition) => Changed?.Invoke();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -547,7 +543,6 @@ namespace AndroidX.RecyclerView.Widget
             public View ItemView { get; }
             internal int Position = -1;
             public int AbsoluteAdapterPosition => Position;
-            public int BindingAdapterPosition => Position;
             public int AdapterPosition => Position;
             public int LayoutPosition => Position;
             public int ItemViewType { get; internal set; }

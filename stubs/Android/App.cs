@@ -90,7 +90,6 @@ namespace Android.App
         public override Android.Content.Context ApplicationContext => this;
 
         public virtual void OnCreate() { }
-        public virtual void OnTerminate() { }
 
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (_callbacks) _callbacks.Add(callback); }
         public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (_callbacks) _callbacks.Remove(callback); }
@@ -605,6 +604,8 @@ namespace Android.App
         public int WifiApState { get; set; } = 11;
         public bool PlayServicesAvailable { get; set; } = true;
         public bool LocationEnabled { get; set; } = true;
+        /// <summary>Where the device is, as its location provider reports it; null when it has no fix.</summary>
+        public Xamarin.Essentials.Location Position { get; set; }
 
         public ISet<string> GrantedPermissions { get; } = new HashSet<string>();
         /// <summary>Permissions the user will deny when asked.</summary>

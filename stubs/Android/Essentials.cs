@@ -1,6 +1,7 @@
 // Stands in for the Xamarin.Essentials device APIs the app calls (the served package only throws on
 // net10.0): Preferences in a preferences file, Connectivity and DeviceDisplay from the stand-in
-// device, MainThread on the main loop, MediaPicker/FilePicker over the files given to the device.
+// device, MainThread on the main loop, MediaPicker/FilePicker over the files given to the device, Geolocation
+// from the position given to it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -69,6 +70,26 @@ namespace Xamarin.Essentials
         public double? VerticalAccuracy { get; set; }
         public double? Course { get; set; }
         public double? Speed { get; set; }
+    }
+
+    public enum GeolocationAccuracy { Default = 0, Lowest = 1, Low = 2, Medium = 3, High = 4, Best = 5 }
+    public class GeolocationRequest
+    {
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) { DesiredAccuracy = accuracy; Timeout = timeout; }
+        public GeolocationAccuracy DesiredAccuracy { get; set; }
+        public TimeSpan Timeout { get; set; }
+    }
+
+    public class FeatureNotEnabledException : InvalidOperationException { public FeatureNotEnabledException(string message) : base(message) { } }
+
+    /// <summary>The device's position from AndroidHost.Device.Position: null without a fix, refused with location turned off.</summary>
+    public static class Geolocation
+    {
+        public static Task<Location> GetLocationAsync(GeolocationRequest request)
+        {
+            if (!AndroidHost.Device.LocationEnabled) throw new FeatureNotEnabledException("Location services are not enabled on device.");
+            return Task.FromResult(AndroidHost.Device.Position);
+        }
     }
 
     public class FileBase

@@ -372,7 +372,7 @@ namespace Syncfusion.SfPdfViewer.Android
         public bool IsTextSearchEnabled { get; set; }
         public bool IsTextSelectionEnabled { get; set; }
         public bool ShowPageNumber { get; set; }
-        public int PageNumber { get; private set; }
+        public int PageNumber { get; set; }
         public ToolbarSettings Toolbar { get; } = new ToolbarSettings();
         public byte[] Document { get; private set; }
         public void LoadDocument(Stream stream)

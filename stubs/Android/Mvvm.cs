@@ -124,7 +124,6 @@ namespace GalaSoft.MvvmLight.Helpers
 
         public Binding<TSource, TTarget> ConvertSourceToTarget(Func<TSource, TTarget> convert) { _toTarget = convert; SourceChanged(); return this; }
         public Binding<TSource, TTarget> ConvertTargetToSource(Func<TTarget, TSource> convert) { _toSource = convert; return this; }
-        public Binding<TSource, TTarget> WhenSourceChanges(Action callback) { ValueChanged += (s, e) => callback(); return this; }
 
         void SourceChanged()
         {

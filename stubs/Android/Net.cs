@@ -22,7 +22,6 @@ namespace Android.Net
         public string Host => Parsed?.Host;
         public string Path => Parsed != null ? System.Uri.UnescapeDataString(Parsed.AbsolutePath) : _text;
         public string Query => Parsed?.Query.TrimStart('?');
-        public string LastPathSegment => Path?.TrimEnd('/').Split('/').LastOrDefault();
         public override string ToString() => _text;
         public override bool Equals(object obj) => obj is Uri u && u._text == _text;
         public override int GetHashCode() => _text.GetHashCode();

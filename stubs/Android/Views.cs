@@ -100,7 +100,6 @@ namespace Android.Views
 
         public bool RequestFocus() { if (!Focusable || !IsShown) return false; if (RootView is Window.DecorFrame d) d.Focused = this; return true; }
         public void RequestLayout() { }
-        public void Invalidate() { }
         public void SetBackgroundColor(Color color) => BackgroundColor = color;
         public void SetBackgroundResource(int resid) => BackgroundResource = resid;
         public void GetDrawingRect(Rect outRect) => outRect.Set(0, 0, Width, Height);

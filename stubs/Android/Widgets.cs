@@ -56,7 +56,6 @@ namespace Android.Widget
                 TextChanged?.Invoke(this, new Text.TextChangedEventArgs(_text, 0, before.Length, _text.Length));
             }
         }
-        public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String(_text); set => Text = value?.ToString(); }
         public string Hint { get; set; }
         public Text.Method.IMovementMethod MovementMethod { get; set; }
         public PaintFlags PaintFlags { get; set; }
@@ -245,7 +244,6 @@ namespace Android.Widget
         public new T GetItem(int position) => (T)Items[position];
         public void Add(T item) { Items.Add(item); NotifyDataSetChanged(); }
         public void AddAll(ICollection<T> collection) { Items.AddRange(collection.Cast<object>()); NotifyDataSetChanged(); }
-        public int GetPosition(T item) => Items.IndexOf(item);
     }
 
     public interface IExpandableListAdapter

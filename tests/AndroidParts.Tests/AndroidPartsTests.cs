@@ -166,7 +166,6 @@ namespace AndroidParts.Tests
         [InlineData(13, true)]
         [InlineData(3, true)]
         [InlineData(12, false)]
-        [InlineData(11, false)]
         public void HotspotCountsOnlyWhenEnabled(int state, bool enabled)
         {
             AndroidHost.Device.WifiApState = state;

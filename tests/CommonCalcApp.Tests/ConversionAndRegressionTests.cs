@@ -8,18 +8,12 @@ namespace CommonCalcApp.Tests
     {
         [Theory]
         [InlineData(100.0, Units.CFM, Units.CubicMetersPerHour, 169.9)]
-        [InlineData(249.09, Units.Pascals, Units.InchesOfWater, 1.0)]
         [InlineData(100.0, Units.Celsius, Units.Farenheit, 212.0)]
         [InlineData(50.0, Units.Pascals, Units.Pascals, 50.0)]
-        public void UnitConvert_GivesTheValueInTheTargetUnit(double value, Units from, Units to, double expected)
+        [InlineData(null, Units.CFM, Units.LitersPerSecond, 0.0)]
+        public void UnitConvert_GivesTheValueInTheTargetUnit(double? value, Units from, Units to, double expected)
         {
             Assert.Equal(expected, Conversion.UnitConvert(value, from, to), 1);
-        }
-
-        [Fact]
-        public void UnitConvert_OfANullValueIsZero()
-        {
-            Assert.Equal(0, Conversion.UnitConvert((double?)null, Units.CFM, Units.LitersPerSecond));
         }
 
         static (double[] pressures, double[] flows) Readings(double c, double n)

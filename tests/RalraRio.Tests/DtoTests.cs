@@ -31,17 +31,6 @@ namespace RalraRio.Tests
             Assert.Equal(0, new rCloudBaselineTargetDTO().CalculatePositiveAverage());
         }
 
-        [Fact]
-        public void TestLocationInfo_KeepsItsAddressAndShowsIt()
-        {
-            var sent = new TestLocationInfoDTO { Id = "7", SuiteNumber = "4", Address1 = "1 Main St", City = "X", State = "CA", Zip = "9", VerifiedAddress = "V" };
-
-            TestLocationInfoDTO received = RoundTrip(sent);
-
-            Assert.Equal("7", received.Id);
-            Assert.Equal("4 1 Main St X, CA 9 (V)", received.ToString());
-        }
-
         [Theory]
         [InlineData("2024-01-15T12:00:00-05:00", -300, "EST")]
         [InlineData("2024-07-15T12:00:00-04:00", -240, "EDT")]

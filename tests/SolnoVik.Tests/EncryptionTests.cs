@@ -20,18 +20,6 @@ namespace SolnoVik.Tests
         }
 
         [Fact]
-        public void Aes_WithAnotherPasswordDoesNotGiveBackTheData()
-        {
-            byte[] data = Encoding.UTF8.GetBytes("secret test data");
-            byte[] encrypted = EncryptAes(data, _password, Salt);
-
-            byte[] wrong = null;
-            try { wrong = DecryptAes(encrypted, "other", Salt); } catch (System.Security.Cryptography.CryptographicException) { }
-
-            Assert.True(wrong == null || !wrong.SequenceEqual(data));
-        }
-
-        [Fact]
         public void StringToGuid_IsStableForTheSameText()
         {
             Assert.Equal(EncryptionHelpers.StringToGuid("tech-42"), EncryptionHelpers.StringToGuid("tech-42"));

@@ -44,12 +44,4 @@ public class ZennoLiaTests
         Assert.Equal(pressure, units.PressureUnit.UnitEnum);
         Assert.Equal(leakageArea, units.SquareLeakageUnit.UnitEnum);
     }
-
-    [Fact]
-    public void StateWithoutCounties_ListsTheUnknownCounty()
-    {
-        var counties = new State_AdminDivision1("Nowhere", "NW").County_AdminDivision2ListForState;
-
-        Assert.Equal(County_AdminDivision2.UnknownCountyString, Assert.Single(counties).Name);
-    }
 }

@@ -12,7 +12,10 @@ namespace AutoTestManagement.TestClasses
         Canceled,
         Error,
         Failed,
-        Retry
+        Retry,
+        Completed = Success,
+        Stopped = Canceled,
+        Aborted = Canceled
     }
 
     public enum CollectionType
@@ -32,7 +35,19 @@ namespace AutoTestManagement.TestClasses
         InducedPressureInProgress,
         Paused,
         Completed,
-        Canceled
+        Canceled,
+        /// <summary>
+        /// The program's names; the runner has no resuming state, so Resuming is never reached.
+        /// </summary>
+        ActiveBaseline = BaselineInProgress,
+        ActiveInducedPressure = InducedPressureInProgress,
+        InProgressOrPaused = Paused,
+        Complete = Completed,
+        TestComplete = Completed,
+        Cancelled = Canceled,
+        Cancelling = Canceled,
+        Stopped = Canceled,
+        Resuming = 6
     }
 
     /// <summary>
@@ -96,7 +111,8 @@ namespace AutoTestManagement.TestClasses
         Failed,
         Canceled,
         Error,
-        UnableToReachTargetPressure
+        UnableToReachTargetPressure,
+        Passed = Success
     }
 
 }

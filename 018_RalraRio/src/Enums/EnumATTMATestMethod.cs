@@ -10,5 +10,9 @@ namespace RalraRio.Enums
         MethodB = 1,
         
         MethodC = 2,
+
+        ATDMethodB = MethodB,
+
+        ATDMethodC = MethodC,
     }
 }

@@ -8,6 +8,9 @@ namespace RalraRio.Enums
         Unspecified,
         Open,
         Closed,
-        NA
+        NA,
+        DoorStatusUnspecified = Unspecified,
+        DoorStatusOpen = Open,
+        DoorStatusClosed = Closed
     }
 }

@@ -11,6 +11,9 @@ namespace RalraRio.Enums
         NotApplicable,
         Indoor = Inside,
         Internally = Inside,
-        Upstream = Inside
+        Upstream = Inside,
+        GaugeLocationInside = Inside,
+        GaugeLocationOutside = Outside,
+        GaugeLocationNotApplicable = NotApplicable
     }
 }

@@ -15,6 +15,10 @@ namespace RalraRio.Enums
         Pressurize = Pressurization,
         Pressure = Depressurization,
         Supply = Pressurization,
-        Return = Depressurization
+        Return = Depressurization,
+        TestPressurizationTypeDepressurize = Depressurization,
+        TestPressurizationTypePressurize = Pressurization,
+        Minus = Depressurization,
+        Plus = Pressurization
     }
 }

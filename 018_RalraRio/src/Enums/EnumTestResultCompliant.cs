@@ -13,6 +13,7 @@ namespace RalraRio.Enums
         Fail = No,
         Undefined = Unknown,
         Compliant = Yes,
-        NonCompliant = No
+        NonCompliant = No,
+        TestResultCompliantPass = Yes
     }
 }

@@ -20,6 +20,12 @@ namespace RalraRio.Enums
         LessThanOrEqualTo = IsLessThanOrEqual,
         LessThanOrEqualTarget = IsLessThanOrEqual,
         GreaterThanTarget = GreaterThan,
-        GreaterThanOrEqualTarget = GreaterThanOrEqualTo
+        GreaterThanOrEqualTarget = GreaterThanOrEqualTo,
+        EqualTo = Equal,
+        TestTargetComparisonEqual = Equal,
+        TestTargetComparisonLessThan = IsLessThan,
+        TestTargetComparisonLessThanOrEqual = IsLessThanOrEqual,
+        TestTargetComparisonGreaterThan = GreaterThan,
+        TestTargetComparisonGreaterThanOrEqual = GreaterThanOrEqualTo
     }
 }

@@ -22,6 +22,15 @@ namespace RalraRio.Enums
         FT2FT2 = FT2FT2SLA,
         NLA = FT2FT2NLA,
         Percent = FT2FT2NLA,
-        ELA = IN2ELA
+        ELA = IN2ELA,
+        TestTypePassFailResultUnitAch = ACH,
+        TestTypePassFailResultUnitCfm = CFM,
+        TestTypePassFailResultUnitCfmPer100SquareFeet = CFM100,
+        TestTypePassFailResultUnitAirPermeability = CFMPerSquareFoot,
+        TestTypePassFailResultUnitUserSelected = UserSelectable,
+        TestTypePassFailResultUnitAirPermeabilityMetric = M3HM2,
+        TestTypePassFailResultUnitSpecificLeakageArea = FT2FT2SLA,
+        TestTypePassFailResultUnitNormalizedLeakageArea = FT2FT2NLA,
+        TestTypePassFailResultUnitEffectiveLeakageArea = IN2ELA
     }
 }

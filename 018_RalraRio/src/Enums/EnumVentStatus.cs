@@ -8,6 +8,9 @@ namespace RalraRio.Enums
         Unspecified,
         Vented,
         Unvented,
-        NA
+        NA,
+        VentStatusUnspecified = Unspecified,
+        VentStatusVented = Vented,
+        VentStatusUnvented = Unvented
     }
 }

@@ -1726,8 +1726,7 @@ namespace rCloudMobile.Droid
                         {
                             //adjust it so lat-lon marker doesn't overlap
                             var fudge = 0.0001;
-                            latLng.Latitude += fudge;
-                            latLng.Longitude += fudge;
+                            latLng = new LatLng(latLng.Latitude + fudge, latLng.Longitude + fudge);
                         }
 
                         locations.Add(latLng);

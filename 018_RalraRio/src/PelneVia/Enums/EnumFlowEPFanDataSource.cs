@@ -16,6 +16,11 @@ namespace PelneVia.Enums
             /// <summary>
             /// Parameters from a custom flow equation, shown apart from user-entered ones.
             /// </summary>
-            Custom = 4
+            Custom = 4,
+            FlowEPFanDataSourceFactoryDefault = FactoryDefault,
+            /// <summary>
+            /// The reports' name for parameters the user entered.
+            /// </summary>
+            FlowEPFanDataSourceCustom = UserEntered
         }
 }

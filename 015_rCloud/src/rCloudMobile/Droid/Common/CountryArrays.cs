@@ -11,9 +11,7 @@ namespace rCloudMobile.Droid
         /// so the view model's countries list must hold the same names in the same order.
         /// </summary>
         public static readonly string[] Names = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-            .Select(c => new RegionInfo(c.Name))
-            .Where(r => r.TwoLetterISORegionName.All(char.IsLetter))
-            .Select(r => r.EnglishName)
+            .Select(c => new RegionInfo(c.Name).EnglishName)
             .Distinct()
             .OrderBy(n => n)
             .ToArray();

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Newtonsoft.Json.Linq;
+using rCloudMobile.Droid;
+using Server;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace rCloudDroid.Tests
+{
+    /// <summary>
+    /// The program started as the host starts it, through stubs/Android, with stubs/Server on
+    /// 127.0.0.1. It begins behind the gauge licence check: the app's activity-start callback
+    /// (which initialises the gauge manager and refuses without a key) is left out, and the
+    /// manager gets the UI scheduler a passed check would keep.
+    /// </summary>
+    public sealed class AppHost : IAsyncLifetime
+    {
+        public const string Email = "tech@example.test", Password = "secret", TechId = "tech-1";
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "rcloud-droid-" + Guid.NewGuid().ToString("N"));
+        private ServiceHost _server;
+        public App App { get; private set; }
+
+        /// <summary>Forwards every lifecycle callback but the activity start.</summary>
+        private sealed class AllButStarted : Java.Lang.Object, Application.IActivityLifecycleCallbacks
+        {
+            private readonly Application.IActivityLifecycleCallbacks _app;
+            public AllButStarted(Application.IActivityLifecycleCallbacks app) { _app = app; }
+            public void OnActivityCreated(Activity a, Bundle b) => _app.OnActivityCreated(a, b);
+            public void OnActivityDestroyed(Activity a) => _app.OnActivityDestroyed(a);
+            public void OnActivityPaused(Activity a) => _app.OnActivityPaused(a);
+            public void OnActivityResumed(Activity a) => _app.OnActivityResumed(a);
+            public void OnActivitySaveInstanceState(Activity a, Bundle b) => _app.OnActivitySaveInstanceState(a, b);
+            public void OnActivityStarted(Activity a) { }
+            public void OnActivityStopped(Activity a) => _app.OnActivityStopped(a);
+        }
+
+        public async Task InitializeAsync()
+        {
+            string data = Path.Combine(_root, "data");
+            void Write(string path, object json)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(data, path)));
+                File.WriteAllText(Path.Combine(data, path), JToken.FromObject(json).ToString());
+            }
+            Write("accounts.json", new[] { new { Email, Password, UserId = "acct-1", IsRcloudAccount = true, Activated = true } });
+            Write("tables/Technician.json", new[] { new { id = TechId, SelsatoAccountId = "acct-1", SelsatoCompanyId = "comp-1", FirstName = "Ann", LastName = "Lee", EmailAddress = Email } });
+            Write("tables/SavedAddress.json", new[] { new { id = "addr-1", TechnicianId = TechId, Name = "Office", Address1 = "9 Elm St", City = "Troy", State = "New York", Zip = "12180", Country = "United States" } });
+            Write("tables/TestLocation.json", new[] { new { id = "loc-1", Address1 = "1 Main St", City = "Albany", State = "New York", Zip = "12207", Country = "United States", CompanyId = "comp-1" } });
+            Write("tables/Test.json", new[] { new { id = "t-1", TestTypeId = "1", TechnicianId = TechId, TestLocationId = "loc-1", Title = "Blower door", TestDate = "2024-03-01T10:00:00+00:00" } });
+            _server = await ServiceHost.StartAsync(data);
+
+            System.Environment.SetEnvironmentVariable("RCLOUD_SERVICE_URL", _server.BaseUrl);
+            AndroidHost.DataDir = Path.Combine(_root, "device");
+            await AndroidHost.RunOnMain(() =>
+            {
+                App = new App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
+                App.OnCreate();
+                App.UnregisterActivityLifecycleCallbacks(App);
+                App.RegisterActivityLifecycleCallbacks(new AllButStarted(App));
+                App.GaugeManager.UIContext = TaskScheduler.FromCurrentSynchronizationContext();
+            });
+        }
+
+        public async Task DisposeAsync()
+        {
+            await _server.DisposeAsync();
+        }
+
+        /// <summary>Waits until the main loop shows what <paramref name="find"/> looks for.</summary>
+        public static async Task<T> WaitFor<T>(Func<T> find, int seconds = 30) where T : class
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            while (true)
+            {
+                T found = await AndroidHost.RunOnMain(find);
+                if (found != null) return found;
+                if (DateTime.UtcNow > until) File.WriteAllText("/tmp/s015test/app.log", App.Logger.GetLogMessages());
+                if (DateTime.UtcNow > until) throw new XunitException("Timed out; log tail:\n" + string.Join("\n", App.Logger.GetLogMessages().Split('\n').TakeLast(40)));
+                await Task.Delay(100);
+            }
+        }
+
+        public static Task<TActivity> Top<TActivity>() where TActivity : Activity => WaitFor(() => AndroidHost.TopActivity as TActivity);
+
+        public static Task Ui(Action action) => AndroidHost.RunOnMain(action);
+
+        /// <summary>Every text the views under <paramref name="root"/> show.</summary>
+        public static List<string> Texts(View root)
+        {
+            var texts = new List<string>();
+            if (root is TextView t && root.Visibility == ViewStates.Visible) texts.Add(t.Text);
+            if (root is ViewGroup g) for (int i = 0; i < g.ChildCount; i++) texts.AddRange(Texts(g.GetChildAt(i)));
+            return texts;
+        }
+
+        /// <summary>The sign-in dialog's view, while it is shown.</summary>
+        public static View LoginView() =>
+            (MvvmLightAppCompat.Views.AppCompatActivityBase.CurrentActivity?.SupportFragmentManager.FindFragmentByTag("loginDialog") as LoginDialogFragment)?.View;
+
+        /// <summary>Signs in from the splash screen (once per run) and returns the main page.</summary>
+        public async Task<MainActivity> SignedInAsync(string firstPassword = Password)
+        {
+            if (!(AndroidHost.Activities.FirstOrDefault() is MainActivity))
+            {
+                await Ui(() => App.StartActivity(new Intent(App, typeof(rCloudMobile.Droid.Activities.SplashActivity)).AddFlags(ActivityFlags.NewTask)));
+                View login = await WaitFor(LoginView);
+                await Ui(() =>
+                {
+                    login.FindViewById<EditText>(Resource.Id.EmailInput).Text = Email;
+                    login.FindViewById<EditText>(Resource.Id.PasswordInput).Text = firstPassword;
+                    login.FindViewById<Button>(Resource.Id.SignInButton).PerformClick();
+                });
+                if (firstPassword != Password) return null;
+            }
+            return await Top<MainActivity>();
+        }
+    }
+
+    public class ByName : ITestCaseOrderer
+    {
+        public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase => testCases.OrderBy(c => c.TestMethod.Method.Name);
+    }
+}
