@@ -11,6 +11,8 @@ using Android.Content;
 using Android.OS;
 
 Looper.PrepareMainLooper();
+// The app's personal folder (its local stores) is the device's files folder, as on Android.
+Environment.SetEnvironmentVariable("HOME", System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AndroidHost.DataDir, "files")).FullName);
 
 var app = new rCloudMobile.Droid.App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
 app.OnCreate();

@@ -62,6 +62,8 @@ namespace rCloudDroid.Tests
 
             System.Environment.SetEnvironmentVariable("RCLOUD_SERVICE_URL", _server.BaseUrl);
             AndroidHost.DataDir = Path.Combine(_root, "device");
+            // The app's personal folder (its local stores) is the device's files folder, as on Android.
+            System.Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(AndroidHost.DataDir, "files")).FullName);
             await AndroidHost.RunOnMain(() =>
             {
                 App = new App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);

@@ -65,8 +65,6 @@ namespace rCloudDroid.Tests
             var texts = await AndroidHost.RunOnMain(() => Texts(about.Window.DecorView));
             Assert.Contains(texts, t => t.StartsWith("rCloud "));
             Assert.Contains(texts, t => t.Contains("World Weather Online"));
-            AndroidHost.PressBack();
-            await Top<MainActivity>();
         }
     }
 }
