@@ -9,10 +9,12 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Environment = System.Environment;
 
 Looper.PrepareMainLooper();
 // The app's personal folder (its local stores) is the device's files folder, as on Android.
 Environment.SetEnvironmentVariable("HOME", System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AndroidHost.DataDir, "files")).FullName);
+System.IO.Directory.SetCurrentDirectory(Environment.GetEnvironmentVariable("HOME"));
 
 var app = new rCloudMobile.Droid.App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
 app.OnCreate();

@@ -570,6 +570,9 @@ namespace Android.App
             var dir = Path.Combine(ResourcesDir, "values");
             return Directory.Exists(dir) ? Directory.GetFiles(dir, "*.xml").SelectMany(f => XDocument.Load(f).Root.Elements(element)) : Enumerable.Empty<XElement>();
         }
+        /// <summary>The value of a flag or enum name declared for an attribute in values/attrs.xml, or null.</summary>
+        internal static int? AttrFlagValue(string name) => Values("declare-styleable").Elements("attr").Elements()
+            .Where(e => (string)e.Attribute("name") == name).Select(e => (int?)Convert.ToInt32((string)e.Attribute("value"), 10)).FirstOrDefault();
         internal static string StringValue(string name) => Values("string").FirstOrDefault(e => (string)e.Attribute("name") == name)?.Value;
         internal static int ColorValue(int id)
         {

@@ -367,7 +367,10 @@ namespace Android.Content.Res
             var v = GetString(index);
             if (v == null) return defValue;
             if (v.StartsWith("0x")) return Convert.ToInt32(v.Substring(2), 16);
-            return int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : defValue;
+            if (int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i)) return i;
+            // Flag names, as in "NonEmpty|Numeric", are or-ed together from their declared values.
+            var flags = v.Split('|').Select(f => AndroidHost.AttrFlagValue(f.Trim())).ToArray();
+            return flags.All(f => f.HasValue) ? flags.Aggregate(0, (all, f) => all | f.Value) : defValue;
         }
         public void Recycle() { }
     }

@@ -101,6 +101,7 @@ namespace Server
                 var refused = anonymous.Contains(route) ? (route == "Ed" ? null : CheckAppKey(ctx)) : Authorize(ctx, out user);
                 await (refused ?? await api(ctx, user)).ExecuteAsync(ctx);
             });
+            _app.MapGet("/", () => Results.Ok());
             _app.MapGet("/tables/{table}", (HttpContext ctx, string table) => ReadTable(ctx, table));
             _app.MapGet("/tables/{table}/{id}", (HttpContext ctx, string table, string id) => Authorize(ctx, out _) ?? Locked(() => Json(_data.Find(table, id)) ?? Results.NotFound()));
             _app.MapPost("/tables/{table}", async (HttpContext ctx, string table) => Authorize(ctx, out _) ?? InsertRow(table, await BodyAsync(ctx)));

@@ -64,6 +64,7 @@ namespace rCloudDroid.Tests
             AndroidHost.DataDir = Path.Combine(_root, "device");
             // The app's personal folder (its local stores) is the device's files folder, as on Android.
             System.Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(AndroidHost.DataDir, "files")).FullName);
+            Directory.SetCurrentDirectory(System.Environment.GetEnvironmentVariable("HOME"));
             await AndroidHost.RunOnMain(() =>
             {
                 App = new App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
@@ -87,7 +88,6 @@ namespace rCloudDroid.Tests
             {
                 T found = await AndroidHost.RunOnMain(find);
                 if (found != null) return found;
-                if (DateTime.UtcNow > until) File.WriteAllText("/tmp/s015test/app.log", App.Logger.GetLogMessages());
                 if (DateTime.UtcNow > until) throw new XunitException("Timed out; log tail:\n" + string.Join("\n", App.Logger.GetLogMessages().Split('\n').TakeLast(40)));
                 await Task.Delay(100);
             }
