@@ -15,6 +15,8 @@ Looper.PrepareMainLooper();
 // The app's personal folder (its local stores) is the device's files folder, as on Android.
 Environment.SetEnvironmentVariable("HOME", System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AndroidHost.DataDir, "files")).FullName);
 System.IO.Directory.SetCurrentDirectory(Environment.GetEnvironmentVariable("HOME"));
+// Here the personal folder is HOME/Documents, and only once that folder exists.
+System.IO.Directory.CreateDirectory("Documents");
 
 var app = new rCloudMobile.Droid.App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
 app.OnCreate();

@@ -2630,6 +2630,7 @@ namespace rCloud.ViewModel
             {
                 Reset();
                 App.Locator.UserProfile.Reset();
+                App.Locator.Login.Reset();
             });
 
             try
