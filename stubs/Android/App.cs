@@ -387,6 +387,18 @@ namespace Android.App
             return activity.SelectOptionsItem(item);
         }
 
+        /// <summary>The user taps an item of a toolbar's own menu (Home: its navigation button) or of a navigation drawer.</summary>
+        public static bool SelectMenuItem(View owner, int itemId)
+        {
+            if (owner is AndroidX.AppCompat.Widget.Toolbar t)
+            {
+                if (itemId != Resource.Id.Home) return t.RaiseMenuItemClick(t.Menu.FindItem(itemId));
+                t.RaiseNavigationClick();
+                return true;
+            }
+            return owner is Google.Android.Material.Navigation.NavigationView n && n.Select(n.Menu.FindItem(itemId));
+        }
+
         /// <summary>The user presses the back key: the top dialog is cancelled, else the top activity goes back.</summary>
         public static void PressBack() => RunOnMain(() =>
         {

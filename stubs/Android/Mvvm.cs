@@ -134,6 +134,8 @@ namespace GalaSoft.MvvmLight.Helpers
             {
                 _updating = true;
                 try { _target.Set(_toTarget != null ? _toTarget(value) : Convert<TTarget>(value)); }
+                // A value the target can't take as it is waits for the converter chained next.
+                catch (Exception e) when (_toTarget == null && (e is ArgumentException || e is InvalidCastException || e is FormatException)) { }
                 finally { _updating = false; }
             }
             ValueChanged?.Invoke(this, EventArgs.Empty);

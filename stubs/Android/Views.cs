@@ -468,7 +468,8 @@ namespace Android.Views
                     : new[] { "Android.Widget." + name, "Android.Views." + name, "Android.Webkit." + name };
                 t = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
                         .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException ex) { return ex.Types.Where(x => x != null).ToArray(); } })
-                        .FirstOrDefault(x => typeof(View).IsAssignableFrom(x) && candidates.Any(c => string.Equals(x.FullName, c, StringComparison.OrdinalIgnoreCase)))
+                        .FirstOrDefault(x => typeof(View).IsAssignableFrom(x) && (candidates.Any(c => string.Equals(x.FullName, c, StringComparison.OrdinalIgnoreCase))
+                            || x.GetCustomAttribute<Android.Runtime.RegisterAttribute>()?.Name.Replace('/', '.') == name))
                     ?? throw new Java.Lang.ClassNotFoundException("Didn't find class \"" + name + "\"");
                 return ViewTypes[name] = t;
             }

@@ -256,7 +256,9 @@ namespace Server
                             if (_data.Find(childTable, item.Value<string>("id")) != null) continue;
                             if (item.ContainsKey("TestId") && item["TestId"].Type == JTokenType.Null) item["TestId"] = row["id"];
                             if (item.ContainsKey("TechnicianId") && item["TechnicianId"].Type == JTokenType.Null) item["TechnicianId"] = row["TechnicianId"];
-                            _data.Insert(childTable, (JObject)item.DeepClone());
+                            var stored = _data.Insert(childTable, (JObject)item.DeepClone());
+                            if (member.Value is JObject && row[member.Name + "Id"]?.Type != JTokenType.String)
+                                row[member.Name + "Id"] = stored["id"];   // a new nested object is linked by the id it was stored under
                         }
                         _data.Save(childTable);
                     }

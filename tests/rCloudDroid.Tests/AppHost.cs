@@ -2,12 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using DM32Manager = DM32SDK.Droid.DM32Manager;
+using DM32SDKBase;
 using Newtonsoft.Json.Linq;
 using rCloudMobile.Droid;
 using Server;
@@ -22,13 +26,15 @@ namespace rCloudDroid.Tests
     /// The program started as the host starts it, through stubs/Android, with stubs/Server on
     /// 127.0.0.1. It begins behind the gauge licence check: the app's activity-start callback
     /// (which initialises the gauge manager and refuses without a key) is left out, and the
-    /// manager gets the UI scheduler a passed check would keep.
+    /// manager is set up as a passed check would leave it.
     /// </summary>
     public sealed class AppHost : IAsyncLifetime
     {
         public const string Email = "tech@example.test", Password = "secret", TechId = "tech-1";
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "rcloud-droid-" + Guid.NewGuid().ToString("N"));
-        private ServiceHost _server;
+        private static readonly string _root = Path.Combine(Path.GetTempPath(), "rcloud-droid-" + Guid.NewGuid().ToString("N"));
+        private static ServiceHost _server;
+        private static Task _started;
+        /// <summary>The one app of the process, shared by every test class.</summary>
         public App App { get; private set; }
 
         /// <summary>Forwards every lifecycle callback but the activity start.</summary>
@@ -45,7 +51,25 @@ namespace rCloudDroid.Tests
             public void OnActivityStopped(Activity a) => _app.OnActivityStopped(a);
         }
 
+        private sealed class ToServer : System.Net.Http.DelegatingHandler
+        {
+            private readonly Uri _server;
+            public ToServer(string server) : base(new System.Net.Http.HttpClientHandler()) { _server = new Uri(server); }
+            protected override Task<System.Net.Http.HttpResponseMessage> SendAsync(System.Net.Http.HttpRequestMessage request, System.Threading.CancellationToken ct)
+            {
+                request.RequestUri = new UriBuilder(request.RequestUri) { Port = _server.Port }.Uri;
+                return base.SendAsync(request, ct);
+            }
+        }
+
         public async Task InitializeAsync()
+        {
+            lock (typeof(AppHost)) _started ??= StartAsync();
+            await _started;
+            App = (App)Application.Context;
+        }
+
+        private static async Task StartAsync()
         {
             string data = Path.Combine(_root, "data");
             void Write(string path, object json)
@@ -55,9 +79,11 @@ namespace rCloudDroid.Tests
             }
             Write("accounts.json", new[] { new { Email, Password, UserId = "acct-1", IsRcloudAccount = true, Activated = true } });
             Write("tables/Technician.json", new[] { new { id = TechId, SelsatoAccountId = "acct-1", SelsatoCompanyId = "comp-1", FirstName = "Ann", LastName = "Lee", EmailAddress = Email } });
-            Write("tables/SavedAddress.json", new[] { new { id = "addr-1", TechnicianId = TechId, Name = "Office", Address1 = "9 Elm St", City = "Troy", State = "New York", Zip = "12180", Country = "United States" } });
+            Write("tables/DoorFan.json", new[] { new { id = "fan-1", TechnicianId = TechId, Name = "Front door fan", Model = "1000", SerialNumber = "F1000" } });
+            Write("tables/SavedAddress.json", new[] { new { id = "addr-1", TechnicianId = TechId, Name = "Office", Address = "9 Elm St", City = "Troy", State = "New York", Zipcode = "12180", Country = "United States" } });
             Write("tables/TestLocation.json", new[] { new { id = "loc-1", Address1 = "1 Main St", City = "Albany", State = "New York", Zip = "12207", Country = "United States", CompanyId = "comp-1" } });
-            Write("tables/Test.json", new[] { new { id = "t-1", TestTypeId = "1", TechnicianId = TechId, TestLocationId = "loc-1", Title = "Blower door", TestDate = "2024-03-01T10:00:00+00:00" } });
+            Write("tables/Test.json", new[] { new { id = "t-1", TestTypeId = "1", TechnicianId = TechId, TestLocationId = "loc-1", Title = "Blower door", TestDate = "2024-03-01T10:00:00+00:00", ExportId = "EXP-000001" } });
+            SeedData.Write(Write);
             _server = await ServiceHost.StartAsync(data);
 
             System.Environment.SetEnvironmentVariable("RCLOUD_SERVICE_URL", _server.BaseUrl);
@@ -67,18 +93,32 @@ namespace rCloudDroid.Tests
             Directory.SetCurrentDirectory(System.Environment.GetEnvironmentVariable("HOME"));
             await AndroidHost.RunOnMain(() =>
             {
-                App = new App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
+                var App = new App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
                 App.OnCreate();
+                // The weather URL setting names this machine; its requests go on to the port the server got.
+                WeatherLookupApi.WeatherService.InitializeClient(new System.Net.Http.HttpClient(new ToServer(_server.BaseUrl)));
                 App.UnregisterActivityLifecycleCallbacks(App);
                 App.RegisterActivityLifecycleCallbacks(new AllButStarted(App));
-                App.GaugeManager.UIContext = TaskScheduler.FromCurrentSynchronizationContext();
+                // What DM32Manager.Initialize does once its licence check has passed: the log, the UI
+                // scheduler, the device lists from the SDK's assets, the monitor, the main-loop context.
+                var manager = App.GaugeManager;
+                typeof(DM32ManagerBase).GetProperty(nameof(DM32ManagerBase.Logger)).SetValue(null, App.Logger);
+                manager.UIContext = TaskScheduler.FromCurrentSynchronizationContext();
+                var createRange = typeof(DM32Manager).GetMethod("CreateRange", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (var (file, list) in new[] { ("Devices.xml", DM32ManagerBase.AllDM32Devices), ("Devices_DM32X.xml", DM32ManagerBase.AllDM32XDevices) })
+                    foreach (var d in XDocument.Load(App.Context.Assets.Open(file)).Descendants("Device"))
+                        list.Add(new Device(Convert.ToInt16(d.Attribute("ID").Value), d.Attribute("make").Value, d.Attribute("name").Value,
+                            d.Descendants("Range").Select(r => (DM32SDKBase.Range)createRange.Invoke(manager, new object[] { r })).ToList(), d.Attribute("fw").Value));
+                typeof(DM32ManagerBase).GetMethod("CreateGaugeMonitor", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { false });
+                manager.SetAndroidSyncContext(Application.SynchronizationContext);
             });
         }
 
-        public async Task DisposeAsync()
-        {
-            await _server.DisposeAsync();
-        }
+        /// <summary>The app and the server live for the whole run and stop with the process.</summary>
+        public Task DisposeAsync() => Task.CompletedTask;
+
+        /// <summary>The rows of one of the server's tables, as the server has stored them.</summary>
+        public static JArray ServerTable(string table) => JArray.Parse(File.ReadAllText(Path.Combine(_root, "data", "tables", table + ".json")));
 
         /// <summary>Waits until the main loop shows what <paramref name="find"/> looks for.</summary>
         public static async Task<T> WaitFor<T>(Func<T> find, int seconds = 30) where T : class

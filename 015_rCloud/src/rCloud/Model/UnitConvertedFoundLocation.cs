@@ -92,8 +92,8 @@ namespace rCloud.Model {
         }
 
         /// <summary>
-        /// Unlike the other constructors, this one never assigns the unit properties. They stay
-        /// null until SetUnits is called, and SetUnits reads them before it assigns them.
+        /// The values are converted to the units of <paramref name="unitSet"/>, which become the
+        /// unit properties that SetUnits converts from later.
         /// </summary>
         public UnitConvertedFoundLocation(FoundLocation source, UnitSet unitSet) {
             if (source == null) {
@@ -148,6 +148,11 @@ namespace rCloud.Model {
             this.Location = source.Location;
             this.AtmosphericPressure = source.AtmosphericPressure;
             this.YearBuilt = source.YearBuilt;
+            this.SquareInputUnit = unitSet.SquareInputUnit;
+            this.LinearUnit = unitSet.LinearUnit;
+            this.CubicUnit = unitSet.CubicUnit;
+            this.VelocityUnit = unitSet.VelocityUnit;
+            this.TemperatureUnit = unitSet.TemperatureUnit;
         }
 
         /// <summary>

@@ -177,15 +177,64 @@ namespace rCloud.ViewModel
         [JsonIgnore]
         [XmlIgnore]
         public List<string> ValidationErrors { get; } = new List<string>();
+        // Each group's errors are worked out when read, so the location screen's rows are current
+        // when one of its parts closes.
         [JsonIgnore]
         [XmlIgnore]
-        public List<string> AddressValidationErrors { get; } = new List<string>();
+        public List<string> AddressValidationErrors => !LocationIsNewConstruction && !AddressFieldsValid
+            ? new List<string> { VMStrings.YouMustEnterStreetCityZipCountry } : new List<string>();
         [JsonIgnore]
         [XmlIgnore]
-        public List<string> BuildingValidationErrors { get; } = new List<string>();
+        public List<string> BuildingValidationErrors
+        {
+            get
+            {
+                var errors = new List<string>();
+                if (!IsNumber(LocationElevation, false, true))
+                {
+                    errors.Add(VMStrings.OneParameter.ElevationUnits(UnitsManager.CurrentUnitSet.LinearUnit.Display));
+                }
+                if (!IsNumber(LocationFloorArea, true, false))
+                {
+                    errors.Add(VMStrings.OneParameter.FloorAreaUnits(UnitsManager.CurrentUnitSet.SquareInputUnit.Display));
+                }
+                if (!IsNumber(LocationVolume, true, false))
+                {
+                    errors.Add(VMStrings.OneParameter.VolumeUnits(UnitsManager.CurrentUnitSet.CubicUnit.Display));
+                }
+                if (!IsNumber(LocationEnvelopeSurfaceArea, false, true))
+                {
+                    errors.Add(VMStrings.OneParameter.EnvelopeAreaUnits(UnitsManager.CurrentUnitSet.SquareInputUnit.Display));
+                }
+                return errors;
+            }
+        }
         [JsonIgnore]
         [XmlIgnore]
-        public List<string> ConditionsValidationErrors { get; } = new List<string>();
+        public List<string> ConditionsValidationErrors
+        {
+            get
+            {
+                var errors = new List<string>();
+                if (!IsNumber(LocationIndoorTemp, true, true))
+                {
+                    errors.Add(InsideTemperatureHeader);
+                }
+                if (!IsNumber(LocationOutdoorTemp, true, true))
+                {
+                    errors.Add(OutsideTemperatureHeader);
+                }
+                if (!IsNumber(LocationWindSpeed, false, false))
+                {
+                    errors.Add(WindSpeedHeader);
+                }
+                if (!IsNumber(LocationAtmosphericPressure, false, false))
+                {
+                    errors.Add(AtmosphericPressureHeader);
+                }
+                return errors;
+            }
+        }
         [JsonIgnore]
         [XmlIgnore]
         public List<string> GpsValidationErrors { get; } = new List<string>();
@@ -311,49 +360,7 @@ namespace rCloud.ViewModel
         public void ValidateData()
         {
             ValidationErrors.Clear();
-            AddressValidationErrors.Clear();
-            BuildingValidationErrors.Clear();
-            ConditionsValidationErrors.Clear();
             GpsValidationErrors.Clear();
-
-            if (!LocationIsNewConstruction && !AddressFieldsValid)
-            {
-                AddressValidationErrors.Add(VMStrings.YouMustEnterStreetCityZipCountry);
-            }
-
-            if (!IsNumber(LocationElevation, false, true))
-            {
-                BuildingValidationErrors.Add(VMStrings.OneParameter.ElevationUnits(UnitsManager.CurrentUnitSet.LinearUnit.Display));
-            }
-            if (!IsNumber(LocationFloorArea, true, false))
-            {
-                BuildingValidationErrors.Add(VMStrings.OneParameter.FloorAreaUnits(UnitsManager.CurrentUnitSet.SquareInputUnit.Display));
-            }
-            if (!IsNumber(LocationVolume, true, false))
-            {
-                BuildingValidationErrors.Add(VMStrings.OneParameter.VolumeUnits(UnitsManager.CurrentUnitSet.CubicUnit.Display));
-            }
-            if (!IsNumber(LocationEnvelopeSurfaceArea, false, true))
-            {
-                BuildingValidationErrors.Add(VMStrings.OneParameter.EnvelopeAreaUnits(UnitsManager.CurrentUnitSet.SquareInputUnit.Display));
-            }
-
-            if (!IsNumber(LocationIndoorTemp, true, true))
-            {
-                ConditionsValidationErrors.Add(InsideTemperatureHeader);
-            }
-            if (!IsNumber(LocationOutdoorTemp, true, true))
-            {
-                ConditionsValidationErrors.Add(OutsideTemperatureHeader);
-            }
-            if (!IsNumber(LocationWindSpeed, false, false))
-            {
-                ConditionsValidationErrors.Add(WindSpeedHeader);
-            }
-            if (!IsNumber(LocationAtmosphericPressure, false, false))
-            {
-                ConditionsValidationErrors.Add(AtmosphericPressureHeader);
-            }
 
             ValidationErrors.AddRange(AddressValidationErrors.Concat(BuildingValidationErrors).Concat(ConditionsValidationErrors).Concat(GpsValidationErrors));
             IsDataValidated = ValidationErrors.Count == 0;
@@ -868,9 +875,6 @@ namespace rCloud.ViewModel
             IsDataValidated = false;
             _selectedSavedAddress = null;
             ValidationErrors.Clear();
-            AddressValidationErrors.Clear();
-            BuildingValidationErrors.Clear();
-            ConditionsValidationErrors.Clear();
             GpsValidationErrors.Clear();
         }
         #endregion

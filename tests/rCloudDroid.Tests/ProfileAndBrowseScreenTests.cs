@@ -1,0 +1,237 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using MvvmLightAppCompat.Views;
+using rCloud.DataManagement;
+using rCloudMobile.Droid;
+using rCloudMobile.Droid.Activities;
+using rCloudServiceClient.DataModel;
+using Syncfusion.SfPdfViewer.Android;
+using static rCloudDroid.Tests.AppHost;
+
+namespace rCloudDroid.Tests
+{
+    /// <summary>
+    /// Past tests and their report, offline tests, the user profile and the settings, each opened
+    /// from the main page as the user opens it.
+    /// </summary>
+    [TestCaseOrderer("rCloudDroid.Tests.ByName", "rCloudDroid.Tests")]
+    public class ProfileAndBrowseScreenTests : IClassFixture<AppHost>
+    {
+        private readonly AppHost _host;
+
+        public ProfileAndBrowseScreenTests(AppHost host)
+        {
+            _host = host;
+        }
+
+        /// <summary>The main page, signed in, with nothing above it.</summary>
+        private async Task<MainActivity> HomeAsync()
+        {
+            if (UserDataManager.Instance.CurrentUserTechnician == null)
+            {
+                await _host.SignedInAsync();
+                await Alert(App.AppStrings.Main.BackgroundSyncMessageLine1);
+            }
+            // The notice of the first sync after sign-in waits for the user's OK before any other message shows.
+            await Ui(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.StartsWith(App.AppStrings.Main.BackgroundSyncMessageLine1)))
+                ?.GetButton((int)DialogButtonType.Positive).PerformClick());
+            if (!(AndroidHost.TopActivity is MainActivity) || AndroidHost.Activities.Count > 1)
+                await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
+            var main = await Top<MainActivity>();
+            return await WaitFor(() => App.Locator.Main.IsBusy ? null : main);
+        }
+
+        /// <summary>The user opens the drawer and taps one of its items.</summary>
+        private static async Task Drawer(MainActivity main, int item)
+        {
+            await Ui(() => AndroidHost.SelectMenuItem(main, Android.Resource.Id.Home));
+            await Ui(() => AndroidHost.SelectMenuItem(main.MainNavView, item));
+        }
+
+        /// <summary>The row of a list that shows <paramref name="text"/>, once it shows.</summary>
+        private static Task<View> Row(ViewGroup list, string text) =>
+            WaitFor(() => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(v => Texts(v).Any(t => t?.Contains(text) == true)));
+
+        /// <summary>The message box on screen that says <paramref name="text"/>.</summary>
+        private static Task<AlertDialog> Alert(string text) =>
+            WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.Contains(text))));
+
+        [Fact]
+        public async Task P1_BrowseTheTestsOfALocationAndOpenATestsReport()
+        {
+            var main = await HomeAsync();
+            var location = await Row(main.LocationItems, "1 Main St");
+            await Ui(() => location.PerformClick());
+
+            var browse = await Top<BrowseTestsActivity>();
+            var group = await WaitFor(() => browse.TestsList.ChildCount > 0 ? browse.TestsList.GetChildAt(0) : null);
+            await Ui(() => browse.TestsList.PerformItemClick(group, 0, 0));
+            var test = await WaitFor(() => browse.TestsList.ChildCount > 1 ? browse.TestsList.GetChildAt(1) : null);
+            var shown = await AndroidHost.RunOnMain(() => Texts(browse.TestsList));
+            await Ui(() => browse.TestsList.PerformItemClick(test, 1, 0));
+
+            var report = await Top<FanTestViewActivity>();
+            var viewer = await WaitFor(() => report.FrameLayout.GetChildAt(0) is SfPdfViewer v && v.Document != null ? v : null);
+            Assert.Contains("Single point tests (1)", shown);
+            Assert.Contains("Export id: EXP-000001", shown);
+            // The document's title and author, as PDF text strings (UTF-16BE in hex).
+            string Hex(string text) => string.Concat(Encoding.BigEndianUnicode.GetBytes(text).Select(b => b.ToString("X2")));
+            var pdf = Encoding.ASCII.GetString(viewer.Document);
+            Assert.StartsWith("%PDF-", pdf);
+            Assert.Contains(Hex("Quality Assurance Report"), pdf);
+            Assert.Contains(Hex("Ann Lee"), pdf);
+        }
+
+        [Fact]
+        public async Task P2_ATestKeptWhileOfflineIsUploadedLaterFromTheOfflineTestsScreen()
+        {
+            await HomeAsync();
+            await Ui(() => AndroidHost.Device.GoOffline());
+            await WaitFor(() => App.IsOnline ? null : "offline");
+            var location = new TestLocation { Id = "loc-1", Address1 = "1 Main St", City = "Albany", State = "New York", Zip = "12207", Country = "United States", VerifiedAddress = "1 Main St, Albany, NY 12207" };
+            var kept = await UserDataManager.SaveTestWithResultAsync(new Test
+            {
+                TestTypeId = "1", TechnicianId = TechId, CompanyId = "comp-1", AccuracyLevelId = "1", FanModel = "1000", FanSerial = "F1000", LocationName = "Attic retest",
+                TestLocationId = "loc-1", TestLocation = location, TestDate = DateTimeOffset.UtcNow, PressureTargets = new[] { new PressureTarget { AvgPrA = -50, AvgFlow = 1500, IsDepressurize = true } },
+            }, false);
+            Assert.Equal(EnumDataSaveResult.Local, kept.TestDataSaved);
+
+            await Ui(() => App.NavService.NavigateTo("OfflineTestsBrowse"));
+            var offline = await Top<OfflineTestsBrowseActivity>();
+            var row = await Row(offline.TestsList, "Attic retest");
+            Assert.Contains("1 Main St, Albany, New York 12207", await AndroidHost.RunOnMain(() => Texts(row)));
+            await Ui(() => { row.PerformClick(); offline.UploadAllFab.PerformClick(); });
+            var alert = await Alert(App.AppStrings.OfflineTests.CantUploadWhileOffline);
+            await Ui(() => alert.GetButton((int)DialogButtonType.Positive).PerformClick());
+
+            await Ui(() => AndroidHost.Device.JoinWifi("\"AndroidWifi\"", System.Net.IPAddress.Loopback));
+            await WaitFor(() => App.IsOnline ? "online" : null);
+            await Ui(() => offline.UploadAllFab.PerformClick());
+            await WaitFor(() => offline.TestsList.ChildCount == 0 && offline.TestsUploadedText.Visibility == ViewStates.Visible ? offline : null);
+        }
+
+        /// <summary>The user profile from the drawer, on the tab at <paramref name="tab"/>.</summary>
+        private async Task<UserProfileActivity> ProfileTab(int tab)
+        {
+            await Drawer(await HomeAsync(), Resource.Id.nav_profile);
+            var profile = await Top<UserProfileActivity>();
+            await Ui(() => profile.ProfileTabs.GetTabAt(tab).Select());
+            return profile;
+        }
+
+        /// <summary>The screen on top of the activity's content (a dialog fragment), once it shows the view <paramref name="id"/>.</summary>
+        private static Task<View> OnTop(Activity activity, int id) => WaitFor(() =>
+        {
+            var content = activity.FindViewById<ViewGroup>(Android.Resource.Id.Content);
+            var top = content.GetChildAt(content.ChildCount - 1);
+            return top.FindViewById(id) != null ? top : null;
+        });
+
+        private static void Type(View form, params (int id, string text)[] fields)
+        {
+            foreach (var (id, text) in fields) form.FindViewById<EditText>(id).Text = text;
+        }
+
+        [Fact]
+        public async Task P3_ProfileShowsTheTechnicianAndAddsEditsAndDeletesADoorFan()
+        {
+            var profile = await ProfileTab(1);
+            Assert.Equal(new[] { "Ann Lee", Email }, await AndroidHost.RunOnMain(() => new[] { Resource.Id.nameValue, Resource.Id.emailValue }.Select(id => profile.FindViewById<TextView>(id).Text)));
+            var fans = await AndroidHost.RunOnMain(() => profile.FindViewById<RecyclerView>(Resource.Id.my_fans_list));
+            await Row(fans, "Front door fan");
+
+            await Ui(() => profile.ProfileFAB.PerformClick());
+            var added = await OnTop(profile, Resource.Id.door_fan_name);
+            await Ui(() =>
+            {
+                Type(added, (Resource.Id.door_fan_name, "Garage fan"), (Resource.Id.door_fan_serial_number, "F3000"));
+                added.FindViewById<Spinner>(Resource.Id.door_fan_model_spinner).SetSelection(1);
+            });
+            await Ui(() => AndroidHost.SelectMenuItem(added.FindViewById(Resource.Id.fragment_dialog_toolbar), 0));
+            var row = await Row(fans, "Garage fan");
+            Assert.Contains("Serial number: F3000 Model: 3000", await AndroidHost.RunOnMain(() => Texts(row)));
+
+            await Ui(() => row.FindViewById(Resource.Id.SavedFan_EditButton).PerformClick());
+            var edit = await OnTop(profile, Resource.Id.serialLabelText);
+            await Ui(() => Type(edit, (Resource.Id.nameText, "Attic fan")));
+            await Ui(() => AndroidHost.SelectMenuItem(edit.FindViewById(Resource.Id.toolbar), Resource.Id.saveMenuItem));
+            row = await Row(fans, "Attic fan");
+            await Ui(() => AndroidHost.SelectMenuItem(edit.FindViewById(Resource.Id.toolbar), Android.Resource.Id.Home));
+            await WaitFor(() => edit.Parent == null ? row : null);
+            await Ui(() => row.FindViewById(Resource.Id.SavedFan_EditButton).PerformClick());
+            edit = await OnTop(profile, Resource.Id.serialLabelText);
+            await Ui(() => edit.FindViewById(Resource.Id.deleteButton).PerformClick());
+            var confirm = await Alert(App.AppStrings.UserProfile.AreYouSureDeleteDoorFan);
+            await Ui(() => confirm.GetButton((int)DialogButtonType.Positive).PerformClick());
+            await WaitFor(() => Texts(fans).Any(t => t.Contains("Attic fan")) ? null : fans);
+            Assert.Contains("Front door fan", await AndroidHost.RunOnMain(() => Texts(fans)));
+        }
+
+        [Fact]
+        public async Task P4_ProfileAddsEditsAndDeletesASavedAddress()
+        {
+            var profile = await ProfileTab(2);
+            var addresses = await AndroidHost.RunOnMain(() => profile.FindViewById<RecyclerView>(Resource.Id.my_addresses_list));
+            await Row(addresses, "Office");
+
+            await Ui(() => profile.ProfileFAB.PerformClick());
+            var added = await OnTop(profile, Resource.Id.addressZipText);
+            await Ui(() =>
+            {
+                Type(added, (Resource.Id.nameText, "Depot"), (Resource.Id.addressText, "5 Oak Ave"), (Resource.Id.addressCityText, "Troy"),
+                    (Resource.Id.addressStateText, "New York"), (Resource.Id.addressZipText, "12180"));
+                AndroidHost.SelectMenuItem(added.FindViewById(Resource.Id.toolbar), 0);
+            });
+            var row = await Row(addresses, "Depot");
+            Assert.Contains("5 Oak Ave", string.Join(" ", await AndroidHost.RunOnMain(() => Texts(row))));
+
+            await Ui(() => row.FindViewById(Resource.Id.SavedAddress_EditButton).PerformClick());
+            var edit = await OnTop(profile, Resource.Id.addressZipText);
+            await Ui(() =>
+            {
+                Type(edit, (Resource.Id.nameText, "Warehouse"));
+                AndroidHost.SelectMenuItem(edit.FindViewById(Resource.Id.toolbar), 0);
+            });
+            row = await Row(addresses, "Warehouse");
+            await Ui(() => row.FindViewById(Resource.Id.SavedAddress_EditButton).PerformClick());
+            edit = await OnTop(profile, Resource.Id.addressZipText);
+            await Ui(() => edit.FindViewById(Resource.Id.deleteButton).PerformClick());
+            await WaitFor(() => Texts(addresses).Any(t => t.Contains("Warehouse")) ? null : addresses);
+            Assert.Contains("Office", await AndroidHost.RunOnMain(() => Texts(addresses)));
+        }
+
+        [Fact]
+        public async Task P5_SettingsChangeTheUnitsAndTheLanguage()
+        {
+            // The user picks a unit set and a language, sees the units they give and goes back, which saves them.
+            async Task<string[]> Change(string units, string language, string flow)
+            {
+                await Drawer(await HomeAsync(), Resource.Id.nav_settings);
+                var settings = await Top<SettingsActivity>();
+                var was = await AndroidHost.RunOnMain(() => new[] { (string)settings.UnitsSetSpinner.SelectedItem, (string)settings.LanguageSpinner.SelectedItem });
+                await Ui(() =>
+                {
+                    settings.UnitsSetSpinner.SetSelection(settings.VM.DisplayUnitTypes.Select(u => u.Name).ToList().IndexOf(units));
+                    settings.LanguageSpinner.SetSelection(settings.VM.DisplayLanguages.Select(l => l.NativeName).ToList().IndexOf(language));
+                });
+                var shown = await WaitFor(() => Texts(settings.Window.DecorView) is var t && t.Take(2).SequenceEqual(new[] { language, units }) && t.Contains(flow) ? t : null);
+                AndroidHost.PressBack();
+                await Top<MainActivity>();
+                return was.Concat(shown.Skip(2).Where(t => t != "")).ToArray();
+            }
+
+            var metric = await Change("Metric", "Deutsch (Deutschland)", "m³/h");
+            Assert.Equal(new[] { "kg", "m", "m²", "cm²", "m²", "m³", "m³/h", "°C", "Pa", "kg/s", "m³/h/m²", "m/s" }, metric.Skip(2));
+            var saved = await UserDataManager.GetUserPreferencesAsync();
+            Assert.Equal((CommonCalcApp.UnitType.Metric, "de-DE"), (saved.UnitsTypeEnum, saved.PreferredLanguageCode));
+            await Change(metric[0], metric[1], "CFM");
+        }
+    }
+}

@@ -1,0 +1,324 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using DM32Gauge = DM32SDK.Droid.DM32Gauge;
+using DM32SDKBase;
+using GaugeStub;
+using MvvmLightAppCompat.Views;
+using rCloud.TestClasses;
+using rCloudMobile.Droid;
+using rCloudMobile.Droid.Activities;
+using static rCloudDroid.Tests.AppHost;
+
+namespace rCloudDroid.Tests
+{
+    /// <summary>
+    /// The technician's DM32 on this machine (stubs/Gauge), reached through the app's gauge manager
+    /// and the SDK's own TCP client. It begins behind the licence check: the gauge is built as the
+    /// DM32Gauge constructor builds it once its check has passed (the base part, then the client).
+    /// </summary>
+    internal static class TechnicianGauge
+    {
+        public static readonly GaugeSimulator Simulator = new GaugeSimulator(new GaugeSettings
+        {
+            SerialNumber = "321654", Devices = DM32ManagerBase.AllDM32Devices.ToList(), DeviceId = 1, RangeId = 0, SeekSeconds = 0.1
+        }).Start();
+        private static DM32Gauge _gauge;
+
+        /// <summary>Switches the gauge on and joins it to the app, once.</summary>
+        public static DM32Gauge Connect()
+        {
+            if (_gauge != null) return _gauge;
+            var gauge = (DM32Gauge)RuntimeHelpers.GetUninitializedObject(typeof(DM32Gauge));
+            const BindingFlags Inside = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(DM32GaugeBase).GetConstructor(Inside, new[] { typeof(DM32ClientType), typeof(DM32ManagerBase), typeof(string), typeof(string) })
+                .Invoke(gauge, new object[] { DM32ClientType.DM32TcpClient, App.GaugeManager, "", "127.0.0.1" });
+            var client = Activator.CreateInstance(typeof(DM32Gauge).Assembly.GetType("DM32SDK.Droid.DM32TcpClientAsync"), Inside, null, new object[] { "127.0.0.1", Simulator.Port }, null);
+            typeof(DM32GaugeBase).GetField("_gaugeClient", Inside).SetValue(gauge, client);
+            Assert.True(App.GaugeManager.ConnectGauge(gauge));
+            return _gauge = gauge;
+        }
+    }
+
+    /// <summary>
+    /// A new test from the main page's New test button to a submitted result, screen by screen.
+    /// </summary>
+    [TestCaseOrderer("rCloudDroid.Tests.ByName", "rCloudDroid.Tests")]
+    public class WizardAndTestScreenTests : IClassFixture<AppHost>
+    {
+        private readonly AppHost _host;
+
+        public WizardAndTestScreenTests(AppHost host)
+        {
+            _host = host;
+        }
+
+        /// <summary>The main page, signed in, with nothing above it.</summary>
+        private async Task<MainActivity> HomeAsync()
+        {
+            if (!(AndroidHost.Activities.FirstOrDefault() is MainActivity)) return await _host.SignedInAsync();
+            if (!(AndroidHost.TopActivity is MainActivity))
+                await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
+            return await Top<MainActivity>();
+        }
+
+        /// <summary>Taps New test on the main page, again after the notices of the first sync.</summary>
+        private static async Task<NewTestSelectEnclosureTypeActivity> NewTestAsync(MainActivity main)
+        {
+            for (int tries = 0; ; tries++)
+            {
+                Assert.True(tries < 50, "New test stays refused");
+                await Ui(() => main.NewTestButton.PerformClick());
+                var shown = await WaitFor(() => (object)(AndroidHost.TopActivity as NewTestSelectEnclosureTypeActivity) ?? AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault());
+                if (shown is NewTestSelectEnclosureTypeActivity enclosures) return enclosures;
+                await Ui(() => ((AlertDialog)shown).GetButton((int)DialogButtonType.Positive).PerformClick());
+                await Task.Delay(100);
+            }
+        }
+
+        /// <summary>Taps the tile of a setup grid that shows <paramref name="caption"/>.</summary>
+        private static Task TapTile(GridView grid, string caption) => Ui(() =>
+        {
+            var tile = Enumerable.Range(0, grid.ChildCount).Select(grid.GetChildAt).First(v => Texts(v).Contains(caption));
+            tile.FindViewById(Resource.Id.template_selection_image_cover).PerformClick();
+        });
+
+        /// <summary>Taps the row of a list that shows <paramref name="text"/>.</summary>
+        private static Task TapRow(ViewGroup list, string text) => Ui(() =>
+            Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).First(v => Texts(v).Contains(text)).PerformClick());
+
+        private static Task<T> Fragment<T>(string tag) where T : AndroidX.Fragment.App.Fragment =>
+            WaitFor(() => (AndroidHost.TopActivity as AndroidX.AppCompat.App.AppCompatActivity)?.SupportFragmentManager.FindFragmentByTag(tag) as T);
+
+        /// <summary>Taps the up arrow of a part's toolbar and waits until the part has closed.</summary>
+        private static async Task UpAsync(AndroidX.Fragment.App.Fragment part)
+        {
+            static View Bar(View v) => v is AndroidX.AppCompat.Widget.Toolbar ? v
+                : (v as ViewGroup) is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(i => Bar(g.GetChildAt(i))).FirstOrDefault(b => b != null) : null;
+            await Ui(() => AndroidHost.SelectMenuItem(Bar(part.View), Android.Resource.Id.Home));
+            await WaitFor(() => part.IsAdded ? null : part);
+        }
+
+        private static Task<AlertDialog> Alert() => WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault());
+
+        private static async Task<string[]> Shown(Dialog dialog) => (await AndroidHost.RunOnMain(() => Texts(dialog.Window.DecorView))).ToArray();
+
+        /// <summary>A new RESNET single-point blower door test, through the wizard to its location.</summary>
+        private async Task<NewTestLocationActivity> SinglePointTestLocationAsync()
+        {
+            var preset = App.TemplateData.PresetTemplates.ResnetSPBlowerDoorTest;
+            if (AndroidHost.TopActivity is NewTestLocationActivity open && App.Locator.TestSetup.AutoTestTemplate == preset) return open;
+            // Sampling short enough for a test run of seconds (the preset averages 10 s and samples 10 s twice).
+            (preset.TimeAvgInterval, preset.BaselineMinimumSamples, preset.BaselineMinimumDuration, preset.TargetPressureSampleDuration) = (1, 2, 2, 2);
+            var enclosures = await NewTestAsync(await HomeAsync());
+            await Tiles(enclosures.EnclosuresGrid);
+            await TapTile(enclosures.EnclosuresGrid, App.AppStrings.TestSetup.BlowerDoor);
+            var standards = await Top<NewTestSelectStandardActivity>();
+            await Tiles(standards.StandardsGrid);
+            await TapTile(standards.StandardsGrid, RCloudStandardNames.RESNETChapter8);
+            var points = await Top<NewTestSelectTestPointsActivity>();
+            await Tiles(points.TestPointsGrid);
+            await TapTile(points.TestPointsGrid, App.AppStrings.AutoTest.SinglePoint);
+            var criteria = await Top<NewTestSelectCriteriaActivity>();
+            await Ui(() =>
+            {
+                criteria.FindViewById<EditText>(Resource.Id.newTestPassFailSetup_amountText).Text = "5";
+                criteria.FindViewById<EditText>(Resource.Id.newTestPassFailSetup_volumeText).Text = "24000";
+                criteria.NextButton.PerformClick();
+            });
+            return await Top<NewTestLocationActivity>();
+        }
+
+        private static Task<string[]> Tiles(GridView grid) => WaitFor(() => grid.ChildCount > 0 ? Texts(grid).ToArray() : null);
+
+        [Fact]
+        public async Task C1_WizardPicksEnclosureStandardVariantPointsAndCriteriaThenOpensTheLocation()
+        {
+            var enclosures = await NewTestAsync(await HomeAsync());
+            Assert.Equal(new[] { "Blower door", "Duct test", "Exhaust fan" }, await Tiles(enclosures.EnclosuresGrid));
+            await TapTile(enclosures.EnclosuresGrid, App.AppStrings.TestSetup.BlowerDoor);
+
+            var standards = await Top<NewTestSelectStandardActivity>();
+            Assert.Contains(RCloudStandardNames.ISO9972, await Tiles(standards.StandardsGrid));
+            await TapTile(standards.StandardsGrid, RCloudStandardNames.ISO9972);
+
+            var variants = await Top<NewTestSelectVariantActivity>();
+            Assert.Equal(new[] { RCloudStandardNames.ISO9972EU, RCloudStandardNames.ISO9972FR }, await Tiles(variants.VariantsGrid));
+            await TapTile(variants.VariantsGrid, RCloudStandardNames.ISO9972EU);
+
+            var points = await Top<NewTestSelectTestPointsActivity>();
+            Assert.Equal(new[] { App.AppStrings.AutoTest.SingleDirectionMultiPoint, App.AppStrings.AutoTest.DualDirectionMultiPoint }, await Tiles(points.TestPointsGrid));
+            await TapTile(points.TestPointsGrid, App.AppStrings.AutoTest.SingleDirectionMultiPoint);
+
+            var criteria = await Top<NewTestSelectCriteriaActivity>();
+            Assert.StartsWith(RCloudStandardNames.ISO9972EU, await AndroidHost.RunOnMain(() => criteria.TitleText.Text));
+            // Next with nothing typed lists what is missing; with the building's figures it opens the location.
+            await Ui(() => criteria.NextButton.PerformClick());
+            var errors = await WaitFor(() => AndroidHost.ShownDialogs.LastOrDefault());
+            Assert.Contains(await AndroidHost.RunOnMain(() => Texts(errors.Window.DecorView)), t => t.StartsWith("Envelope area range error"));
+            await Ui(() =>
+            {
+                errors.Cancel();
+                criteria.ISOFloorAreaText.Text = "1500";
+                criteria.ISOFloorAreaAccuracyText.Text = "5";
+                criteria.ISOVolumeText.Text = "12000";
+                criteria.ISOVolumeAccuracyText.Text = "5";
+                criteria.ISOEnvelopeAreaText.Text = "4000";
+                criteria.ISOEnvelopeAreaAccuracyText.Text = "5";
+                criteria.NextButton.PerformClick();
+            });
+            await Top<NewTestLocationActivity>();
+            Assert.Same(App.TemplateData.PresetTemplates.ISO9972EU1DBlowerTest, App.Locator.TestSetup.AutoTestTemplate);
+        }
+
+        [Fact]
+        public Task C2_LocationTakesTheAddressBuildingWeatherAndGpsFix() => LocationDoneAsync();
+
+        /// <summary>Fills the new test's location, part by part, and goes on to the equipment.</summary>
+        private async Task<TestEquipmentActivity> LocationDoneAsync()
+        {
+            var location = await SinglePointTestLocationAsync();
+            await WaitFor(() => location.LocationItems.ChildCount == 4 ? location : null);
+            var strings = App.AppStrings.TestLocation;
+            var vm = App.Locator.TestLocation;
+
+            // Address: verify refuses without a street, then takes the whole address.
+            await TapRow(location.LocationItems, strings.Address);
+            var address = await Fragment<TestLocationAddressFragment>("addressFragment");
+            await Ui(() =>
+            {
+                var v = address.View;
+                v.FindViewById<EditText>(Resource.Id.number_text).Text = "12";
+                v.FindViewById<EditText>(Resource.Id.city_text).Text = "Albany";
+                v.FindViewById<Spinner>(Resource.Id.state_spinner).SetSelection(vm.StatesList.IndexOf("New York"));
+                v.FindViewById<EditText>(Resource.Id.zip_text).Text = "12207";
+            });
+            await Ui(() => address.VerifyAddressButton.PerformClick());
+            var refused = await Alert();
+            Assert.Contains(strings.UnableToVerifyAddress, await Shown(refused));
+            await Ui(() =>
+            {
+                refused.GetButton((int)DialogButtonType.Positive).PerformClick();
+                address.View.FindViewById<EditText>(Resource.Id.address_text).Text = "Lark St";
+                address.VerifyAddressButton.PerformClick();
+            });
+            await WaitFor(() => AndroidHost.Messages.Contains(strings.AddressVerified) && !address.IsAdded ? address : null);
+
+            // Building: the verified address brought the floor area; the volume is typed.
+            await TapRow(location.LocationItems, strings.Building);
+            var building = await Fragment<TestLocationBuildingFragment>("buildingFragment");
+            Assert.False(string.IsNullOrEmpty(await AndroidHost.RunOnMain(() => building.SquareFootageText.Text)));
+            await Ui(() => building.VolumeText.Text = "24000");
+            await UpAsync(building);
+
+            // Conditions: the outside weather comes from the service; the inside temperature is typed.
+            await TapRow(location.LocationItems, strings.Conditions);
+            var conditions = await Fragment<TestLocationConditionsFragment>("conditionsFragment");
+            await Ui(() => { conditions.InsideTemp.Text = "68"; conditions.GetWeatherButton.PerformClick(); });
+            var outside = await WaitFor(() => string.IsNullOrEmpty(conditions.OutsideTemp.Text) ? null : conditions.OutsideTemp.Text);
+            await UpAsync(conditions);
+
+            // GPS: the tester's fix, a few feet from the verified address.
+            var found = vm.FoundLocation.Location.Point.Coordinates;
+            AndroidHost.Device.Position = new Xamarin.Essentials.Location(found[0] + 0.0001, found[1]) { Accuracy = 4 };
+            await TapRow(location.LocationItems, strings.GPS);
+            var gps = await Fragment<TestLocationGPSFragment>("gpsFragment");
+            await Ui(() => gps.VerifyButton.PerformClick());
+            await WaitFor(() => string.IsNullOrEmpty(gps.LatText.Text) ? null : gps);
+            await UpAsync(gps);
+
+            var rows = await AndroidHost.RunOnMain(() => Texts(location.LocationItems));
+            Assert.Contains("12 Lark St, Albany, New York 12207", rows);
+            Assert.Contains(rows, r => r.EndsWith("volume 24000 ft³"));
+            Assert.Contains($"Indoor 68 °F, outdoor {outside} °F", rows);
+            Assert.Contains("Verified distance from address 32 ft (+/- 13 ft)", rows);
+            TechnicianGauge.Connect();
+            await Ui(() => location.NextButton.PerformClick());
+            return await Top<TestEquipmentActivity>();
+        }
+
+        [Fact]
+        public Task C3_EquipmentShowsTheConnectedGaugeAndTakesTheFanAndRange() => EquipmentDoneAsync();
+
+        /// <summary>The equipment: the technician's gauge connected, the saved fan and its Ring 1.</summary>
+        private async Task<TestEquipmentActivity> EquipmentDoneAsync()
+        {
+            var equipment = AndroidHost.TopActivity as TestEquipmentActivity ?? await LocationDoneAsync();
+            await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Connected") ? equipment : null);
+
+            await TapRow(equipment.EquipmentItems, TechnicianGauge.Simulator.Settings.SerialNumber);
+            var gauge = await Fragment<TestEquipmentGaugeFragment>("testGaugeFragment");
+            await WaitFor(() => Texts(gauge.View).Contains("321654") ? gauge : null);
+            await UpAsync(gauge);
+
+            await TapRow(equipment.EquipmentItems, "Front door fan");
+            var fan = await Fragment<TestEquipmentFanFragment>("testFanFragment");
+            var ranges = await WaitFor(() => fan.RangesGrid.ChildCount > 0 ? fan.RangesGrid : null);
+            Assert.Equal(new[] { "Open", "Ring 1", "Ring 2", "Ring 3" }, await AndroidHost.RunOnMain(() => Texts(ranges)));
+            await TapRow(ranges, "Ring 1");
+            await WaitFor(() => fan.IsAdded ? null : fan);
+
+            await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Range: Ring 1") ? equipment : null);
+            Assert.Equal(1, TechnicianGauge.Connect().GetRangeIndex());
+            return equipment;
+        }
+
+        [Fact]
+        public Task C4_SinglePointTestRunsToItsResult() => TestRunAsync();
+
+        /// <summary>Starts the test from the equipment page and answers its prompts until the result shows.</summary>
+        private async Task<SinglePointTestActivity> TestRunAsync()
+        {
+            var equipment = AndroidHost.TopActivity as TestEquipmentActivity ?? await EquipmentDoneAsync();
+            await Ui(() => equipment.NextButton.PerformClick());
+            var test = await Top<SinglePointTestActivity>();
+            await WaitFor(() =>
+            {
+                // The operator answers each prompt (set up to depressurize, baseline done, direction) with its first choice.
+                if (AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault() is AlertDialog prompt)
+                    prompt.GetButton((int)DialogButtonType.Positive).PerformClick();
+                return test.ResultsCard.Visibility == ViewStates.Visible && test.AcceptButton.Enabled ? test : null;
+            }, 60);
+            var result = await AndroidHost.RunOnMain(() => Texts(test.ResultsCard));
+            Assert.Contains("Induced pressure result: -50 Pa", result);
+            Assert.Contains("Gauge serial: 321654", result);
+            Assert.Contains(result, t => t.StartsWith("Your ACH result: 9.8"));
+            Assert.Contains(App.AppStrings.AutoTest.YourResultFail, result);
+            return test;
+        }
+
+        [Fact]
+        public async Task C5_ResultsAreSubmittedAndTheServerHasTheTest()
+        {
+            var test = AndroidHost.TopActivity as SinglePointTestActivity ?? await TestRunAsync();
+            await Ui(() => test.AcceptButton.PerformClick());
+            var results = await Top<TestResultsActivity>();
+            // The report tab shows the test's report.
+            var report = await WaitFor(() => results.FindViewById<Syncfusion.SfPdfViewer.Android.SfPdfViewer>(Resource.Id.sfPdfViewer)?.Document);
+            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(report, 0, 4));
+
+            await Ui(() => results.SubmitButton.PerformClick());
+            var submit = await Fragment<SubmitTestDialog>("submit");
+            await Ui(() =>
+            {
+                submit.View.FindViewById<EditText>(Resource.Id.test_name_text).Text = "Lark St blower door";
+                submit.View.FindViewById<Button>(Resource.Id.submit_button).PerformClick();
+            });
+            var saved = await Alert();
+            Assert.Contains(App.AppStrings.TestResults.TestDataSavedSuccessfully, await Shown(saved));
+            await Ui(() => saved.GetButton((int)DialogButtonType.Positive).PerformClick());
+
+            var uploaded = ServerTable("Test").Single(t => (string)t["LocationName"] == "Lark St blower door");
+            Assert.Equal(("321654", "Ring 1", 24000.0), ((string)uploaded["GaugeSerial"], (string)uploaded["FanRanges"], (double)uploaded["Volume"]));
+            Assert.Equal(9.8, (double)uploaded["AchResult"], 1);
+            Assert.Equal("12 Lark St", (string)ServerTable("TestLocation").Single(l => (string)l["id"] == (string)uploaded["TestLocationId"])["Address1"]);
+            await Top<MainActivity>();
+        }
+    }
+}
