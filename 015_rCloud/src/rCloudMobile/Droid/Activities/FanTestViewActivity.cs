@@ -356,9 +356,9 @@ namespace rCloudMobile.Droid.Activities
                 {
                     VM.PdfReportStream.Position = 0;
                 }
-                // OpenWrite does not truncate an existing file, so the stream is written over any
-                // earlier file of the same name from the start.
-                using (var fileStream = System.IO.File.OpenWrite(fileStreamPath))
+                // File.Create truncates an earlier file of the same name, so no tail of a longer
+                // report is left behind.
+                using (var fileStream = System.IO.File.Create(fileStreamPath))
                 {
                     VM.PdfReportStream.CopyTo(fileStream);
                 }
