@@ -235,5 +235,58 @@ namespace rCloud.Tests
             Assert.Equal("12 Oak Ave", handed.Address1);
             Assert.Equal("12 Oak Ave, Springfield, IL 62704", handed.VerifiedAddress);
         }
+
+        [Fact]
+        public async Task AGaugeFanAndRangeRunASinglePointTestWhoseResultIsUploaded()
+        {
+            // Sampling short enough for a run of seconds (the preset averages 10 s and samples 10 s twice).
+            var preset = App.TemplateData.PresetTemplates.ResnetSPBlowerDoorTest;
+            (preset.TimeAvgInterval, preset.BaselineMinimumSamples, preset.BaselineMinimumDuration, preset.TargetPressureSampleDuration) = (1, 2, 2, 2);
+            await Rig.StartNewTestToLocationAsync("24000");
+            var location = App.Locator.TestLocation;
+            (location.LocationAddressNumber, location.LocationStreetName, location.LocationCity, location.LocationState, location.LocationZip, location.LocationCountry)
+                = ("12", "Lark St", "Albany", "NY", "12207", "United States");
+            await location.VerifyLocationAddressAsync(true, true);
+            await location.GetLocationWeatherDataAsync();
+            (location.LocationIndoorTemp, location.LocationVolume) = ("68", "24000");
+            Rig.ConnectGauge();
+            location.GoToNextPageCommand.Execute(null);
+            await Rig.ScreenAsync<TestEquipmentActivity>();
+
+            // The equipment: the connected gauge, the technician's saved fan and its Ring 1.
+            var equipment = App.Locator.EquipmentSetup;
+            await Rig.Until(() => equipment.ConnectedGauge?.IsConnected == true && equipment.MyDoorFans.Any());
+            equipment.SelectedSavedDoorFan = equipment.MyDoorFans.Single(f => f.Name == "Mine");
+            Assert.True(equipment.SelectedSavedDoorFan.TryGetSelsatoFanId(out int fanId));
+            equipment.SelectedDevice = DM32SDKBase.DM32ManagerBase.GetLatestDeviceListCombined().LastOrDefault(d => d.ID == fanId);
+            await Rig.Until(() => equipment.RangeCollection.Count > 1);
+            equipment.SelectedRange = equipment.RangeCollection.Single(r => r.Name == "Ring 1");
+            await Rig.Until(() => equipment.ConnectedGauge.GetRangeIndex() == 1);
+
+            // The test runs, the operator answering each prompt with its first choice.
+            equipment.GoToTestPageCommand.Execute(null);
+            await Rig.ScreenAsync<SinglePointTestActivity>();
+            var test = App.Locator.AutoTest;
+            await Rig.Until(() =>
+            {
+                AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault()?.GetButton((int)DialogButtonType.Positive).PerformClick();
+                return test.CurrentTestViewState == AutoTestViewState.Results && test.AutoTest.AutoTestComplete;
+            }, 60);
+            Assert.Equal("321654", test.AutoTestCalculationInputs.GaugeSerial);
+            Assert.Equal(-50, test.AutoTestData.UnitConvertedInducedPressureResult, 0);
+
+            test.AcceptTestCommand.Execute(null);
+            await Rig.ScreenAsync<TestResultsActivity>();
+            var results = App.Locator.TestResults;
+            await Rig.Until(() => !results.IsBusy);
+            results.SelectedTest.LocationName = "Lark St blower door";
+            var submit = results.SubmitTestAsync();
+            await Rig.AnswerAsync(App.AppStrings.TestResults.TestDataSavedSuccessfully);
+            await submit;
+
+            var uploaded = _rig.ServerTable("Test").Single(t => (string)t["LocationName"] == "Lark St blower door");
+            Assert.Equal(("321654", "Ring 1", 24000.0), ((string)uploaded["GaugeSerial"], (string)uploaded["FanRanges"], (double)uploaded["Volume"]));
+            Assert.Equal(9.8, (double)uploaded["AchResult"], 1);
+        }
     }
 }

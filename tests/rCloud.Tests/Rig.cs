@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -61,10 +63,12 @@ namespace rCloud.Tests
             // The weather lookup's setting names this machine; its requests go to the port the
             // service got here.
             WeatherLookupApi.WeatherService.InitializeClient(new HttpClient(new ToServer(Server.BaseUrl)));
-            // What DM32Manager.Initialize sets once a licence key passes: the log, the UI context
-            // and the fan table from the app's Devices.xml.
+            // What DM32Manager.Initialize sets once a licence key passes: the log, the UI context,
+            // the main-loop context, the gauge monitor and the fan table from the app's Devices.xml.
             new AfterLicence();
             App.GaugeManager.UIContext = await AndroidHost.RunOnMain(TaskScheduler.FromCurrentSynchronizationContext);
+            App.GaugeManager.SetAndroidSyncContext(Application.SynchronizationContext);
+            typeof(DM32ManagerBase).GetMethod("CreateGaugeMonitor", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(App.GaugeManager, new object[] { false });
             foreach (var d in XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Assets", "Devices.xml")).Descendants("Device"))
                 DM32ManagerBase.AllDM32Devices.Add(new Device((int)d.Attribute("ID"), (string)d.Attribute("make"), (string)d.Attribute("name"), d.Elements("Range")
                     .Select(r => new Range((string)r.Attribute("devicename"), (int)r.Attribute("id"), (string)r.Attribute("name"), (double?)r.Attribute("N") ?? 0,
@@ -159,9 +163,9 @@ namespace rCloud.Tests
 
         /// <summary>
         /// From the main page, a new test through the template screens (blower door, RESNET
-        /// chapter 8, single point) and on from its criteria to the new location screen.
+        /// chapter 8, single point) and on from its criteria (the building's volume and a limit of 5, if given) to the new location screen.
         /// </summary>
-        public static async Task StartNewTestToLocationAsync()
+        public static async Task StartNewTestToLocationAsync(string volume = null)
         {
             await MainPageAsync();
             App.Locator.Main.StartNewTestCommand.Execute(null);
@@ -175,8 +179,29 @@ namespace rCloud.Tests
             // The criteria screen; should it crash (the stand-in's bindings convert a value before its
             // converter is set, NewTestSelectCriteriaActivity.cs:1393), the app closes its screens first.
             await Until(() => AndroidHost.Crashes.Count == crashes ? AndroidHost.TopActivity is NewTestSelectCriteriaActivity : AndroidHost.Activities.Count == 0);
+            if (volume != null) (App.Locator.TestSetup.TestedAreaVolume, App.Locator.TestSetup.TestPassMaxAmount) = (volume, "5");
             App.Locator.TestSetup.GoToTestLocationPageCommand.Execute(null);
             await ScreenAsync<NewTestLocationActivity>();
+        }
+
+        /// <summary>
+        /// The technician's DM32 (stubs/Gauge) joined to the app's gauge manager, begun behind the
+        /// licence check: built as the DM32Gauge constructor builds it once its check has passed
+        /// (the base part, then the SDK's TCP client). The gauge stays on for the rest of the run.
+        /// </summary>
+        public static void ConnectGauge()
+        {
+            var simulator = new GaugeStub.GaugeSimulator(new GaugeStub.GaugeSettings
+            {
+                SerialNumber = "321654", Devices = DM32ManagerBase.AllDM32Devices.ToList(), DeviceId = 1, RangeId = 0, SeekSeconds = 0.1
+            }).Start();
+            var gauge = (DM32SDK.Droid.DM32Gauge)RuntimeHelpers.GetUninitializedObject(typeof(DM32SDK.Droid.DM32Gauge));
+            const BindingFlags Inside = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(DM32GaugeBase).GetConstructor(Inside, new[] { typeof(DM32ClientType), typeof(DM32ManagerBase), typeof(string), typeof(string) })
+                .Invoke(gauge, new object[] { DM32ClientType.DM32TcpClient, App.GaugeManager, "", "127.0.0.1" });
+            typeof(DM32GaugeBase).GetField("_gaugeClient", Inside).SetValue(gauge, Activator.CreateInstance(
+                gauge.GetType().Assembly.GetType("DM32SDK.Droid.DM32TcpClientAsync"), Inside, null, new object[] { "127.0.0.1", simulator.Port }, null));
+            Assert.True(App.GaugeManager.ConnectGauge(gauge));
         }
 
         /// <summary>The service as another device of the same technician uses it.</summary>
