@@ -2,19 +2,16 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using System.Xml.Linq;
 using DM32SDKBase;
 using Newtonsoft.Json.Linq;
-using Range = DM32SDKBase.Range;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
+using rCloud.TestSupport;
 using Server;
 
 // One device, one main loop and one signed-in app: the tests take turns on it.
@@ -63,17 +60,7 @@ namespace rCloud.Tests
             // The weather lookup's setting names this machine; its requests go to the port the
             // service got here.
             WeatherLookupApi.WeatherService.InitializeClient(new HttpClient(new ToServer(Server.BaseUrl)));
-            // What DM32Manager.Initialize sets once a licence key passes: the log, the UI context,
-            // the main-loop context, the gauge monitor and the fan table from the app's Devices.xml.
-            new AfterLicence();
-            App.GaugeManager.UIContext = await AndroidHost.RunOnMain(TaskScheduler.FromCurrentSynchronizationContext);
-            App.GaugeManager.SetAndroidSyncContext(Application.SynchronizationContext);
-            typeof(DM32ManagerBase).GetMethod("CreateGaugeMonitor", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(App.GaugeManager, new object[] { false });
-            foreach (var d in XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Assets", "Devices.xml")).Descendants("Device"))
-                DM32ManagerBase.AllDM32Devices.Add(new Device((int)d.Attribute("ID"), (string)d.Attribute("make"), (string)d.Attribute("name"), d.Elements("Range")
-                    .Select(r => new Range((string)r.Attribute("devicename"), (int)r.Attribute("id"), (string)r.Attribute("name"), (double?)r.Attribute("N") ?? 0,
-                        (double?)r.Attribute("K") ?? 0, (double?)r.Attribute("K1") ?? 0, 0, (double?)r.Attribute("K3") ?? 0, (double?)r.Attribute("K4") ?? 1, (double?)r.Attribute("MF") ?? 0)).ToList(),
-                    (string)d.Attribute("fw")));
+            await AndroidHost.RunOnMain(BehindLicence.PrepareGaugeManager);
             Application.Context.StartActivity(new Intent(Application.Context, typeof(SplashStandIn)).AddFlags(ActivityFlags.NewTask));
             AndroidHost.Idle();
             // The technician has used the app on this device before (no first-sync notice).
@@ -82,25 +69,6 @@ namespace rCloud.Tests
         }
 
         public async Task DisposeAsync() => await Server.DisposeAsync();
-
-        sealed class ToServer : DelegatingHandler
-        {
-            readonly Uri _server;
-            public ToServer(string server) : base(new HttpClientHandler()) { _server = new Uri(server); }
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken ct)
-            {
-                request.RequestUri = new UriBuilder(request.RequestUri) { Port = _server.Port }.Uri;
-                return base.SendAsync(request, ct);
-            }
-        }
-
-        sealed class AfterLicence : DM32ManagerBase
-        {
-            public AfterLicence() { Logger = App.Logger; }
-            protected override DM32GaugeBase CreateTCPGauge(string targetIP) => throw new NotSupportedException();
-            protected override System.Collections.Generic.List<Device> GetDevices(XDocument devicesXml) => null;
-            public override void Initialize(TaskScheduler uiContext, string[] apiKey, string xmlPath, bool removeDisconnected = false, PrivoMex.IDebugLogger logger = null) { }
-        }
 
         /// <summary>A bare screen for the sign-in dialog to sit on.</summary>
         class SplashStandIn : MvvmLightAppCompat.Views.AppCompatActivityBase { }
@@ -195,13 +163,7 @@ namespace rCloud.Tests
             {
                 SerialNumber = "321654", Devices = DM32ManagerBase.AllDM32Devices.ToList(), DeviceId = 1, RangeId = 0, SeekSeconds = 0.1
             }).Start();
-            var gauge = (DM32SDK.Droid.DM32Gauge)RuntimeHelpers.GetUninitializedObject(typeof(DM32SDK.Droid.DM32Gauge));
-            const BindingFlags Inside = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(DM32GaugeBase).GetConstructor(Inside, new[] { typeof(DM32ClientType), typeof(DM32ManagerBase), typeof(string), typeof(string) })
-                .Invoke(gauge, new object[] { DM32ClientType.DM32TcpClient, App.GaugeManager, "", "127.0.0.1" });
-            typeof(DM32GaugeBase).GetField("_gaugeClient", Inside).SetValue(gauge, Activator.CreateInstance(
-                gauge.GetType().Assembly.GetType("DM32SDK.Droid.DM32TcpClientAsync"), Inside, null, new object[] { "127.0.0.1", simulator.Port }, null));
-            Assert.True(App.GaugeManager.ConnectGauge(gauge));
+            BehindLicence.ConnectGauge(simulator.Port);
         }
 
         /// <summary>The service as another device of the same technician uses it.</summary>

@@ -14,6 +14,7 @@ using DM32Manager = DM32SDK.Droid.DM32Manager;
 using DM32SDKBase;
 using Newtonsoft.Json.Linq;
 using rCloudMobile.Droid;
+using rCloud.TestSupport;
 using Server;
 using Xunit.Abstractions;
 using Xunit.Sdk;
@@ -49,17 +50,6 @@ namespace rCloudDroid.Tests
             public void OnActivitySaveInstanceState(Activity a, Bundle b) => _app.OnActivitySaveInstanceState(a, b);
             public void OnActivityStarted(Activity a) { }
             public void OnActivityStopped(Activity a) => _app.OnActivityStopped(a);
-        }
-
-        private sealed class ToServer : System.Net.Http.DelegatingHandler
-        {
-            private readonly Uri _server;
-            public ToServer(string server) : base(new System.Net.Http.HttpClientHandler()) { _server = new Uri(server); }
-            protected override Task<System.Net.Http.HttpResponseMessage> SendAsync(System.Net.Http.HttpRequestMessage request, System.Threading.CancellationToken ct)
-            {
-                request.RequestUri = new UriBuilder(request.RequestUri) { Port = _server.Port }.Uri;
-                return base.SendAsync(request, ct);
-            }
         }
 
         public async Task InitializeAsync()
@@ -99,18 +89,7 @@ namespace rCloudDroid.Tests
                 WeatherLookupApi.WeatherService.InitializeClient(new System.Net.Http.HttpClient(new ToServer(_server.BaseUrl)));
                 App.UnregisterActivityLifecycleCallbacks(App);
                 App.RegisterActivityLifecycleCallbacks(new AllButStarted(App));
-                // What DM32Manager.Initialize does once its licence check has passed: the log, the UI
-                // scheduler, the device lists from the SDK's assets, the monitor, the main-loop context.
-                var manager = App.GaugeManager;
-                typeof(DM32ManagerBase).GetProperty(nameof(DM32ManagerBase.Logger)).SetValue(null, App.Logger);
-                manager.UIContext = TaskScheduler.FromCurrentSynchronizationContext();
-                var createRange = typeof(DM32Manager).GetMethod("CreateRange", BindingFlags.NonPublic | BindingFlags.Instance);
-                foreach (var (file, list) in new[] { ("Devices.xml", DM32ManagerBase.AllDM32Devices), ("Devices_DM32X.xml", DM32ManagerBase.AllDM32XDevices) })
-                    foreach (var d in XDocument.Load(App.Context.Assets.Open(file)).Descendants("Device"))
-                        list.Add(new Device(Convert.ToInt16(d.Attribute("ID").Value), d.Attribute("make").Value, d.Attribute("name").Value,
-                            d.Descendants("Range").Select(r => (DM32SDKBase.Range)createRange.Invoke(manager, new object[] { r })).ToList(), d.Attribute("fw").Value));
-                typeof(DM32ManagerBase).GetMethod("CreateGaugeMonitor", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { false });
-                manager.SetAndroidSyncContext(Application.SynchronizationContext);
+                BehindLicence.PrepareGaugeManager();
             });
         }
 

@@ -12,6 +12,7 @@ using DM32SDKBase;
 using GaugeStub;
 using MvvmLightAppCompat.Views;
 using rCloud.TestClasses;
+using rCloud.TestSupport;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using static rCloudDroid.Tests.AppHost;
@@ -35,14 +36,7 @@ namespace rCloudDroid.Tests
         public static DM32Gauge Connect()
         {
             if (_gauge != null) return _gauge;
-            var gauge = (DM32Gauge)RuntimeHelpers.GetUninitializedObject(typeof(DM32Gauge));
-            const BindingFlags Inside = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(DM32GaugeBase).GetConstructor(Inside, new[] { typeof(DM32ClientType), typeof(DM32ManagerBase), typeof(string), typeof(string) })
-                .Invoke(gauge, new object[] { DM32ClientType.DM32TcpClient, App.GaugeManager, "", "127.0.0.1" });
-            var client = Activator.CreateInstance(typeof(DM32Gauge).Assembly.GetType("DM32SDK.Droid.DM32TcpClientAsync"), Inside, null, new object[] { "127.0.0.1", Simulator.Port }, null);
-            typeof(DM32GaugeBase).GetField("_gaugeClient", Inside).SetValue(gauge, client);
-            Assert.True(App.GaugeManager.ConnectGauge(gauge));
-            return _gauge = gauge;
+            return _gauge = BehindLicence.ConnectGauge(Simulator.Port);
         }
     }
 
