@@ -28,7 +28,7 @@ namespace ZennoLia
                 // latitude only.
                 double D1 = 6378135;
                 double D2 = 6356750;
-                double n1 = Math.Pow(D1 * D2 * Math.Cos(lat1inRadians), 2);
+                double n1 = Math.Pow(D1 * D1 * Math.Cos(lat1inRadians), 2) + Math.Pow(D2 * D2 * Math.Sin(lat1inRadians), 2);
                 double d = Math.Pow(D1 * Math.Cos(lat1inRadians), 2) + Math.Pow(D2 * Math.Sin(lat1inRadians), 2);
                 // At the equator the radius works out to D1, so a 0.01 radian angle gives about
                 // 63,781 metres.

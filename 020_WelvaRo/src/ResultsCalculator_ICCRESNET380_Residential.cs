@@ -7,7 +7,8 @@ namespace WelvaRo
 {
     /// <summary>
     /// ICC/RESNET 380 residential calculator. Like RESNET Chapter 8 it shares the ASTM base's
-    /// static fields and lock; its summary adds specific and normalized leakage areas.
+    /// status flags and lock but keeps its own standard; its summary adds specific and normalized
+    /// leakage areas.
     /// </summary>
     public class ResultsCalculator_ICCRESNET380_Residential : ResultsCalculator_ASTM
     {
@@ -19,7 +20,7 @@ namespace WelvaRo
             {
                 if (_ICC380StandardInUse == null)
                 {
-                    _ICC380StandardInUse = BuildingEnergyCalculationStandard.ReturnEnergyCalculationStandardsForRcloud().FirstOrDefault(aStandard => aStandard?.IsICC380_Residential ?? false);
+                    _ICC380StandardInUse = BuildingEnergyCalculationStandard.ReturnEnergyCalculationStandardsForFanTestic().FirstOrDefault(aStandard => aStandard?.IsICC380_Residential ?? false);
                 }
 
                 return _ICC380StandardInUse;

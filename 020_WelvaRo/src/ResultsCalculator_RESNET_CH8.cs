@@ -7,8 +7,8 @@ using System.Linq;
 namespace WelvaRo
 {
     /// <summary>
-    /// RESNET Chapter 8 calculator. It reuses the ASTM base's static fields and lock, so it shares
-    /// state with ResultsCalculator_ASTM and its other subclasses.
+    /// RESNET Chapter 8 calculator. It reuses the ASTM base's status flags and lock, so it shares
+    /// them with ResultsCalculator_ASTM and its other subclasses; its standard is its own.
     /// </summary>
     public class ResultsCalculator_RESNET_CH8 : ResultsCalculator_ASTM
     {
@@ -22,18 +22,20 @@ namespace WelvaRo
         private static Dictionary<int, double> TStatisticTableRESNET = new Dictionary<int, double>() { { 5, 2.78 }, { 6, 2.57 }, { 7, 2.45 }, { 8, 2.37 }, { 9, 2.31 } };
 
 
+        private static BuildingEnergyCalculationStandard _RESNETStandardInUse;
+
         public new static BuildingEnergyCalculationStandard StandardInUse
         {
             get
             {
-                if (_StandardInUse == null)
+                if (_RESNETStandardInUse == null)
                 {
                     // Unlike the ISO lookups, this does not skip null entries, so a null standard
                     // in the list would throw.
-                    _StandardInUse = BuildingEnergyCalculationStandard.ReturnEnergyCalculationStandardsForRcloud().FirstOrDefault(aStandard => aStandard.IsRESNETChapter8);
+                    _RESNETStandardInUse = BuildingEnergyCalculationStandard.ReturnEnergyCalculationStandardsForFanTestic().FirstOrDefault(aStandard => aStandard.IsRESNETChapter8);
                 }
 
-                return _StandardInUse as BuildingEnergyCalculationStandard;
+                return _RESNETStandardInUse;
             }
         }
 

@@ -20,8 +20,6 @@ public class WelvaRoTests
 
     static WelvaRoTests()
     {
-        // The standards list is filled once, by whichever list call comes first.
-        BuildingEnergyCalculationStandard.ReturnEnergyCalculationStandardsForFanTestic();
         string dir = Path.Combine(Path.GetTempPath(), "welvaro-tests-" + Guid.NewGuid());
         Directory.CreateDirectory(dir);
         DevicesCollection.LoadFactoryXml(dir, null);
@@ -139,6 +137,21 @@ public class WelvaRoTests
         {
             Assert.Equal(summary.OverallEFLAPerFloorAreaResult, icc.OverallSpecificLeakageAreaResult, 1e-9);
             Assert.Equal(icc.OverallSpecificLeakageAreaResult * Math.Pow(2, 0.4), icc.OverallNormalizedLeakageAreaResult, 1e-9);
+        }
+    }
+
+    [Fact]
+    public void CalculatorsOneAfterAnother_EachSummarizeWithTheirOwnStandard()
+    {
+        // As a session runs them, each calculator giving the standard for its own data sets.
+        foreach (var (calculator, isOwn) in new (string, Func<BuildingEnergyCalculationStandard, bool>)[]
+                 { ("ICCRESNET380", s => s.IsICC380_Residential), ("ASTM", s => s.IsASTM2019), ("RESNET_CH8", s => s.IsRESNETChapter8) })
+        {
+            BuildingEnergyCalculationStandard standard = StandardFor(calculator);
+            Assert.True(standard != null && isOwn(standard), calculator);
+            var sets = new List<TestDataSetObject> { DataSet(standard, Targets), DataSet(standard, Targets, pressurize: true) };
+
+            Assert.Equal(new[] { CalculationErrorCodes.Success }, Summarize(calculator, sets).Errors);
         }
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using CommonCalcApp;
 using ZennoLia;
@@ -43,5 +44,17 @@ public class ZennoLiaTests
         Assert.Equal(flow, units.FlowUnit.UnitEnum);
         Assert.Equal(pressure, units.PressureUnit.UnitEnum);
         Assert.Equal(leakageArea, units.SquareLeakageUnit.UnitEnum);
+    }
+
+    [Fact]
+    public void TenthOfADegreeOfLatitudeAt45N_MeasuresAbout11Km()
+    {
+        var from = new GeoPositionBase { Latitude = 45.0, Longitude = -75.0 };
+        var to = new GeoPositionBase { Latitude = 45.1, Longitude = -75.0 };
+
+        // An arc of 0.1 degree on a radius between the Earth's polar (6,356.8 km) and equatorial
+        // (6,378.1 km) radii: 11,094.6 m to 11,131.9 m.
+        double arc = 0.1 * Math.PI / 180;
+        Assert.InRange(GeoPositionBase.GetDistanceBetweenPoints(from, to), arc * 6356752, arc * 6378137);
     }
 }

@@ -231,7 +231,10 @@ namespace rCloudDroid.Tests
             Assert.Contains("12 Lark St, Albany, New York 12207", rows);
             Assert.Contains(rows, r => r.EndsWith("volume 24000 ft³"));
             Assert.Contains($"Indoor 68 °F, outdoor {outside} °F", rows);
-            Assert.Contains("Verified distance from address 32 ft (+/- 13 ft)", rows);
+            // The fix lies due north of the address: its latitude step on the Earth's mean radius
+            // (6,371 km), in whole feet (0.0001 degree: 11.12 m, 36 ft).
+            double feet = Math.Round((AndroidHost.Device.Position.Latitude - found[0]) * Math.PI / 180 * 6371000 / 0.3048);
+            Assert.Contains($"Verified distance from address {feet} ft (+/- 13 ft)", rows);
             TechnicianGauge.Connect();
             await Ui(() => location.NextButton.PerformClick());
             return await Top<TestEquipmentActivity>();
