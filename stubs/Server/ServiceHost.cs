@@ -1,7 +1,7 @@
 // Stand-in for the cloud service the mobile client calls: accounts and login, the tables
 // (/tables/{Entity}), the custom APIs (/api/{route}, scrambled routes known by their 023 values as
-// they stand), calibration data and certificates, error reports and photo upload. Data lives in the
-// folder given with --data.
+// they stand), calibration data and certificates, error reports and the blob storage of photos and
+// help files (upload, container listing, download). Data lives in the folder given with --data.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,6 +10,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using IxlaNex;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -107,14 +108,30 @@ namespace Server
             _app.MapPost("/tables/{table}", async (HttpContext ctx, string table) => Authorize(ctx, out _) ?? InsertRow(table, await BodyAsync(ctx)));
             _app.MapPatch("/tables/{table}/{id}", async (HttpContext ctx, string table, string id) => Authorize(ctx, out _) ?? UpdateRow(ctx, table, id, await BodyAsync(ctx), false));
             _app.MapDelete("/tables/{table}/{id}", (HttpContext ctx, string table, string id) => Authorize(ctx, out _) ?? UpdateRow(ctx, table, id, null, true));
-            _app.MapPut("/photos/{testId}/{file}", async (HttpContext ctx, string testId, string file) =>
+            // Blob storage: a test's photos are blobs "{testId}/{file}" in the container of its technician.
+            _app.MapPut("/storage/{container}/{testId}/{file}", async (HttpContext ctx, string container, string testId, string file) =>
             {
                 var test = Locked(() => _data.Find("Test", testId));
-                if (test == null || ctx.Request.QueryString.Value?.TrimStart('?') != test.Value<string>("ImageStoreSas")) return Results.StatusCode(403);
-                Directory.CreateDirectory(_data.PathOf("photos", FileName(testId)));
-                using (var file1 = File.Create(_data.PathOf("photos", FileName(testId), FileName(file))))
+                if (test == null || container != Container(test) || ctx.Request.QueryString.Value?.TrimStart('?') != test.Value<string>("ImageStoreSas")) return Results.StatusCode(403);
+                Directory.CreateDirectory(_data.PathOf("storage", FileName(container), FileName(testId)));
+                using (var file1 = File.Create(_data.PathOf("storage", FileName(container), FileName(testId), FileName(file))))
                     await ctx.Request.Body.CopyToAsync(file1);
                 return Results.StatusCode(201);
+            });
+            _app.MapGet("/storage/{container}", (HttpContext ctx, string container) =>
+            {
+                if (ctx.Request.Query["restype"] != "container" || ctx.Request.Query["comp"] != "list") return Results.BadRequest();
+                var dir = _data.PathOf("storage", FileName(container));
+                var names = Directory.Exists(dir) ? Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(dir, f).Replace('\\', '/')) : Enumerable.Empty<string>();
+                var blobs = names.Where(n => n.StartsWith((string)ctx.Request.Query["prefix"] ?? "", StringComparison.Ordinal)).OrderBy(n => n, StringComparer.Ordinal);
+                return Results.Content(new XElement("EnumerationResults", new XAttribute("ContainerName", container),
+                    new XElement("Blobs", blobs.Select(n => new XElement("Blob", new XElement("Name", n))))).ToString(), "application/xml");
+            });
+            _app.MapGet("/storage/{container}/{**name}", (string container, string name) =>
+            {
+                var path = _data.PathOf(new[] { "storage", FileName(container) }.Concat(name.Split('/').Select(FileName)).ToArray());
+                return File.Exists(path) ? Results.File(File.ReadAllBytes(path), "application/octet-stream")
+                    : Results.Content("<Error><Code>BlobNotFound</Code><Message>The specified blob does not exist.</Message></Error>", "application/xml", Encoding.UTF8, 404);
             });
             WeatherLookup.Map(_app);
         }
@@ -265,7 +282,7 @@ namespace Server
                     member.Remove();
                 }
                 row["ExportId"] = "EXP-" + (_data.Table("Test").Count + 1).ToString("D6", CultureInfo.InvariantCulture);
-                row["ImageStoreUrl"] = _app.Urls.First().TrimEnd('/') + "/photos";
+                row["ImageStoreUrl"] = BaseUrl + "/storage/" + Container(row);
                 row["ImageStoreSas"] = "sig=" + Guid.NewGuid().ToString("N");
             }
             _data.Insert(table, row);
@@ -302,6 +319,9 @@ namespace Server
 
         private static bool Same(JObject row, string member, string value) =>
             string.Equals(Convert.ToString(ODataFilter.Member(row, member), CultureInfo.InvariantCulture), value, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>The blob container of a test's photos: its technician id, lower case, without dashes.</summary>
+        private static string Container(JObject test) => (test.Value<string>("TechnicianId") ?? "").ToLowerInvariant().Replace("-", "");
 
         private static string FileName(string value) => string.Concat((value ?? "").Where(c => char.IsLetterOrDigit(c) || c == '-' || c == '_' || c == '.')).TrimStart('.');
 
