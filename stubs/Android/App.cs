@@ -406,6 +406,9 @@ namespace Android.App
             if (dialog != null) dialog.OnBackPressed(); else TopActivity?.OnBackPressed();
         });
 
+        /// <summary>The user presses the home key: the activity on top goes to the background (paused, then stopped); the task stays.</summary>
+        public static void PressHome() => RunOnMain(() => { if (TopActivity is Activity a) Down(a, false); });
+
         // ---- activities
 
         internal static Type FindActivityType(string className) => className == null ? null : AppTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && !t.IsAbstract && (t.FullName == className || t.Name == className));

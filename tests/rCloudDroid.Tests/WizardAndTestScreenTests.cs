@@ -104,7 +104,7 @@ namespace rCloudDroid.Tests
         private static async Task<string[]> Shown(Dialog dialog) => (await AndroidHost.RunOnMain(() => Texts(dialog.Window.DecorView))).ToArray();
 
         /// <summary>A new RESNET single-point blower door test, through the wizard to its location.</summary>
-        private async Task<NewTestLocationActivity> SinglePointTestLocationAsync()
+        internal async Task<NewTestLocationActivity> SinglePointTestLocationAsync()
         {
             var preset = App.TemplateData.PresetTemplates.ResnetSPBlowerDoorTest;
             if (AndroidHost.TopActivity is NewTestLocationActivity open && App.Locator.TestSetup.AutoTestTemplate == preset) return open;

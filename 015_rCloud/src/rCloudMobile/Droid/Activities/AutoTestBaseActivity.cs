@@ -97,20 +97,22 @@ namespace rCloudMobile.Droid.Activities
         }
 
         /// <summary>
-        /// Back closes the notes panel if it shows, otherwise routes to the post-test data panel,
-        /// and in both cases still falls through to the base handling.
+        /// Back closes the notes panel if it shows, otherwise routes to the post-test data panel;
+        /// with either panel open the test screen stays, and only with neither may it close.
         /// </summary>
         public override System.Threading.Tasks.Task<bool> BackPressed()
         {
             if (_notesFragment?.IsVisible == true)
             {
                 this.SupportFragmentManager.PopBackStack();
+                return System.Threading.Tasks.Task.FromResult(false);
             }
             else
             {
                 if (_postTestDataFragment?.IsVisible == true)
                 {
                     _postTestDataFragment.GoBack();
+                    return System.Threading.Tasks.Task.FromResult(false);
                 }
             }
 

@@ -121,11 +121,12 @@ namespace rCloudMobile.Droid.Activities
 
         public override Task<bool> BackPressed()
         {
-            // Lets an open editor fragment handle its own back step first; the base back handling
-            // then runs in every case.
+            // An open editor fragment takes the back step and the screen stays; otherwise the base
+            // back handling runs.
             if (_newExhaustFanLocationFragment?.IsVisible ?? false)
             {
                 _newExhaustFanLocationFragment.GoBack();
+                return Task.FromResult(false);
             }
             
             return base.BackPressed();

@@ -168,8 +168,8 @@ namespace rCloudMobile.Droid.Activities
 
 		/// <summary>
 		/// Back closes whichever editor fragment is showing, checked in this order; only when none
-		/// is visible does it return to the last template selection page. The base handler runs in
-		/// every case.
+		/// is visible does it return to the last template selection page, and only then may the
+		/// page close.
 		/// </summary>
 		public override Task<bool> BackPressed()
 		{
@@ -192,9 +192,10 @@ namespace rCloudMobile.Droid.Activities
 			else
 			{
 				VM.GoToTemplateSelectionLastPageCommand.Execute(null);
+				return base.BackPressed();
 			}
 
-			return base.BackPressed();
+			return Task.FromResult(false);
 		}
 
 		protected override void OnDestroy()

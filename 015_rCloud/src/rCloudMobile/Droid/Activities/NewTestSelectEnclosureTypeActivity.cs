@@ -70,12 +70,13 @@ namespace rCloudMobile.Droid.Activities
         }
 
         /// <summary>
-        /// Shows the cancel-test confirmation and then also runs the base back handling.
+        /// Shows the cancel-test confirmation; the page stays, and a confirmed cancel goes to the
+        /// main page.
         /// </summary>
         public override System.Threading.Tasks.Task<bool> BackPressed()
         {
             VM.ShowConfirmCancelTestDialogAsync();
-            return base.BackPressed();
+            return System.Threading.Tasks.Task.FromResult(false);
         }
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace rCloudMobile.Droid.Activities
         /// Called when the hardware back button is pressed. Allow the VM to 
         /// determine what path the user should take.
         /// </summary>
-        /// <returns>true is handled</returns>
+        /// <returns>true when the page may close</returns>
         public override Task<bool> BackPressed()
         {
             // While the found locations fragment is showing, back closes only that fragment;
@@ -140,6 +140,7 @@ namespace rCloudMobile.Droid.Activities
             {
                 // Inclusive pops the named entry itself as well as anything above it.
                 SupportFragmentManager.PopBackStackImmediate(_foundLocationsFragmentName, (int)PopBackStackFlags.Inclusive);
+                return Task.FromResult(false);
             }
             else
             {

@@ -157,7 +157,8 @@ namespace rCloudMobile.Droid.Activities
 
 		/// <summary>
 		/// Only the visible sub-screen handles Back, and the conditions screen is checked first.
-		/// When neither is visible, Back returns to the last template selection page.
+		/// When neither is visible, Back returns to the last template selection page, and only then
+		/// may the page close.
 		/// </summary>
 		public override Task<bool> BackPressed()
 		{
@@ -172,10 +173,10 @@ namespace rCloudMobile.Droid.Activities
 			else
 			{
 				VM.GoToTemplateSelectionLastPageCommand.Execute(null);
+				return Task.FromResult(true);
 			}
 
-			// Always reports Back as handled, so the caller does no default back handling.
-			return Task.FromResult(true);
+			return Task.FromResult(false);
 		}
 
 		protected override void OnDestroy()

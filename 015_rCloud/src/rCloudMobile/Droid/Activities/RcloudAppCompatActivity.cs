@@ -222,6 +222,18 @@ public abstract class RcloudAppCompatActivity : AppCompatActivityBase, IOnBackPr
 
 
     /// <summary>
+    /// The back key asks the screen first; Android's own back handling closes the activity only when
+    /// BackPressed answers true.
+    /// </summary>
+    public override async void OnBackPressed()
+    {
+        if (await BackPressed())
+        {
+            base.OnBackPressed();
+        }
+    }
+
+    /// <summary>
     /// Default implementation of the BackPressed interface method - ensures that activity can be closed when back button is pressed
     /// May be overridden by derived classes in order to override default behavior when back button is pressed.
     /// </summary>

@@ -221,7 +221,7 @@ namespace rCloudMobile.Droid.Activities
 
 		/// <summary>
 		/// This is the second back path, used by the activity base. It also saves before returning
-		/// true, so the press counts as handled.
+		/// true, so the page may close.
 		/// </summary>
 		public async override Task<bool> BackPressed()
 		{

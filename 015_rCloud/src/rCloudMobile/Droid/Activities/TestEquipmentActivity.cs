@@ -175,8 +175,7 @@ namespace rCloudMobile.Droid.Activities
 
         public override Task<bool> BackPressed()
         {
-            NavigateBack();
-            return Task.FromResult(true);
+            return Task.FromResult(NavigateBack());
         }
 
         protected override async void OnPostResume()
@@ -666,21 +665,23 @@ namespace rCloudMobile.Droid.Activities
             }
         }
 
-        private void NavigateBack()
+        /// <summary>True when the page was left and may close.</summary>
+        private bool NavigateBack()
         {
             // Don't allow the back navigation if we are currently trying to connect to a gauge.
             if (VM.ConnectingToGauge)
-                return;
+                return false;
 
             // Close any popup fragments we may have showing if we are showing one.
             if (_gaugeFragment?.IsVisible == true || _fanFragment?.IsVisible == true)
             {
                 SupportFragmentManager.PopBackStack();
-                return;
+                return false;
             }
 
             // Otherwise, navigate back to the mini autotest page
             VM.GoToPreviousPageCommand.Execute(null);
+            return true;
         }
 
         private void SetButtonText()

@@ -150,7 +150,7 @@ namespace rCloudMobile.Droid.Activities
         }
 
         /// <summary>
-        /// Returning true marks the back press handled, so only the view model decides where to go.
+        /// The view model decides where to go; true then lets the results page close behind it.
         /// </summary>
         public override Task<bool> BackPressed()
         {

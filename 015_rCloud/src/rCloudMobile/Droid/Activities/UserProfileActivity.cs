@@ -252,14 +252,15 @@ namespace rCloudMobile.Droid.Activities
 		}
 
 		/// <summary>
-		/// Returns true in every case; an open fan edit dialog only gets a chance to handle back
-		/// first.
+		/// An open fan edit dialog takes the back step and the page stays; otherwise the page may
+		/// close.
 		/// </summary>
 		public override async Task<bool> BackPressed()
 		{
 			if (SupportFragmentManager.FindFragmentByTag(nameof(EditFanDialog)) is EditFanDialog editDialog)
 			{
 				await editDialog.TryGoBackAsync();
+				return false;
 			}
 
 			return true;
