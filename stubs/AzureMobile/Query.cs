@@ -61,7 +61,7 @@ namespace Microsoft.WindowsAzure.MobileServices
             foreach (var filter in Filters)
             {
                 var compiled = filter.Compile();
-                rows = rows.Where(r => (bool)compiled.DynamicInvoke(r)).ToList();
+                rows = rows.Where(r => Matches(compiled, r)).ToList();
             }
             var list = rows.ToList();
             long count = list.Count;
@@ -78,6 +78,13 @@ namespace Microsoft.WindowsAzure.MobileServices
             if (Skip.HasValue) result = result.Skip(Skip.Value);
             if (Take.HasValue) result = result.Take(Take.Value);
             return (Project(result).ToList(), count);
+        }
+
+        /// <summary>As in the store's SQL, a null member (tolower of a null column) matches nothing.</summary>
+        private static bool Matches(Delegate filter, object row)
+        {
+            try { return (bool)filter.DynamicInvoke(row); }
+            catch (TargetInvocationException e) when (e.InnerException is NullReferenceException) { return false; }
         }
 
         public IEnumerable<object> Project(IEnumerable<object> rows)

@@ -1140,6 +1140,8 @@ namespace rCloud.DataManagement
 				flowEPFan.TechnicianId = Instance.CurrentUserTechnician.Id;
 				flowEPFan.SelsatoCompanyId = Instance.CurrentUserTechnician.SelsatoCompanyId;
 				flowEPFan.DataSource = EnumFlowEPFanDataSource.UserEntered;
+				// Parameters the user entered are no longer the factory default ones.
+				flowEPFan.IsFactoryDefault = false;
 
 				// Each flow range gets the same technician as its parent fan.
 				foreach (FlowEPRange range in flowEPFan.FlowEPRanges)

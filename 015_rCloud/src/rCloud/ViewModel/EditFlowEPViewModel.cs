@@ -31,8 +31,8 @@ namespace rCloud.ViewModel
             _kLabelText = VMStrings.OneParameter.CoefficientK("K");
             _nLabelText = VMStrings.OneParameter.ExponentN("N");
 
-            // All three commands are created with canExecute set to false, so they stay disabled
-            // until something else enables them.
+            // The false is keepTargetAlive (the actions are held weakly); the commands can always
+            // execute.
             ResetAllCommand = new RelayCommand(() => { ResetAllEditItems(); }, false);
             ResetRangeCommand = new RelayCommand(() => { ResetSelectedEditFlowEPRange(); }, false);
             SaveAllCommand = new RelayCommand(async () => { await SaveEditFlowEPFanAsync(); }, false);
@@ -545,15 +545,17 @@ namespace rCloud.ViewModel
         }
         /// <summary>
         /// Replaces the edited ranges with clones of the unedited ones, so later edits do not
-        /// change the unedited fan.
+        /// change the unedited fan. The edited fan takes the same clones, so a save stores them;
+        /// like the edited fan, they are new records, since a save always adds one.
         /// </summary>
         private void ResetEditFlowEPFan()
         {
             EditFlowEPRanges.Clear();
             foreach (UnitConvertedFlowEPRange flowEPRange in UneditedFlowEPFan.FlowEPRanges)
             {
-                EditFlowEPRanges.Add(flowEPRange.Clone(false));
+                EditFlowEPRanges.Add(flowEPRange.Clone(true));
             }
+            EditFlowEPFan.FlowEPRanges = EditFlowEPRanges.ToArray();
             if (UneditedFlowEPFan.IsFactoryDefault)
             {
                 SubtitleText = VMStrings.OneParameter.FlowEquationParametersVersion("B1");

@@ -257,10 +257,12 @@ namespace rCloud.ViewModel
                 }
             }
 
-            // Dimension data, fan location and pressurization are pushed to the test manager only
-            // after validation succeeds, so invalid input never reaches it.
+            // Dimension data (also into the location's blank dimensions), fan location and
+            // pressurization are pushed to the test manager only after validation succeeds, so
+            // invalid input never reaches it.
             if (success == true)
             {
+                TestLocationSetDimensionData();
                 SetDimensionData();
                 TestManagerSetFanLocation();
                 TestManagerSetTestPressurizationType();

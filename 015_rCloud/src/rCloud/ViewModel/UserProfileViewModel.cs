@@ -130,7 +130,9 @@ namespace rCloud.ViewModel
             GoToEditFlowEPCommand = new RelayCommand(() =>
             {
                 if (EditDoorFan?.FlowEPFan == null) return;
-                SimpleIoc.Default.GetInstance<EditFlowEPViewModel>().SetupEditableItems(EditDoorFan.FlowEPFan);
+                // The editor works on a new-record copy: the fan's own parameters stay as they
+                // were, for the editor's change checks and resets, and a save adds a new record.
+                SimpleIoc.Default.GetInstance<EditFlowEPViewModel>().SetupEditableItems(EditDoorFan.FlowEPFan.Clone(true));
                 _navigationService.NavigateTo("EditFlowEP");
             });
         }

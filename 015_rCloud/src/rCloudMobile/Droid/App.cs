@@ -159,6 +159,7 @@ namespace rCloudMobile.Droid
 			nav.Configure("Settings", typeof(SettingsActivity));
 			nav.Configure("NewTestTemplateVariants", typeof(NewTestSelectVariantActivity));
 			nav.Configure("ExhaustFanTest", typeof(ExhaustFanTestActivity));
+			nav.Configure(ViewModelLocator.PageKeys.EditFlowEP, typeof(EditFlowEPActivity));
 
 			// The factory returns this one configured instance, so every resolve gets the same
 			// navigation service.

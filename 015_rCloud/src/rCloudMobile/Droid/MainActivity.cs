@@ -168,6 +168,7 @@ namespace rCloudMobile.Droid
         public TextView NoTestsText => _noTestsText ??= FindViewById<TextView>(Resource.Id.noTestsText);
         public CoordinatorLayout CoordinatorLayout => _coordinatorLayout ??= FindViewById<CoordinatorLayout>(Resource.Id.coordinatorLayout);
         public ImageButton WifiSettingsButton => _wifiSettingsButton ??= FindViewById<ImageButton>(Resource.Id.wifiSettingsButton);
+        public Button UpdateAvailableButton => _updateAvailableButton ??= FindViewById<Button>(Resource.Id.updateAvailableButton);
         private DrawerLayout _mainDrawerLayout;
         private RecyclerView _locationItems;
         public ProgressBar _refreshProgress;
@@ -188,6 +189,7 @@ namespace rCloudMobile.Droid
         private TextView _noTestsText;
         private CoordinatorLayout _coordinatorLayout;
         private ImageButton _wifiSettingsButton;
+        private Button _updateAvailableButton;
 
         private void CreateViewBindingsAndHandlers()
         {
@@ -242,6 +244,21 @@ namespace rCloudMobile.Droid
                 AddBinding(this.SetBinding(() => VM.IsMobileHotspotEnabled, () => WifiSettingsButton.Visibility).ConvertSourceToTarget(Converters.BooleanToVisibilityConverter));
                 WifiSettingsButton.Click += WifiSettingsButton_Click;
             }
+
+            if (UpdateAvailableButton != null)
+            {
+                UpdateAvailableButton.SetCommand(VM.GoToAppUpdatePageCommand);
+                ShowUpdateAvailableText();
+            }
+        }
+
+        /// <summary>
+        /// The update notice shows only while the view model has a text for it.
+        /// </summary>
+        private void ShowUpdateAvailableText()
+        {
+            UpdateAvailableButton.Text = VM.UpdateAvailableText;
+            UpdateAvailableButton.Visibility = string.IsNullOrEmpty(VM.UpdateAvailableText) ? ViewStates.Gone : ViewStates.Visible;
         }
 
         private void WifiSettingsButton_Click(object sender, EventArgs e)
@@ -475,6 +492,9 @@ namespace rCloudMobile.Droid
 
             WifiSettingsButton?.Dispose();
             _wifiSettingsButton = null;
+
+            UpdateAvailableButton?.Dispose();
+            _updateAvailableButton = null;
         }
 
         protected override void OnResume()
@@ -715,6 +735,9 @@ namespace rCloudMobile.Droid
                         {
                             RunOnUiThread(() => HideUploadView());
                         }
+                        break;
+                    case nameof(VM.UpdateAvailableText):
+                        RunOnUiThread(() => ShowUpdateAvailableText());
                         break;
                     case nameof(VM.NoEquipmentFound):
                         // The warning is shown only while the user has not chosen "do not show

@@ -676,6 +676,25 @@ namespace rCloudMobile.Droid
 			public const int zip_input_layout = 2131231297;
 			public const int zip_or_postal_code_layout = 2131231298;
 			public const int zip_text = 2131231299;
+			public const int editFlowEP_calibrationDateText = 2131232000;
+			public const int editFlowEP_certificateNumberText = 2131232001;
+			public const int editFlowEP_rangesList = 2131232002;
+			public const int editFlowEP_resetAllButton = 2131232003;
+			public const int editFlowEP_saveAllButton = 2131232004;
+			public const int editFlowEP_subtitleText = 2131232005;
+			public const int editFlowEPRange_aText = 2131232006;
+			public const int editFlowEPRange_bText = 2131232007;
+			public const int editFlowEPRange_cText = 2131232008;
+			public const int editFlowEPRange_dText = 2131232009;
+			public const int editFlowEPRange_fText = 2131232010;
+			public const int editFlowEPRange_gText = 2131232011;
+			public const int editFlowEPRange_kText = 2131232012;
+			public const int editFlowEPRange_nameText = 2131232013;
+			public const int editFlowEPRange_nText = 2131232014;
+			public const int editFlowEPRange_polynomialLayout = 2131232015;
+			public const int editFlowEPRange_resetButton = 2131232016;
+			public const int editFlowEPRange_simpleLayout = 2131232017;
+			public const int updateAvailableButton = 2131232018;
 
 			static Id()
 			{
@@ -777,6 +796,8 @@ namespace rCloudMobile.Droid
 			public const int test_equipment_fragment_layout = 2131427413;
 			public const int test_location_address_fragment = 2131427414;
 			public const int test_results_tabs_activity = 2131427415;
+			public const int activity_edit_flow_ep = 2131427500;
+			public const int item_edit_flow_ep_range = 2131427501;
 
 			static Layout()
 			{

@@ -1,0 +1,237 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using MvvmLightAppCompat.Views;
+using rCloud.TestClasses;
+using rCloudMobile.Droid;
+using rCloudMobile.Droid.Activities;
+using rCloud.Common;
+using static rCloudDroid.Tests.AppHost;
+
+namespace rCloudDroid.Tests
+{
+    /// <summary>
+    /// Screens that could not be reached or showed nothing: the fan's flow parameters, the RESNET 380
+    /// criteria and checklist, the app update notice.
+    /// </summary>
+    [TestCaseOrderer("rCloudDroid.Tests.ByName", "rCloudDroid.Tests")]
+    public class ScreenGapTests : IClassFixture<AppHost>
+    {
+        private readonly AppHost _host;
+
+        public ScreenGapTests(AppHost host)
+        {
+            _host = host;
+        }
+
+        /// <summary>The main page, signed in, with nothing above it.</summary>
+        private async Task<MainActivity> HomeAsync()
+        {
+            if (rCloud.DataManagement.UserDataManager.Instance.CurrentUserTechnician == null)
+            {
+                await _host.SignedInAsync();
+                // The notice of the first sync after sign-in waits for the user's OK before any other message shows.
+                await Alert(App.AppStrings.Main.BackgroundSyncMessageLine1);
+            }
+            await Ui(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.StartsWith(App.AppStrings.Main.BackgroundSyncMessageLine1)))
+                ?.GetButton((int)DialogButtonType.Positive).PerformClick());
+            if (!(AndroidHost.TopActivity is MainActivity) || AndroidHost.Activities.Count > 1)
+                await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
+            var main = await Top<MainActivity>();
+            return await WaitFor(() => App.Locator.Main.IsBusy ? null : main);
+        }
+
+        private static Task<AlertDialog> Alert(string text) =>
+            WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.Contains(text))));
+
+        /// <summary>Taps the tile of a setup grid that shows <paramref name="caption"/>, once the grid shows it.</summary>
+        private static async Task TapTile(GridView grid, string caption)
+        {
+            var tile = await WaitFor(() => Enumerable.Range(0, grid.ChildCount).Select(grid.GetChildAt).FirstOrDefault(v => Texts(v).Contains(caption)));
+            await Ui(() => tile.FindViewById(Resource.Id.template_selection_image_cover).PerformClick());
+        }
+
+        private static Task<T> Fragment<T>(string tag) where T : AndroidX.Fragment.App.Fragment =>
+            WaitFor(() => (AndroidHost.TopActivity as AndroidX.AppCompat.App.AppCompatActivity)?.SupportFragmentManager.FindFragmentByTag(tag) as T);
+
+        /// <summary>Taps the up arrow of a part's toolbar and waits until the part has closed.</summary>
+        private static async Task UpAsync(AndroidX.Fragment.App.Fragment part)
+        {
+            static View Bar(View v) => v is AndroidX.AppCompat.Widget.Toolbar ? v
+                : (v as ViewGroup) is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(i => Bar(g.GetChildAt(i))).FirstOrDefault(b => b != null) : null;
+            await Ui(() => AndroidHost.SelectMenuItem(Bar(part.View), Android.Resource.Id.Home));
+            await WaitFor(() => part.IsAdded ? null : part);
+        }
+
+        private static Task TapRow(ViewGroup list, string text) => Ui(() =>
+            Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).First(v => Texts(v).Contains(text)).PerformClick());
+
+        /// <summary>The screen on top of the activity's content (a dialog fragment), once it shows the view <paramref name="id"/>.</summary>
+        private static Task<View> OnTop(Activity activity, int id) => WaitFor(() =>
+        {
+            var content = activity.FindViewById<ViewGroup>(Android.Resource.Id.Content);
+            var top = content.GetChildAt(content.ChildCount - 1);
+            return top.FindViewById(id) != null ? top : null;
+        });
+
+        /// <summary>The row of a list that shows <paramref name="text"/>, once it shows.</summary>
+        private static Task<View> Row(ViewGroup list, string text) =>
+            WaitFor(() => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(v => Texts(v).Any(t => t?.Contains(text) == true)));
+
+        [Fact]
+        public async Task F1_AFansRangeCoefficientIsCheckedResetAndSavedAsUserEditedParameters()
+        {
+            // The technician adds a 3000 fan; its parameters are the factory ones (Ring 1: K 120 CFM).
+            var main = await HomeAsync();
+            await Ui(() => AndroidHost.SelectMenuItem(main, Android.Resource.Id.Home));
+            await Ui(() => AndroidHost.SelectMenuItem(main.MainNavView, Resource.Id.nav_profile));
+            var profile = await Top<UserProfileActivity>();
+            await Ui(() => profile.ProfileTabs.GetTabAt(1).Select());
+            var fans = await AndroidHost.RunOnMain(() => profile.FindViewById<RecyclerView>(Resource.Id.my_fans_list));
+            await Ui(() => profile.ProfileFAB.PerformClick());
+            var added = await OnTop(profile, Resource.Id.door_fan_name);
+            await Ui(() =>
+            {
+                added.FindViewById<EditText>(Resource.Id.door_fan_name).Text = "Flow check fan";
+                added.FindViewById<EditText>(Resource.Id.door_fan_serial_number).Text = "F3100";
+                added.FindViewById<Spinner>(Resource.Id.door_fan_model_spinner).SetSelection(1);
+            });
+            await Ui(() => AndroidHost.SelectMenuItem(added.FindViewById(Resource.Id.fragment_dialog_toolbar), 0));
+            var row = await Row(fans, "Flow check fan");
+            await Ui(() => row.FindViewById(Resource.Id.SavedFan_EditButton).PerformClick());
+            var fanDialog = await OnTop(profile, Resource.Id.flowEpSourceText);
+            var source = await AndroidHost.RunOnMain(() => fanDialog.FindViewById<TextView>(Resource.Id.flowEpSourceText));
+            await WaitFor(() => source.Text == App.AppStrings.UserProfile.FactoryDefaultFlowParameters ? source : null);
+
+            await Ui(() => fanDialog.FindViewById(Resource.Id.editParametersButton).PerformClick());
+            var editor = await Top<EditFlowEPActivity>();
+            EditText K(int range) => editor.RangesList.GetChildAt(range)?.FindViewById<EditText>(Resource.Id.editFlowEPRange_kText);
+            await WaitFor(() => editor.RangesList.ChildCount == 3 && K(1).Text == "120" ? editor : null);
+
+            // An empty K is refused with its range (0 to 650 CFM), in one list of errors.
+            await Ui(() => K(1).Text = "");
+            await Ui(() => editor.SaveAllButton.PerformClick());
+            string kError = App.AppStrings.EditFlowEP.OneParameter.KRangeError("650");
+            var errors = await WaitFor(() => AndroidHost.ShownDialogs.LastOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Contains(kError)));
+            await Task.Delay(300);
+            Assert.Single(await AndroidHost.RunOnMain(() => AndroidHost.ShownDialogs.Where(d => d.IsShowing && Texts(d.Window.DecorView).Contains(kError)).ToList()));
+            await Ui(() => errors.Cancel());
+
+            // The range's reset and the reset of all bring the factory K back.
+            await Ui(() => K(1).Text = "130");
+            await Ui(() => editor.RangesList.GetChildAt(1).FindViewById(Resource.Id.editFlowEPRange_resetButton).PerformClick());
+            await WaitFor(() => K(1).Text == "120" ? editor : null);
+            await Ui(() => K(1).Text = "130");
+            await Ui(() => editor.ResetAllButton.PerformClick());
+            await WaitFor(() => K(1)?.Text == "120" ? editor : null);
+
+            // A new K with its certificate is saved as user-entered parameters, the other ranges as they were.
+            await Ui(() => { K(1).Text = "135"; editor.CertificateNumberText.Text = "C-77"; });
+            await Ui(() => editor.SaveAllButton.PerformClick());
+            var saved = await WaitFor(() => ServerTable("FlowEPFan").OfType<Newtonsoft.Json.Linq.JObject>().FirstOrDefault(f => (string)f["CertificateNumber"] == "C-77"));
+            Assert.Equal(("F3100", 3, false), ((string)saved["SerialNumber"], (int)saved["DataSource"], (bool)saved["IsFactoryDefault"]));
+            var ranges = ServerTable("FlowEPRange").Where(r => (string)r["FlowEPFanId"] == (string)saved["id"]).OrderBy(r => (int)r["SelsatoRangeId"]);
+            Assert.Equal(new[] { 300.0, 135.0, 45.0 }, ranges.Select(r => (double)r["K"]));
+
+            // Back on the fan dialog, the fan's parameters are the user's.
+            await Ui(() => AndroidHost.SelectMenuItem(editor, Android.Resource.Id.Home));
+            await Top<UserProfileActivity>();
+            await WaitFor(() => source.Text == App.AppStrings.UserProfile.UserEditedFlowParameters ? source : null);
+        }
+
+        [Fact]
+        public async Task F2_Resnet380SinglePointGoesFromTheCriteriaThroughTheChecklistToTheEquipment()
+        {
+            var main = await HomeAsync();
+            await Ui(() => main.NewTestButton.PerformClick());
+            var enclosures = await Top<NewTestSelectEnclosureTypeActivity>();
+            await TapTile(enclosures.EnclosuresGrid, App.AppStrings.TestSetup.BlowerDoor);
+            var standards = await Top<NewTestSelectStandardActivity>();
+            await TapTile(standards.StandardsGrid, RCloudStandardNames.RESNET3802019);
+            var points = await Top<NewTestSelectTestPointsActivity>();
+            await TapTile(points.TestPointsGrid, App.AppStrings.AutoTest.SinglePoint);
+
+            var criteria = await Top<NewTestSelectCriteriaActivity>();
+            Assert.Same(App.TemplateData.PresetTemplates.RESNET3802019SPBlowerDoorTest, App.Locator.TestSetup.AutoTestTemplate);
+            await Ui(() =>
+            {
+                criteria.FindViewById<EditText>(Resource.Id.newTestPassFailSetup_amountText).Text = "3";
+                criteria.Resnet380FloorAreaText.Text = "2000";
+                criteria.Resnet380VolumeText.Text = "16000";
+                criteria.Resnet380NumberStoriesText.Text = "2";
+                criteria.Resnet380FanLocationSpinner.SetSelection(1);
+            });
+            await Ui(() => criteria.NextButton.PerformClick());
+            var location = await Top<NewTestLocationActivity>();
+            Assert.Equal("3", App.Locator.TestSetup.TestPassMaxAmount);
+            await WaitFor(() => location.LocationItems.ChildCount == 4 ? location : null);
+            var strings = App.AppStrings.TestLocation;
+            await TapRow(location.LocationItems, strings.Address);
+            var address = await Fragment<TestLocationAddressFragment>("addressFragment");
+            await Ui(() =>
+            {
+                var v = address.View;
+                v.FindViewById<EditText>(Resource.Id.number_text).Text = "7";
+                v.FindViewById<EditText>(Resource.Id.address_text).Text = "Oak St";
+                v.FindViewById<EditText>(Resource.Id.city_text).Text = "Albany";
+                v.FindViewById<EditText>(Resource.Id.zip_text).Text = "12207";
+            });
+            await UpAsync(address);
+            await TapRow(location.LocationItems, strings.Conditions);
+            var conditions = await Fragment<TestLocationConditionsFragment>("conditionsFragment");
+            await Ui(() => { conditions.InsideTemp.Text = "68"; conditions.OutsideTemp.Text = "50"; });
+            await UpAsync(conditions);
+            await Ui(() => location.NextButton.PerformClick());
+            var checklist = await Top<ComplianceChecklistActivity>();
+            var items = App.TemplateData.PresetTemplates.RESNET3802019SPBlowerDoorTest.ComplianceRequirements;
+            var rows = await WaitFor(() => checklist.ComplianceRecyclerView.ChildCount == items.Count
+                ? Enumerable.Range(0, items.Count).Select(checklist.ComplianceRecyclerView.GetChildAt).ToList() : null);
+
+            // Every item but the last answered: Next is refused and the checklist stays.
+            async Task Answer(View row) => await Ui(() =>
+            {
+                if (row.FindViewById<Spinner>(Resource.Id.complianceMultiChoice_spinner) is Spinner choice) choice.SetSelection(1);
+                else (row.FindViewById<CheckBox>(Resource.Id.complianceItem_checkBox) ?? row.FindViewById<CheckBox>(Resource.Id.complianceItemSubDescription_checkBox)).PerformClick();
+            });
+            foreach (var row in rows.Take(rows.Count - 1)) await Answer(row);
+            await Ui(() => checklist.NextButton.PerformClick());
+            var refused = await Alert(App.AppStrings.AutoTest.AllItemsMustBeInCompiance);
+            Assert.Same(checklist, AndroidHost.TopActivity);
+            await Ui(() => refused.GetButton((int)DialogButtonType.Positive).PerformClick());
+
+            await Answer(rows.Last());
+            await WaitFor(() => App.Locator.ComplianceChecklist.TestComplianceItems.All(i => i.IsInCompliance) ? checklist : null);
+            await Ui(() => checklist.NextButton.PerformClick());
+            await Top<TestEquipmentActivity>();
+        }
+
+        [Fact]
+        public async Task F3_TheMainPageShowsTheUpdateNoticeOnlyWhileANewerVersionIsPublished()
+        {
+            // The published version, one major version above or all below the installed one, is read when the main page syncs.
+            var installed = Version.Parse(AndroidHost.VersionName);
+            Assert.True(installed > new Version(0, 0, 0, 0));
+            async Task<Button> MainPageWithPublished(Version published)
+            {
+                SeedData.ServerFile("appversions.json", new[] { new { AppSourceId = App.AppSourceId, ClientMajorVersion = published.Major, ClientMinorVersion = published.Minor,
+                    ClientRevisionVersion = published.Build, ClientBuildNumber = published.Revision } });
+                var before = await HomeAsync();
+                await Ui(() => App.NavService.NavigateToMainPage(new MainPageSyncArgs(true)));
+                var main = await WaitFor(() => AndroidHost.TopActivity is MainActivity m && m != before ? m : null);
+                return await AndroidHost.RunOnMain(() => main.UpdateAvailableButton);
+            }
+
+            var notice = await MainPageWithPublished(new Version(installed.Major + 1, 0, 0, 0));
+            await WaitFor(() => notice.Visibility == ViewStates.Visible ? notice : null);
+            Assert.Equal(App.AppStrings.Main.AppUpdateAvailable, await AndroidHost.RunOnMain(() => notice.Text));
+
+            notice = await MainPageWithPublished(new Version(0, 0, 0, 0));
+            await WaitFor(() => notice.Visibility == ViewStates.Gone ? notice : null);
+        }
+    }
+}
