@@ -5,7 +5,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -25,14 +24,11 @@ Type launcher = typeof(rCloudMobile.Droid.App).Assembly.GetTypes()
     .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 app.StartActivity(new Intent(app, launcher).AddFlags(ActivityFlags.NewTask));
 
-new Thread(() =>
+// The app's handler is called first; when it leaves the exception unhandled, the main loop runs nothing more.
+Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser += (sender, e) =>
 {
-    while (AndroidHost.Crashes.Count == 0)
-    {
-        Thread.Sleep(200);
-    }
-    Looper.MainLooper.Quit();
-}) { IsBackground = true }.Start();
+    if (!e.Handled) Looper.MainLooper.Quit();
+};
 
 Looper.Loop();
 Console.WriteLine("Process ended: " + AndroidHost.Crashes[0].Message);

@@ -132,7 +132,6 @@ namespace Android.App
         public Intent Intent { get; set; }
         public Window Window => _window ??= new Window(this);
         public bool IsFinishing { get; internal set; }
-        public bool IsDestroyed => State == Stage.Destroyed;
         public virtual string Title { get; set; }
         public string LocalClassName => GetType().Name;
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);

@@ -36,7 +36,6 @@ namespace Android.Content
         public virtual Context ApplicationContext => Application.Context;
         public virtual AssetManager Assets => AssetManager.Instance;
         public virtual Java.IO.File CacheDir => Dir("cache");
-        public virtual Java.IO.File FilesDir => Dir("files");
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
         public virtual PackageManager PackageManager => PackageManager.Instance;
         public virtual string PackageName => AndroidHost.PackageName;

@@ -8,7 +8,7 @@ using System.Threading;
 namespace Android.Runtime
 {
     public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
-    [AttributeUsage(AttributeTargets.All)] public sealed class RegisterAttribute : Attribute { public RegisterAttribute(string name) { Name = name; } public string Name { get; } public bool DoNotGenerateAcw { get; set; } }
+    [AttributeUsage(AttributeTargets.All)] public sealed class RegisterAttribute : Attribute { public RegisterAttribute(string name) { Name = name; } public string Name { get; } }
     [AttributeUsage(AttributeTargets.All)] public sealed class GeneratedEnumAttribute : Attribute { }
     /// <summary>Resource ids here are the app's compile-time constants, so there is nothing to renumber.</summary>
     public static class ResourceIdManager { public static void UpdateIdValues() { } }

@@ -40,7 +40,6 @@ namespace Google.Android.Material.Navigation
     public class NavigationView : global::Android.Widget.FrameLayout
     {
         public class NavigationItemSelectedEventArgs : EventArgs { public NavigationItemSelectedEventArgs(bool handled, IMenuItem menuItem) { Handled = handled; MenuItem = menuItem; } public bool Handled { get; set; } public IMenuItem MenuItem { get; } }
-        readonly List<View> _headers = new List<View>();
         public NavigationView(Context context) : base(context) { }
         public NavigationView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
@@ -50,9 +49,7 @@ namespace Google.Android.Material.Navigation
         }
         public IMenu Menu { get; } = new global::Android.Views.Menu(null);
         public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
-        public int HeaderCount => _headers.Count;
-        public View GetHeaderView(int index) => _headers[index];
-        public View InflateHeaderView(int res) { var v = LayoutInflater.From(Context).Inflate(res, this, false); _headers.Add(v); AddView(v); return v; }
+        public View InflateHeaderView(int res) { var v = LayoutInflater.From(Context).Inflate(res, this, false); AddView(v); return v; }
         internal bool Select(IMenuItem item) { var e = new NavigationItemSelectedEventArgs(false, item); NavigationItemSelected?.Invoke(this, e); return e.Handled; }
     }
 }
@@ -77,8 +74,6 @@ namespace Google.Android.Material.Snackbar
         public static Snackbar Make(View view, string text, int duration) => new Snackbar { _view = view, Text = text, Duration = duration };
         public Snackbar SetAction(string text, Action<View> clickHandler) { ActionText = text; _action = clickHandler; return this; }
         public Snackbar SetAction(int resId, Action<View> clickHandler) => SetAction(_view.Context.Resources.GetString(resId), clickHandler);
-        /// <summary>The user taps the snackbar's action.</summary>
-        public void PerformAction() { _action?.Invoke(_view); Dismiss(); }
     }
 }
 
@@ -94,7 +89,6 @@ namespace Google.Android.Material.Tabs
             public int Position => Parent?._tabs.IndexOf(this) ?? -1;
             public string Text { get; private set; }
             public Tab SetText(string text) { Text = text; return this; }
-            public bool IsSelected => Parent?.SelectedTabPosition == Position;
             /// <summary>The user taps the tab.</summary>
             public void Select() => Parent?.SelectTab(this);
         }
@@ -104,7 +98,6 @@ namespace Google.Android.Material.Tabs
         public TabLayout(Context context) : base(context) { }
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<TabSelectedEventArgs> TabSelected, TabUnselected, TabReselected;
-        public int TabCount => _tabs.Count;
         public int SelectedTabPosition { get; private set; } = -1;
         public Tab NewTab() => new Tab();
         public void AddTab(Tab tab) { tab.Parent = this; _tabs.Add(tab); if (SelectedTabPosition < 0) SelectTab(tab); }
@@ -250,7 +243,7 @@ namespace Android.Gms.Maps
     /// <summary>Holds markers and the camera; draws nothing.</summary>
     public class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0, MapTypeNormal = 1, MapTypeSatellite = 2;
+        public const int MapTypeNormal = 1, MapTypeSatellite = 2;
         public interface IInfoWindowAdapter { View GetInfoContents(Marker marker); View GetInfoWindow(Marker marker); }
         public class CameraChangeEventArgs : EventArgs { public CameraChangeEventArgs(CameraPosition position) { Position = position; } public CameraPosition Position { get; } }
         public class InfoWindowClickEventArgs : EventArgs { public InfoWindowClickEventArgs(Marker marker) { Marker = marker; } public Marker Marker { get; } }
@@ -259,7 +252,6 @@ namespace Android.Gms.Maps
         internal GoogleMap() { }
         public int MapType { get; set; } = MapTypeNormal;
         public CameraPosition CameraPosition { get; private set; } = new CameraPosition(new LatLng(0, 0), 2f);
-        public IReadOnlyList<Marker> Markers => _markers;
         public IInfoWindowAdapter InfoWindowAdapter { get; private set; }
         public event EventHandler<CameraChangeEventArgs> CameraChange;
         public event EventHandler<InfoWindowClickEventArgs> InfoWindowClick;
@@ -267,8 +259,6 @@ namespace Android.Gms.Maps
         public void Clear() => _markers.Clear();
         public void MoveCamera(CameraUpdate update) { CameraPosition = update.Apply(CameraPosition); CameraChange?.Invoke(this, new CameraChangeEventArgs(CameraPosition)); }
         public void SetInfoWindowAdapter(IInfoWindowAdapter adapter) => InfoWindowAdapter = adapter;
-        /// <summary>The user taps a marker's info window.</summary>
-        public void ClickInfoWindow(Marker marker) => InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(marker));
     }
 
     public class SupportMapFragment : AndroidX.Fragment.App.Fragment

@@ -194,7 +194,6 @@ namespace Android.Webkit
     /// <summary>Holds the pages it is given and its history; renders nothing.</summary>
     public class WebView : ViewGroup
     {
-        sealed class Request : Java.Lang.Object, IWebResourceRequest { public Net.Uri Url { get; set; } }
         readonly List<string> _history = new List<string>();
         int _index = -1;
         WebViewClient _client;
@@ -211,8 +210,6 @@ namespace Android.Webkit
         public void GoBack() { if (CanGoBack()) _index--; }
         public void GoForward() { if (CanGoForward()) _index++; }
         public void Reload() { }
-        /// <summary>A link in the page is followed: the client may take it, else the view loads it.</summary>
-        public void FollowLink(string url) { if (_client?.ShouldOverrideUrlLoading(this, new Request { Url = Net.Uri.Parse(url) }) != true) LoadUrl(url); }
     }
 }
 

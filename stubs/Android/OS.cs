@@ -69,19 +69,31 @@ namespace Android.OS
             var me = _mine ?? throw new Java.Lang.RuntimeException("No Looper; Looper.prepare() wasn't called on this thread.");
             foreach (var work in me._queue.GetConsumingEnumerable())
             {
+                if (me._queue.IsAddingCompleted) break;
                 try { work(); }
                 catch (Exception e) when (Android.Runtime.AndroidEnvironment.Raise(e)) { }
                 catch (Exception e) { AndroidHost.Crash(e); }
             }
         }
 
-        public void Quit() => _queue.CompleteAdding();
-        internal void Post(Action work) => _queue.Add(work);
-        internal void PostDelayed(Action work, long delayMillis)
+        /// <summary>Ends the loop without running the work still queued; from then on every post is refused (returns false).</summary>
+        public void Quit() { lock (_queue) _queue.CompleteAdding(); }
+        internal bool Post(Action work)
         {
-            if (delayMillis <= 0) { Post(work); return; }
+            lock (_queue)
+            {
+                if (_queue.IsAddingCompleted) return false;
+                _queue.Add(work);
+                return true;
+            }
+        }
+        internal bool PostDelayed(Action work, long delayMillis)
+        {
+            if (delayMillis <= 0) return Post(work);
+            if (_queue.IsAddingCompleted) return false;
             Timer timer = null;
             timer = new Timer(_ => { timer.Dispose(); Post(work); }, null, delayMillis, Timeout.Infinite);
+            return true;
         }
         internal int Pending => _queue.Count;
 
@@ -108,8 +120,8 @@ namespace Android.OS
         readonly Looper _looper;
         public Handler() : this(Looper.MyLooper() ?? Looper.MainLooper) { }
         public Handler(Looper looper) { _looper = looper; }
-        public bool Post(Action action) { _looper.Post(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { _looper.PostDelayed(action, delayMillis); return true; }
+        public bool Post(Action action) => _looper.Post(action);
+        public bool PostDelayed(Action action, long delayMillis) => _looper.PostDelayed(action, delayMillis);
     }
 
     public class Bundle : Java.Lang.Object

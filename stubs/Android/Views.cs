@@ -28,7 +28,7 @@ namespace Android.Views
     public class View : Java.Lang.Object
     {
         public interface IOnClickListener { void OnClick(View v); }
-        public class LayoutChangeEventArgs : EventArgs { public int Left, Top, Right, Bottom, OldLeft, OldTop, OldRight, OldBottom; }
+        public class LayoutChangeEventArgs : EventArgs { public int Left, Top, Right, Bottom; }
         public class SystemUiVisibilityChangeEventArgs : EventArgs { public int Visibility { get; set; } }
         public class ViewAttachedToWindowEventArgs : EventArgs { public View AttachedView { get; set; } }
 
@@ -95,8 +95,8 @@ namespace Android.Views
         internal virtual View Find(Func<View, bool> match) => match(this) ? this : null;
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 
-        public bool Post(Action action) { Looper.MainLooper.Post(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { Looper.MainLooper.PostDelayed(action, delayMillis); return true; }
+        public bool Post(Action action) => Looper.MainLooper.Post(action);
+        public bool PostDelayed(Action action, long delayMillis) => Looper.MainLooper.PostDelayed(action, delayMillis);
 
         public bool RequestFocus() { if (!Focusable || !IsShown) return false; if (RootView is Window.DecorFrame d) d.Focused = this; return true; }
         public void RequestLayout() { }

@@ -29,7 +29,7 @@ namespace Android.Widget
 
     public class TextView : View
     {
-        public sealed class BufferType : Java.Lang.Object { BufferType() { } public static BufferType Normal { get; } = new BufferType(); public static BufferType Spannable { get; } = new BufferType(); public static BufferType Editable { get; } = new BufferType(); }
+        public sealed class BufferType : Java.Lang.Object { BufferType() { } public static BufferType Normal { get; } = new BufferType(); public static BufferType Spannable { get; } = new BufferType(); }
         public class EditorActionEventArgs : EventArgs
         {
             public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent @event) { Handled = handled; ActionId = actionId; Event = @event; }
@@ -64,8 +64,6 @@ namespace Android.Widget
         public event EventHandler<EditorActionEventArgs> EditorAction;
         public void SetText(Java.Lang.ICharSequence text, BufferType type) => Text = text?.ToString();
         public void SetTextColor(Color color) => CurrentTextColor = color;
-        /// <summary>The keyboard's action key (Done, Next ...) pressed in this field.</summary>
-        public virtual void OnEditorAction(ImeAction actionCode) => EditorAction?.Invoke(this, new EditorActionEventArgs(false, actionCode, null));
         public override string ToString() => GetType().Name + "{" + _text + "}";
     }
 
@@ -105,7 +103,7 @@ namespace Android.Widget
 
     public class ImageView : View
     {
-        public sealed class ScaleType : Java.Lang.Object { ScaleType() { } public static ScaleType FitCenter { get; } = new ScaleType(); public static ScaleType CenterCrop { get; } = new ScaleType(); public static ScaleType FitXy { get; } = new ScaleType(); }
+        public sealed class ScaleType : Java.Lang.Object { ScaleType() { } public static ScaleType FitCenter { get; } = new ScaleType(); public static ScaleType CenterCrop { get; } = new ScaleType(); }
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
@@ -126,7 +124,6 @@ namespace Android.Widget
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int Progress { get; set; }
         public int Max { get; set; } = 100;
-        public bool Indeterminate { get; set; }
     }
 
     public class FrameLayout : ViewGroup
@@ -138,7 +135,7 @@ namespace Android.Widget
     }
     public class LinearLayout : ViewGroup
     {
-        public new class LayoutParams : MarginLayoutParams { public LayoutParams(int width, int height) : base(width, height) { } public float Weight { get; set; } }
+        public new class LayoutParams : MarginLayoutParams { public LayoutParams(int width, int height) : base(width, height) { } }
         public LinearLayout(Context context) : base(context) { }
         public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
@@ -370,7 +367,6 @@ namespace Android.Widget
         protected AbsListView(Context context) : base(context) { }
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ChoiceMode ChoiceMode { get; set; }
-        public int CheckedItemPosition => ChoiceMode == ChoiceMode.Single && _checked.Count == 1 ? _checked.First() : -1;
         public bool IsItemChecked(int position) => _checked.Contains(position);
         public void SetItemChecked(int position, bool value)
         {
@@ -431,7 +427,6 @@ namespace Android.Widget
         public ExpandableListView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base((Context)null) { }
 
         public event EventHandler<ChildClickEventArgs> ChildClick;
-        public IExpandableListAdapter ExpandableListAdapter => _adapter;
         public void SetAdapter(IExpandableListAdapter adapter)
         {
             if (_adapter != null) _adapter.DataSetChanged -= Changed;
@@ -442,7 +437,6 @@ namespace Android.Widget
         void Changed(object sender, EventArgs e) => Post(Refresh);
         public void SetIndicatorBounds(int left, int right) { }
         public void SetIndicatorBoundsRelative(int start, int end) { }
-        public bool IsGroupExpanded(int groupPosition) => _expanded.Contains(groupPosition);
         public bool ExpandGroup(int groupPosition) { var added = _expanded.Add(groupPosition); Refresh(); return added; }
         public bool CollapseGroup(int groupPosition) { var removed = _expanded.Remove(groupPosition); Refresh(); return removed; }
 

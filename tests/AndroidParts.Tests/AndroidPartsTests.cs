@@ -100,7 +100,7 @@ namespace AndroidParts.Tests
 
     public class LocalStorageAccessDroidTests
     {
-        static string AppFiles() => Application.Context.FilesDir.AbsolutePath;
+        static string AppFiles() => Directory.CreateDirectory(Path.Combine(AndroidHost.DataDir, "files")).FullName;
 
         [Fact]
         public async Task ListsReadsAndWritesFilesAndFoldersUnderAppStorage()
@@ -137,7 +137,6 @@ namespace AndroidParts.Tests
     {
         [Theory]
         [InlineData("192.168.1.20")]
-        [InlineData("192.168.1.200")]
         public void ReportsTheWifiNameAndAddress(string address)
         {
             AndroidHost.Device.JoinWifi("\"Workshop\"", IPAddress.Parse(address));

@@ -7,7 +7,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using DM32SDKBase;
 using Newtonsoft.Json.Linq;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
@@ -28,7 +27,7 @@ namespace rCloud.Tests
     {
         public const string Email = "tech@example.test", Password = "secret";
         readonly string _root = Path.Combine(Path.GetTempPath(), "rcloud-app-" + Guid.NewGuid().ToString("N"));
-        public string DataDir => Path.Combine(_root, "server");
+        string DataDir => Path.Combine(_root, "server");
         public ServiceHost Server;
 
         void Write(string path, object json)
@@ -48,30 +47,16 @@ namespace rCloud.Tests
             Write("tables/TestLocation.json", new[] { new { id = "loc-1", Address1 = "1 Main St", City = "Springfield", CompanyId = "comp-1" } });
             Write("tables/Test.json", new[] { new { id = "t-1", ExportId = "E-1", TestTypeId = "1", TechnicianId = "tech-1", TestLocationId = "loc-1", FanModel = "3", TestDate = "2024-03-01T10:00:00+00:00" } });
             Server = await ServiceHost.StartAsync(DataDir);
-            Environment.SetEnvironmentVariable("RCLOUD_SERVICE_URL", Server.BaseUrl);
-            // The app's private folders on this device. Its personal folder, where it keeps its
-            // databases, is HOME/Documents on this platform (when that exists).
-            Environment.SetEnvironmentVariable("HOME", Path.Combine(_root, "device"));
-            Directory.CreateDirectory(Path.Combine(_root, "device", "Documents"));
-            AndroidHost.DataDir = Path.Combine(_root, "device");
-            var app = new App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
-            await AndroidHost.RunOnMain(() => app.OnCreate());
-            app.UnregisterActivityLifecycleCallbacks(app);
-            // The weather lookup's setting names this machine; its requests go to the port the
-            // service got here.
-            WeatherLookupApi.WeatherService.InitializeClient(new HttpClient(new ToServer(Server.BaseUrl)));
-            await AndroidHost.RunOnMain(BehindLicence.PrepareGaugeManager);
-            Application.Context.StartActivity(new Intent(Application.Context, typeof(SplashStandIn)).AddFlags(ActivityFlags.NewTask));
-            AndroidHost.Idle();
+            var app = await AppStart.StartAsync(Path.Combine(_root, "device"), Server.BaseUrl);
             // The technician has used the app on this device before (no first-sync notice).
             rCloud.Common.AppSettings.AddToInitialSyncCompleteForUsers("acct-1");
+            // The launcher activity tries the saved sign-in (there is none) and shows the sign-in dialog.
+            app.StartActivity(new Intent(app, typeof(SplashActivity)).AddFlags(ActivityFlags.NewTask));
+            await Until(() => App.LoginUIVisible);
             await SignInAsync();
         }
 
         public async Task DisposeAsync() => await Server.DisposeAsync();
-
-        /// <summary>A bare screen for the sign-in dialog to sit on.</summary>
-        class SplashStandIn : MvvmLightAppCompat.Views.AppCompatActivityBase { }
 
         /// <summary>Signs in through the sign-in screen's view model and waits for the main page's locations.</summary>
         public static async Task SignInAsync()
@@ -126,14 +111,14 @@ namespace rCloud.Tests
                 App.NavService.NavigateToMainPage();
                 await ScreenAsync<MainActivity>();
             }
-            await Until(() => !App.Locator.Main.IsBusy);
+            await Until(() => !App.Locator.Main.IsBusy && !App.Locator.Main.BackgroundDataSyncInProgress);
         }
 
         /// <summary>
         /// From the main page, a new test through the template screens (blower door, RESNET
-        /// chapter 8, single point) and on from its criteria (the building's volume and a limit of 5, if given) to the new location screen.
+        /// chapter 8, single point) and on from its criteria to the new location screen.
         /// </summary>
-        public static async Task StartNewTestToLocationAsync(string volume = null)
+        public static async Task StartNewTestToLocationAsync()
         {
             await MainPageAsync();
             App.Locator.Main.StartNewTestCommand.Execute(null);
@@ -147,23 +132,8 @@ namespace rCloud.Tests
             // The criteria screen; should it crash (the stand-in's bindings convert a value before its
             // converter is set, NewTestSelectCriteriaActivity.cs:1393), the app closes its screens first.
             await Until(() => AndroidHost.Crashes.Count == crashes ? AndroidHost.TopActivity is NewTestSelectCriteriaActivity : AndroidHost.Activities.Count == 0);
-            if (volume != null) (App.Locator.TestSetup.TestedAreaVolume, App.Locator.TestSetup.TestPassMaxAmount) = (volume, "5");
             App.Locator.TestSetup.GoToTestLocationPageCommand.Execute(null);
             await ScreenAsync<NewTestLocationActivity>();
-        }
-
-        /// <summary>
-        /// The technician's DM32 (stubs/Gauge) joined to the app's gauge manager, begun behind the
-        /// licence check: built as the DM32Gauge constructor builds it once its check has passed
-        /// (the base part, then the SDK's TCP client). The gauge stays on for the rest of the run.
-        /// </summary>
-        public static void ConnectGauge()
-        {
-            var simulator = new GaugeStub.GaugeSimulator(new GaugeStub.GaugeSettings
-            {
-                SerialNumber = "321654", Devices = DM32ManagerBase.AllDM32Devices.ToList(), DeviceId = 1, RangeId = 0, SeekSeconds = 0.1
-            }).Start();
-            BehindLicence.ConnectGauge(simulator.Port);
         }
 
         /// <summary>The service as another device of the same technician uses it.</summary>
@@ -177,7 +147,5 @@ namespace rCloud.Tests
             http.DefaultRequestHeaders.Add("X-ZUMO-AUTH", (string)body["LoginResult"]);
             return http;
         }
-
-        public JArray ServerTable(string table) => JArray.Parse(File.ReadAllText(Path.Combine(DataDir, "tables", table + ".json")));
     }
 }

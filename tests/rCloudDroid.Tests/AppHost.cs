@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
-using Android.OS;
 using Android.Views;
 using Android.Widget;
 using DM32Manager = DM32SDK.Droid.DM32Manager;
@@ -38,20 +37,6 @@ namespace rCloudDroid.Tests
         /// <summary>The one app of the process, shared by every test class.</summary>
         public App App { get; private set; }
 
-        /// <summary>Forwards every lifecycle callback but the activity start.</summary>
-        private sealed class AllButStarted : Java.Lang.Object, Application.IActivityLifecycleCallbacks
-        {
-            private readonly Application.IActivityLifecycleCallbacks _app;
-            public AllButStarted(Application.IActivityLifecycleCallbacks app) { _app = app; }
-            public void OnActivityCreated(Activity a, Bundle b) => _app.OnActivityCreated(a, b);
-            public void OnActivityDestroyed(Activity a) => _app.OnActivityDestroyed(a);
-            public void OnActivityPaused(Activity a) => _app.OnActivityPaused(a);
-            public void OnActivityResumed(Activity a) => _app.OnActivityResumed(a);
-            public void OnActivitySaveInstanceState(Activity a, Bundle b) => _app.OnActivitySaveInstanceState(a, b);
-            public void OnActivityStarted(Activity a) { }
-            public void OnActivityStopped(Activity a) => _app.OnActivityStopped(a);
-        }
-
         public async Task InitializeAsync()
         {
             lock (typeof(AppHost)) _started ??= StartAsync();
@@ -76,21 +61,7 @@ namespace rCloudDroid.Tests
             SeedData.Write(Write);
             _server = await ServiceHost.StartAsync(data);
 
-            System.Environment.SetEnvironmentVariable("RCLOUD_SERVICE_URL", _server.BaseUrl);
-            AndroidHost.DataDir = Path.Combine(_root, "device");
-            // The app's personal folder (its local stores) is the device's files folder, as on Android.
-            System.Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(AndroidHost.DataDir, "files")).FullName);
-            Directory.SetCurrentDirectory(System.Environment.GetEnvironmentVariable("HOME"));
-            await AndroidHost.RunOnMain(() =>
-            {
-                var App = new App(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
-                App.OnCreate();
-                // The weather URL setting names this machine; its requests go on to the port the server got.
-                WeatherLookupApi.WeatherService.InitializeClient(new System.Net.Http.HttpClient(new ToServer(_server.BaseUrl)));
-                App.UnregisterActivityLifecycleCallbacks(App);
-                App.RegisterActivityLifecycleCallbacks(new AllButStarted(App));
-                BehindLicence.PrepareGaugeManager();
-            });
+            await AppStart.StartAsync(Path.Combine(_root, "device"), _server.BaseUrl);
         }
 
         /// <summary>The app and the server live for the whole run and stop with the process.</summary>
