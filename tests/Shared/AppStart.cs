@@ -1,8 +1,10 @@
-// Shared by the program's test projects (rCloud.Tests, rCloudDroid.Tests): the app started on the
-// stand-in host as examples/Start starts it, less its activity-start callback (the one place it
-// initialises the gauge manager, which refuses without a licence key), and set up behind that check.
+// Shared by the program's test projects (rCloud.Tests, rCloudDroid.Tests, Resume.Tests): the app
+// started on the stand-in host as examples/Start starts it, its activity-start callback run up to
+// its licence check (the gauge manager's initialisation, which refuses without a key), and set up
+// behind that check.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
@@ -13,17 +15,22 @@ namespace rCloud.TestSupport
 {
     public static class AppStart
     {
-        /// <summary>Forwards every lifecycle callback but the activity start.</summary>
+        /// <summary>Forwards every lifecycle callback; of the activity start, only its part before the licence check.</summary>
         sealed class AllButStarted : Java.Lang.Object, Application.IActivityLifecycleCallbacks
         {
-            readonly Application.IActivityLifecycleCallbacks _app;
-            public AllButStarted(Application.IActivityLifecycleCallbacks app) { _app = app; }
+            readonly App _app;
+            public AllButStarted(App app) { _app = app; }
             public void OnActivityCreated(Activity a, Bundle b) => _app.OnActivityCreated(a, b);
             public void OnActivityDestroyed(Activity a) => _app.OnActivityDestroyed(a);
             public void OnActivityPaused(Activity a) => _app.OnActivityPaused(a);
             public void OnActivityResumed(Activity a) => _app.OnActivityResumed(a);
             public void OnActivitySaveInstanceState(Activity a, Bundle b) => _app.OnActivitySaveInstanceState(a, b);
-            public void OnActivityStarted(Activity a) { }
+            /// <summary>The splash screen's check for a saved test to resume, as the callback runs it first.</summary>
+            public async void OnActivityStarted(Activity a)
+            {
+                if (a is rCloudMobile.Droid.Activities.SplashActivity)
+                    await (Task)typeof(App).GetMethod("ResumeCheckRestoreAppStateAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_app, null);
+            }
             public void OnActivityStopped(Activity a) => _app.OnActivityStopped(a);
         }
 
