@@ -109,7 +109,6 @@ namespace CommonCalcApp
         cfm50 = CFM,
         hPa = Millibars,
         InHg = InchesOfMercury,
-        inHg = InchesOfMercury,
         kPa = KiloPascals,
         Kilopascal = KiloPascals,
         InH2O = InchesOfWater,
@@ -121,14 +120,11 @@ namespace CommonCalcApp
         CFMPer100SquareFeet = CFMPer100SqFt,
         CFMPerSquareFoot = CFMPerSqFt,
         CubicMetersPerHourPerSquareMeter = CubicMetersPerHourPerSqM,
-        cm2 = SquareCentimeters,
         Lps10x4m2atFlowxm2 = SquareCentimeters,
         Lps10x2m2atFlowxm2 = SquareCentimeters,
         M2 = SquareMeters,
-        m2_m4 = SquareMeters,
         M3 = CubicMeters,
         m3s = CubicMetersPerSecond,
-        m3PerSecond = CubicMetersPerSecond,
         /// <summary>
         /// The flow fit is made in m³/s and its coefficients are stored in m³/h (Regression.cs), so
         /// the flow handed to the fit (Lsec, amSecond) is m³/s and the fit's own units (English,
@@ -149,8 +145,8 @@ namespace CommonCalcApp
         /// <summary>
         /// Names the program (015) uses. Flows named by a reference pressure (Cfm50, cfm75) are
         /// plain CFM; the flows its test classes and gauge readings carry (ProcessedFlowM3_s,
-        /// FlowM3Sec) are CFM whatever the name says, and the 020 target-point flows
-        /// (PascalHumidified) are m³/h.
+        /// FlowM3Sec) and the 020 target-point flows (PascalHumidified) are CFM whatever the name
+        /// says.
         /// </summary>
         cfm = CFM,
         Cfm50 = CFM,
@@ -164,8 +160,8 @@ namespace CommonCalcApp
         ImperialEnglish8_3 = CFM,
         ProcessedFlowM3_s = CFM,
         FlowM3Sec = CFM,
+        PascalHumidified = CFM,
         CMH = CubicMetersPerHour,
-        PascalHumidified = CubicMetersPerHour,
         CMS = CubicMetersPerSecond,
         m3perSecPascal = CubicMetersPerSecond,
         LPS = LitersPerSecond,

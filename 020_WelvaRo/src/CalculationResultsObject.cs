@@ -441,8 +441,8 @@ namespace WelvaRo
       double designFlow, envelopLeakageArea, floorLeakageArea, envelopFloorArea, tempFlow;
 
       // The captured density-corrected average flow is measured at incomingReferencePaOfResults,
-      // in Regression units.
-      designFlow = capturedTarget.DensityCorrectedFlowAvg;
+      // in CFM like every target-point flow; it is taken to Regression units here.
+      designFlow = Conversion.UnitConvert( capturedTarget.DensityCorrectedFlowAvg, Units.CFM, Units.Regression );
       FlowResult = Conversion.UnitConvert( designFlow, Units.Regression, this.ResultsUnitSet.FlowUnit.UnitEnum );
 
 

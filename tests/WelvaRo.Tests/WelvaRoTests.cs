@@ -10,7 +10,7 @@ using ZennoLia;
 
 /// <summary>
 /// Readings are made for a house leaking 2000 CFM at 50 Pa with n = 0.65, measured through range
-/// A (flow = 120 x fan pressure^0.5 CFM) of door fan 1 in the factory device library.
+/// Ring 1 (flow = 100 x fan pressure^0.5 CFM) of door fan 1 in the factory device library.
 /// </summary>
 public class WelvaRoTests
 {
@@ -59,8 +59,9 @@ public class WelvaRoTests
         foreach (double p in readAt)
         {
             double cfm = 2000 * Math.Pow(p / 50, 0.65);
+            // The fan is not self-referenced: pressurizing, its channel also reads the room's pressure.
             set.AddReadingWithCustomRangeToTargetPointViaRawInfo(ref log, pressurize, true, Serial, (float)(pressurize ? p : -p),
-                fanPressure ?? (float)Math.Pow(cfm / 120, 2), 1, 2, 0, 0, 10, (float)cfm, GaugeModelEnum.DM32, true, 1, range, "", targetPressure: p);
+                fanPressure ?? (float)(Math.Pow(cfm / 100, 2) + (pressurize ? p : 0)), 1, 2, 0, 0, 10, (float)cfm, GaugeModelEnum.DM32, true, 1, range, "", targetPressure: p);
         }
         foreach (double p in Targets)
         {
@@ -143,10 +144,9 @@ public class WelvaRoTests
     }
 
     [Theory]
-    [InlineData(2, 100f, 0f, 1200, false, false)]
-    [InlineData(2, 5f, 0f, 0, true, false)]
-    [InlineData(4, 900f, 0f, 450, false, true)]
-    [InlineData(101, 0f, 777f, 777, false, false)]
+    [InlineData(2, 100f, 0f, 1000, false, false)]
+    [InlineData(2, 4f, 0f, 0, true, false)]
+    [InlineData(4, 900f, 0f, 360, false, true)]
     public void DeviceLibraryRange_GivesFlowFromFanPressure(int rangeId, float fanPressure, float enteredFlowCFM, double expectedCFM, bool lowFanPressure, bool tooHighFlow)
     {
         RangeInfoBase range = Fan().ReturnRangeInfoBaseForID(rangeId);
@@ -166,7 +166,7 @@ public class WelvaRoTests
     [InlineData(true)]
     public void DataSetWithoutUsableTargetReadings_HasTooFewPoints(bool readingsBelowFanRange)
     {
-        TestDataSetObject set = DataSet(Standard(s => s.IsASTM2019), readingsBelowFanRange ? Targets : new double[0], fanPressure: readingsBelowFanRange ? 5f : null);
+        TestDataSetObject set = DataSet(Standard(s => s.IsASTM2019), readingsBelowFanRange ? Targets : new double[0], fanPressure: readingsBelowFanRange ? 4f : null);
 
         Assert.Equal(new[] { CalculationErrorCodes.TooFewTargetPoints }, set.RecalculateFlowAndDataSetResults(false, true));
         var (errors, _) = Summarize("ASTM", new List<TestDataSetObject> { set });

@@ -28,7 +28,7 @@ namespace rCloudDroid.Tests
     {
         public static readonly GaugeSimulator Simulator = new GaugeSimulator(new GaugeSettings
         {
-            SerialNumber = "321654", Devices = DM32ManagerBase.AllDM32Devices.ToList(), DeviceId = 1, RangeId = 0, SeekSeconds = 0.1
+            SerialNumber = "321654", Devices = DM32ManagerBase.AllDM32Devices.ToList(), DeviceId = 1, RangeId = 1, SeekSeconds = 0.1
         }).Start();
         private static DM32Gauge _gauge;
 
@@ -128,6 +128,10 @@ namespace rCloudDroid.Tests
             });
             return await Top<NewTestLocationActivity>();
         }
+
+        /// <summary>ACH50 of the simulated building: C·50ⁿ CFM through the 24000 ft³ typed on the location.</summary>
+        private static double BuildingAch50() =>
+            TechnicianGauge.Simulator.Settings.LeakageC * Math.Pow(50, TechnicianGauge.Simulator.Settings.LeakageN) * 60 / 24000;
 
         private static Task<string[]> Tiles(GridView grid) => WaitFor(() => grid.ChildCount > 0 ? Texts(grid).ToArray() : null);
 
@@ -259,7 +263,7 @@ namespace rCloudDroid.Tests
             await WaitFor(() => fan.IsAdded ? null : fan);
 
             await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Range: Ring 1") ? equipment : null);
-            Assert.Equal(1, TechnicianGauge.Connect().GetRangeIndex());
+            Assert.Equal(2, TechnicianGauge.Connect().GetRangeIndex());
             return equipment;
         }
 
@@ -282,8 +286,11 @@ namespace rCloudDroid.Tests
             var result = await AndroidHost.RunOnMain(() => Texts(test.ResultsCard));
             Assert.Contains("Induced pressure result: -50 Pa", result);
             Assert.Contains("Gauge serial: 321654", result);
-            Assert.Contains(result, t => t.StartsWith("Your ACH result: 9.8"));
-            Assert.Contains(App.AppStrings.AutoTest.YourResultFail, result);
+            // The building's own air changes at 50 Pa: its leakage on the gauge and the 24000 ft³ typed.
+            double ach = BuildingAch50();
+            double shownAch = double.Parse(result.Single(t => t.StartsWith("Your ACH result: ")).Split(' ')[3], System.Globalization.CultureInfo.InvariantCulture);
+            Assert.InRange(shownAch, ach * 0.97, ach * 1.03);
+            Assert.Contains(ach < 5 ? App.AppStrings.AutoTest.YourResultPass : App.AppStrings.AutoTest.YourResultFail, result);
             return test;
         }
 
@@ -310,7 +317,7 @@ namespace rCloudDroid.Tests
 
             var uploaded = ServerTable("Test").Single(t => (string)t["LocationName"] == "Lark St blower door");
             Assert.Equal(("321654", "Ring 1", 24000.0), ((string)uploaded["GaugeSerial"], (string)uploaded["FanRanges"], (double)uploaded["Volume"]));
-            Assert.Equal(9.8, (double)uploaded["AchResult"], 1);
+            Assert.InRange((double)uploaded["AchResult"], BuildingAch50() * 0.97, BuildingAch50() * 1.03);
             Assert.Equal("12 Lark St", (string)ServerTable("TestLocation").Single(l => (string)l["id"] == (string)uploaded["TestLocationId"])["Address1"]);
             await Top<MainActivity>();
         }

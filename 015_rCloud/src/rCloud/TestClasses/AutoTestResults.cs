@@ -825,9 +825,10 @@ namespace rCloud.TestClasses
             App.LogDebugMessage($"AutoTestResults.CalculateTestResults_ISO9972Async()");
             ISO9972Result = await GetISO9972ResultAsync(template, testSets, inputs);
 
-            CorrectedFlowResult = Math.Round(Conversion.UnitConvert(ISO9972Result.OverallFlowResult, ISO9972Result.SummaryUnitSet.FlowUnit.UnitEnum, Units.Cfm50), 8);
+            // The standard ties its own flow result to 10 Pa (EU) or 4 Pa (FR); the flow reported is the one at 50 Pa.
+            CorrectedFlowResult = Math.Round(Conversion.UnitConvert(ISO9972Result.OverallFlowAtACHRefResult, ISO9972Result.SummaryUnitSet.FlowUnit.UnitEnum, Units.Cfm50), 8);
 
-            FlowUncertaintyAt95 = Math.Round(ISO9972Result.OverallFlowUncertainty * 100.0, 1);
+            FlowUncertaintyAt95 = Math.Round(ISO9972Result.OverallFlowAtACHRefUncertainty * 100.0, 1);
 
             AchResult = Math.Round(ISO9972Result.OverallACHResult, 6);
 
