@@ -60,7 +60,15 @@ namespace rCloudDroid.Tests
             await Ui(() => { conditions.InsideTemp.Text = "68"; conditions.OutsideTemp.Text = "50"; });
             AndroidHost.PressBack();
             await Ui(() => location.NextButton.PerformClick());
-            return await Top<TestEquipmentActivity>();
+            var equipment = await Top<TestEquipmentActivity>();
+            // The technician's saved fan and its Ring 1, picked on the fan part, on the gauge the wizard tests (C) connected.
+            await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Connected") ? equipment : null);
+            await Ui(() => Enumerable.Range(0, equipment.EquipmentItems.ChildCount).Select(equipment.EquipmentItems.GetChildAt).First(v => Texts(v).Any(t => t.StartsWith("Range:"))).PerformClick());
+            var fan = await Part<TestEquipmentFanFragment>("testFanFragment");
+            await Ui(() => fan.SavedFanSpinner.SetSelection(App.Locator.EquipmentSetup.MyDoorFans.Where(f => f.Model != "200").Select(f => f.DisplayName).ToList().IndexOf("Front door fan")));
+            var ranges = await WaitFor(() => fan.RangesGrid.ChildCount > 0 ? fan.RangesGrid : null);
+            await Ui(() => Enumerable.Range(0, ranges.ChildCount).Select(ranges.GetChildAt).First(v => Texts(v).Contains("Ring 1")).PerformClick());
+            return await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Range: Ring 1") ? equipment : null);
         }
 
         private static Task Row(NewTestLocationActivity location, string text) => Ui(() =>
