@@ -365,9 +365,11 @@ namespace Syncfusion.SfPdfViewer.Android
         public int PageNumber { get; set; }
         public ToolbarSettings Toolbar { get; } = new ToolbarSettings();
         public byte[] Document { get; private set; }
+        /// <summary>Takes the whole document wherever the stream stands, as a PDF reader reads it (its offsets count from the start).</summary>
         public void LoadDocument(Stream stream)
         {
             using var copy = new MemoryStream();
+            if (stream.CanSeek) stream.Position = 0;
             stream.CopyTo(copy);
             Document = copy.ToArray();
             PageNumber = 1;

@@ -67,15 +67,11 @@ namespace Resume.Tests
             await StartAsync(root, server);
             ShortRun();
             await SignInAsync();
-            // New test on the main page, again after the notices of the first sync.
-            while (true)
-            {
-                await WaitFor(() => AndroidHost.TopActivity as MainActivity);
-                await AndroidHost.RunOnMain(() => ((MainActivity)AndroidHost.TopActivity).NewTestButton.PerformClick());
-                var shown = await WaitFor(() => (object)(AndroidHost.TopActivity as NewTestSelectEnclosureTypeActivity) ?? AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault());
-                if (shown is Activity) break;
-                await AndroidHost.RunOnMain(() => ((AlertDialog)shown).GetButton((int)DialogButtonType.Positive).PerformClick());
-            }
+            // The notice of the first sync answered, New test on the main page once it takes taps.
+            var notice = await Alert(App.AppStrings.Main.BackgroundSyncMessageLine1);
+            await AndroidHost.RunOnMain(() => notice.GetButton((int)DialogButtonType.Positive).PerformClick());
+            var main = await WaitFor(() => AppStart.MainPageSettled ? AndroidHost.TopActivity as MainActivity : null);
+            await AndroidHost.RunOnMain(() => main.NewTestButton.PerformClick());
             await Pick<NewTestSelectEnclosureTypeActivity>(App.AppStrings.TestSetup.BlowerDoor);
             await Pick<NewTestSelectStandardActivity>(rCloud.TestClasses.RCloudStandardNames.RESNETChapter8);
             await Pick<NewTestSelectTestPointsActivity>(App.AppStrings.AutoTest.MultiPoint);

@@ -5,6 +5,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
@@ -58,8 +59,31 @@ namespace rCloud.TestSupport
                 app.UnregisterActivityLifecycleCallbacks(app);
                 app.RegisterActivityLifecycleCallbacks(new AllButStarted(app));
                 BehindLicence.PrepareGaugeManager();
+                App.Logger.MessageLogged += Count;
             });
             return app;
         }
+
+        /// <summary>
+        /// The main page's arrivals and network updates still running, counted from the app's log as it
+        /// is written: MainActivity.OnPostResume starts the arrival (the view model's
+        /// OnNavigateToMainPageAsync) on a pool thread, so the page turns busy a moment after it shows,
+        /// and a network update that the arrival's sync sets off may run after it.
+        /// </summary>
+        static int _arriving, _updating;
+
+        static void Count(object sender, string line)
+        {
+            if (line.EndsWith("MainActivity.OnPostResume - Starting")) Interlocked.Increment(ref _arriving);
+            else if (line.EndsWith("MainViewModel.OnNavigateToMainPageAsync - Finished.")) Interlocked.Decrement(ref _arriving);
+            else if (line.Contains("MainViewModel.OnlineStatusMessageReceivedAsync(msg.IsOnline:")) Interlocked.Increment(ref _updating);
+            else if (line.EndsWith("MainViewModel.OnlineStatusMessageReceivedAsync - FINISHED")) Interlocked.Decrement(ref _updating);
+        }
+
+        /// <summary>
+        /// The main page takes taps: its arrivals and network updates are over and its view model is not
+        /// busy (it drops taps that navigate while busy). Read on the main loop.
+        /// </summary>
+        public static bool MainPageSettled => Volatile.Read(ref _arriving) == 0 && Volatile.Read(ref _updating) == 0 && !App.Locator.Main.IsBusy;
     }
 }

@@ -111,7 +111,7 @@ namespace rCloud.Tests
                 App.NavService.NavigateToMainPage();
                 await ScreenAsync<MainActivity>();
             }
-            await Until(() => !App.Locator.Main.IsBusy && !App.Locator.Main.BackgroundDataSyncInProgress);
+            await Until(() => AppStart.MainPageSettled && !App.Locator.Main.BackgroundDataSyncInProgress);
         }
 
         /// <summary>

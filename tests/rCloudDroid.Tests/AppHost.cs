@@ -64,6 +64,9 @@ namespace rCloudDroid.Tests
             await AppStart.StartAsync(Path.Combine(_root, "device"), _server.BaseUrl);
         }
 
+        /// <summary>The main page, once it takes taps (see <see cref="AppStart.MainPageSettled"/>).</summary>
+        public static Task<MainActivity> Settled(MainActivity main) => WaitFor(() => AppStart.MainPageSettled ? main : null);
+
         /// <summary>The app and the server live for the whole run and stop with the process.</summary>
         public Task DisposeAsync() => Task.CompletedTask;
 

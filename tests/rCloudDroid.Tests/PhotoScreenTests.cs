@@ -75,7 +75,7 @@ namespace rCloudDroid.Tests
 
             // The main page syncs as after a sign-in, and lists the test's location.
             await Ui(() => App.NavService.NavigateToMainPage(new MainPageSyncArgs(true)));
-            var main = await Top<MainActivity>();
+            var main = await Settled(await Top<MainActivity>());
             var row = await Row(main.LocationItems, "7 Pine St");
             await Ui(() => row.PerformClick());
             var browse = await Top<BrowseTestsActivity>();

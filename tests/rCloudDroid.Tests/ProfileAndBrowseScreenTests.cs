@@ -44,8 +44,7 @@ namespace rCloudDroid.Tests
                 ?.GetButton((int)DialogButtonType.Positive).PerformClick());
             if (!(AndroidHost.TopActivity is MainActivity) || AndroidHost.Activities.Count > 1)
                 await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
-            var main = await Top<MainActivity>();
-            return await WaitFor(() => App.Locator.Main.IsBusy ? null : main);
+            return await Settled(await Top<MainActivity>());
         }
 
         /// <summary>The user opens the drawer and taps one of its items.</summary>
@@ -221,7 +220,10 @@ namespace rCloudDroid.Tests
                     settings.UnitsSetSpinner.SetSelection(settings.VM.DisplayUnitTypes.Select(u => u.Name).ToList().IndexOf(units));
                     settings.LanguageSpinner.SetSelection(settings.VM.DisplayLanguages.Select(l => l.NativeName).ToList().IndexOf(language));
                 });
-                var shown = await WaitFor(() => Texts(settings.Window.DecorView) is var t && t.Take(2).SequenceEqual(new[] { language, units }) && t.Contains(flow) ? t : null);
+                // The language change recreates the screen in that language (App.UpdateCurrentView); the new one shows the set's units.
+                var recreated = await WaitFor(() => AndroidHost.TopActivity is SettingsActivity s && s != settings ? s : null);
+                AndroidHost.Idle();
+                var shown = await WaitFor(() => Texts(recreated.Window.DecorView) is var t && t.Take(2).SequenceEqual(new[] { language, units }) && t.Contains(flow) ? t : null);
                 AndroidHost.PressBack();
                 await Top<MainActivity>();
                 return was.Concat(shown.Skip(2).Where(t => t != "")).ToArray();

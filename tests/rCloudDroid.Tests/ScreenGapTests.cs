@@ -42,8 +42,7 @@ namespace rCloudDroid.Tests
                 ?.GetButton((int)DialogButtonType.Positive).PerformClick());
             if (!(AndroidHost.TopActivity is MainActivity) || AndroidHost.Activities.Count > 1)
                 await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
-            var main = await Top<MainActivity>();
-            return await WaitFor(() => App.Locator.Main.IsBusy ? null : main);
+            return await Settled(await Top<MainActivity>());
         }
 
         private static Task<AlertDialog> Alert(string text) =>
@@ -133,6 +132,8 @@ namespace rCloudDroid.Tests
             // A new K with its certificate is saved as user-entered parameters, the other ranges as they were.
             await Ui(() => { K(1).Text = "135"; editor.CertificateNumberText.Text = "C-77"; });
             await Ui(() => editor.SaveAllButton.PerformClick());
+            // The save is over when the editor is no longer busy: the fan and then each range reach the service, a row at a time.
+            await WaitFor(() => editor.VM.IsBusy ? null : editor);
             var saved = await WaitFor(() => ServerTable("FlowEPFan").OfType<Newtonsoft.Json.Linq.JObject>().FirstOrDefault(f => (string)f["CertificateNumber"] == "C-77"));
             Assert.Equal(("F3100", 3, false), ((string)saved["SerialNumber"], (int)saved["DataSource"], (bool)saved["IsFactoryDefault"]));
             var ranges = ServerTable("FlowEPRange").Where(r => (string)r["FlowEPFanId"] == (string)saved["id"]).OrderBy(r => (int)r["SelsatoRangeId"]);

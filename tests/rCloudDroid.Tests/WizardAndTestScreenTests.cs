@@ -56,24 +56,21 @@ namespace rCloudDroid.Tests
         /// <summary>The main page, signed in, with nothing above it.</summary>
         private async Task<MainActivity> HomeAsync()
         {
-            if (!(AndroidHost.Activities.FirstOrDefault() is MainActivity)) return await _host.SignedInAsync();
+            if (!(AndroidHost.Activities.FirstOrDefault() is MainActivity)) return await Settled(await _host.SignedInAsync());
             if (!(AndroidHost.TopActivity is MainActivity))
                 await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
-            return await Top<MainActivity>();
+            return await Settled(await Top<MainActivity>());
         }
 
-        /// <summary>Taps New test on the main page, again after the notices of the first sync.</summary>
+        /// <summary>The user answers the notice of the first sync after sign-in, if it shows (it is no answer to a tap).</summary>
+        private static void AnswerSyncNotice() => AndroidHost.ShownDialogs.OfType<AlertDialog>()
+            .FirstOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.StartsWith(App.AppStrings.Main.BackgroundSyncMessageLine1)))?.GetButton((int)DialogButtonType.Positive).PerformClick();
+
+        /// <summary>Taps New test on the main page (once it takes taps), after the notice of the first sync.</summary>
         private static async Task<NewTestSelectEnclosureTypeActivity> NewTestAsync(MainActivity main)
         {
-            for (int tries = 0; ; tries++)
-            {
-                Assert.True(tries < 50, "New test stays refused");
-                await Ui(() => main.NewTestButton.PerformClick());
-                var shown = await WaitFor(() => (object)(AndroidHost.TopActivity as NewTestSelectEnclosureTypeActivity) ?? AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault());
-                if (shown is NewTestSelectEnclosureTypeActivity enclosures) return enclosures;
-                await Ui(() => ((AlertDialog)shown).GetButton((int)DialogButtonType.Positive).PerformClick());
-                await Task.Delay(100);
-            }
+            await Ui(() => { AnswerSyncNotice(); main.NewTestButton.PerformClick(); });
+            return await WaitFor(() => { AnswerSyncNotice(); return AndroidHost.TopActivity as NewTestSelectEnclosureTypeActivity; });
         }
 
         /// <summary>Taps the tile of a setup grid that shows <paramref name="caption"/>.</summary>
