@@ -60,7 +60,10 @@ namespace Server
         public void Save(string name)
         {
             Directory.CreateDirectory(PathOf("tables"));
-            File.WriteAllText(PathOf("tables", name + ".json"), new JArray(Table(name)).ToString(Formatting.Indented));
+            // Written whole beside the table, then put in its place, so a reader never sees it half written.
+            string path = PathOf("tables", name + ".json");
+            File.WriteAllText(path + ".tmp", new JArray(Table(name)).ToString(Formatting.Indented));
+            File.Move(path + ".tmp", path, true);
         }
 
         /// <summary>Sets updatedAt (strictly increasing, so incremental pulls see every change) and a new version.</summary>

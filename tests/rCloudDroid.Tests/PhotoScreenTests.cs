@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Graphics.Drawables;
-using Android.Views;
 using Android.Widget;
 using rCloud.Common;
 using rCloud.DataManagement;
@@ -20,6 +19,7 @@ using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using Syncfusion.SfPdfViewer.Android;
 using static rCloudDroid.Tests.AppHost;
+using static rCloudDroid.Tests.Screens;
 
 namespace rCloudDroid.Tests
 {
@@ -32,16 +32,6 @@ namespace rCloudDroid.Tests
         public PhotoScreenTests(AppHost host)
         {
             _host = host;
-        }
-
-        private static Task<View> Row(ViewGroup list, string text) =>
-            WaitFor(() => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(v => Texts(v).Any(t => t?.Contains(text) == true)));
-
-        /// <summary>The view added last over the activity's content (a fragment shown over it).</summary>
-        private static View OnTop(Activity activity)
-        {
-            var content = activity.FindViewById<ViewGroup>(Android.Resource.Id.Content);
-            return content.GetChildAt(content.ChildCount - 1);
         }
 
         [Fact]
@@ -94,13 +84,15 @@ namespace rCloudDroid.Tests
 
             // The Photos menu lists both; a tap on one opens it full screen.
             await Ui(() => AndroidHost.SelectMenuItem(report, Resource.Id.action_show_photos));
-            var photos = await WaitFor(() => OnTop(report)?.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView>(Resource.Id.photosRecycler) is var r && r?.ChildCount > 0 ? r : null);
+            var panel = await OnTop(report, Resource.Id.photosRecycler);
+            var photos = await WaitFor(() => panel.FindViewById<AndroidX.RecyclerView.Widget.RecyclerView>(Resource.Id.photosRecycler) is var r && r.ChildCount > 0 ? r : null);
             var tiles = await WaitFor(() => Enumerable.Range(0, photos.ChildCount).Select(photos.GetChildAt)
                 .Select(t => t.FindViewById<ImageView>(Resource.Id.photoImageView).Drawable as BitmapDrawable).ToList() is var d && d.All(b => b != null) ? d : null);
             Assert.Equal(new[] { (36, 60), (64, 48) }, tiles.Select(b => (b.Bitmap.Width, b.Bitmap.Height)).OrderBy(s => s));
             int attic = tiles.FindIndex(b => b.Bitmap.Width == 36);
             await Ui(() => photos.GetChildAt(attic).PerformClick());
-            var full = await WaitFor(() => OnTop(report)?.FindViewById<ImageView>(Resource.Id.iv_image)?.Drawable as BitmapDrawable);
+            var image = (await OnTop(report, Resource.Id.iv_image)).FindViewById<ImageView>(Resource.Id.iv_image);
+            var full = await WaitFor(() => image.Drawable as BitmapDrawable);
             Assert.Equal((36, 60), (full.Bitmap.Width, full.Bitmap.Height));
         }
     }

@@ -3,17 +3,16 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using MvvmLightAppCompat.Views;
 using rCloud.DataManagement;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using rCloudServiceClient.DataModel;
 using Syncfusion.SfPdfViewer.Android;
 using static rCloudDroid.Tests.AppHost;
+using static rCloudDroid.Tests.Screens;
 
 namespace rCloudDroid.Tests
 {
@@ -31,41 +30,10 @@ namespace rCloudDroid.Tests
             _host = host;
         }
 
-        /// <summary>The main page, signed in, with nothing above it.</summary>
-        private async Task<MainActivity> HomeAsync()
-        {
-            if (UserDataManager.Instance.CurrentUserTechnician == null)
-            {
-                await _host.SignedInAsync();
-                await Alert(App.AppStrings.Main.BackgroundSyncMessageLine1);
-            }
-            // The notice of the first sync after sign-in waits for the user's OK before any other message shows.
-            await Ui(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.StartsWith(App.AppStrings.Main.BackgroundSyncMessageLine1)))
-                ?.GetButton((int)DialogButtonType.Positive).PerformClick());
-            if (!(AndroidHost.TopActivity is MainActivity) || AndroidHost.Activities.Count > 1)
-                await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
-            return await Settled(await Top<MainActivity>());
-        }
-
-        /// <summary>The user opens the drawer and taps one of its items.</summary>
-        private static async Task Drawer(MainActivity main, int item)
-        {
-            await Ui(() => AndroidHost.SelectMenuItem(main, Android.Resource.Id.Home));
-            await Ui(() => AndroidHost.SelectMenuItem(main.MainNavView, item));
-        }
-
-        /// <summary>The row of a list that shows <paramref name="text"/>, once it shows.</summary>
-        private static Task<View> Row(ViewGroup list, string text) =>
-            WaitFor(() => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(v => Texts(v).Any(t => t?.Contains(text) == true)));
-
-        /// <summary>The message box on screen that says <paramref name="text"/>.</summary>
-        private static Task<AlertDialog> Alert(string text) =>
-            WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.Contains(text))));
-
         [Fact]
         public async Task P1_BrowseTheTestsOfALocationAndOpenATestsReport()
         {
-            var main = await HomeAsync();
+            var main = await HomeAsync(_host);
             var location = await Row(main.LocationItems, "1 Main St");
             await Ui(() => location.PerformClick());
 
@@ -91,7 +59,7 @@ namespace rCloudDroid.Tests
         [Fact]
         public async Task P2_ATestKeptWhileOfflineIsUploadedLaterFromTheOfflineTestsScreen()
         {
-            await HomeAsync();
+            await HomeAsync(_host);
             await Ui(() => AndroidHost.Device.GoOffline());
             await WaitFor(() => App.IsOnline ? null : "offline");
             var location = new TestLocation { Id = "loc-1", Address1 = "1 Main St", City = "Albany", State = "New York", Zip = "12207", Country = "United States", VerifiedAddress = "1 Main St, Albany, NY 12207" };
@@ -119,19 +87,11 @@ namespace rCloudDroid.Tests
         /// <summary>The user profile from the drawer, on the tab at <paramref name="tab"/>.</summary>
         private async Task<UserProfileActivity> ProfileTab(int tab)
         {
-            await Drawer(await HomeAsync(), Resource.Id.nav_profile);
+            await Drawer(await HomeAsync(_host), Resource.Id.nav_profile);
             var profile = await Top<UserProfileActivity>();
             await Ui(() => profile.ProfileTabs.GetTabAt(tab).Select());
             return profile;
         }
-
-        /// <summary>The screen on top of the activity's content (a dialog fragment), once it shows the view <paramref name="id"/>.</summary>
-        private static Task<View> OnTop(Activity activity, int id) => WaitFor(() =>
-        {
-            var content = activity.FindViewById<ViewGroup>(Android.Resource.Id.Content);
-            var top = content.GetChildAt(content.ChildCount - 1);
-            return top.FindViewById(id) != null ? top : null;
-        });
 
         private static void Type(View form, params (int id, string text)[] fields)
         {
@@ -212,7 +172,7 @@ namespace rCloudDroid.Tests
             // The user picks a unit set and a language, sees the units they give and goes back, which saves them.
             async Task<string[]> Change(string units, string language, string flow)
             {
-                await Drawer(await HomeAsync(), Resource.Id.nav_settings);
+                await Drawer(await HomeAsync(_host), Resource.Id.nav_settings);
                 var settings = await Top<SettingsActivity>();
                 var was = await AndroidHost.RunOnMain(() => new[] { (string)settings.UnitsSetSpinner.SelectedItem, (string)settings.LanguageSpinner.SelectedItem });
                 await Ui(() =>

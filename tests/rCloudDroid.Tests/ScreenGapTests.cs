@@ -2,16 +2,15 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using MvvmLightAppCompat.Views;
 using rCloud.TestClasses;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using rCloud.Common;
 using static rCloudDroid.Tests.AppHost;
+using static rCloudDroid.Tests.Screens;
 
 namespace rCloudDroid.Tests
 {
@@ -29,66 +28,11 @@ namespace rCloudDroid.Tests
             _host = host;
         }
 
-        /// <summary>The main page, signed in, with nothing above it.</summary>
-        private async Task<MainActivity> HomeAsync()
-        {
-            if (rCloud.DataManagement.UserDataManager.Instance.CurrentUserTechnician == null)
-            {
-                await _host.SignedInAsync();
-                // The notice of the first sync after sign-in waits for the user's OK before any other message shows.
-                await Alert(App.AppStrings.Main.BackgroundSyncMessageLine1);
-            }
-            await Ui(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.StartsWith(App.AppStrings.Main.BackgroundSyncMessageLine1)))
-                ?.GetButton((int)DialogButtonType.Positive).PerformClick());
-            if (!(AndroidHost.TopActivity is MainActivity) || AndroidHost.Activities.Count > 1)
-                await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
-            return await Settled(await Top<MainActivity>());
-        }
-
-        private static Task<AlertDialog> Alert(string text) =>
-            WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.Contains(text))));
-
-        /// <summary>Taps the tile of a setup grid that shows <paramref name="caption"/>, once the grid shows it.</summary>
-        private static async Task TapTile(GridView grid, string caption)
-        {
-            var tile = await WaitFor(() => Enumerable.Range(0, grid.ChildCount).Select(grid.GetChildAt).FirstOrDefault(v => Texts(v).Contains(caption)));
-            await Ui(() => tile.FindViewById(Resource.Id.template_selection_image_cover).PerformClick());
-        }
-
-        private static Task<T> Fragment<T>(string tag) where T : AndroidX.Fragment.App.Fragment =>
-            WaitFor(() => (AndroidHost.TopActivity as AndroidX.AppCompat.App.AppCompatActivity)?.SupportFragmentManager.FindFragmentByTag(tag) as T);
-
-        /// <summary>Taps the up arrow of a part's toolbar and waits until the part has closed.</summary>
-        private static async Task UpAsync(AndroidX.Fragment.App.Fragment part)
-        {
-            static View Bar(View v) => v is AndroidX.AppCompat.Widget.Toolbar ? v
-                : (v as ViewGroup) is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(i => Bar(g.GetChildAt(i))).FirstOrDefault(b => b != null) : null;
-            await Ui(() => AndroidHost.SelectMenuItem(Bar(part.View), Android.Resource.Id.Home));
-            await WaitFor(() => part.IsAdded ? null : part);
-        }
-
-        private static Task TapRow(ViewGroup list, string text) => Ui(() =>
-            Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).First(v => Texts(v).Contains(text)).PerformClick());
-
-        /// <summary>The screen on top of the activity's content (a dialog fragment), once it shows the view <paramref name="id"/>.</summary>
-        private static Task<View> OnTop(Activity activity, int id) => WaitFor(() =>
-        {
-            var content = activity.FindViewById<ViewGroup>(Android.Resource.Id.Content);
-            var top = content.GetChildAt(content.ChildCount - 1);
-            return top.FindViewById(id) != null ? top : null;
-        });
-
-        /// <summary>The row of a list that shows <paramref name="text"/>, once it shows.</summary>
-        private static Task<View> Row(ViewGroup list, string text) =>
-            WaitFor(() => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(v => Texts(v).Any(t => t?.Contains(text) == true)));
-
         [Fact]
         public async Task F1_AFansRangeCoefficientIsCheckedResetAndSavedAsUserEditedParameters()
         {
             // The technician adds a 3000 fan; its parameters are the factory ones (Ring 1: K 120 CFM).
-            var main = await HomeAsync();
-            await Ui(() => AndroidHost.SelectMenuItem(main, Android.Resource.Id.Home));
-            await Ui(() => AndroidHost.SelectMenuItem(main.MainNavView, Resource.Id.nav_profile));
+            await Drawer(await HomeAsync(_host), Resource.Id.nav_profile);
             var profile = await Top<UserProfileActivity>();
             await Ui(() => profile.ProfileTabs.GetTabAt(1).Select());
             var fans = await AndroidHost.RunOnMain(() => profile.FindViewById<RecyclerView>(Resource.Id.my_fans_list));
@@ -148,9 +92,7 @@ namespace rCloudDroid.Tests
         [Fact]
         public async Task F2_Resnet380SinglePointGoesFromTheCriteriaThroughTheChecklistToTheEquipment()
         {
-            var main = await HomeAsync();
-            await Ui(() => main.NewTestButton.PerformClick());
-            var enclosures = await Top<NewTestSelectEnclosureTypeActivity>();
+            var enclosures = await NewTestAsync(await HomeAsync(_host));
             await TapTile(enclosures.EnclosuresGrid, App.AppStrings.TestSetup.BlowerDoor);
             var standards = await Top<NewTestSelectStandardActivity>();
             await TapTile(standards.StandardsGrid, RCloudStandardNames.RESNET3802019);
@@ -221,7 +163,7 @@ namespace rCloudDroid.Tests
             {
                 SeedData.ServerFile("appversions.json", new[] { new { AppSourceId = App.AppSourceId, ClientMajorVersion = published.Major, ClientMinorVersion = published.Minor,
                     ClientRevisionVersion = published.Build, ClientBuildNumber = published.Revision } });
-                var before = await HomeAsync();
+                var before = await HomeAsync(_host);
                 await Ui(() => App.NavService.NavigateToMainPage(new MainPageSyncArgs(true)));
                 var main = await WaitFor(() => AndroidHost.TopActivity is MainActivity m && m != before ? m : null);
                 return await AndroidHost.RunOnMain(() => main.UpdateAvailableButton);

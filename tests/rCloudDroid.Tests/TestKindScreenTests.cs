@@ -5,19 +5,17 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
 using Android.Views;
 using Android.Widget;
 using DM32SDKBase;
 using GaugeStub;
-using MvvmLightAppCompat.Views;
-using Newtonsoft.Json.Linq;
 using rCloud.Common;
 using rCloud.TestClasses;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using rCloudMobile.Droid.Fragments;
 using static rCloudDroid.Tests.AppHost;
+using static rCloudDroid.Tests.Screens;
 
 namespace rCloudDroid.Tests
 {
@@ -48,49 +46,6 @@ namespace rCloudDroid.Tests
         private static double Shown(string text, string label) =>
             double.Parse(text.Substring(text.IndexOf(label) + label.Length).TrimStart().Split(' ')[0], CultureInfo.InvariantCulture);
 
-        private async Task<MainActivity> HomeAsync()
-        {
-            if (rCloud.DataManagement.UserDataManager.Instance.CurrentUserTechnician == null) return await _host.SignedInAsync();
-            if (!(AndroidHost.TopActivity is MainActivity) || AndroidHost.Activities.Count > 1)
-                await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
-            return await Top<MainActivity>();
-        }
-
-        /// <summary>Taps New test on the main page until the wizard opens, answering the notices in between.</summary>
-        private static async Task<NewTestSelectEnclosureTypeActivity> NewTestAsync(MainActivity main)
-        {
-            for (int tries = 0; tries < 100; tries++)
-            {
-                var shown = await AndroidHost.RunOnMain(() => (object)(AndroidHost.TopActivity as NewTestSelectEnclosureTypeActivity)
-                    ?? AndroidHost.ShownDialogs.OfType<AlertDialog>().FirstOrDefault(d => d.IsShowing));
-                if (shown is NewTestSelectEnclosureTypeActivity enclosures) return enclosures;
-                await Ui(() => { if (shown is AlertDialog notice) notice.GetButton((int)DialogButtonType.Positive).PerformClick(); else if (tries % 10 == 0) main.NewTestButton.PerformClick(); });
-                await Task.Delay(200);
-            }
-            throw new Xunit.Sdk.XunitException("New test stays refused");
-        }
-
-        private static async Task TapTile(GridView grid, string caption)
-        {
-            await WaitFor(() => grid.ChildCount > 0 ? grid : null);
-            await Ui(() => Enumerable.Range(0, grid.ChildCount).Select(grid.GetChildAt).First(v => Texts(v).Contains(caption))
-                .FindViewById(Resource.Id.template_selection_image_cover).PerformClick());
-        }
-
-        private static Task TapRow(ViewGroup list, string text) => Ui(() =>
-            Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).First(v => Texts(v).Any(t => t?.Contains(text) == true)).PerformClick());
-
-        private static Task<T> Fragment<T>(string tag) where T : AndroidX.Fragment.App.Fragment =>
-            WaitFor(() => (AndroidHost.TopActivity as AndroidX.AppCompat.App.AppCompatActivity)?.SupportFragmentManager.FindFragmentByTag(tag) as T);
-
-        private static async Task UpAsync(AndroidX.Fragment.App.Fragment part)
-        {
-            static View Bar(View v) => v is AndroidX.AppCompat.Widget.Toolbar ? v
-                : (v as ViewGroup) is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(i => Bar(g.GetChildAt(i))).FirstOrDefault(b => b != null) : null;
-            await Ui(() => AndroidHost.SelectMenuItem(Bar(part.View), Android.Resource.Id.Home));
-            await WaitFor(() => part.IsAdded ? null : part);
-        }
-
         /// <summary>
         /// A new test picked in the wizard (enclosure, standard, variant, points), its criteria
         /// filled by <paramref name="criteria"/>, on to its location and the equipment.
@@ -98,10 +53,11 @@ namespace rCloudDroid.Tests
         private async Task<TestEquipmentActivity> NewTestAsync(RcloudTestTemplate preset, string enclosure, string standard, string variant, string points,
             Action<NewTestSelectCriteriaActivity> criteria, string floorArea, string volume, string temperature = "68")
         {
-            // Sampling short enough for a run of seconds, and five points on a multi-point line.
-            (preset.TimeAvgInterval, preset.BaselineMinimumSamples, preset.BaselineMinimumDuration, preset.TargetPressureSampleDuration) = (1, 2, 2, 2);
+            // Sampling short enough for a run of seconds, and five points on a multi-point line (ISO
+            // 9972 asks for at least five; the presets take eight).
+            ShortSampling(preset);
             if (preset.TestPointsType == AutoTestManagement.TestPoints.MultiPoint) preset.MultiPointMinNumTargets = 5;
-            var enclosures = await NewTestAsync(await HomeAsync());
+            var enclosures = await Screens.NewTestAsync(await HomeAsync(_host));
             await TapTile(enclosures.EnclosuresGrid, enclosure);
             var standards = await Top<NewTestSelectStandardActivity>();
             await TapTile(standards.StandardsGrid, standard);
@@ -116,41 +72,7 @@ namespace rCloudDroid.Tests
             Assert.Same(preset, App.Locator.TestSetup.AutoTestTemplate);
 
             // The location: a verified address, the building's floor area and volume, the same temperature inside and out.
-            await WaitFor(() => location.LocationItems.ChildCount == 4 ? location : null);
-            var strings = App.AppStrings.TestLocation;
-            await TapRow(location.LocationItems, strings.Address);
-            var address = await Fragment<TestLocationAddressFragment>("addressFragment");
-            await Ui(() =>
-            {
-                (address.NumberText.Text, address.AddressText.Text, address.CityText.Text, address.ZipText.Text) = ("7", "Lark St", "Albany", "12207");
-                address.StateSpinner.SetSelection(App.Locator.TestLocation.StatesList.IndexOf("New York"));
-                address.VerifyAddressButton.PerformClick();
-            });
-            await WaitFor(() => AndroidHost.Messages.Contains(strings.AddressVerified) && !address.IsAdded ? address : null);
-            await TapRow(location.LocationItems, strings.Building);
-            var building = await Fragment<TestLocationBuildingFragment>("buildingFragment");
-            await Ui(() => (building.SquareFootageText.Text, building.VolumeText.Text) = (floorArea, volume));
-            await UpAsync(building);
-            await TapRow(location.LocationItems, strings.Conditions);
-            var conditions = await Fragment<TestLocationConditionsFragment>("conditionsFragment");
-            await Ui(() => (conditions.InsideTemp.Text, conditions.OutsideTemp.Text) = (temperature, temperature));
-            await UpAsync(conditions);
-
-            TechnicianGauge.Connect();
-            await Ui(() => location.NextButton.PerformClick());
-            return await Top<TestEquipmentActivity>();
-        }
-
-        /// <summary>Picks the technician's saved fan and one of its ranges on the equipment page.</summary>
-        private static async Task FanAndRangeAsync(TestEquipmentActivity equipment, string range)
-        {
-            await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Connected") ? equipment : null);
-            await TapRow(equipment.EquipmentItems, "Front door fan");
-            var fan = await Fragment<TestEquipmentFanFragment>("testFanFragment");
-            var ranges = await WaitFor(() => fan.RangesGrid.ChildCount > 0 ? fan.RangesGrid : null);
-            await TapRow(ranges, range);
-            await WaitFor(() => fan.IsAdded ? null : fan);
-            await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Range: " + range) ? equipment : null);
+            return await LocationAsync(location, volume, temperature, temperature, floorArea);
         }
 
         /// <summary>Starts the test from the equipment and answers every prompt with its first choice until its results are in.</summary>
@@ -159,31 +81,7 @@ namespace rCloudDroid.Tests
             await Ui(() => equipment.NextButton.PerformClick());
             var test = await Top<T>();
             var vm = App.Locator.AutoTest;
-            await WaitFor(() =>
-            {
-                if (AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing) is AlertDialog prompt)
-                    prompt.GetButton((int)DialogButtonType.Positive).PerformClick();
-                return vm.CurrentTestViewState == AutoTestViewState.Results && vm.AutoTestResults != null ? test : null;
-            }, 180);
-            return test;
-        }
-
-        /// <summary>Names the accepted test on the results screen, submits it and returns the test the server stored.</summary>
-        private static async Task<JObject> SubmitAsync(string name)
-        {
-            var results = await Top<TestResultsActivity>();
-            await Ui(() => results.SubmitButton.PerformClick());
-            var submit = await Fragment<SubmitTestDialog>("submit");
-            await Ui(() =>
-            {
-                submit.View.FindViewById<EditText>(Resource.Id.test_name_text).Text = name;
-                submit.View.FindViewById<Button>(Resource.Id.submit_button).PerformClick();
-            });
-            var saved = await WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing));
-            Assert.Contains(App.AppStrings.TestResults.TestDataSavedSuccessfully, await AndroidHost.RunOnMain(() => Texts(saved.Window.DecorView)));
-            await Ui(() => saved.GetButton((int)DialogButtonType.Positive).PerformClick());
-            await Top<MainActivity>();
-            return (JObject)ServerTable("Test").Single(t => (string)t["LocationName"] == name);
+            return await Answering(() => vm.CurrentTestViewState == AutoTestViewState.Results && vm.AutoTestResults != null ? test : null, 180);
         }
 
         /// <summary>Sets the building the technician's gauge simulates; the returned action puts the defaults back.</summary>
@@ -227,9 +125,7 @@ namespace rCloudDroid.Tests
         /// <summary>The user picks a unit set in the settings and goes back, which saves it; returns the set it replaced.</summary>
         private async Task<string> UnitsAsync(string units)
         {
-            var main = await HomeAsync();
-            await Ui(() => AndroidHost.SelectMenuItem(main, Android.Resource.Id.Home));
-            await Ui(() => AndroidHost.SelectMenuItem(main.MainNavView, Resource.Id.nav_settings));
+            await Drawer(await HomeAsync(_host), Resource.Id.nav_settings);
             var settings = await Top<SettingsActivity>();
             var was = await AndroidHost.RunOnMain(() => (string)settings.UnitsSetSpinner.SelectedItem);
             await Ui(() => settings.UnitsSetSpinner.SetSelection(settings.VM.DisplayUnitTypes.Select(u => u.Name).ToList().IndexOf(units)));

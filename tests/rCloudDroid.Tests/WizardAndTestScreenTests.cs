@@ -1,21 +1,18 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
 using Android.Views;
 using Android.Widget;
 using DM32Gauge = DM32SDK.Droid.DM32Gauge;
 using DM32SDKBase;
 using GaugeStub;
-using MvvmLightAppCompat.Views;
 using rCloud.TestClasses;
 using rCloud.TestSupport;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using static rCloudDroid.Tests.AppHost;
+using static rCloudDroid.Tests.Screens;
 
 namespace rCloudDroid.Tests
 {
@@ -53,79 +50,6 @@ namespace rCloudDroid.Tests
             _host = host;
         }
 
-        /// <summary>The main page, signed in, with nothing above it.</summary>
-        private async Task<MainActivity> HomeAsync()
-        {
-            if (!(AndroidHost.Activities.FirstOrDefault() is MainActivity)) return await Settled(await _host.SignedInAsync());
-            if (!(AndroidHost.TopActivity is MainActivity))
-                await Ui(() => App.NavService.NavigateTo("Main", new NavigationParameter(null, ActivityFlags.NewTask | ActivityFlags.ClearTask)));
-            return await Settled(await Top<MainActivity>());
-        }
-
-        /// <summary>The user answers the notice of the first sync after sign-in, if it shows (it is no answer to a tap).</summary>
-        private static void AnswerSyncNotice() => AndroidHost.ShownDialogs.OfType<AlertDialog>()
-            .FirstOrDefault(d => d.IsShowing && Texts(d.Window.DecorView).Any(t => t.StartsWith(App.AppStrings.Main.BackgroundSyncMessageLine1)))?.GetButton((int)DialogButtonType.Positive).PerformClick();
-
-        /// <summary>Taps New test on the main page (once it takes taps), after the notice of the first sync.</summary>
-        private static async Task<NewTestSelectEnclosureTypeActivity> NewTestAsync(MainActivity main)
-        {
-            await Ui(() => { AnswerSyncNotice(); main.NewTestButton.PerformClick(); });
-            return await WaitFor(() => { AnswerSyncNotice(); return AndroidHost.TopActivity as NewTestSelectEnclosureTypeActivity; });
-        }
-
-        /// <summary>Taps the tile of a setup grid that shows <paramref name="caption"/>.</summary>
-        private static Task TapTile(GridView grid, string caption) => Ui(() =>
-        {
-            var tile = Enumerable.Range(0, grid.ChildCount).Select(grid.GetChildAt).First(v => Texts(v).Contains(caption));
-            tile.FindViewById(Resource.Id.template_selection_image_cover).PerformClick();
-        });
-
-        /// <summary>Taps the row of a list that shows <paramref name="text"/>.</summary>
-        private static Task TapRow(ViewGroup list, string text) => Ui(() =>
-            Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).First(v => Texts(v).Contains(text)).PerformClick());
-
-        private static Task<T> Fragment<T>(string tag) where T : AndroidX.Fragment.App.Fragment =>
-            WaitFor(() => (AndroidHost.TopActivity as AndroidX.AppCompat.App.AppCompatActivity)?.SupportFragmentManager.FindFragmentByTag(tag) as T);
-
-        /// <summary>Taps the up arrow of a part's toolbar and waits until the part has closed.</summary>
-        private static async Task UpAsync(AndroidX.Fragment.App.Fragment part)
-        {
-            static View Bar(View v) => v is AndroidX.AppCompat.Widget.Toolbar ? v
-                : (v as ViewGroup) is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(i => Bar(g.GetChildAt(i))).FirstOrDefault(b => b != null) : null;
-            await Ui(() => AndroidHost.SelectMenuItem(Bar(part.View), Android.Resource.Id.Home));
-            await WaitFor(() => part.IsAdded ? null : part);
-        }
-
-        private static Task<AlertDialog> Alert() => WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault());
-
-        private static async Task<string[]> Shown(Dialog dialog) => (await AndroidHost.RunOnMain(() => Texts(dialog.Window.DecorView))).ToArray();
-
-        /// <summary>A new RESNET single-point blower door test, through the wizard to its location.</summary>
-        internal async Task<NewTestLocationActivity> SinglePointTestLocationAsync()
-        {
-            var preset = App.TemplateData.PresetTemplates.ResnetSPBlowerDoorTest;
-            if (AndroidHost.TopActivity is NewTestLocationActivity open && App.Locator.TestSetup.AutoTestTemplate == preset) return open;
-            // Sampling short enough for a test run of seconds (the preset averages 10 s and samples 10 s twice).
-            (preset.TimeAvgInterval, preset.BaselineMinimumSamples, preset.BaselineMinimumDuration, preset.TargetPressureSampleDuration) = (1, 2, 2, 2);
-            var enclosures = await NewTestAsync(await HomeAsync());
-            await Tiles(enclosures.EnclosuresGrid);
-            await TapTile(enclosures.EnclosuresGrid, App.AppStrings.TestSetup.BlowerDoor);
-            var standards = await Top<NewTestSelectStandardActivity>();
-            await Tiles(standards.StandardsGrid);
-            await TapTile(standards.StandardsGrid, RCloudStandardNames.RESNETChapter8);
-            var points = await Top<NewTestSelectTestPointsActivity>();
-            await Tiles(points.TestPointsGrid);
-            await TapTile(points.TestPointsGrid, App.AppStrings.AutoTest.SinglePoint);
-            var criteria = await Top<NewTestSelectCriteriaActivity>();
-            await Ui(() =>
-            {
-                criteria.FindViewById<EditText>(Resource.Id.newTestPassFailSetup_amountText).Text = "5";
-                criteria.FindViewById<EditText>(Resource.Id.newTestPassFailSetup_volumeText).Text = "24000";
-                criteria.NextButton.PerformClick();
-            });
-            return await Top<NewTestLocationActivity>();
-        }
-
         /// <summary>ACH50 of the simulated building: C·50ⁿ CFM through the 24000 ft³ typed on the location.</summary>
         private static double BuildingAch50() =>
             TechnicianGauge.Simulator.Settings.LeakageC * Math.Pow(50, TechnicianGauge.Simulator.Settings.LeakageN) * 60 / 24000;
@@ -135,7 +59,7 @@ namespace rCloudDroid.Tests
         [Fact]
         public async Task C1_WizardPicksEnclosureStandardVariantPointsAndCriteriaThenOpensTheLocation()
         {
-            var enclosures = await NewTestAsync(await HomeAsync());
+            var enclosures = await NewTestAsync(await HomeAsync(_host));
             Assert.Equal(new[] { "Blower door", "Duct test", "Exhaust fan" }, await Tiles(enclosures.EnclosuresGrid));
             await TapTile(enclosures.EnclosuresGrid, App.AppStrings.TestSetup.BlowerDoor);
 
@@ -178,7 +102,7 @@ namespace rCloudDroid.Tests
         /// <summary>Fills the new test's location, part by part, and goes on to the equipment.</summary>
         private async Task<TestEquipmentActivity> LocationDoneAsync()
         {
-            var location = await SinglePointTestLocationAsync();
+            var location = await SinglePointTestLocationAsync(_host);
             await WaitFor(() => location.LocationItems.ChildCount == 4 ? location : null);
             var strings = App.AppStrings.TestLocation;
             var vm = App.Locator.TestLocation;
@@ -276,13 +200,8 @@ namespace rCloudDroid.Tests
             var equipment = AndroidHost.TopActivity as TestEquipmentActivity ?? await EquipmentDoneAsync();
             await Ui(() => equipment.NextButton.PerformClick());
             var test = await Top<SinglePointTestActivity>();
-            await WaitFor(() =>
-            {
-                // The operator answers each prompt (set up to depressurize, baseline done, direction) with its first choice.
-                if (AndroidHost.ShownDialogs.OfType<AlertDialog>().LastOrDefault() is AlertDialog prompt)
-                    prompt.GetButton((int)DialogButtonType.Positive).PerformClick();
-                return test.ResultsCard.Visibility == ViewStates.Visible && test.AcceptButton.Enabled ? test : null;
-            }, 60);
+            // The operator answers each prompt (set up to depressurize, baseline done, direction) with its first choice.
+            await Answering(() => test.ResultsCard.Visibility == ViewStates.Visible && test.AcceptButton.Enabled ? test : null);
             var result = await AndroidHost.RunOnMain(() => Texts(test.ResultsCard));
             Assert.Contains("Induced pressure result: -50 Pa", result);
             Assert.Contains("Gauge serial: 321654", result);
@@ -304,22 +223,10 @@ namespace rCloudDroid.Tests
             var report = await WaitFor(() => results.FindViewById<Syncfusion.SfPdfViewer.Android.SfPdfViewer>(Resource.Id.sfPdfViewer)?.Document);
             Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(report, 0, 4));
 
-            await Ui(() => results.SubmitButton.PerformClick());
-            var submit = await Fragment<SubmitTestDialog>("submit");
-            await Ui(() =>
-            {
-                submit.View.FindViewById<EditText>(Resource.Id.test_name_text).Text = "Lark St blower door";
-                submit.View.FindViewById<Button>(Resource.Id.submit_button).PerformClick();
-            });
-            var saved = await Alert();
-            Assert.Contains(App.AppStrings.TestResults.TestDataSavedSuccessfully, await Shown(saved));
-            await Ui(() => saved.GetButton((int)DialogButtonType.Positive).PerformClick());
-
-            var uploaded = ServerTable("Test").Single(t => (string)t["LocationName"] == "Lark St blower door");
+            var uploaded = await SubmitAsync("Lark St blower door");
             Assert.Equal(("321654", "Ring 1", 24000.0), ((string)uploaded["GaugeSerial"], (string)uploaded["FanRanges"], (double)uploaded["Volume"]));
             Assert.InRange((double)uploaded["AchResult"], BuildingAch50() * 0.97, BuildingAch50() * 1.03);
             Assert.Equal("12 Lark St", (string)ServerTable("TestLocation").Single(l => (string)l["id"] == (string)uploaded["TestLocationId"])["Address1"]);
-            await Top<MainActivity>();
         }
     }
 }
