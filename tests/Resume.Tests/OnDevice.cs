@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
-using Android.Views;
 using Android.Widget;
 using rCloudMobile.Droid;
 using rCloud.TestSupport;
@@ -27,35 +26,13 @@ namespace Resume.Tests
             return app;
         }
 
-        /// <summary>Waits until the main loop shows what <paramref name="find"/> looks for.</summary>
-        public static async Task<T> WaitFor<T>(Func<T> find, int seconds = 30) where T : class
-        {
-            for (var until = DateTime.UtcNow.AddSeconds(seconds); ; await Task.Delay(100))
-            {
-                if (await AndroidHost.RunOnMain(find) is T found) return found;
-                if (DateTime.UtcNow > until) throw new TimeoutException("Timed out on " + AndroidHost.TopActivity?.GetType().Name + "; log tail:\n"
-                    + string.Join("\n", App.Logger.GetLogMessages().Split('\n').TakeLast(40)));
-            }
-        }
+        public static Task<T> WaitFor<T>(Func<T> find, int seconds = 30) where T : class => AppStart.WaitFor(find, seconds);
 
         /// <summary>The message box on screen that says <paramref name="text"/>.</summary>
         public static Task<AlertDialog> Alert(string text) => WaitFor(() => AndroidHost.ShownDialogs.OfType<AlertDialog>()
             .LastOrDefault(d => d.IsShowing && d.FindViewById<TextView>(Android.Resource.Id.Message)?.Text?.Contains(text) == true));
 
-        /// <summary>The sign-in dialog's view, while it is shown.</summary>
-        public static View LoginView() =>
-            (MvvmLightAppCompat.Views.AppCompatActivityBase.CurrentActivity?.SupportFragmentManager.FindFragmentByTag("loginDialog") as LoginDialogFragment)?.View;
-
         /// <summary>Signs in on the splash screen's sign-in dialog.</summary>
-        public static async Task SignInAsync()
-        {
-            var login = await WaitFor(LoginView);
-            await AndroidHost.RunOnMain(() =>
-            {
-                login.FindViewById<EditText>(Resource.Id.EmailInput).Text = Email;
-                login.FindViewById<EditText>(Resource.Id.PasswordInput).Text = Password;
-                login.FindViewById<Button>(Resource.Id.SignInButton).PerformClick();
-            });
-        }
+        public static Task SignInAsync() => AppStart.SignInAsync(Email, Password);
     }
 }

@@ -4,11 +4,14 @@
 // behind that check.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
+using Android.Views;
+using Android.Widget;
 using rCloudMobile.Droid;
 using Environment = System.Environment;
 
@@ -62,6 +65,33 @@ namespace rCloud.TestSupport
                 App.Logger.MessageLogged += Count;
             });
             return app;
+        }
+
+        /// <summary>Waits until the main loop shows what <paramref name="find"/> looks for.</summary>
+        public static async Task<T> WaitFor<T>(Func<T> find, int seconds = 30) where T : class
+        {
+            for (var until = DateTime.UtcNow.AddSeconds(seconds); ; await Task.Delay(100))
+            {
+                if (await AndroidHost.RunOnMain(find) is T found) return found;
+                if (DateTime.UtcNow > until) throw new TimeoutException("Timed out on " + AndroidHost.TopActivity?.GetType().Name + "; log tail:\n"
+                    + string.Join("\n", App.Logger.GetLogMessages().Split('\n').TakeLast(40)));
+            }
+        }
+
+        /// <summary>The sign-in dialog's view, while it is shown.</summary>
+        public static View LoginView() =>
+            (MvvmLightAppCompat.Views.AppCompatActivityBase.CurrentActivity?.SupportFragmentManager.FindFragmentByTag("loginDialog") as LoginDialogFragment)?.View;
+
+        /// <summary>Signs in on the splash screen's sign-in dialog, once it shows.</summary>
+        public static async Task SignInAsync(string email, string password)
+        {
+            var login = await WaitFor(LoginView);
+            await AndroidHost.RunOnMain(() =>
+            {
+                login.FindViewById<EditText>(Resource.Id.EmailInput).Text = email;
+                login.FindViewById<EditText>(Resource.Id.PasswordInput).Text = password;
+                login.FindViewById<Button>(Resource.Id.SignInButton).PerformClick();
+            });
         }
 
         /// <summary>

@@ -74,17 +74,7 @@ namespace rCloudDroid.Tests
         public static JArray ServerTable(string table) => JArray.Parse(File.ReadAllText(Path.Combine(_root, "data", "tables", table + ".json")));
 
         /// <summary>Waits until the main loop shows what <paramref name="find"/> looks for.</summary>
-        public static async Task<T> WaitFor<T>(Func<T> find, int seconds = 30) where T : class
-        {
-            var until = DateTime.UtcNow.AddSeconds(seconds);
-            while (true)
-            {
-                T found = await AndroidHost.RunOnMain(find);
-                if (found != null) return found;
-                if (DateTime.UtcNow > until) throw new XunitException("Timed out; log tail:\n" + string.Join("\n", App.Logger.GetLogMessages().Split('\n').TakeLast(40)));
-                await Task.Delay(100);
-            }
-        }
+        public static Task<T> WaitFor<T>(Func<T> find, int seconds = 30) where T : class => AppStart.WaitFor(find, seconds);
 
         public static Task<TActivity> Top<TActivity>() where TActivity : Activity => WaitFor(() => AndroidHost.TopActivity as TActivity);
 
@@ -99,23 +89,13 @@ namespace rCloudDroid.Tests
             return texts;
         }
 
-        /// <summary>The sign-in dialog's view, while it is shown.</summary>
-        public static View LoginView() =>
-            (MvvmLightAppCompat.Views.AppCompatActivityBase.CurrentActivity?.SupportFragmentManager.FindFragmentByTag("loginDialog") as LoginDialogFragment)?.View;
-
         /// <summary>Signs in from the splash screen (once per run) and returns the main page.</summary>
         public async Task<MainActivity> SignedInAsync(string firstPassword = Password)
         {
             if (!(AndroidHost.Activities.FirstOrDefault() is MainActivity))
             {
                 await Ui(() => App.StartActivity(new Intent(App, typeof(rCloudMobile.Droid.Activities.SplashActivity)).AddFlags(ActivityFlags.NewTask)));
-                View login = await WaitFor(LoginView);
-                await Ui(() =>
-                {
-                    login.FindViewById<EditText>(Resource.Id.EmailInput).Text = Email;
-                    login.FindViewById<EditText>(Resource.Id.PasswordInput).Text = firstPassword;
-                    login.FindViewById<Button>(Resource.Id.SignInButton).PerformClick();
-                });
+                await AppStart.SignInAsync(Email, firstPassword);
                 if (firstPassword != Password) return null;
             }
             return await Top<MainActivity>();

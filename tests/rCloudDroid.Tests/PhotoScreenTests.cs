@@ -37,7 +37,7 @@ namespace rCloudDroid.Tests
         [Fact]
         public async Task E1_AReportOpenedWhereItsPhotosAreNotOnTheDeviceHasBothPhotosFromTheStorage()
         {
-            if (UserDataManager.Instance.CurrentUserTechnician == null) await _host.SignedInAsync();
+            await HomeAsync(_host);
             // The storage host setting names this machine; its requests go on to the port the test's server got.
             typeof(SelsatoStorageManager).GetField("_storageClient", BindingFlags.NonPublic | BindingFlags.Static)
                 .SetValue(null, new HttpClient(new ToServer(Environment.GetEnvironmentVariable("RCLOUD_SERVICE_URL"))));

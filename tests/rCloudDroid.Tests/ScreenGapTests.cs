@@ -112,23 +112,7 @@ namespace rCloudDroid.Tests
             await Ui(() => criteria.NextButton.PerformClick());
             var location = await Top<NewTestLocationActivity>();
             Assert.Equal("3", App.Locator.TestSetup.TestPassMaxAmount);
-            await WaitFor(() => location.LocationItems.ChildCount == 4 ? location : null);
-            var strings = App.AppStrings.TestLocation;
-            await TapRow(location.LocationItems, strings.Address);
-            var address = await Fragment<TestLocationAddressFragment>("addressFragment");
-            await Ui(() =>
-            {
-                var v = address.View;
-                v.FindViewById<EditText>(Resource.Id.number_text).Text = "7";
-                v.FindViewById<EditText>(Resource.Id.address_text).Text = "Oak St";
-                v.FindViewById<EditText>(Resource.Id.city_text).Text = "Albany";
-                v.FindViewById<EditText>(Resource.Id.zip_text).Text = "12207";
-            });
-            await UpAsync(address);
-            await TapRow(location.LocationItems, strings.Conditions);
-            var conditions = await Fragment<TestLocationConditionsFragment>("conditionsFragment");
-            await Ui(() => { conditions.InsideTemp.Text = "68"; conditions.OutsideTemp.Text = "50"; });
-            await UpAsync(conditions);
+            await FillLocationAsync(location, "16000", "68", "50");
             await Ui(() => location.NextButton.PerformClick());
             var checklist = await Top<ComplianceChecklistActivity>();
             var items = App.TemplateData.PresetTemplates.RESNET3802019SPBlowerDoorTest.ComplianceRequirements;

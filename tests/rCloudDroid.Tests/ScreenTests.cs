@@ -4,6 +4,7 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
+using rCloud.TestSupport;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using static rCloudDroid.Tests.AppHost;
@@ -35,13 +36,13 @@ namespace rCloudDroid.Tests
             await Ui(() =>
             {
                 alert.GetButton((int)DialogButtonType.Positive).PerformClick();
-                View login = LoginView();
+                View login = AppStart.LoginView();
                 login.FindViewById<EditText>(Resource.Id.PasswordInput).Text = Password;
                 login.FindViewById<Button>(Resource.Id.SignInButton).PerformClick();
             });
 
             await Top<MainActivity>();
-            Assert.Null(await AndroidHost.RunOnMain(LoginView));
+            Assert.Null(await AndroidHost.RunOnMain(AppStart.LoginView));
         }
 
         [Fact]

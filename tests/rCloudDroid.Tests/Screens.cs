@@ -136,10 +136,9 @@ namespace rCloudDroid.Tests
 
         /// <summary>
         /// The new test's location filled part by part: the address verified, the building's volume
-        /// (and floor area, where given), the temperatures inside and out; then the equipment, on the
-        /// technician's gauge.
+        /// (and floor area, where given), the temperatures inside and out.
         /// </summary>
-        public static async Task<TestEquipmentActivity> LocationAsync(NewTestLocationActivity location, string volume, string inside, string outside, string floorArea = null)
+        public static async Task FillLocationAsync(NewTestLocationActivity location, string volume, string inside, string outside, string floorArea = null)
         {
             await WaitFor(() => location.LocationItems.ChildCount == 4 ? location : null);
             var strings = App.AppStrings.TestLocation;
@@ -164,7 +163,12 @@ namespace rCloudDroid.Tests
             var conditions = await Fragment<TestLocationConditionsFragment>("conditionsFragment");
             await Ui(() => (conditions.InsideTemp.Text, conditions.OutsideTemp.Text) = (inside, outside));
             await UpAsync(conditions);
+        }
 
+        /// <summary>The new test's location filled (see <see cref="FillLocationAsync"/>), then the equipment, on the technician's gauge.</summary>
+        public static async Task<TestEquipmentActivity> LocationAsync(NewTestLocationActivity location, string volume, string inside, string outside, string floorArea = null)
+        {
+            await FillLocationAsync(location, volume, inside, outside, floorArea);
             TechnicianGauge.Connect();
             await Ui(() => location.NextButton.PerformClick());
             return await Top<TestEquipmentActivity>();

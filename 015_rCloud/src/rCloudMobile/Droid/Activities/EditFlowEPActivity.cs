@@ -10,6 +10,7 @@ using GalaSoft.MvvmLight.Helpers;
 using GalaSoft.MvvmLight.Ioc;
 using rCloud.Common;
 using rCloud.DataManagement;
+using rCloud.Model;
 using rCloud.StringClasses;
 using rCloud.ViewModel;
 using rCloudMobile.Droid.Adapters;
@@ -136,21 +137,15 @@ namespace rCloudMobile.Droid.Activities
         }
 
         /// <summary>
-        /// The range typed in becomes the selected one (selecting retakes the view model's
-        /// snapshot, so only a change of range selects). The typed value goes into the range when
+        /// The range typed in becomes the selected one. The typed value goes into the range when
         /// it reads as a number; the view model then checks the whole row and marks it edited.
         /// </summary>
         private void Adapter_ParameterChanged(int position, int parameterIndex, string[] texts)
         {
-            if (position < 0 || position >= VM.EditFlowEPRanges.Count)
+            var range = SelectRange(position);
+            if (range == null)
             {
                 return;
-            }
-
-            var range = VM.EditFlowEPRanges[position];
-            if (VM.SelectedEditFlowEPRange != range)
-            {
-                VM.SelectedEditFlowEPRange = range;
             }
 
             if (DoubleHelper.TryParseIfNotEmpty(texts[parameterIndex], NumberStyles.Float, TranslationManager.CurrentCulture.NumberFormat, out double value))
@@ -166,17 +161,32 @@ namespace rCloudMobile.Droid.Activities
             VM.ValidateCheckParametersChanged(texts[0], texts[1], texts[2], texts[3], texts[4], texts[5], texts[6], texts[7]);
         }
 
-        private void Adapter_ResetClick(int position)
+        /// <summary>
+        /// The range of the row at <paramref name="position"/>, made the selected one (selecting
+        /// retakes the view model's snapshot, so only a change of range selects); null when the
+        /// row is gone.
+        /// </summary>
+        private UnitConvertedFlowEPRange SelectRange(int position)
         {
             if (position < 0 || position >= VM.EditFlowEPRanges.Count)
             {
-                return;
+                return null;
             }
 
             var range = VM.EditFlowEPRanges[position];
             if (VM.SelectedEditFlowEPRange != range)
             {
                 VM.SelectedEditFlowEPRange = range;
+            }
+
+            return range;
+        }
+
+        private void Adapter_ResetClick(int position)
+        {
+            if (SelectRange(position) == null)
+            {
+                return;
             }
 
             VM.ResetRangeCommand.Execute(null);
