@@ -5,15 +5,18 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Android.App;
+using Android.Widget;
 using Android.Views;
 using AutoTestManagement;
 using AutoTestManagement.TestClasses;
+using CommonCalcApp;
 using DM32SDKBase;
 using GaugeStub;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using rCloud.Common;
 using rCloud.TestSupport;
+using rCloudDroid.Tests;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using Server;
@@ -51,9 +54,9 @@ namespace Resume.Tests
         /// <summary>
         /// The first run on the device (a process of its own; arguments: the device's folder, the
         /// service, the gauge's port): sign in, a RESNET multi-point blower door test from the main
-        /// page to its test page, run until two targets are measured; then the user leaves the app
-        /// with the Home key and the process ends, as Android ends an app in the background. Prints
-        /// the targets measured.
+        /// page to its test page, its location's GPS fix verified, run until two targets are
+        /// measured; then the user leaves the app with the Home key and the process ends, as
+        /// Android ends an app in the background. Prints the targets measured.
         /// </summary>
         public static int Main(string[] args)
         {
@@ -78,14 +81,17 @@ namespace Resume.Tests
             await WaitFor(() => AndroidHost.TopActivity as NewTestSelectCriteriaActivity);
             App.Locator.TestSetup.TestedAreaVolume = "24000";
             App.Locator.TestSetup.GoToTestLocationPageCommand.Execute(null);
-            await WaitFor(() => AndroidHost.TopActivity as NewTestLocationActivity);
-            var location = App.Locator.TestLocation;
-            (location.LocationAddressNumber, location.LocationStreetName, location.LocationCity, location.LocationState, location.LocationZip, location.LocationCountry)
-                = ("12", "Lark St", "Albany", "NY", "12207", "United States");
-            await location.VerifyLocationAddressAsync(true, true);
-            (location.LocationIndoorTemp, location.LocationOutdoorTemp, location.LocationVolume) = ("68", "50", "24000");
+            var location = await WaitFor(() => AndroidHost.TopActivity as NewTestLocationActivity);
+            await Screens.FillLocationAsync(location, "24000", "68", "50");
+            // The tester's GPS fix taken on the location's GPS part (4 m of accuracy).
+            AndroidHost.Device.Position = new Xamarin.Essentials.Location(42.65, -73.75) { Accuracy = 4 };
+            await Screens.TapRow(location.LocationItems, App.AppStrings.TestLocation.GPS);
+            var gps = await Screens.Fragment<TestLocationGPSFragment>("gpsFragment");
+            await AndroidHost.RunOnMain(() => gps.VerifyButton.PerformClick());
+            await WaitFor(() => App.Locator.TestLocation.ValidatedPosition);
+            await Screens.UpAsync(gps);
             BehindLicence.ConnectGauge(gaugePort);
-            location.GoToNextPageCommand.Execute(null);
+            await AndroidHost.RunOnMain(() => location.NextButton.PerformClick());
             await WaitFor(() => AndroidHost.TopActivity as TestEquipmentActivity);
             var equipment = App.Locator.EquipmentSetup;
             await WaitFor(() => equipment.ConnectedGauge?.IsConnected == true && equipment.MyDoorFans.Any() ? equipment : null);
@@ -156,6 +162,7 @@ namespace Resume.Tests
 
             // Resume opens the test page it was left on, and the test goes on from its next target to its result.
             var page = await WaitFor(() => AndroidHost.TopActivity as MultiPointTestActivity);
+            var direction = await WaitFor(() => page.CardStack.FindViewWithTag("testsetview_0")?.FindViewById<TextView>(Resource.Id.testSetTitle).Text);
             var test = App.Locator.AutoTest;
             await Answering(() => test.CurrentTestViewState == AutoTestViewState.Results && page.ResultsCard.Visibility == ViewStates.Visible ? test : null);
             var all = Measured(test.AutoTest);
@@ -165,6 +172,12 @@ namespace Resume.Tests
             // The readings are the simulated building's: flow = 150 * |pressure|^0.65, the exponent its result.
             Assert.All(test.AutoTest.TestSets[0].InducedPressureTargets, t => Assert.Equal(150 * Math.Pow(Math.Abs(t.AvgPrA), 0.65), t.AvgFlow, 0.005 * t.AvgFlow));
             Assert.Equal(0.65, test.AutoTestResults.ASTME779Result.OverallSlope, 3);
+            // Its flow at 50 Pa, 150 * 50^0.65 = 1907 CFM, within 3 %.
+            var result = test.AutoTestResults.ASTME779Result;
+            Assert.Equal(150 * Math.Pow(50, 0.65), Conversion.UnitConvert(result.OverallFlowResult, result.SummaryUnitSet.FlowUnit.UnitEnum, Units.Cfm50), 0.03 * 1907);
+            // The fix stays with the test: 4 m of accuracy, kept as 13 whole feet (3.96 m).
+            Assert.Equal(13 * 0.3048, rCloud.TestDataManager.Instance.Test.GpsReportedAccuracy.Value, 3);
+            Assert.Equal(App.AppStrings.AutoTest.DepressurizeTestSet, direction);
         }
     }
 }

@@ -2,6 +2,7 @@ namespace rCloud.Model {
     using System;
     using System.ComponentModel;
     using CommonCalcApp;
+    using Newtonsoft.Json;
     using ZennoLia;
 
     /// <summary>
@@ -14,6 +15,7 @@ namespace rCloud.Model {
 
         public const string LinearUnitPropertyName = "LinearUnit";
         private UnitInfo _linearUnit;
+        [JsonProperty]
         public UnitInfo LinearUnit {
             get {
                 return _linearUnit;
@@ -30,6 +32,7 @@ namespace rCloud.Model {
 
         public const string VelocityUnitPropertyName = "VelocityUnit";
         private UnitInfo _velocityUnit;
+        [JsonProperty]
         public UnitInfo VelocityUnit {
             get {
                 return _velocityUnit;
@@ -43,6 +46,10 @@ namespace rCloud.Model {
                 RaisePropertyChanged(VelocityUnitPropertyName);
             }
         }
+
+        /// <summary>Restores a saved record: the JSON serializer sets its values and units.</summary>
+        [JsonConstructor]
+        private UnitConvertedGeoPosition() { }
 
         /// <summary>
         /// Build UnitConvertedGeoPosition record in linearUnit and velocityUnit
