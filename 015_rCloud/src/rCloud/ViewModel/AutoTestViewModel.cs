@@ -2448,7 +2448,7 @@ namespace rCloud.ViewModel
                 }
 
                 // This assumes SelectedGaugeLocation is not null.
-                bool? isShowPreferredGauge = TestSetupVM.SelectedGaugeLocation.EnumGaugeLocation == EnumGaugeLocation.Outside;
+                bool? isShowPreferredGauge = TestSetupVM.SelectedGaugeLocation.EnumGaugeLocation == EnumGaugeLocation.Inside;
                 bool? isShowMultipleFanPrompt = AutoTestTemplate.EnclosureType == EnclosureType.House;
                 AutoTest = new AutoTest.Droid.DroidAutoTest(
                     AppCompatActivityBase.CurrentActivity, AutoTestTemplate, ActiveGauge, 5d, autoTestStrings,
