@@ -340,7 +340,9 @@ namespace Android.App
             get => _resourceClass ??= FindResourceClass();
             set { _resourceClass = value; lock (ResourceIds) ResourceIds.Clear(); }
         }
-        public static string PackageName { get => _packageName ?? Application.Current?.GetType().Namespace?.ToLowerInvariant() ?? "app"; set => _packageName = value; }
+        /// <summary>The package the app's manifest (AndroidManifest.xml beside the program) names, as Android takes it.</summary>
+        static readonly Lazy<string> ManifestPackage = new Lazy<string>(() => { var f = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"); return File.Exists(f) ? XDocument.Load(f).Root.Attribute("package")?.Value : null; });
+        public static string PackageName { get => _packageName ?? ManifestPackage.Value ?? Application.Current?.GetType().Namespace?.ToLowerInvariant() ?? "app"; set => _packageName = value; }
         public static string VersionName { get => _versionName ?? (Application.Current?.GetType() ?? typeof(AndroidHost)).Assembly.GetName().Version?.ToString(); set => _versionName = value; }
         public static DeviceState Device { get; } = new DeviceState();
 

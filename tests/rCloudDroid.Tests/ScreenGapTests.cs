@@ -156,6 +156,9 @@ namespace rCloudDroid.Tests
             var notice = await MainPageWithPublished(new Version(installed.Major + 1, 0, 0, 0));
             await WaitFor(() => notice.Visibility == ViewStates.Visible ? notice : null);
             Assert.Equal(App.AppStrings.Main.AppUpdateAvailable, await AndroidHost.RunOnMain(() => notice.Text));
+            // A tap opens the store's page of the package the manifest names (com.selsato.rcloud).
+            await Ui(() => notice.PerformClick());
+            Assert.Equal("https://play.google.com/store/apps/details?id=com.selsato.rcloud", AndroidHost.Device.StartedIntents.Last().Data.ToString());
 
             notice = await MainPageWithPublished(new Version(0, 0, 0, 0));
             await WaitFor(() => notice.Visibility == ViewStates.Gone ? notice : null);

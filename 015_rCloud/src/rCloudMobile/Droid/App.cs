@@ -303,7 +303,7 @@ namespace rCloudMobile.Droid
 
 		internal static void OpenStoreUpdatePage()
 		{
-			return;
+			ExternalLauncherService.Droid.ExternalLauncher.Current.LaunchUri("https://play.google.com/store/apps/details?id=" + Android.App.Application.Context.PackageName);
 		}
 
 		internal static async Task<AppVersion> GetPublishedAppVersionAsync()
