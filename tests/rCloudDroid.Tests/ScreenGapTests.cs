@@ -5,12 +5,14 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
+using Newtonsoft.Json.Linq;
 using rCloud.TestClasses;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using rCloud.Common;
 using static rCloudDroid.Tests.AppHost;
 using static rCloudDroid.Tests.Screens;
+using static rCloudDroid.Tests.WizardAndTestScreenTests;
 
 namespace rCloudDroid.Tests
 {
@@ -32,22 +34,7 @@ namespace rCloudDroid.Tests
         public async Task F1_AFansRangeCoefficientIsCheckedResetAndSavedAsUserEditedParameters()
         {
             // The technician adds a 3000 fan; its parameters are the factory ones (Ring 1: K 120 CFM).
-            await Drawer(await HomeAsync(_host), Resource.Id.nav_profile);
-            var profile = await Top<UserProfileActivity>();
-            await Ui(() => profile.ProfileTabs.GetTabAt(1).Select());
-            var fans = await AndroidHost.RunOnMain(() => profile.FindViewById<RecyclerView>(Resource.Id.my_fans_list));
-            await Ui(() => profile.ProfileFAB.PerformClick());
-            var added = await OnTop(profile, Resource.Id.door_fan_name);
-            await Ui(() =>
-            {
-                added.FindViewById<EditText>(Resource.Id.door_fan_name).Text = "Flow check fan";
-                added.FindViewById<EditText>(Resource.Id.door_fan_serial_number).Text = "F3100";
-                added.FindViewById<Spinner>(Resource.Id.door_fan_model_spinner).SetSelection(1);
-            });
-            await Ui(() => AndroidHost.SelectMenuItem(added.FindViewById(Resource.Id.fragment_dialog_toolbar), 0));
-            var row = await Row(fans, "Flow check fan");
-            await Ui(() => row.FindViewById(Resource.Id.SavedFan_EditButton).PerformClick());
-            var fanDialog = await OnTop(profile, Resource.Id.flowEpSourceText);
+            var fanDialog = await NewFanDialogAsync("Flow check fan", "F3100");
             var source = await AndroidHost.RunOnMain(() => fanDialog.FindViewById<TextView>(Resource.Id.flowEpSourceText));
             await WaitFor(() => source.Text == App.AppStrings.UserProfile.FactoryDefaultFlowParameters ? source : null);
 
@@ -87,6 +74,90 @@ namespace rCloudDroid.Tests
             await Ui(() => AndroidHost.SelectMenuItem(editor, Android.Resource.Id.Home));
             await Top<UserProfileActivity>();
             await WaitFor(() => source.Text == App.AppStrings.UserProfile.UserEditedFlowParameters ? source : null);
+        }
+
+        /// <summary>The profile's list of fans, as the user opens it from the main page's drawer.</summary>
+        private async Task<(UserProfileActivity, RecyclerView)> FansAsync()
+        {
+            await Drawer(await HomeAsync(_host), Resource.Id.nav_profile);
+            var profile = await Top<UserProfileActivity>();
+            await Ui(() => profile.ProfileTabs.GetTabAt(1).Select());
+            return (profile, await AndroidHost.RunOnMain(() => profile.FindViewById<RecyclerView>(Resource.Id.my_fans_list)));
+        }
+
+        /// <summary>The dialog of a saved fan, opened from its row of the profile's list.</summary>
+        private static async Task<View> FanDialogAsync(UserProfileActivity profile, RecyclerView fans, string name)
+        {
+            var row = await Row(fans, name);
+            await Ui(() => row.FindViewById(Resource.Id.SavedFan_EditButton).PerformClick());
+            return await OnTop(profile, Resource.Id.flowEpSourceText);
+        }
+
+        /// <summary>The user adds a 3000 fan to the profile's list and opens its dialog.</summary>
+        private async Task<View> NewFanDialogAsync(string name, string serial)
+        {
+            var (profile, fans) = await FansAsync();
+            await Ui(() => profile.ProfileFAB.PerformClick());
+            var added = await OnTop(profile, Resource.Id.door_fan_name);
+            await Ui(() =>
+            {
+                added.FindViewById<EditText>(Resource.Id.door_fan_name).Text = name;
+                added.FindViewById<EditText>(Resource.Id.door_fan_serial_number).Text = serial;
+                added.FindViewById<Spinner>(Resource.Id.door_fan_model_spinner).SetSelection(1);
+            });
+            await Ui(() => AndroidHost.SelectMenuItem(added.FindViewById(Resource.Id.fragment_dialog_toolbar), 0));
+            return await FanDialogAsync(profile, fans, name);
+        }
+
+        [Fact]
+        public async Task F1b_CalibrationAndFactoryResetReplaceTheUsersParametersOnTheService()
+        {
+            // The fan's calibration on the service: Ring 1's K 10% above the factory's 120 CFM (Devices.xml: Open 300, Ring 1 120, Ring 2 45, n 0.5).
+            SeedData.ServerFile("calibration/fan-F3200.json", new { FanModel = "3000", FirmwareModelId = 2, RCloudFlowEPFan = new { DataSource = 2, Make = "Generic", FirmwareVersion = "1.0.0",
+                CertificateNumber = "CAL-32", ParametersCreatedOn = "2024-02-01T00:00:00", FlowEPRanges = new[] { ("Open", 300.0), ("Ring 1", 132.0), ("Ring 2", 45.0) }
+                .Select((r, i) => new { SelsatoRangeId = i + 1, Range = r.Item1, N = 0.5, K = r.Item2, K4 = 1.0, MF = 5.0 }) } });
+            JObject[] Rows() => ServerTable("FlowEPFan").OfType<JObject>().Where(f => (string)f["SerialNumber"] == "F3200" && !(bool)f["deleted"]).ToArray();
+            double[] Ks(JObject fan) => ServerTable("FlowEPRange").Where(r => (string)r["FlowEPFanId"] == (string)fan["id"]).OrderBy(r => (int)r["SelsatoRangeId"]).Select(r => (double)r["K"]).ToArray();
+
+            // The user edits Ring 1's K and saves: the service has the user's row.
+            var dialog = await NewFanDialogAsync("Calibrated fan", "F3200");
+            await Ui(() => dialog.FindViewById(Resource.Id.editParametersButton).PerformClick());
+            var editor = await Top<EditFlowEPActivity>();
+            await WaitFor(() => editor.RangesList.ChildCount == 3 ? editor : null);
+            await Ui(() => { editor.RangesList.GetChildAt(1).FindViewById<EditText>(Resource.Id.editFlowEPRange_kText).Text = "135"; editor.CertificateNumberText.Text = "U-1"; });
+            await Ui(() => editor.SaveAllButton.PerformClick());
+            await WaitFor(() => Rows().Any(f => (int)f["DataSource"] == 3) && !editor.VM.IsBusy ? editor : null);
+            await Ui(() => AndroidHost.SelectMenuItem(editor, Android.Resource.Id.Home));
+            var source = await AndroidHost.RunOnMain(() => dialog.FindViewById<TextView>(Resource.Id.flowEpSourceText));
+            await WaitFor(() => source.Text == App.AppStrings.UserProfile.UserEditedFlowParameters ? source : null);
+
+            // Get calibration parameters: the service's row for the fan is the calibration, the user's row gone.
+            await Ui(() => dialog.FindViewById(Resource.Id.getRetrotecParametersButton).PerformClick());
+            var downloaded = await Alert(App.AppStrings.UserProfile.CalibrationDataDownloaded);
+            await Ui(() => downloaded.GetButton((int)DialogButtonType.Positive).PerformClick());
+            var calibrated = Assert.Single(Rows());
+            Assert.Equal((2, "CAL-32"), ((int)calibrated["DataSource"], (string)calibrated["CertificateNumber"]));
+            Assert.Equal(new[] { 300.0, 132.0, 45.0 }, Ks(calibrated));
+
+            // Reset to factory: the service's row for the fan is the factory's, with Devices.xml's coefficients, the calibration gone.
+            await Ui(() => dialog.FindViewById(Resource.Id.resetParametersButton).PerformClick());
+            var sure = await Alert(App.AppStrings.UserProfile.ResetToFactoryDefaultWarningQ);
+            await Ui(() => sure.GetButton((int)DialogButtonType.Positive).PerformClick());
+            var factory = await WaitFor(() => Rows() is var rows && rows.Length == 1 && (int)rows[0]["DataSource"] == 1 ? rows[0] : null);
+            Assert.Equal(new[] { 300.0, 120.0, 45.0 }, Ks(factory));
+
+            // Reloaded, the fan list holds that row and the fan's dialog says so; a test run with the fan's Ring 1 gives the building's
+            // own air changes (C·50ⁿ·60 / 24000 ft³ of the simulated leakage), not 10% more as the calibration's K would.
+            var (profile, fans) = await FansAsync();
+            await WaitFor(() => App.Locator.UserProfile.MyDoorFans.FirstOrDefault(f => f.Name == "Calibrated fan")?.FlowEPFan?.Id == (string)factory["id"] ? fans : null);
+            dialog = await FanDialogAsync(profile, fans, "Calibrated fan");
+            Assert.Equal(App.AppStrings.UserProfile.FactoryDefaultFlowParameters, await AndroidHost.RunOnMain(() => dialog.FindViewById<TextView>(Resource.Id.flowEpSourceText).Text));
+            var equipment = await FanAndRangeAsync(await LocationAsync(await SinglePointTestLocationAsync(_host), "24000", "68", "50"), "Ring 1", "Calibrated fan");
+            await Ui(() => equipment.NextButton.PerformClick());
+            var test = await Top<SinglePointTestActivity>();
+            await Answering(() => test.ResultsCard.Visibility == ViewStates.Visible && test.AcceptButton.Enabled ? test : null);
+            var shown = await AndroidHost.RunOnMain(() => Texts(test.ResultsCard).Single(t => t.StartsWith("Your ACH result: ")).Split(' ')[3]);
+            Assert.InRange(double.Parse(shown, System.Globalization.CultureInfo.InvariantCulture), BuildingAch50() * 0.97, BuildingAch50() * 1.03);
         }
 
         [Fact]

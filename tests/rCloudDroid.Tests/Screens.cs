@@ -175,12 +175,12 @@ namespace rCloudDroid.Tests
         }
 
         /// <summary>On the equipment page, once the gauge is connected: the technician's saved fan, picked again on the fan part (the row names the fan picked last), and one of its ranges.</summary>
-        public static async Task<TestEquipmentActivity> FanAndRangeAsync(TestEquipmentActivity equipment, string range)
+        public static async Task<TestEquipmentActivity> FanAndRangeAsync(TestEquipmentActivity equipment, string range, string fanName = "Front door fan")
         {
             await WaitFor(() => Texts(equipment.EquipmentItems).Contains("Connected") ? equipment : null);
             await TapRow(equipment.EquipmentItems, "Range:");
             var fan = await Fragment<TestEquipmentFanFragment>("testFanFragment");
-            await Ui(() => fan.SavedFanSpinner.SetSelection(App.Locator.EquipmentSetup.MyDoorFans.Where(f => f.Model != "200").Select(f => f.DisplayName).ToList().IndexOf("Front door fan")));
+            await Ui(() => fan.SavedFanSpinner.SetSelection(App.Locator.EquipmentSetup.MyDoorFans.Where(f => f.Model != "200").Select(f => f.DisplayName).ToList().IndexOf(fanName)));
             var ranges = await WaitFor(() => fan.RangesGrid.ChildCount > 0 ? fan.RangesGrid : null);
             await TapRow(ranges, range);
             await WaitFor(() => fan.IsAdded ? null : fan);

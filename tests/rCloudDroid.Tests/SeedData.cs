@@ -26,7 +26,7 @@ namespace rCloudDroid.Tests
             write("tables/FlowEPFan.json", new[] { new { id = Factory3000, IsFactoryDefault = true, SelsatoCompanyId = "00000001-0001-0001-0001-000000000001", Make = "Generic", Model = "3000",
                 SelsatoFanId = 2, FirmwareVersion = "1.0.0", DataSource = 1, ParametersCreatedOn = "2020-01-01T00:00:00" } });
             write("tables/FlowEPRange.json", new[] { ("Open", 300.0), ("Ring 1", 120.0), ("Ring 2", 45.0) }.Select((r, i) => new { id = Factory3000 + "-" + i, FlowEPFanId = Factory3000,
-                SelsatoCompanyId = "00000001-0001-0001-0001-000000000001", Range = r.Item1, SelsatoRangeId = i, N = 0.5, K = r.Item2, MF = 5.0 }));
+                SelsatoCompanyId = "00000001-0001-0001-0001-000000000001", Range = r.Item1, SelsatoRangeId = i + 1, N = 0.5, K = r.Item2, K4 = 1.0, MF = 5.0 }));
         }
     }
 }

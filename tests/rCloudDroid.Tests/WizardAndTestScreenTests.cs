@@ -51,7 +51,7 @@ namespace rCloudDroid.Tests
         }
 
         /// <summary>ACH50 of the simulated building: C·50ⁿ CFM through the 24000 ft³ typed on the location.</summary>
-        private static double BuildingAch50() =>
+        internal static double BuildingAch50() =>
             TechnicianGauge.Simulator.Settings.LeakageC * Math.Pow(50, TechnicianGauge.Simulator.Settings.LeakageN) * 60 / 24000;
 
         private static Task<string[]> Tiles(GridView grid) => WaitFor(() => grid.ChildCount > 0 ? Texts(grid).ToArray() : null);

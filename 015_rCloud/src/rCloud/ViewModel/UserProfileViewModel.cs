@@ -317,11 +317,17 @@ namespace rCloud.ViewModel
             IsBusy = true;
             try
             {
-                FlowEPFan factoryDefault = await UserDataManager.GetFactoryDefaultFlowEPFanForModelAsync(fan.Model);
-                if (factoryDefault != null)
+                // A copy of the factory parameters is stored for the fan, in place of its other parameters.
+                FlowEPFan factoryDefault = await UserDataManager.CloneFactoryDefaultFlowEPFanForModelAsync(fan.Model);
+                int retrotecFanId;
+                if (factoryDefault != null && fan.TryGetSelsatoFanId(out retrotecFanId) && await UserDataManager.AddFactoryDefaultFlowEPForFan(factoryDefault, fan, retrotecFanId))
                 {
                     fan.FlowEPFan = new UnitConvertedFlowEPFan(factoryDefault, UnitsManager.CurrentUnitSet.FlowUnit);
                     Messenger.Default.Send(new SavedDoorFansChangedMessage(fan, SavedDataChangeType.Update));
+                }
+                else
+                {
+                    await App.ShowMessageAsync(App.GetResourceString("UnableToResetToFactoryDefaults"), VMStrings.ResetToFactoryDefault);
                 }
             }
             finally
