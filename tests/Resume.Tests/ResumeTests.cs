@@ -21,6 +21,8 @@ using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 using Server;
 using static Resume.Tests.OnDevice;
+using static rCloudDroid.Tests.AppHost;
+using static rCloudDroid.Tests.Screens;
 using Process = System.Diagnostics.Process;
 using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
 
@@ -82,14 +84,14 @@ namespace Resume.Tests
             App.Locator.TestSetup.TestedAreaVolume = "24000";
             App.Locator.TestSetup.GoToTestLocationPageCommand.Execute(null);
             var location = await WaitFor(() => AndroidHost.TopActivity as NewTestLocationActivity);
-            await Screens.FillLocationAsync(location, "24000", "68", "50");
+            await FillLocationAsync(location, "24000", "68", "50");
             // The tester's GPS fix taken on the location's GPS part (4 m of accuracy).
             AndroidHost.Device.Position = new Xamarin.Essentials.Location(42.65, -73.75) { Accuracy = 4 };
-            await Screens.TapRow(location.LocationItems, App.AppStrings.TestLocation.GPS);
-            var gps = await Screens.Fragment<TestLocationGPSFragment>("gpsFragment");
+            await TapRow(location.LocationItems, App.AppStrings.TestLocation.GPS);
+            var gps = await Fragment<TestLocationGPSFragment>("gpsFragment");
             await AndroidHost.RunOnMain(() => gps.VerifyButton.PerformClick());
             await WaitFor(() => App.Locator.TestLocation.ValidatedPosition);
-            await Screens.UpAsync(gps);
+            await UpAsync(gps);
             BehindLicence.ConnectGauge(gaugePort);
             await AndroidHost.RunOnMain(() => location.NextButton.PerformClick());
             await WaitFor(() => AndroidHost.TopActivity as TestEquipmentActivity);
