@@ -122,6 +122,31 @@ namespace rCloudDroid.Tests
             }
         }
 
+        [Fact]
+        public async Task D1b_MultiPointTestWhoseFanBlowsInIsChangedToPressurizeOnItsCard()
+        {
+            // The test starts depressurizing with the gauge inside, but the fan blows into the building.
+            var restore = Building(110, 0.62, fanDirection: 1);
+            try
+            {
+                var equipment = await NewTestAsync(App.TemplateData.PresetTemplates.ResnetMPBlowerTest, App.AppStrings.TestSetup.BlowerDoor,
+                    RCloudStandardNames.RESNETChapter8, null, App.AppStrings.AutoTest.MultiPoint, c => { }, "2000", "18000");
+                await FanAndRangeAsync(equipment, "Open");
+                // At the first target the test asks, and "Change direction" is taken.
+                var test = await RunToResultsAsync<MultiPointTestActivity>(equipment);
+
+                var shown = await WaitFor(() => test.ResultsCard.Visibility == ViewStates.Visible ? test.CorrectedFlowResultText.Text : null);
+                Within3Percent(BuildingCfm50(TechnicianGauge.Simulator), Shown(shown, "Corrected flow"), "CFM50 shown");
+                var card = await AndroidHost.RunOnMain(() => Texts(test.CardStack.FindViewWithTag("testsetview_0")));
+                Assert.Equal(App.AppStrings.AutoTest.PressurizeTestSet, card[0]);
+                Assert.DoesNotContain(App.AppStrings.AutoTest.DepressurizeTestSet, card);
+            }
+            finally
+            {
+                restore();
+            }
+        }
+
         /// <summary>The user picks a unit set in the settings and goes back, which saves it; returns the set it replaced.</summary>
         private async Task<string> UnitsAsync(string units)
         {

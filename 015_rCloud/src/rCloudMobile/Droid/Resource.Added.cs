@@ -597,7 +597,6 @@ namespace rCloudMobile.Droid
 			public const int testMenuTestChangeSetup = 2131231218;
 			public const int testMenuTestNotes = 2131231219;
 			public const int testSetTitle = 2131231220;
-			public const int testSetTitleText = 2131231221;
 			public const int testTypeText = 2131231222;
 			public const int test_address = 2131231223;
 			public const int test_list_item_image = 2131231224;

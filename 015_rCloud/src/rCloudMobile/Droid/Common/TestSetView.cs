@@ -61,7 +61,7 @@ namespace rCloudMobile.Droid.Common
             get
             {
                 // Looked up once and cached. A null lookup result is retried on the next access.
-                return _testSetTitle ?? (_testSetTitle = _view.FindViewById<TextView>(Resource.Id.testSetTitleText));
+                return _testSetTitle ?? (_testSetTitle = _view.FindViewById<TextView>(Resource.Id.testSetTitle));
             }
         }
 
