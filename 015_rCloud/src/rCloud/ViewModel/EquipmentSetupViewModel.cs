@@ -1944,13 +1944,13 @@ namespace rCloud.ViewModel
             {
                 case SavedDataChangeType.Add:                    
                     await LoadCurrentFlowEPFanAsync(msg.DoorFan);
-                    DispatcherHelper.CheckBeginInvokeOnUI(() => MyDoorFans.Add(msg.DoorFan));                    
+                    DispatcherHelper.CheckBeginInvokeOnUI(() => { lock (MyDoorFans) MyDoorFans.Add(msg.DoorFan); });                    
                     break;
                 case SavedDataChangeType.Delete:
                     var delete = MyDoorFans.FirstOrDefault(d => d.Id == msg.DoorFan.Id);
                     if (delete != null)
                     {
-                        DispatcherHelper.CheckBeginInvokeOnUI(() => MyDoorFans.Remove(delete));
+                        DispatcherHelper.CheckBeginInvokeOnUI(() => { lock (MyDoorFans) MyDoorFans.Remove(delete); });
                     }
                     break;
                 case SavedDataChangeType.Update:
@@ -1961,9 +1961,9 @@ namespace rCloud.ViewModel
                         // The index is taken before the remove is dispatched, so the updated fan
                         // is put back at the same position.
                         var updateIndex = MyDoorFans.IndexOf(update);
-                        DispatcherHelper.CheckBeginInvokeOnUI(() => MyDoorFans.Remove(update));
+                        DispatcherHelper.CheckBeginInvokeOnUI(() => { lock (MyDoorFans) MyDoorFans.Remove(update); });
                         await LoadCurrentFlowEPFanAsync(msg.DoorFan);
-                        DispatcherHelper.CheckBeginInvokeOnUI(() => MyDoorFans.Insert(updateIndex, msg.DoorFan));
+                        DispatcherHelper.CheckBeginInvokeOnUI(() => { lock (MyDoorFans) MyDoorFans.Insert(updateIndex, msg.DoorFan); });
                     }
                     #endregion
                     break;
