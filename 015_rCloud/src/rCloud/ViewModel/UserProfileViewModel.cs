@@ -319,8 +319,8 @@ namespace rCloud.ViewModel
             {
                 // A copy of the factory parameters is stored for the fan, in place of its other parameters.
                 FlowEPFan factoryDefault = await UserDataManager.CloneFactoryDefaultFlowEPFanForModelAsync(fan.Model);
-                int retrotecFanId;
-                if (factoryDefault != null && fan.TryGetSelsatoFanId(out retrotecFanId) && await UserDataManager.AddFactoryDefaultFlowEPForFan(factoryDefault, fan, retrotecFanId))
+                int selsatoFanId;
+                if (factoryDefault != null && fan.TryGetSelsatoFanId(out selsatoFanId) && await UserDataManager.AddFactoryDefaultFlowEPForFan(factoryDefault, fan, selsatoFanId))
                 {
                     fan.FlowEPFan = new UnitConvertedFlowEPFan(factoryDefault, UnitsManager.CurrentUnitSet.FlowUnit);
                     Messenger.Default.Send(new SavedDoorFansChangedMessage(fan, SavedDataChangeType.Update));
