@@ -213,6 +213,7 @@ namespace AutoTest.Droid
             var task = new Task(action);
             var context = DM32Manager.Instance.UIContext;
             task.RunSynchronously(context);
+            task.GetAwaiter().GetResult();
         }
 
         #endregion
