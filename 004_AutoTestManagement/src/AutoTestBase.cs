@@ -488,7 +488,7 @@ namespace AutoTestManagement
                 {
                     if (removeFirstSetBaselineAfter)
                     {
-                        TestSets[0].BaselineResults.RemoveAt(1);
+                        TestSets[0].BaselineResults.Remove(TestSets[0].BaselineAfter);
                     }
                     if (clearFirstSetBaselineResults)
                     {
@@ -1839,11 +1839,11 @@ namespace AutoTestManagement
                         int powerIndex = _activeGauge.GetDeviceIndex();
                         int rangeIndex = _activeGauge.GetRangeIndex();
                         Device currentDevice = DM32ManagerBase.GetDeviceForFirmware(powerIndex, _activeGauge.FirmwareVersion, _activeGauge.IsDM32X);
-                        Range currentRange = currentDevice.FindRange(rangeIndex);
+                        Range currentRange = currentDevice?.FindRange(rangeIndex);
                         // A reading is kept only when flow is non-zero and |PrB| reaches the MF of
                         // the current range. Otherwise the flow-too-low dialog decides whether to
                         // abort, pause or retry the same reading.
-                        if (Math.Abs(pressureReading.Flow) > 0 && Math.Abs(pressureReading.PrB) >= currentRange.MF)
+                        if (Math.Abs(pressureReading.Flow) > 0 && Math.Abs(pressureReading.PrB) >= (currentRange?.MF ?? 0))
                         {
                             DM32ManagerBase.Logger.LogDebugMessage($"{nameof(AutoTestBase)}.{nameof(RunInducedPressureTargetAsync)} - Flow looks good. Adding to Readings.");
                             await DispatchToUIAsync(() =>
