@@ -25,7 +25,7 @@ namespace AutoTestManagement.TestClasses
       Connected = connected;
       ReceivedBadResponse = receivedbadResponse;
       // In this branch the strings become empty rather than null.
-      if (!connected || !receivedbadResponse)
+      if (!connected || receivedbadResponse)
       {
         PressureA = 0;
         PressureB = 0;
