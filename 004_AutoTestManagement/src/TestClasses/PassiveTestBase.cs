@@ -639,10 +639,11 @@ namespace AutoTestManagement.TestClasses
             {
                 if (disposing)
                 {
-                    // Only the live-update source is disposed here; the loop may still hold its
-                    // token.
+                    // Only the live-update source is cancelled and disposed here; the loop may
+                    // still hold its token.
                     if (_realTimeUpdateTaskCts != null)
                     {
+                        _realTimeUpdateTaskCts.Cancel();
                         _realTimeUpdateTaskCts.Dispose();
                         _realTimeUpdateTaskCts = null;
                     }
