@@ -51,6 +51,7 @@ namespace AutoTestManagement.TestClasses
 
                 _currentPassivePressureIndex = value;
                 RaisePropertyChanged("CurrentPassivePressureIndex");
+                RaisePropertyChanged("CurrentPassivePressureResult");
             }
         }
     }
