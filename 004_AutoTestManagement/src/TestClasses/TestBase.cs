@@ -497,11 +497,18 @@ namespace AutoTestManagement.TestClasses
 			}
 			
 
-			// Clearing the gauge here does not pause a running test; the lost-connection prompt
-			// below is reached only when a new non-null gauge is assigned.
+			// Clearing the gauge while a baseline or induced pressure test runs shows the
+			// lost-connection prompt and pauses the test.
 			if(gauge is null)
 			{
 				_activeGauge = null;
+
+				if(State == AutoTestState.BaselineInProgress || State == AutoTestState.InducedPressureInProgress)
+				{
+					//let the user know what happened
+					await ShowDialogAsync(TestBaseStrings.LostConnectionToDM32ReconnectResume, TestBaseStrings.DM32ConnectionError);
+					PauseAndForceComplete(false);
+				}
 			}
 			else
 			{
@@ -512,18 +519,6 @@ namespace AutoTestManagement.TestClasses
 					if(gauge is object)
 					{
 						_useAllInOneOpcode = gauge.IsDM32X || (!gauge.IsDM32X && gauge.DM32FirmwareVersionNumeric >= 204071);
-					}
-
-					// Inside this branch _activeGauge was just set to a non-null gauge, so this
-					// block and its pause never run as written.
-					if(_activeGauge is null)
-					{
-						if(State == AutoTestState.BaselineInProgress || State == AutoTestState.InducedPressureInProgress)
-						{
-							//let the user know what happened
-							await ShowDialogAsync(TestBaseStrings.LostConnectionToDM32ReconnectResume, TestBaseStrings.DM32ConnectionError);
-							PauseAndForceComplete(false);
-						}
 					}
 				}
 			}
