@@ -979,7 +979,7 @@ namespace CommonCalcApp
 				succeeded = DateTime.TryParseExact(dateString, dateSourcePatterns, dateProvider, dateStyle, out retval);
 				if (!succeeded)
 				{
-					logMsg += "Conversion.ParseEnteredDateTimeString unable to parse: " + dateString + " for culture: " + dateProvider.Name + " using any of: " + Environment.NewLine;
+					logMsg += "Conversion.ParseEnteredDateTimeString unable to parse: " + dateString + " for culture: " + ((dateProvider != null) ? dateProvider.Name : CultureInfo.CurrentCulture.Name) + " using any of: " + Environment.NewLine;
 					foreach (string p in dateSourcePatterns) 
 						logMsg += p + ",";
 					retval = DateTime.MinValue;
@@ -987,7 +987,7 @@ namespace CommonCalcApp
 			}
 			catch (Exception ex) 
 			{
-				logMsg += "Conversion.ParseEnteredDateTimeString EXCEPTION: " + ex.ToString() + Environment.NewLine + "parsing: " + dateString + " for culture: " + dateProvider.Name + " using any of: " + Environment.NewLine;
+				logMsg += "Conversion.ParseEnteredDateTimeString EXCEPTION: " + ex.ToString() + Environment.NewLine + "parsing: " + dateString + " for culture: " + ((dateProvider != null) ? dateProvider.Name : CultureInfo.CurrentCulture.Name) + " using any of: " + Environment.NewLine;
 				foreach (string p in dateSourcePatterns)
 					logMsg += p + ",";
 				succeeded = false;
@@ -1347,7 +1347,7 @@ namespace CommonCalcApp
 			new TemperatureCorrelationDataRow(55, 80, 1.033),
 			new TemperatureCorrelationDataRow(55, 85, 1.041),
 			new TemperatureCorrelationDataRow(55, 90, 1.050),
-			new TemperatureCorrelationDataRow(60, 50, 0.997),
+			new TemperatureCorrelationDataRow(60, 50, 0.977),
 			new TemperatureCorrelationDataRow(60, 55, 0.986),
 			new TemperatureCorrelationDataRow(60, 60, 0.994),
 			new TemperatureCorrelationDataRow(60, 65, 1.003),
