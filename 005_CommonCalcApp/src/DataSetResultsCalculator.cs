@@ -160,9 +160,9 @@ namespace CommonCalcApp
         {
             bool results = false;
 
-            // This is (2 * dP / rho)^n. A zero or negative density or pressure can give 0,
+            // This is (2 * dP / rho)^0.5. A zero or negative density or pressure can give 0,
             // infinity or NaN, and the check below rejects the 0 and NaN cases.
-            double distanceFromPressureDifferenceToStandardAir = Math.Pow((2 * incomingEQLARefPa) / incomingStandardDensityOfAir, slopeN);
+            double distanceFromPressureDifferenceToStandardAir = Math.Pow((2 * incomingEQLARefPa) / incomingStandardDensityOfAir, 0.5);
 
             double incomingDischargeCoefficitnt = 0.61;
 
