@@ -93,14 +93,15 @@ namespace CommonCalcApp
                     // The gap is what the truncation dropped. Example: d = 1234, digits = 3.5:
                     // roundedD4 is 1234 and roundedD3 is 1230, so the gap is 4.
                     double differenceBetweenDigit3and4 = Math.Abs(roundedD4 - roundedD3);
-                    // factor1 is the place value of the gap's leading digit; a gap of 4 gives 1.
-                    double factor1 = Math.Pow(10, Math.Floor(Math.Log10(differenceBetweenDigit3and4)));
+                    // factor1 is the place value of the last figure kept by the rounding; for 1234
+                    // with digitsI 4 it is 1.
+                    double factor1 = Math.Pow(10, wholeDigits - digitsI);
 
 
                     // A negative d truncates toward zero, so the step is added in the negative
                     // direction.
                     double factor2 = d < 0 ? -1 : 1;
-                    // The gap's leading digit scaled into 1 to 10. Below 2.5 it snaps down, from
+                    // The gap in units of factor1, from 0 up to 10. Below 2.5 it snaps down, from
                     // 2.5 to 7.5 it snaps to the half step, and above that to the next whole step.
                     // A gap of 4 gives 1230 + 5 = 1235.
                     double factor3 = differenceBetweenDigit3and4 / factor1;
