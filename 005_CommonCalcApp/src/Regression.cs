@@ -314,7 +314,8 @@ namespace CommonCalcApp
                 // Xbar and Ybar here are the logs of the arithmetic means, not the means of the
                 // logs, which the other branches use.
                 Xbar = Results.XBar = Ln((XValues[0] + XValues[1]) / 2);
-                Ybar = Results.YBar = Ln((YValues[0] + YValues[1]) / 2);
+                Results.YBar = Ln((YValues[0] + YValues[1]) / 2);
+                Ybar = Ln(Conversion.UnitConvert((YValues[0] + YValues[1]) / 2, Units.CubicMetersPerSecond, Units.LitersPerSecond));
                 Results.SumOfLnPsquared = ((Ln((Math.Pow(XValues[0], 2)))) + (Ln((Math.Pow(XValues[1], 2)))));
                 Results.SumOfLnPdiffsquared = 0;
 
@@ -324,7 +325,8 @@ namespace CommonCalcApp
                 //calculate slope and intercept
                 double calculatedSlope = Ln(YinLitersPerSecond1 / YinLitersPerSecond2) / Ln(XValues[0] / XValues[1]);
                 double higherXValue = XValues[0] > XValues[1] ? XValues[0] : XValues[1];
-                double yintercept = YinLitersPerSecond1 / Math.Pow(higherXValue, calculatedSlope);
+                double higherXFlow = XValues[0] > XValues[1] ? YinLitersPerSecond1 : YinLitersPerSecond2;
+                double yintercept = higherXFlow / Math.Pow(higherXValue, calculatedSlope);
                 Results.Intercept = Conversion.UnitConvert(yintercept, Units.LitersPerSecond, Units.CubicMetersPerSecond);
                 Results.CalculatedSlope = calculatedSlope;
 
@@ -352,7 +354,7 @@ namespace CommonCalcApp
                 Syy = Syy / (PointCount - 1);
                 Sxy = Sxy / (PointCount - 1);
                 // This two-point branch also divides the sum of ln(P)² by n - 1, which equals 1
-                // here. The weighted branch below leaves Xsqr at zero.
+                // here. The weighted branch below keeps the plain sum.
                 Xsqr = Xsqr / (PointCount - 1);
                 Results.SumOfLnPsquared = Xsqr;
                 Results.SumOfLnPdiffsquared = Sxx;
@@ -386,6 +388,7 @@ namespace CommonCalcApp
                     sumWweightYi += weight * Yi;
                     sumWweight += weight * Math.Pow(Yi, 2);
                     sumWweightXiYi += weight * Xi * Yi;
+                    Xsqr += Math.Pow(Xi, 2);
                     this.q2 += weight;
                 }
                 // These are the weighted sums each multiplied by W = Σw: Sxx = W·Σw·x² - (Σw·x)²,
@@ -413,7 +416,7 @@ namespace CommonCalcApp
                 Results.CorrelationR2 = (Math.Pow(Sxy, 2)) / (Sxx * Syy);
                 Results.CorrelationR = Math.Sqrt(Results.CorrelationR2);
                 Results.PointsUsed = PointCount;
-                // Xbar, Ybar and Xsqr are not computed in the weighted branch, so they are
+                // Xbar and Ybar are not computed in the weighted branch, so they are
                 // reported as zero.
                 Results.XBar = Xbar;
                 Results.YBar = Ybar;
@@ -946,9 +949,37 @@ namespace CommonCalcApp
                 Sxy = Sxy / (PointCount - 1);
                 Xsqr = Xsqr / (PointCount - 1);
             }
+            else if (PointCount > 2)
+            {
+                for (int i = 0; i < PointCount; i++)
+                {
+                    Xbar += Ln(XValues[i]) / PointCount;
+                    Ybar += Ln(YValues[i]) / PointCount;
+                }
+                double X = 0;
+                double Y = 0;
+                for (int i = 0; i < PointCount; i++)
+                {
+                    X = Ln(XValues[i]);
+                    Y = Ln(YValues[i]);
+                    Sxx += Math.Pow((X - Xbar), 2);
+                    Syy += Math.Pow((Y - Ybar), 2);
+                    Sxy += (X - Xbar) * (Y - Ybar);
+                    Xsqr += Math.Pow(X, 2);
+                }
+                Sxx = Sxx / (PointCount - 1);
+                Syy = Syy / (PointCount - 1);
+                Sxy = Sxy / (PointCount - 1);
+                Results.CalculatedSlope = Sxy / Sxx;
+                Results.Intercept = Math.Exp(Ybar - Results.CalculatedSlope * Xbar);
+                Results.InterceptCL = Results.Intercept * (Math.Pow(0.601, Results.CalculatedSlope));
+                Results.InterceptCL = Conversion.UnitConvert(Results.InterceptCL, Units.CubicMetersPerSecond, Units.CubicMetersPerHour);
+                Results.CorrelationR = Sxy / Math.Sqrt(Sxx * Syy);
+                Results.CorrelationR2 = Math.Pow(Results.CorrelationR, 2);
+            }
 
-            // For more than two points, Xbar, Ybar, Sxx and Xsqr stay at zero, so
-            // CalculateVariances receives a zero SumOfLnPdiffsquared.
+            // For more than two points, the fit above uses every point and fills Xbar, Ybar,
+            // Sxx and Xsqr for CalculateVariances.
             Results.PointsUsed = PointCount;
             Results.XBar = Xbar;
             Results.YBar = Ybar;
@@ -1050,9 +1081,9 @@ namespace CommonCalcApp
             Sxx = XlnVarDiffFromMeanSquared.Sum();
             Syy = YlnVarDiffFromMeanSquard.Sum();
 
-            // SumOfLnPsquared is set to the deviation sum, not to Σln(P)². This gives
-            // CalculateVariances a different C uncertainty from the other fits.
-            Results.SumOfLnPsquared = XlnVarDiffFromMeanSquared.Sum();
+            // SumOfLnPsquared is set to Σln(P)², as CalculateVariances expects for the C
+            // uncertainty.
+            Results.SumOfLnPsquared = XlnVAr.Sum(x => x * x);
             Results.PointsUsed = PointCount;
             Results.XBar = lnXbar;
             Results.YBar = Ybar;
