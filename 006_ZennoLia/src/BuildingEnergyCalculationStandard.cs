@@ -76,16 +76,17 @@ namespace ZennoLia
     public class BuildingEnergyCalculationStandard : CalculationStandard
     {
         /// <summary>
-        /// One shared static list serves both product lists below. Whichever method runs first
-        /// fills it, and after that either method returns that same set.
+        /// This static list serves the fan test product list. The cloud product list keeps its
+        /// own static list, so each method returns its own set.
         /// </summary>
         static ICollection<BuildingEnergyCalculationStandard> _theBuildingCalculationStandards = new Collection<BuildingEnergyCalculationStandard>();
+        static ICollection<BuildingEnergyCalculationStandard> _theRcloudCalculationStandards = new Collection<BuildingEnergyCalculationStandard>();
 
         public static BuildingEnergyCalculationStandard DefaultStandard()
         {
-            // Returns null until one of the list methods has filled the collection. After that it
-            // returns the first entry that method added.
-            return _theBuildingCalculationStandards.FirstOrDefault();
+            // Returns null until one of the list methods has filled its collection. After that it
+            // returns the first entry of the fan test list, or else of the cloud list.
+            return _theBuildingCalculationStandards.FirstOrDefault() ?? _theRcloudCalculationStandards.FirstOrDefault();
         }
 
         public static ICollection<BuildingEnergyCalculationStandard> ReturnEnergyCalculationStandardsForFanTestic()
@@ -132,26 +133,26 @@ namespace ZennoLia
 
         public static ICollection<BuildingEnergyCalculationStandard> ReturnEnergyCalculationStandardsForRcloud()
         {
-            if (_theBuildingCalculationStandards.Count == 0)
+            if (_theRcloudCalculationStandards.Count == 0)
             {
-                _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ASTM, DoorFanTestStandard.ASTM, 1984));
-                _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ATTMA, DoorFanTestStandard.ATTMA, 2000));
-                _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ISO9972EU, DoorFanTestStandard.ISO9972EU, 2015));
-                _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ISO9972FR, DoorFanTestStandard.ISO9972FR, 2016));
-                _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ICC_380, DoorFanTestStandard.ICC_380, 2016));
-                _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.IECC_2012, DoorFanTestStandard.IECC_Residential, 2012));
-                _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.IECC_2015, DoorFanTestStandard.IECC_Residential, 2015));
+                _theRcloudCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ASTM, DoorFanTestStandard.ASTM, 1984));
+                _theRcloudCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ATTMA, DoorFanTestStandard.ATTMA, 2000));
+                _theRcloudCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ISO9972EU, DoorFanTestStandard.ISO9972EU, 2015));
+                _theRcloudCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ISO9972FR, DoorFanTestStandard.ISO9972FR, 2016));
+                _theRcloudCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.ICC_380, DoorFanTestStandard.ICC_380, 2016));
+                _theRcloudCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.IECC_2012, DoorFanTestStandard.IECC_Residential, 2012));
+                _theRcloudCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.IECC_2015, DoorFanTestStandard.IECC_Residential, 2015));
                 BuildingEnergyCalculationStandard std = new BuildingEnergyCalculationStandard(ProtocolNameKeys.RESNETSP, DoorFanTestStandard.RESNETChapter8, 2000);
                 std.SetTestProcedureStepsChoice(TestProcedureSteps.SinglePointWithBaselineBefore);
-                _theBuildingCalculationStandards.Add(std);
+                _theRcloudCalculationStandards.Add(std);
                 std = new BuildingEnergyCalculationStandard(ProtocolNameKeys.RESNETRP, DoorFanTestStandard.RESNETChapter8, 2000);
                 std.SetTestProcedureStepsChoice(TestProcedureSteps.RepeatedSinglePoint);
-                _theBuildingCalculationStandards.Add(std);
+                _theRcloudCalculationStandards.Add(std);
                 std = new BuildingEnergyCalculationStandard(ProtocolNameKeys.CATITLE24, DoorFanTestStandard.CATitle24, 2019);
-                _theBuildingCalculationStandards.Add(std);
+                _theRcloudCalculationStandards.Add(std);
             }
 
-            return _theBuildingCalculationStandards;
+            return _theRcloudCalculationStandards;
         }
 
         public BuildingEnergyCalculationStandard(string aProtocolResourceName, DoorFanTestStandard aStandardEnum, int aYear,
