@@ -166,9 +166,9 @@ namespace DialogService.Droid
         {
             // Waiting is skipped when the previous task was cancelled or faulted, or its dialog is
             // disposed, so a stale entry cannot block new pop-ups.
-            if (Info?.Tcs != null && !Info.Tcs.Task.IsCanceled && !Info.Tcs.Task.IsFaulted && !Info.IsDialogDisposed)
+            while (Info?.Tcs != null && !Info.Tcs.Task.IsCompleted && !Info.IsDialogDisposed)
             {
-                await Info?.Tcs.Task;
+                await Info.Tcs.Task;
             }
         }
 
