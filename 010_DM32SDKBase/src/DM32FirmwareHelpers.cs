@@ -139,10 +139,10 @@ namespace DM32SDKBase
                         tempVersion = GetVersionString(versionString);
                     }
 
-                    // Tested on the original input, so a full reply containing "Build" still has
-                    // its " Build " turned into a dot. For example, "3.4 Build 12" becomes
-                    // "3.4.12".
-                    if (versionString.Contains("Build"))
+                    // Tested on the parsed string, so any " Build " it holds, including the one
+                    // added for a reply without a build marker, is turned into a dot. For example,
+                    // "3.4 Build 12" becomes "3.4.12".
+                    if (tempVersion.Contains("Build"))
                     {
                         tempVersion = tempVersion.Replace(" Build ", ".");
                     }
