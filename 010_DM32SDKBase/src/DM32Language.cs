@@ -16,12 +16,14 @@ namespace DM32SDKBase
         private string _name;
         public string Name
         {
+            internal get { return _name; }
             set { _name = value; }
         }
 
         private string _regionCode;
         public string RegionCode
         {
+            internal get { return _regionCode; }
             set { _regionCode = value; }
         }
     }
