@@ -3,8 +3,8 @@ using System;
 namespace DM32SDKBase
 {
     /// <summary>
-    /// Carries the number of gauges found when discovery finishes. The count can be set but has no
-    /// public getter.
+    /// Carries the number of gauges found when discovery finishes. The count is set privately and
+    /// has a public getter.
     /// </summary>
     public class GaugeDiscoveryCompletedEventArgs : EventArgs
     {
@@ -15,9 +15,10 @@ namespace DM32SDKBase
             GaugeCount = gaugeCount;
         }
 
-        private int GaugeCount
+        public int GaugeCount
         {
-            set { _gaugeCount = value; }
+            get { return _gaugeCount; }
+            private set { _gaugeCount = value; }
         }
     }
 }
