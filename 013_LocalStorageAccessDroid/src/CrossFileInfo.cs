@@ -42,11 +42,8 @@ namespace LocalStorageAccess.Droid
             // Check for rename of file copy
             if (newFileName != null)
             {
-                // When a new name is given, the last path segment of the destination is dropped,
-                // so the copy lands in the destination's parent folder, not in the destination
-                // itself.
-                var oldFolderPath = folderPath.Substring(0, folderPath.LastIndexOf('/'));
-                copyFilePath = System.IO.Path.Combine(oldFolderPath, newFileName);
+                // When a new name is given, the copy lands in the destination folder under that name.
+                copyFilePath = System.IO.Path.Combine(folderPath, newFileName);
             }
             else
             {
