@@ -155,10 +155,10 @@ namespace NetworkHelper.Droid
                 }
                 else if (isMobile)
                 {
-                    // On cellular, a Wi-Fi connection that still holds a positive address wins.
+                    // On cellular, a Wi-Fi connection that still holds a non-zero address wins.
                     // Otherwise the carrier name is used.
                     WifiInfo wifiInfo = wifiManager.ConnectionInfo;
-                    if (wifiInfo != null && wifiInfo.IpAddress > 0)
+                    if (wifiInfo != null && wifiInfo.IpAddress != 0)
                     {
                         networkName = wifiInfo.SSID;
                     } 
