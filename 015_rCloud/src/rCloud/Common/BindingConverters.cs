@@ -129,10 +129,10 @@ namespace rCloud.Common
             }
 
             // Convert.ToInt32 throws OverflowException for a double outside int range, e.g.
-            // "3000000000"; this call is outside the try, so that exception reaches the caller.
+            // "3000000000", so the value is clamped to the int range before converting.
             if (tryDoubleResult != null)
             {
-                integerValue = Convert.ToInt32(tryDoubleResult);
+                integerValue = Convert.ToInt32(Math.Max(int.MinValue, Math.Min(int.MaxValue, tryDoubleResult.Value)));
             }
             return integerValue;
         }
@@ -176,7 +176,7 @@ namespace rCloud.Common
 
             if (tryDoubleResult != null)
             {
-                integerValue = Convert.ToInt32(tryDoubleResult);
+                integerValue = Convert.ToInt32(Math.Max(int.MinValue, Math.Min(int.MaxValue, tryDoubleResult.Value)));
             }
             return integerValue;
         }
@@ -223,7 +223,7 @@ namespace rCloud.Common
 
             if (tryDoubleResult != null)
             {
-                integerValue = Convert.ToInt32(tryDoubleResult);
+                integerValue = Convert.ToInt32(Math.Max(int.MinValue, Math.Min(int.MaxValue, tryDoubleResult.Value)));
             }
             return integerValue;
         }
