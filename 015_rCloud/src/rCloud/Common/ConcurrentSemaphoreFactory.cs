@@ -51,20 +51,18 @@ namespace rCloud.Common
         /// <param name="key"></param>
         public void Release(string key)
         {
-            // Release on a key that is not present does nothing, so a repeated or unmatched
-            // Release is ignored.
+            // Release on a key that is not present, or whose semaphore is already at maxCount,
+            // does nothing, so a repeated or unmatched Release is ignored.
             if (ContainsKey(key))
             {
-                // Check if we can remove the semaphore
+                // Check if we can release the semaphore
                 SemaphoreSlim removedSemaphore = null;
-                // The semaphore leaves the dictionary before it is released, so a later WaitAsync
-                // on this key creates a new one. A caller already waiting on the removed semaphore
-                // is woken by the Release below.
-                if (TryRemove(key, out removedSemaphore))
+                // The semaphore stays in the dictionary, so a later WaitAsync on this key waits on
+                // the same one. A caller already waiting on it is woken by the Release below.
+                if (TryGetValue(key, out removedSemaphore) && removedSemaphore.CurrentCount < _maxCount)
                 {
-                    // Release and dispose of semaphore
+                    // Release semaphore
                     removedSemaphore.Release();
-                    removedSemaphore.Dispose();
                 }
 
                 App.LogDebugMessage($"{CLASSNAME}.Release(key:{key} - removing SemaphoreSlim completed");
