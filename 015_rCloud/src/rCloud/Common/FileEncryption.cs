@@ -41,9 +41,10 @@ namespace rCloud.Common
                 }
             } catch (Exception ex)
             {
-                // A read failure is only logged. The bytes stay null, nothing is written, and the
-                // method still returns true.
+                // A read failure is logged. The bytes stay null, nothing is written, and the
+                // method returns false.
                 rCloudMobile.Droid.App.LogAppException(ex, false);
+                result = false;
             }
 
             try
