@@ -6,6 +6,7 @@ using SQLite;
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace rCloud.DataManagement
@@ -19,6 +20,8 @@ namespace rCloud.DataManagement
         #region PRIVATE MEMBERS
         private static readonly CredentialsManager instance = null;
         private const string CLASSNAME = "CredentialsManager";
+        // One credential operation at a time, from open to close, as they share one connection.
+        private static readonly SemaphoreSlim _credentialsGate = new SemaphoreSlim(1, 1);
         private string _databasepath;
         #endregion
 
@@ -99,10 +102,12 @@ namespace rCloud.DataManagement
                 return;
             }
 
+            await _credentialsGate.WaitAsync();
+            SQLiteConnection _secureConnection = null;
             try
             {
-                // _secureConnection is a shared static field that every method reassigns.
-                // Concurrent callers can replace it between the open, the lock and the close.
+                // The gate keeps concurrent callers from using or closing the connection of
+                // another call.
                 _secureConnection = await Instance.OpenSecureConnectionAsync();
                 lock (_secureConnection)
                 {
@@ -126,6 +131,7 @@ namespace rCloud.DataManagement
             // Runs after the catch, so the connection is closed even when the insert or update
             // threw.
             await Instance.CloseSecureConnectionAsync(_secureConnection);
+            _credentialsGate.Release();
             return;
         }
 
@@ -139,6 +145,8 @@ namespace rCloud.DataManagement
                 return credential;
             }
 
+            await _credentialsGate.WaitAsync();
+            SQLiteConnection _secureConnection = null;
             try
             {
                 _secureConnection = await Instance.OpenSecureConnectionAsync();
@@ -155,6 +163,7 @@ namespace rCloud.DataManagement
                 credential = null;
             }
             await Instance.CloseSecureConnectionAsync(_secureConnection);
+            _credentialsGate.Release();
             return credential;
         }
 
@@ -167,6 +176,8 @@ namespace rCloud.DataManagement
                 return;
             }
 
+            await _credentialsGate.WaitAsync();
+            SQLiteConnection _secureConnection = null;
             try
             {
                 _secureConnection = await Instance.OpenSecureConnectionAsync();
@@ -183,6 +194,7 @@ namespace rCloud.DataManagement
                 App.LogDebugMessage($"{CLASSNAME}.RemoveCredentialAsync - Exception: {ex.Message}");
             }
             await Instance.CloseSecureConnectionAsync(_secureConnection);
+            _credentialsGate.Release();
             return;
         }
 
@@ -195,6 +207,8 @@ namespace rCloud.DataManagement
                 return;
             }
 
+            await _credentialsGate.WaitAsync();
+            SQLiteConnection _secureConnection = null;
             try
             {
                 _secureConnection = await Instance.OpenSecureConnectionAsync();
@@ -209,6 +223,7 @@ namespace rCloud.DataManagement
                 App.LogDebugMessage($"{CLASSNAME}.RemoveAllAsync - Exception: {ex.Message}");
             }
             await Instance.CloseSecureConnectionAsync(_secureConnection);
+            _credentialsGate.Release();
             return;
         }
         #endregion
