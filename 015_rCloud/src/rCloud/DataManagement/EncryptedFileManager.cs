@@ -246,7 +246,10 @@ namespace rCloud.DataManagement
 
             ICrossFolderInfo folder;
             if (!string.IsNullOrEmpty(subFolderName))
-                folder = await (await GetEncryptedFileFolderAsync()).TryGetFolderAsync(subFolderName);
+            {
+                ICrossFolderInfo encryptedFolder = await GetEncryptedFileFolderAsync();
+                folder = encryptedFolder == null ? null : await encryptedFolder.TryGetFolderAsync(subFolderName);
+            }
             else
                 folder = await GetEncryptedFileFolderAsync();
             if (folder == null)
