@@ -258,10 +258,13 @@ namespace rCloud.DataManagement
 			else //Not ready to perform the test; discard the IncomingTestState
 			{
 				App.LogDebugMessage("IncomingAppDataManager.HandleIncomingTestUriRequest - Not ready to start a new test.");
-				Reset();
 				string resultToReturn = Instance.CreateCustomResultResponse(incomingTestState.ReturnUri, incomingTestState.RequestId,
 																			EnumAppToAppResultCode.Rejected, response.ResponseMessage);
-				Instance.SendCustomResultResponse(resultToReturn);
+				// The running request's state is kept, so only the reply is launched here.
+				if (!String.IsNullOrEmpty(resultToReturn))
+				{
+					ExternalLauncherService.Droid.ExternalLauncher.Current.LaunchUri(resultToReturn);
+				}
 			}
 
 			return updatedTestState;
@@ -933,7 +936,7 @@ namespace rCloud.DataManagement
 			}
 
 
-			if (IncomingTestState.ResultsRequested.Contains("elasqin"))
+			if (IncomingTestState.ResultsRequested.Contains("slasqft"))
 			{
 				if(test.Resnet380BlowerDoorTest != null || test.Resnet380_2019BlowerDoorTest != null)
 				{
