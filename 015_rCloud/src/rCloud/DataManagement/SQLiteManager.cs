@@ -81,9 +81,10 @@ namespace rCloud.DataManagement
             {
                 if (disposing)
                 {
-                    // Disposes the shared static connection but leaves the field set, so other
-                    // instances still see a non-null, disposed connection.
+                    // Disposes the shared static connection and clears the field, so the next
+                    // OpenConnection creates a fresh connection.
                     _connection?.Dispose();
+                    _connection = null;
                 }
 
                 disposedValue = true;
