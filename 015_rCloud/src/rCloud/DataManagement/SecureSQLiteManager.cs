@@ -53,8 +53,8 @@ namespace rCloud.DataManagement
             }
             string tableName = "";
             TableAttribute tableAttribute = null;
-            // Honours a Table attribute name so renamed tables are found, unlike
-            // TableColumnsValid, which looks up the CLR type name.
+            // Honours a Table attribute name so renamed tables are found, as
+            // TableColumnsValid also does.
             tableAttribute = typeof(T).GetCustomAttributes(typeof(TableAttribute), true).FirstOrDefault() as TableAttribute;
             if (tableAttribute != null)
             {
@@ -86,7 +86,7 @@ namespace rCloud.DataManagement
                 // A missing table yields no columns, so any property makes this false.
                 var properties = typeProperties.Where(p => !Attribute.IsDefined(p, typeof(IgnoreAttribute)));
                 var names = properties.Select(p => p.Name);
-                var actualColumns = connection.GetTableInfo(type.Name);
+                var actualColumns = connection.GetTableInfo((type.GetCustomAttributes(typeof(TableAttribute), true).FirstOrDefault() as TableAttribute)?.Name ?? type.Name);
                 foreach (var prop in names)
                 {
                     if (!actualColumns.Any(x => x.Name == prop))
@@ -146,7 +146,7 @@ namespace rCloud.DataManagement
                 App.LogDebugMessage($"{CLASSNAME}.OpenSecureConnectionAsync - Exception: {ex.Message}");
             }
 
-            return _secureConnection;
+            return IsAlreadyOpenConnectionToDatabase ? _secureConnection : null;
         }
 
         protected async Task CloseSecureConnectionAsync(SQLiteConnection secureConnection)
@@ -166,8 +166,12 @@ namespace rCloud.DataManagement
                     secureConnection.Close();
                     secureConnection.Dispose();
                 }
-                // Clears only the local parameter, so the static _secureConnection still holds the
+                // Clears the local parameter, and the static _secureConnection when it holds this
                 // disposed connection.
+                if (_secureConnection == secureConnection)
+                {
+                    _secureConnection = null;
+                }
                 secureConnection = null;
             }
 
