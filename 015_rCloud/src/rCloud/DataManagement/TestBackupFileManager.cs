@@ -157,8 +157,8 @@ namespace rCloud.DataManagement
             }
 
             // The folder also holds the .bak file, so the count must equal the number of image
-            // paths exactly, not the number plus one.
-            if ((await testFolder.TryGetFilesAsync()).Count == test.ImagePaths.Count)
+            // paths plus one.
+            if ((await testFolder.TryGetFilesAsync()).Count == test.ImagePaths.Count + 1)
             {
                 backupPhotosCorrect = true;
             }
