@@ -1475,6 +1475,7 @@ namespace rCloud.DataManagement
 			// The account id must be set before the integrity check, because the check and the
 			// folder paths read it.
 			AppSettings.UserAccountId = userAccountId;
+			_cachedUserFolder = null;
 
 			await Instance.CheckLocalDataStoreIntegrityAsync();
 		}
@@ -1486,6 +1487,7 @@ namespace rCloud.DataManagement
 		{
 			AppSettings.UserAccountId = string.Empty;
 			Instance.CurrentUserTechnician = null;
+			_cachedUserFolder = null;
 		}
 
 		/// <summary>
@@ -2389,7 +2391,7 @@ namespace rCloud.DataManagement
 				if (!string.IsNullOrEmpty(test.Picture))
 				{
 					// get file extension name
-					string fileExt = test.Picture.Substring(test.Picture.IndexOf("."));
+					string fileExt = test.Picture.Contains(".") ? test.Picture.Substring(test.Picture.IndexOf(".")) : string.Empty;
 
 					testPictureFilename = test.OfflineId + fileExt;
 				}
@@ -2445,7 +2447,7 @@ namespace rCloud.DataManagement
 			if (!string.IsNullOrEmpty(test.Picture))
 			{
 				// get file extension name
-				string fileExt = test.Picture.Substring(test.Picture.IndexOf("."));
+				string fileExt = test.Picture.Contains(".") ? test.Picture.Substring(test.Picture.IndexOf(".")) : string.Empty;
 
 				testPictureFilename = "" + pendingUploadId + fileExt;
 			}
@@ -3045,7 +3047,7 @@ namespace rCloud.DataManagement
 					string testPictureFilename = test.Picture;
 
 					// get file extension name
-					string fileExt = testPictureFilename.Substring(testPictureFilename.IndexOf('.'));
+					string fileExt = testPictureFilename.Contains(".") ? testPictureFilename.Substring(testPictureFilename.IndexOf('.')) : string.Empty;
 
 					string containername = test.TechnicianId.ToLower().Replace("-", "");
 
@@ -3193,9 +3195,8 @@ namespace rCloud.DataManagement
 
 				    try
 				    {
-				        // The original camera picture is created as a new empty file in the test
-				        // folder, not read. The copy placed in the user root is therefore empty,
-				        // and it adds one file to the folder count.
+				        // CreateFileAsync writes nothing; it gives the picture already copied into the
+				        // test folder above, or a path that does not exist, whose copy throws below.
 				        originalCameraPicture = await testImagesFolder.TryCreateFileAsync(test.Picture);
 				    }
 				    catch
