@@ -95,9 +95,9 @@ namespace rCloud.Model
                 if (!string.IsNullOrEmpty(path))
                 {
                     // Keeps everything from the first dot on. For example, "a.b.jpg" gives
-                    // ".b.jpg". A picture name with no dot makes IndexOf return -1 and Substring
-                    // throw.
-                    string extension = test.Picture.Substring(test.Picture.IndexOf('.'));
+                    // ".b.jpg". A picture name with no dot gives an empty extension.
+                    int dotIndex = test.Picture.IndexOf('.');
+                    string extension = dotIndex >= 0 ? test.Picture.Substring(dotIndex) : string.Empty;
                     result = System.IO.Path.Combine(path, test.OfflineId + extension);
                 }
             }
