@@ -66,9 +66,8 @@ namespace rCloud.Model {
                 return;
             }
 
-            // All seven flow coefficients are converted here whatever IsPolynomial is, but
-            // SetUnits converts A to F only for polynomial ranges. After a unit change, A to F on
-            // a non-polynomial range stay in the earlier unit.
+            // All seven flow coefficients are converted here whatever IsPolynomial is, and
+            // SetUnits converts them the same way.
             if (flowUnit.UnitEnum != Units.CUBIC_FEET_PER_MINUTE) {
                 var destUnit = flowUnit.UnitEnum;
                 this.K = Conversion.UnitConvert(source.K, Units.CUBIC_FEET_PER_MINUTE, destUnit);
@@ -89,6 +88,7 @@ namespace rCloud.Model {
             }
 
             this.Id = source.Id;
+            this.FlowEPFanId = source.FlowEPFanId;
             this.N = source.N;
             this.K1 = source.K1;
             this.K2 = source.K2;
@@ -117,18 +117,16 @@ namespace rCloud.Model {
                 RaisePropertyChanged(nameof(this.K));
                 RaisePropertyChanged(nameof(this.K3));
 
-                if (this.IsPolynomial) {
-                    this.A = Conversion.UnitConvert(this.A, this.FlowUnit.UnitEnum, destUnit);
-                    this.B = Conversion.UnitConvert(this.B, this.FlowUnit.UnitEnum, destUnit);
-                    this.C = Conversion.UnitConvert(this.C, this.FlowUnit.UnitEnum, destUnit);
-                    this.D = Conversion.UnitConvert(this.D, this.FlowUnit.UnitEnum, destUnit);
-                    this.F = Conversion.UnitConvert(this.F, this.FlowUnit.UnitEnum, destUnit);
-                    RaisePropertyChanged(nameof(this.A));
-                    RaisePropertyChanged(nameof(this.B));
-                    RaisePropertyChanged(nameof(this.C));
-                    RaisePropertyChanged(nameof(this.D));
-                    RaisePropertyChanged(nameof(this.F));
-                }
+                this.A = Conversion.UnitConvert(this.A, this.FlowUnit.UnitEnum, destUnit);
+                this.B = Conversion.UnitConvert(this.B, this.FlowUnit.UnitEnum, destUnit);
+                this.C = Conversion.UnitConvert(this.C, this.FlowUnit.UnitEnum, destUnit);
+                this.D = Conversion.UnitConvert(this.D, this.FlowUnit.UnitEnum, destUnit);
+                this.F = Conversion.UnitConvert(this.F, this.FlowUnit.UnitEnum, destUnit);
+                RaisePropertyChanged(nameof(this.A));
+                RaisePropertyChanged(nameof(this.B));
+                RaisePropertyChanged(nameof(this.C));
+                RaisePropertyChanged(nameof(this.D));
+                RaisePropertyChanged(nameof(this.F));
             }
 
             this.FlowUnit = flowUnit;
