@@ -128,7 +128,7 @@ namespace rCloud.Model
 	    /// </summary>
 	    public void SetUnits(UnitSet unitSet)
 	    {
-            if (unitSet.LinearUnit.UnitEnum != LinearUnit.UnitEnum)
+            if (unitSet.LinearUnit.UnitEnum != LinearUnit.UnitEnum && ElevationFt != null)
 	        {
 	            // Converts from the value already converted, not from the stored feet, so rounding
 	            // to whole units builds up over repeated switches.
@@ -140,11 +140,13 @@ namespace rCloud.Model
 
 	        if (unitSet.SquareInputUnit.UnitEnum != SquareInputUnit.UnitEnum)
 	        {
+	            if (FloorAreaSqFt != null)
                 FloorAreaSqFt = (int)Math.Round(Conversion.UnitConvert(FloorAreaSqFt, SquareInputUnit.UnitEnum,
                     unitSet.SquareInputUnit.UnitEnum), 0);
 
 	            RaisePropertyChanged(FloorAreaSqFtPropertyName);
 
+	            if (EnvelopeSurfaceAreaSqFt != null)
 	            EnvelopeSurfaceAreaSqFt =
 	                Math.Round(
 	                    Conversion.UnitConvert(EnvelopeSurfaceAreaSqFt, SquareInputUnit.UnitEnum,
@@ -154,7 +156,7 @@ namespace rCloud.Model
 	        }
 
 
-	        if (unitSet.CubicUnit.UnitEnum != CubicUnit.UnitEnum)
+	        if (unitSet.CubicUnit.UnitEnum != CubicUnit.UnitEnum && VolumeCuFt != null)
 	        {
                 VolumeCuFt = (int)Math.Round(Conversion.UnitConvert(VolumeCuFt, CubicUnit.UnitEnum,
                     unitSet.CubicUnit.UnitEnum), 0);
