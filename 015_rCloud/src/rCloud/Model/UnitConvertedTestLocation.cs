@@ -22,13 +22,13 @@ namespace rCloud.Model
 
             if (unitSet.LinearUnit.UnitEnum != Units.ft)
             {
-                // Decimals come from the target unit, but the cast to int drops any fraction the
-                // rounding would keep.
+                // The converted elevation is held as a whole number, so it is rounded to the
+                // nearest integer before the cast.
                 var rounding = unitSet.LinearUnit.GetNumberOfRoundingDecimals(false);
                 UnitConvertedElevation = source.Elevation == null
                     ? null
                     : (int?) Math.Round(
-                        Conversion.UnitConvert(source.Elevation, Units.ft, unitSet.LinearUnit.UnitEnum), rounding);
+                        Conversion.UnitConvert(source.Elevation, Units.ft, unitSet.LinearUnit.UnitEnum));
             }
             else
             {
@@ -113,8 +113,7 @@ namespace rCloud.Model
                 UnitConvertedElevation = Elevation == null
                     ? null
                     : (int?) Math.Round(
-                        Conversion.UnitConvert(Elevation, Units.ft, unitSet.LinearUnit.UnitEnum),
-                        rounding);
+                        Conversion.UnitConvert(Elevation, Units.ft, unitSet.LinearUnit.UnitEnum));
             }
 
             if (unitSet.SquareInputUnit.UnitEnum != SquareInputUnit.UnitEnum)
