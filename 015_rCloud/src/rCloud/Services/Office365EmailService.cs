@@ -44,8 +44,8 @@ namespace rCloud.Services
 
             message.Body = textBody;
 
-            // Every failure, including connect, login and send, is swallowed, so callers cannot
-            // tell whether the mail was sent.
+            // Every failure, including connect, login and send, is passed on to the caller, so
+            // callers can tell whether the mail was sent.
             try
             {
                 using (var mailClient = new SmtpClient())
@@ -63,6 +63,7 @@ namespace rCloud.Services
             }
             catch (Exception)
             {
+                throw;
             }
         }
     } // class Office365EmailService
