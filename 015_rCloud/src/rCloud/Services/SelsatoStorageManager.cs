@@ -224,7 +224,7 @@ namespace rCloud.Services
                         File.Delete(localDestinationFilePath);
                     }
 
-                    if (fileResponse != null)
+                    if (fileResponse != null && fileResponse.IsSuccessStatusCode)
                     {
                         byte[] file = await fileResponse.Content.ReadAsByteArrayAsync();
                         if(file != null && file.Length > 0)
@@ -307,7 +307,7 @@ namespace rCloud.Services
                     {
                         xml = XDocument.Load(reader);
                     }
-                    string errorMessage = xml.Descendants("Error")?.Descendants("Message").FirstOrDefault().Value;
+                    string errorMessage = xml.Descendants("Error")?.Descendants("Message").FirstOrDefault()?.Value;
                     if (!string.IsNullOrEmpty(errorMessage))
                     {
                         App.LogDebugMessage("SelsatoStorageManager.CheckDownloadFile - fileUrl: " + fileUrl + " ERROR: " + errorMessage);
@@ -315,7 +315,7 @@ namespace rCloud.Services
                     return;
                 }
 
-                if (fileResponse != null)
+                if (fileResponse != null && fileResponse.IsSuccessStatusCode)
                 {
                     byte[] fileContent = await fileResponse.Content.ReadAsByteArrayAsync();
                     if (fileContent != null && fileContent.Length > 0)
