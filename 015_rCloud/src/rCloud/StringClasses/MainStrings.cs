@@ -146,9 +146,9 @@ namespace rCloud.StringClasses
 		public string VersionUnavailable { get { return LocalizationManager.Translate("VersionUnavailable"); } }
 		public string View {	get { return LocalizationManager.Translate("View"); } }
 		/// <summary>
-		/// This returns the literal "ViewTests" and does not call Translate.
+		/// This looks up the "ViewTests" key through Translate.
 		/// </summary>
-		public string ViewTests { get { return "ViewTests"; } }
+		public string ViewTests { get { return LocalizationManager.Translate("ViewTests"); } }
 		public string YouHaveTestsManualUpload { get { return LocalizationManager.Translate("YouHaveTestsManualUpload"); } }
 		public string YouHaveTestsNotUploaded { get { return LocalizationManager.Translate("YouHaveTestsNotUploaded"); } }
 		public string YourPreviousTestWasPaused { get { return LocalizationManager.Translate("YourPreviousTestWasPaused"); } }
