@@ -52,8 +52,8 @@ namespace rCloud.TestClasses
     //===============================================================================================
     private static void AdjustFlowASTM(AstmCalculationInputs incomingInputs, int inputSetIndex)
     {
-      // These locals are declared outside the point loop, so a point with zero pressure or
-      // non-positive flow keeps the previous point's corrected value instead of resetting to zero.
+      // These locals are declared outside the point loop and reset for each point, so a point with
+      // zero pressure or non-positive flow gets a corrected value of zero.
       double airDensityCorrectedResultFlow = 0d;
       double originalFlow = 0d;
       double correctedRoom = 0.0;
@@ -67,6 +67,8 @@ namespace rCloud.TestClasses
       var inputSet = incomingInputs.TestSets[inputSetIndex];
       foreach (var set in inputSet.TargetInfoPoints)
       {
+        correctedRoom = 0.0;
+        airDensityCorrectedResultFlow = 0d;
         //adjust room pressures
         if (set.MeasuredRoomPressureAvg != 0)
         {
@@ -77,8 +79,8 @@ namespace rCloud.TestClasses
 
         set.CorrectedRoomPressureAvg = correctedRoom;
 
-        // Only positive raw flows are corrected; a zero or negative reading leaves the prior
-        // corrected flow in place.
+        // Only positive raw flows are corrected; a zero or negative reading leaves the
+        // corrected flow at zero.
         if (set.RawCalculatedFlowAvg > 0)
         {
           originalFlow = set.RawCalculatedFlowAvg;
@@ -202,10 +204,10 @@ namespace rCloud.TestClasses
         cfmach = correctedCfm / theInputs.BuildingVolumeMetric;
       }
 
-      // CL·√0.601·P^(n−0.5) is converted from m² to cm² by multiplying by 10000. The EQLA variant
+      // C·√0.601·P^(n−0.5), with C in m³/s, is converted from m² to cm² by multiplying by 10000. The EQLA variant
       // on the next line also divides by the 0.61 discharge coefficient.
-      ela4 = CL * Math.Sqrt(0.601) * Math.Pow(theInputs.EFLARefPa, correctN - 0.5) * 10000;
-      elaCLind75 = CL * Math.Sqrt(0.601) * Math.Pow(theInputs.EQLARefPa, correctN - 0.5) / 0.61 * 10000;
+      ela4 = correctedC * Math.Sqrt(0.601) * Math.Pow(theInputs.EFLARefPa, correctN - 0.5) * 10000;
+      elaCLind75 = correctedC * Math.Sqrt(0.601) * Math.Pow(theInputs.EQLARefPa, correctN - 0.5) / 0.61 * 10000;
 
       cfmperenvelope = 0.0;
       if (theInputs.BuildingEnvelopeAreaMetric > 0)
