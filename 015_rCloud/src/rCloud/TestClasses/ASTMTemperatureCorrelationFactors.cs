@@ -250,7 +250,7 @@ namespace rCloud.TestClasses
             new TemperatureCorrelationDataRow( 55 , 80 , 1.033 ),
             new TemperatureCorrelationDataRow( 55 , 85 , 1.041 ),
             new TemperatureCorrelationDataRow( 55 , 90 , 1.05 ),
-            new TemperatureCorrelationDataRow( 60 , 50 , 0.997 ),
+            new TemperatureCorrelationDataRow( 60 , 50 , 0.977 ),
             new TemperatureCorrelationDataRow( 60 , 55 , 0.986 ),
             new TemperatureCorrelationDataRow( 60 , 60 , 0.994 ),
             new TemperatureCorrelationDataRow( 60 , 65 , 1.003 ),
