@@ -459,7 +459,7 @@ namespace rCloud.TestClasses
                     AccuracyAdjustmentFactor = 1.1;
                     AdjustedFlowResult = Math.Round(Conversion.UnitConvert(ICCRESNET380Result.AdjustedOverallFlow_ForSinglePointEnergyRatings, ICCRESNET380Result.SummaryUnitSet.FlowUnit.UnitEnum, Units.Cfm50), 8);
                     AchResult = ICCRESNET380Result.AdjustedOverallACH_ForSinglePointEnergyRatings;
-                    EflaResult = Math.Round(Conversion.UnitConvert(ICCRESNET380Result.AdjustedOverallELA_ForSinglePointEnergyRatings, ICCRESNET380Result.SummaryUnitSet.FlowPerAreaUnit.UnitEnum, Units.SqFtPerMinute50), 8);
+                    EflaResult = Math.Round(Conversion.UnitConvert(ICCRESNET380Result.AdjustedOverallELA_ForSinglePointEnergyRatings, ICCRESNET380Result.SummaryUnitSet.SquareLeakageUnit.UnitEnum, Units.SqInch), 8);
                 }
                 else
                 {
