@@ -144,9 +144,9 @@ namespace rCloud.ViewModel
 
         private void InducedPressureTargets_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Move actions are ignored and do not trigger a recalculation, even though a move can
-            // change which target sits first.
-            if (e.Action == NotifyCollectionChangedAction.Move)
+            // Move actions that do not touch the first position are ignored and do not trigger a
+            // recalculation.
+            if (e.Action == NotifyCollectionChangedAction.Move && e.OldStartingIndex != 0 && e.NewStartingIndex != 0)
             {
                 return;
             }
