@@ -723,7 +723,10 @@ namespace rCloud.ViewModel
                         else
                         {
                             // Remove the smoke machine compliance item if it exists.
-                            ComplianceChecklistVM.TestComplianceItems.Clear();
+                            foreach (var smokeItem in ComplianceChecklistVM.TestComplianceItems.Where(c => c.Description == VMStrings.Title24.SmokeMachineComplianceRequirement).ToList())
+                            {
+                                ComplianceChecklistVM.TestComplianceItems.Remove(smokeItem);
+                            }
 
                             if (TestSetupVM.DuctTestComplianceCategory == VMStrings.Title24.AlterationUsingSmokeTest)
                             {
@@ -1276,10 +1279,10 @@ namespace rCloud.ViewModel
 
                 iso9972BlowerDoorData.AirFlow2 = Math.Round(convertedResults.OverallFlowResult, AppSettings.ResultsDecimalPrecision);
                 iso9972BlowerDoorData.AirFlow2Uncert = Math.Round(convertedResults.OverallFlowUncertainty * 100, 1);
-                // The confidence bounds for this flow come from the display results, while its
-                // result and uncertainty come from the converted set.
-                iso9972BlowerDoorData.AirFlow2LowConf = Math.Round(displayResults.OverallFlowLowerConfidence, AppSettings.ResultsDecimalPrecision);
-                iso9972BlowerDoorData.AirFlow2UpConf = Math.Round(displayResults.OverallFlowUpperConfidence, AppSettings.ResultsDecimalPrecision);
+                // The confidence bounds for this flow come from the converted set, like its
+                // result and uncertainty.
+                iso9972BlowerDoorData.AirFlow2LowConf = Math.Round(convertedResults.OverallFlowLowerConfidence, AppSettings.ResultsDecimalPrecision);
+                iso9972BlowerDoorData.AirFlow2UpConf = Math.Round(convertedResults.OverallFlowUpperConfidence, AppSettings.ResultsDecimalPrecision);
 
                 iso9972BlowerDoorData.AirFlow = Math.Round(convertedResults.OverallFlowAtACHRefResult, AppSettings.ResultsDecimalPrecision);
                 iso9972BlowerDoorData.AirFlowUncert = Math.Round(convertedResults.OverallFlowAtACHRefUncertainty * 100, 1);
@@ -1371,13 +1374,13 @@ namespace rCloud.ViewModel
                 var dampersUseRequiredCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor3210Acknowledge);
                 if (dampersUseRequiredCheckItem != null) { blowerDoorData.Dampers3210 = dampersUseRequiredCheckItem.IsInCompliance; }
 
-                var evapCoolersUseRequiredCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor3212Acknowledge);
+                var evapCoolersUseRequiredCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor3213);
                 if (evapCoolersUseRequiredCheckItem != null) { blowerDoorData.EvaporativeCoolers3213 = evapCoolersUseRequiredCheckItem.IsInCompliance; }
 
-                var fanLoveragesUseRequiredCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor3212Acknowledge);
+                var fanLoveragesUseRequiredCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor3212);
                 if (fanLoveragesUseRequiredCheckItem != null) { blowerDoorData.FanLouvers3212 = fanLoveragesUseRequiredCheckItem.IsInCompliance; }
 
-                var ventsUseRequiredCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor3212Acknowledge);
+                var ventsUseRequiredCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor3214);
                 if (ventsUseRequiredCheckItem != null) { blowerDoorData.Vents3214 = ventsUseRequiredCheckItem.IsInCompliance; }
 
                 var fansTestingCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor329);
@@ -1420,9 +1423,10 @@ namespace rCloud.ViewModel
                 var airHandlerIdentificationCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380Duct422);
                 if (airHandlerIdentificationCheckItem != null) { ductData.AirHandler422 = airHandlerIdentificationCheckItem.IsInCompliance; }
 
-                if (ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380Duct4411) != null)
+                var ventsCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380Duct4411);
+                if (ventsCheckItem != null)
                 {
-                    ductData.Vents4411 = airHandlerIdentificationCheckItem.IsInCompliance;
+                    ductData.Vents4411 = ventsCheckItem.IsInCompliance;
                 }
 
                 var probeLocationsCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380Duct434ProbeLocation);
@@ -1535,7 +1539,7 @@ namespace rCloud.ViewModel
                 var plumbingDrainsCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet3802019BlowerDoor4216);
                 if (plumbingDrainsCheckItem != null) { blowerDoorData.PlumbingDrains4216 = plumbingDrainsCheckItem.IsInCompliance; }
 
-                var combustionAppliancesCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet3802019BlowerDoor4216);
+                var combustionAppliancesCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet3802019BlowerDoor4217);
                 if (combustionAppliancesCheckItem != null) { blowerDoorData.CombustionAppliances4217 = combustionAppliancesCheckItem.IsInCompliance; }
 
                 var requiredAirBypassCheckItem= ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet3802019BlowerDoor4218);
