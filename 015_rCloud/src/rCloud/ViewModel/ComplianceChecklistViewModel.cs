@@ -355,7 +355,7 @@ namespace rCloud.ViewModel
                 }
 
                 var complianceEvaporativeCoolersClosedAcknowledge =
-                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet380BlowerDoor3212Acknowledge);
+                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet380BlowerDoor3213);
                 if (complianceEvaporativeCoolersClosedAcknowledge != null)
                 {
                     complianceEvaporativeCoolersClosedAcknowledge.IsInCompliance =
@@ -363,7 +363,7 @@ namespace rCloud.ViewModel
                 }
 
                 var complianceFanLouversClosedAcknowledge =
-                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet380BlowerDoor3212Acknowledge);
+                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet380BlowerDoor3212);
                 if (complianceFanLouversClosedAcknowledge != null)
                 {
                     complianceFanLouversClosedAcknowledge.IsInCompliance =
@@ -371,7 +371,7 @@ namespace rCloud.ViewModel
                 }
 
                 var complianceSoilVentsClosedAcknowledge =
-                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet380BlowerDoor3212Acknowledge);
+                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet380BlowerDoor3214);
                 if (complianceSoilVentsClosedAcknowledge != null)
                 {
                     complianceSoilVentsClosedAcknowledge.IsInCompliance =
@@ -616,7 +616,7 @@ namespace rCloud.ViewModel
                 }
 
                 var compliance42113 =
-                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet3802019BlowerDoor42113);
+                  TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet3802019BlowerDoor4213);
                 if (compliance42113 != null)
                 {
                     compliance42113.IsInCompliance =
