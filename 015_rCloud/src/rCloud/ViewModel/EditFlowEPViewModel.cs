@@ -516,8 +516,8 @@ namespace rCloud.ViewModel
         internal void ResetAllEditItems()
         {
             bool hasChange = EditFlowEPRanges.Any((r) => r.IsEdited);
-            hasChange = hasChange || EditFlowEPFan.ParametersCreatedOn != UneditedFlowEPFan.ParametersCreatedOn;
-            hasChange = hasChange || EditFlowEPFan.CertificateNumber != UneditedFlowEPFan.CertificateNumber;
+            hasChange = hasChange || CalibrationDate.Date != UneditedFlowEPFan.ParametersCreatedOn.Date;
+            hasChange = hasChange || CertificateNumber != UneditedFlowEPFan.CertificateNumber;
             if (hasChange)
             {
                 if (EditFlowEPFan.IsFactoryDefault)
@@ -656,8 +656,8 @@ namespace rCloud.ViewModel
                 return false;
             }
 
-            bool saveChanges = this.EditFlowEPRanges.Any((r) => r.IsEdited) || EditFlowEPFan.ParametersCreatedOn != UneditedFlowEPFan.ParametersCreatedOn
-                || EditFlowEPFan.CertificateNumber != UneditedFlowEPFan.CertificateNumber;
+            bool saveChanges = this.EditFlowEPRanges.Any((r) => r.IsEdited) || CalibrationDate.Date != UneditedFlowEPFan.ParametersCreatedOn.Date
+                || CertificateNumber != UneditedFlowEPFan.CertificateNumber;
             bool updatedFlowEPFan = false;
             if(saveChanges)
             {
