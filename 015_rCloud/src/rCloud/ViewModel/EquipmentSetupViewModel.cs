@@ -972,6 +972,7 @@ namespace rCloud.ViewModel
                     }
                     else
                     {
+                        ConnectingToGauge = false;
                         UpdateFoundGaugeProperties(false, false);
                         return;
                     }
@@ -2778,9 +2779,9 @@ namespace rCloud.ViewModel
                                 if (fan?.Id == SelectedSavedDoorFan?.Id)
                                 {
                                     // The selection moves to the first fan before the selected one
-                                    // is removed. This needs at least one fan, and it can pick the
+                                    // is removed. With no fans left it is cleared, and it can pick the
                                     // fan being removed when that fan is first.
-                                    this.SelectedSavedDoorFan = this.MyDoorFans[0];
+                                    this.SelectedSavedDoorFan = this.MyDoorFans.FirstOrDefault();
                                 }
 
                                 MyDoorFans.Remove(fan);
