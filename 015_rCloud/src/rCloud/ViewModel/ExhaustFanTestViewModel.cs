@@ -1051,8 +1051,11 @@ namespace rCloud.ViewModel
             ExhaustFanLocations.Add(location);
             CurrentExhaustFanLocation = location;
             if (PassiveAutoTest == null)
+            {
                 LogDebugMessage($"{CLASSNAME}.AddSetCurrentExhaustFanLocationAsync - PassiveAutoTest is null");
-            // Dereferenced even when the log above reports it as null.
+                return;
+            }
+            // Only reached when the auto test exists.
             PassiveAutoTest.AddNewPassivePressureResult();
             PassiveAutoTest.SetCurrentPassivePressureResult(CurrentExhaustFanLocation.Index);
         }
@@ -1114,7 +1117,7 @@ namespace rCloud.ViewModel
                 }
 
                 //Buffered to fix synchronization between ExhaustFanLocations and PassivePressureResults (Tends to get numbered rapidly changed)
-                PassiveAutoTest.RemovePassivePressureResult(indexOfRemoved);
+                PassiveAutoTest?.RemovePassivePressureResult(indexOfRemoved);
 
                 // Update to false to allow other threads to make changes
                 _isRemoving = false;
