@@ -231,6 +231,8 @@ namespace rCloud.ViewModel
             // Keeps the device awake for the sync. It is re-enabled at the end, except on the
             // stuck-login early return above.
             App.DisableDeviceSleep();
+            try
+            {
             // Forces a fresh connectivity check so OfflineMode is current for the branches below.
             GetConnectionInfo(true);
 
@@ -340,11 +342,14 @@ namespace rCloud.ViewModel
                 await SignOutAsync();
             }
 
-            IsSyncingUserCloudData = false;
             // Any sync completing satisfies a deferred connectivity sync.
             _onlineChangedPendingSync = false;
-
-            App.EnableDeviceSleep();
+            }
+            finally
+            {
+                IsSyncingUserCloudData = false;
+                App.EnableDeviceSleep();
+            }
             App.LogDebugMessage("MainViewModel.InternalSyncUserCloudDataAsync - Finished");
         }
 
