@@ -1041,7 +1041,7 @@ namespace rCloud.ViewModel
 
                 // Keeps only the part of the image URI before "&key", so that parameter and
                 // everything after it are not stored on the test.
-                SelectedManualUploadTest.Test.TestLocation.MapImageUrl = string.IsNullOrWhiteSpace(foundLocation.ImageUri) ? "" : foundLocation.ImageUri.Substring(0, foundLocation.ImageUri.IndexOf("&key"));
+                SelectedManualUploadTest.Test.TestLocation.MapImageUrl = string.IsNullOrWhiteSpace(foundLocation.ImageUri) ? "" : foundLocation.ImageUri.IndexOf("&key") < 0 ? foundLocation.ImageUri : foundLocation.ImageUri.Substring(0, foundLocation.ImageUri.IndexOf("&key"));
             }
             else if (SelectedManualUploadTest != null)
             {
@@ -1235,19 +1235,29 @@ namespace rCloud.ViewModel
             SelectedManualUploadTest.Test.TestLocation.Country = LocationCountry;
             SelectedManualUploadTest.Test.TestLocation.IsNewConstruction = LocationIsNewConstruction;
             SelectedManualUploadTest.Test.TestLocation.VerifiedAddress = LocationVerifiedAddress;
+            SelectedManualUploadTest.Test.TestLocation.Address2 = LocationAddress2;
+            SelectedManualUploadTest.Test.TestLocation.SuiteNumber = LocationSuiteNumber;
+            SelectedManualUploadTest.Test.TestLocation.SquareFootage = int.Parse(LocationFloorArea, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, TranslationManager.CurrentCulture.NumberFormat);
+            SelectedManualUploadTest.Test.TestLocation.Volume = int.Parse(LocationVolume, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, TranslationManager.CurrentCulture.NumberFormat);
+            SelectedManualUploadTest.Test.TestLocation.Elevation = int.Parse(LocationElevation, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, TranslationManager.CurrentCulture.NumberFormat);
+            if (int.TryParse(LocationEnvelopeSurfaceArea, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, TranslationManager.CurrentCulture.NumberFormat, out int envelopeAreaParsed))
+            {
+                SelectedManualUploadTest.Test.TestLocation.EnvelopeArea = envelopeAreaParsed;
+            }
+
             if (!string.IsNullOrEmpty(LocationYearBuilt))
             {
                 // Accepts thousands separators and a decimal point in the current culture. For
                 // example, "1,998" gives 1998 under an English culture, while "1998.5" fails
                 // because the fraction is not zero.
-                SelectedManualUploadTest.Test.TestLocation.YearBuilt = int.Parse(LocationYearBuilt, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, TranslationManager.CurrentCulture.NumberFormat);
+                SelectedManualUploadTest.Test.TestLocation.YearBuilt = int.TryParse(LocationYearBuilt, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, TranslationManager.CurrentCulture.NumberFormat, out int yearBuiltValue) ? yearBuiltValue : default(int?);
             }
             else
             {
                 SelectedManualUploadTest.Test.TestLocation.YearBuilt = null;
             }
 
-            SelectedManualUploadTest.Test.TestLocation.YearBuilt = string.IsNullOrEmpty(LocationYearBuilt) ? default(int?) : int.Parse(LocationYearBuilt);
+            SelectedManualUploadTest.Test.TestLocation.YearBuilt = string.IsNullOrEmpty(LocationYearBuilt) || !int.TryParse(LocationYearBuilt, NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, TranslationManager.CurrentCulture.NumberFormat, out int yearBuiltParsed) ? default(int?) : yearBuiltParsed;
 
             DataSaveResult submitResult = null;
             var submitMsg = "";
