@@ -267,12 +267,13 @@ namespace rCloud.ViewModel
         private void BackgroundReloadTests()
         {
             // The lock makes the unload and the swap to a fresh token one step, so two reloads
-            // cannot interleave. The old token source is replaced but not cancelled here, so a
-            // load already running still finishes and posts its groups.
+            // cannot interleave. The old token source is cancelled before it is replaced, so a
+            // load already running does not post its groups.
             lock (_testLoadLocker)
             {
                 // The clear is only queued to the UI thread. It runs before any groups the new
                 // load posts later, because both go through the same dispatcher.
+                _loadingCts?.Cancel();
                 UnloadCategoryTests();
 
                 _loadingCts = new CancellationTokenSource();
@@ -364,6 +365,7 @@ namespace rCloud.ViewModel
 
             lock (_testLoadLocker)
             {
+                _loadingCts?.Cancel();
                 UnloadCategoryTests();
 
                 _loadingCts = new CancellationTokenSource();
@@ -383,6 +385,8 @@ namespace rCloud.ViewModel
                 {
                     LoadingTests = true;
 
+                    try
+                    {
                     // Missing tests are only downloaded when no background sync is running, so the
                     // two do not fetch the same data at once.
                     bool attemptMissingDownloads = !App.Locator.Main.BackgroundDataSyncInProgress;
@@ -420,6 +424,11 @@ namespace rCloud.ViewModel
                         // there, since a newer reload may have started before the posted work
                         // runs.
                         DispatcherHelper.CheckBeginInvokeOnUI(() => LoadCategoryTestGroups(locationFanTests, cancellationToken));
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        App.LogAppException(ex);
                     }
 
                     // LoadingTests is cleared even when the load was cancelled, so the busy
@@ -586,6 +595,11 @@ namespace rCloud.ViewModel
             if (App.IsDM32XAndroid)
             {
                 await App.ShowMessageAsync(App.AppStrings.ButtonsAndDialogs.Error, VMStrings.MapUnavailable);
+                return;
+            }
+
+            if (CategoryLocation == null)
+            {
                 return;
             }
 
