@@ -844,6 +844,8 @@ namespace rCloud.ViewModel
 
       IsBusy = true;
       string excaliburCalibrationFileName = "";
+      try
+      {
 
       var existingId = await UserDataManager.CheckExcaliburDataExistsForFanAsync(fanSerial);
       if (existingId != null)
@@ -869,9 +871,18 @@ namespace rCloud.ViewModel
           VMStrings.OneParameter.FanCertificateForSerialNotFound(fanSerial) +
           Environment.NewLine + Environment.NewLine + VMStrings.SelsatoFanCertificateDisclaimer, DialogStrings.NotFound);
       }
-      // IsBusy is cleared only on normal completion. An exception from the lookup or download
-      // leaves it set, which blocks later certificate requests.
-      IsBusy = false;
+      }
+      catch (Exception ex)
+      {
+        App.LogAppException(ex);
+        await App.ShowMessageAsync(VMStrings.CertificateFileDownloadError, DialogStrings.Error);
+      }
+      finally
+      {
+        // IsBusy is cleared however the lookup or download ends, so later certificate requests
+        // are not blocked.
+        IsBusy = false;
+      }
     }
     internal async Task GetGaugeCertificateAsync()
     {
@@ -893,6 +904,8 @@ namespace rCloud.ViewModel
 
       IsBusy = true;
       string gaugeCalibrationFileName = "";
+      try
+      {
 
       var existingId = await UserDataManager.CheckCalibrationDataExistsForGaugeAsync(gaugeSerial);
       if (existingId != null)
@@ -914,7 +927,16 @@ namespace rCloud.ViewModel
       {
         await App.ShowMessageAsync(VMStrings.OneParameter.GaugeCertificateForSerialNotFound(gaugeSerial), DialogStrings.NotFound);
       }
-      IsBusy = false;
+      }
+      catch (Exception ex)
+      {
+        App.LogAppException(ex);
+        await App.ShowMessageAsync(VMStrings.CertificateFileDownloadError, DialogStrings.Error);
+      }
+      finally
+      {
+        IsBusy = false;
+      }
     }
 
     #endregion
