@@ -428,8 +428,8 @@ namespace rCloudMobile.Droid.Activities
             // attached once per open panel.
             _postTestDataFragment.Dismissed += PostTestConditionsDismissed;
 
-            // Commit can throw, for example after state has been saved; the failure is only logged
-            // and the panel is not shown.
+            // Commit can throw, for example after state has been saved; the handler is then
+            // detached, the failure logged and the panel is not shown.
             try
             {
                 this.SupportFragmentManager.BeginTransaction()
@@ -439,6 +439,7 @@ namespace rCloudMobile.Droid.Activities
             }
             catch (Exception e)
             {
+                _postTestDataFragment.Dismissed -= PostTestConditionsDismissed;
                 App.LogDebugMessage(this.LocalClassName + ".ShowPostTestDataUI() Error adding PostTestDataFragment - " + e.Message);
             }
         }
