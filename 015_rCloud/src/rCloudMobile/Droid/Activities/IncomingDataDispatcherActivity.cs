@@ -58,9 +58,13 @@ namespace rCloudMobile.Droid.Activities
                             this.StartActivity(new Intent(this, typeof(SplashActivity)));
                         }).ContinueWith((a) =>
                         {
-                            // CurrentActivity was null when this branch was chosen; this call
-                            // depends on it being set once the splash activity starts.
-                            CurrentActivity.Finish();
+                            // CurrentActivity was null when this branch was chosen; only a screen
+                            // other than the splash activity is finished here.
+                            var current = CurrentActivity;
+                            if (current != null && !(current is SplashActivity))
+                            {
+                                current.Finish();
+                            }
                         });
                     }
                 }
