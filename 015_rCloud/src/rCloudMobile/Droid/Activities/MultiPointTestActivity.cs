@@ -678,9 +678,12 @@ namespace rCloudMobile.Droid.Activities
 		private void VM_AutoTestSetDirectionChanged(object sender, TestSetDirectionChangeEventArgs e)
 		{
 			// FindTestSetView returns a fresh wrapper, so it is disposed here in all cases. The
-			// card itself stays in the stack. If no card has that tag, the title assignment
-			// throws, and only the dispose is skipped.
+			// card itself stays in the stack. If no card has that tag, nothing is updated.
 			var testSetView = FindTestSetView(e.TestSetIndex);
+			if (testSetView == null)
+			{
+				return;
+			}
 			try
 			{
 				testSetView.TestSetTitle.Text = VM.AutoTestData.UnitConvertedTestSets[e.TestSetIndex].TestSetTitle;
