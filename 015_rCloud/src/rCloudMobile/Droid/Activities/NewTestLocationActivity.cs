@@ -279,7 +279,7 @@ namespace rCloudMobile.Droid.Activities
         /// </summary>
         private void OnItemClick(object sender, AdapterPositionEventArgs e)
         {
-            switch (e.Position)
+            switch (App.IsDM32XAndroid ? e.Position + 1 : e.Position)
             {
                 case GPSPOS:
                     ShowGPSUI();
@@ -410,9 +410,9 @@ namespace rCloudMobile.Droid.Activities
                 _validationItems.Insert(0, new ValidatedListItem(VMStrings.GPS, Resource.Drawable.gps, gpsValidation, gpsValid));
             }
             
-            _validationItems.Insert(1, new ValidatedListItem(VMStrings.Address, Resource.Drawable.address, addressValidation, !VM.AddressValidationErrors.Any()));
-            _validationItems.Insert(2, new ValidatedListItem(VMStrings.Building, Resource.Drawable.building, buildingValidation, !VM.BuildingValidationErrors.Any()));
-            _validationItems.Insert(3, new ValidatedListItem(VMStrings.Conditions, Resource.Drawable.home_thermometer, conditionsValidation, !VM.ConditionsValidationErrors.Any()));
+            _validationItems.Add(new ValidatedListItem(VMStrings.Address, Resource.Drawable.address, addressValidation, !VM.AddressValidationErrors.Any()));
+            _validationItems.Add(new ValidatedListItem(VMStrings.Building, Resource.Drawable.building, buildingValidation, !VM.BuildingValidationErrors.Any()));
+            _validationItems.Add(new ValidatedListItem(VMStrings.Conditions, Resource.Drawable.home_thermometer, conditionsValidation, !VM.ConditionsValidationErrors.Any()));
 
             // A new adapter replaces the old one on each rebuild; its click handler is attached
             // here rather than in the one-time setup.
@@ -566,6 +566,14 @@ namespace rCloudMobile.Droid.Activities
         }
 
 
+        /// <summary>
+        /// Maps a row position constant to its list index; DM32X Android devices have no GPS row.
+        /// </summary>
+        private int RowIndex(int position)
+        {
+            return App.IsDM32XAndroid ? position - 1 : position;
+        }
+
         private void ShowAddressExistsToast()
         {
             RunOnUiThread(() =>
@@ -590,11 +598,11 @@ namespace rCloudMobile.Droid.Activities
         {
             if (VM.AddressValidationErrors.Any())
             {
-                _adapter.SetItemInvalidated(ADDRESSPOS, VM.AddressValidationErrors[0]);
+                _adapter.SetItemInvalidated(RowIndex(ADDRESSPOS), VM.AddressValidationErrors[0]);
             }
             else
             {
-                _adapter.SetItemValidated(ADDRESSPOS, VM.FormattedAddress);
+                _adapter.SetItemValidated(RowIndex(ADDRESSPOS), VM.FormattedAddress);
             }
         }
 
@@ -602,13 +610,13 @@ namespace rCloudMobile.Droid.Activities
         {
             if (VM.BuildingValidationErrors.Any())
             {
-                _adapter.SetItemInvalidated(BUILDINGPOS, VM.BuildingValidationErrors[0]);
+                _adapter.SetItemInvalidated(RowIndex(BUILDINGPOS), VM.BuildingValidationErrors[0]);
             }
             else
             {
                 // This refresh always uses the six-value summary, even when an envelope surface
                 // area is set.
-                _adapter.SetItemValidated(BUILDINGPOS, VMStrings.SixParameter.ElevationNUnitsAreaNUnitsVolumeNUnits(VM.LocationElevation, rCloud.DataManagement.UnitsManager.CurrentUnitSet.LinearUnit.Display, VM.LocationFloorArea, rCloud.DataManagement.UnitsManager.CurrentUnitSet.SquareInputUnit.Display, VM.LocationVolume, rCloud.DataManagement.UnitsManager.CurrentUnitSet.CubicUnit.Display));
+                _adapter.SetItemValidated(RowIndex(BUILDINGPOS), VMStrings.SixParameter.ElevationNUnitsAreaNUnitsVolumeNUnits(VM.LocationElevation, rCloud.DataManagement.UnitsManager.CurrentUnitSet.LinearUnit.Display, VM.LocationFloorArea, rCloud.DataManagement.UnitsManager.CurrentUnitSet.SquareInputUnit.Display, VM.LocationVolume, rCloud.DataManagement.UnitsManager.CurrentUnitSet.CubicUnit.Display));
             }
         }
 
@@ -616,11 +624,11 @@ namespace rCloudMobile.Droid.Activities
         {
             if (VM.ConditionsValidationErrors.Any())
             {
-                _adapter.SetItemInvalidated(CONDITIONSPOS, VM.ConditionsValidationErrors[0]);
+                _adapter.SetItemInvalidated(RowIndex(CONDITIONSPOS), VM.ConditionsValidationErrors[0]);
             }
             else
             {
-                _adapter.SetItemValidated(CONDITIONSPOS, VMStrings.ThreeParameter.IndoorNTemperatureUnitsOutdoorMTemperatureUnits(VM.LocationIndoorTemp, VM.LocationOutdoorTemp, rCloud.DataManagement.UnitsManager.CurrentUnitSet.TemperatureUnit.Display));
+                _adapter.SetItemValidated(RowIndex(CONDITIONSPOS), VMStrings.ThreeParameter.IndoorNTemperatureUnitsOutdoorMTemperatureUnits(VM.LocationIndoorTemp, VM.LocationOutdoorTemp, rCloud.DataManagement.UnitsManager.CurrentUnitSet.TemperatureUnit.Display));
             }
         }
 
