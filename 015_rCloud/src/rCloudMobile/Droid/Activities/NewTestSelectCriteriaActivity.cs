@@ -606,7 +606,8 @@ namespace rCloudMobile.Droid.Activities
                 {
                     // The first time, the form is inflated into ContentFrame. Later resumes only
                     // make it visible again, which keeps the values already entered.
-                    Title24ParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_title24_ducttest, ContentFrame);
+                    Title24ParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_title24_ducttest, ContentFrame, false);
+                    ContentFrame.AddView(Title24ParametersLayout);
 
                 }
                 else
@@ -650,7 +651,8 @@ namespace rCloudMobile.Droid.Activities
             {
                 if (AttmaParametersLayout == null)
                 {
-                    AttmaParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_attma_test, ContentFrame);
+                    AttmaParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_attma_test, ContentFrame, false);
+                    ContentFrame.AddView(AttmaParametersLayout);
                 }
                 else
                 {
@@ -682,7 +684,8 @@ namespace rCloudMobile.Droid.Activities
                 
                 if (ISOParametersLayout == null)
                 {
-                    ISOParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_iso_format, ContentFrame);
+                    ISOParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_iso_format, ContentFrame, false);
+                    ContentFrame.AddView(ISOParametersLayout);
                 }
                 else
                 {
@@ -712,7 +715,8 @@ namespace rCloudMobile.Droid.Activities
             else if ((VM.AutoTestTemplate?.IsRESNET380Template() ?? false)||(VM.AutoTestTemplate?.IsRESNET3802019Template() ?? false))
             {
                 if (Resnet380ParametersLayout == null){
-                    Resnet380ParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_resnet380, ContentFrame);
+                    Resnet380ParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_resnet380, ContentFrame, false);
+                    ContentFrame.AddView(Resnet380ParametersLayout);
                 }
                 else
                 {
@@ -755,7 +759,8 @@ namespace rCloudMobile.Droid.Activities
             {
                 if (PassFailParametersLayout == null)
                 {
-                    PassFailParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_passfai_setup, ContentFrame);
+                    PassFailParametersLayout = LayoutInflater.Inflate(Resource.Layout.item_newtest_passfai_setup, ContentFrame, false);
+                    ContentFrame.AddView(PassFailParametersLayout);
                 }
                 else
                 {
@@ -1757,6 +1762,9 @@ namespace rCloudMobile.Droid.Activities
             {
                 var resultUnitIndex = VM.PassFailResultUnitChoices.IndexOf(VM.SelectedPassFailResultUnit);
                 PassFailResultUnitSpinner.SetSelection(resultUnitIndex);
+            }
+            if (PassFailResultUnitSpinner != null)
+            {
                 PassFailResultUnitSpinner.ItemSelected += PassFailResultUnitSpinner_ItemSelected;
             }
 
@@ -1764,6 +1772,9 @@ namespace rCloudMobile.Droid.Activities
             {
                 var determinerIndex = VM.PassFailDeterminerChoices.IndexOf(VM.SelectedPassFailDeterminer);
                 PassFailResultDeterminerSpinner.SetSelection(determinerIndex);
+            }
+            if (PassFailResultDeterminerSpinner != null)
+            {
                 PassFailResultDeterminerSpinner.ItemSelected += ResultsSpinner_ItemSelected;
             }
 
@@ -1771,6 +1782,9 @@ namespace rCloudMobile.Droid.Activities
             {
                 var gaugeLocationIndex = VM.GaugeLocations.IndexOf(VM.SelectedGaugeLocation);
                 GaugeLocationSpinner.SetSelection(gaugeLocationIndex);
+            }
+            if (GaugeLocationSpinner != null)
+            {
                 GaugeLocationSpinner.ItemSelected += GaugeLocationSpinner_ItemSelected;
             }
 
@@ -1779,6 +1793,9 @@ namespace rCloudMobile.Droid.Activities
                 var selectedClimateZoneIndex = VM.ClimateZones.IndexOf(VM.SelectedClimateZone);
 
                 ClimateZoneSpinner.SetSelection(selectedClimateZoneIndex);
+            }
+            if (ClimateZoneSpinner != null)
+            {
                 ClimateZoneSpinner.ItemSelected += ClimateZoneSpinner_ItemSelected;
             }
 
@@ -1788,13 +1805,19 @@ namespace rCloudMobile.Droid.Activities
             {
                 var fanLocationIndex = VM.FanLocations.IndexOf(VM.TestFanInstallLocation);
                 FanLocationSpinner.SetSelection(fanLocationIndex);
+            }
+            if (VM.AutoTestTemplate?.EnclosureType == EnclosureType.House && FanLocationSpinner != null)
+            {
                 FanLocationSpinner.ItemSelected += FanLocationSpinner_ItemSelected;
             }
 
-            if (!VM.AutoTestTemplate.IsDualDirectionMultiPoint && VM.TestPressurizationType != null && TestDirectionSpinner != null)
+            if (!(VM.AutoTestTemplate?.IsDualDirectionMultiPoint ?? false) && VM.TestPressurizationType != null && TestDirectionSpinner != null)
             {
                 var testDirectionIndex = VM.TestPressurizationTypes.IndexOf(VM.TestPressurizationType);
                 TestDirectionSpinner.SetSelection(testDirectionIndex);
+            }
+            if (!(VM.AutoTestTemplate?.IsDualDirectionMultiPoint ?? false) && TestDirectionSpinner != null)
+            {
                 TestDirectionSpinner.ItemSelected += TestDirectionSpinner_ItemSelected;
             }
 
