@@ -60,10 +60,12 @@ namespace rCloudMobile.Droid.Activities
 		{
 			base.OnResumeFragments();
 
-			// SelectedTemplateEnclosureType is dereferenced here before the null check below
-			// guards it.
-			var templateName = RCloudStandardNames.EnclosureTypeToString(VM.SelectedTemplateEnclosureType.EnclosureType);
-			TitleText.Text = $"{templateName} - {VMStrings.SelectTestingStandard}";
+			// The title is only set when an enclosure type is selected.
+			if (VM.SelectedTemplateEnclosureType != null)
+			{
+				var templateName = RCloudStandardNames.EnclosureTypeToString(VM.SelectedTemplateEnclosureType.EnclosureType);
+				TitleText.Text = $"{templateName} - {VMStrings.SelectTestingStandard}";
+			}
 
 			// The grid adapter is only replaced when an enclosure type is selected; otherwise the
 			// previous adapter stays.
@@ -123,9 +125,9 @@ namespace rCloudMobile.Droid.Activities
 					// OnResumeFragments is the only place this screen sets it.
 					var adapter = StandardsGrid.Adapter as TestTemplateSelectionAdapter;
 
-					// SelectedTemplateStandard is read without a null check, unlike in
+					// SelectedTemplateStandard is read with a null check, as in
 					// OnResumeFragments.
-					if (VM.SelectedTemplateStandard.HasVariants)
+					if (VM.SelectedTemplateStandard?.HasVariants ?? false)
 					{
 						adapter.SetNextPageKey("NewTestTemplateVariants");
 					}
