@@ -32,6 +32,7 @@ namespace rCloudMobile.Droid.Activities
         {
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.new_test_template_select);
+            CancelButton.SetCommand(VM.ConfirmCancelTestCommand);
         }
 
         protected override void DisposeAndNullifyViews()
@@ -84,8 +85,6 @@ namespace rCloudMobile.Droid.Activities
             {
                 TestPointsGrid.Adapter = new TestTemplateSelectionAdapter(this, testPointTypes, "AutoTestNewLocation");
             }
-
-            CancelButton.SetCommand(VM.ConfirmCancelTestCommand);
         }
 
         /// <summary>
