@@ -52,11 +52,18 @@ namespace rCloudMobile.Droid.Activities
 
             if (Intent != null)
             {
-                // A missing FilePath extra leaves the path null, and File.OpenRead then throws
-                // inside async void OnCreate.
+                // A missing FilePath extra leaves the path null, and File.OpenRead then throws;
+                // the failure is logged and the viewer stays empty.
                 var pdfFilePath = Intent.GetStringExtra("FilePath");
 
-                await LoadPdfFileAsync(pdfFilePath);
+                try
+                {
+                    await LoadPdfFileAsync(pdfFilePath);
+                }
+                catch (Exception ex)
+                {
+                    Android.Util.Log.Error(nameof(PdfViewerActivity), ex.ToString());
+                }
 
                 var fileName = Intent.GetStringExtra("FileName");
 
