@@ -278,7 +278,7 @@ namespace rCloudMobile.Droid.Activities
 
             // Loop through test points
             if (VM.AutoTestData.UnitConvertedTestSets.Count == 0 ||
-                VM.AutoTestData.UnitConvertedTestSets[0].InducedPressureTargets[0].Readings.Count == 0)
+                (VM.AutoTestData.UnitConvertedTestSets[0].InducedPressureTargets[0]?.Readings.Count ?? 0) == 0)
             {
                 if (TestSetsSamples != null)
                 {
