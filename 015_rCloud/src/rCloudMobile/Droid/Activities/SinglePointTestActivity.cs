@@ -230,7 +230,7 @@ namespace rCloudMobile.Droid.Activities
         PressurizeTitleText.Text = tableHeaderString;
       }
 
-      string pressureHeaderString = VM.AutoTestTemplate.IsDuctTest ? VMStrings.MeasuredDuctPressure : VMStrings.InducedPressureSamples;
+      string pressureHeaderString = (VM.AutoTestTemplate?.IsDuctTest ?? false) ? VMStrings.MeasuredDuctPressure : VMStrings.InducedPressureSamples;
       if (PressureSamplesTableHeader.Text != pressureHeaderString)
       {
         PressureSamplesTableHeader.Text = pressureHeaderString;
