@@ -58,6 +58,7 @@ namespace rCloudMobile.Droid.Activities
         public ProgressBar BusyProgressBar => _busyProgress ?? (_busyProgress = FindViewById<ProgressBar>(Resource.Id.BusyProgressBar));
         private Button _retryButton;
         public Button RetryButton => _retryButton ?? (_retryButton = FindViewById<Button>(Resource.Id.RetryButton));
+        private Button _retryCommandButton;
         private FrameLayout _splashFrame;
         public FrameLayout SplashFrame => _splashFrame ?? (_splashFrame = FindViewById<FrameLayout>(Resource.Id.SplashFrame));
         #endregion
@@ -143,7 +144,11 @@ namespace rCloudMobile.Droid.Activities
             #endregion
 
             #region -- Command Bindings --
-            RetryButton.SetCommand(VM.RetryConnectivityCheckCommand);
+            if (!ReferenceEquals(_retryCommandButton, RetryButton))
+            {
+                RetryButton.SetCommand(VM.RetryConnectivityCheckCommand);
+                _retryCommandButton = RetryButton;
+            }
             #endregion
 
             #region ---- Binding Methods ----
