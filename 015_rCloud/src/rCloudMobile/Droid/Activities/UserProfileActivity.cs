@@ -42,9 +42,11 @@ namespace rCloudMobile.Droid.Activities
 		{
 			private List<Fragment> _fragments = new List<Fragment>();
 			private readonly List<string> _titles = new List<string>();
+			private readonly FragmentActivity _activity;
 
 			public UserProfileStateAdapter(FragmentActivity activity) : base(activity)
 			{
+				_activity = activity;
 			}
 
 			public void AddFragment(Fragment fragment, string title)
@@ -70,7 +72,9 @@ namespace rCloudMobile.Droid.Activities
 			/// </summary>
 			public Fragment GetItem(int position)
 			{
-				return _fragments[position];
+				// After recreation the pager shows fragments restored by the fragment manager under
+				// its "f" + item id tag rather than the instances held in the list.
+				return _activity.SupportFragmentManager.FindFragmentByTag("f" + GetItemId(position)) ?? _fragments[position];
 			}
 		}
 
