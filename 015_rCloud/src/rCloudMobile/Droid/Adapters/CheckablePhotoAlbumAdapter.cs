@@ -126,12 +126,13 @@ namespace rCloudMobile.Droid.Adapters
         }
 
         /// <summary>
-        /// Every item starts unchecked, but _lastCheckedPosition is not reset, so in single mode a
-        /// new list shows the old position as checked.
+        /// Every item starts unchecked, and _lastCheckedPosition is reset so in single mode a new
+        /// list shows nothing as checked.
         /// </summary>
         public void SetItems(IList<ICrossFileInfo> photoFiles)
         {
             _items.Clear();
+            _lastCheckedPosition = -1;
             for (var i = 0; i < photoFiles.Count; i++)
             {
                 _items.Add(new CheckableImageItem(photoFiles[i].Path, false));
