@@ -67,8 +67,9 @@ namespace rCloudMobile.Droid.Adapters
             {
                 case CheckBoxWithSubDescriptionsViewType:
                     vh.CheckBox.Text = item.Description;
-                    // Sub-description rows are added only when the layout is empty, so a recycled
-                    // holder keeps the sub-texts of the item it showed first.
+                    // Sub-description rows are cleared and added again on every bind, so a recycled
+                    // holder shows the sub-texts of the current item.
+                    vh.SubTextsLayout.RemoveAllViews();
                     if (vh.SubTextsLayout.ChildCount == 0)
                     {
                         foreach (string subText in item.SubDescriptions)
