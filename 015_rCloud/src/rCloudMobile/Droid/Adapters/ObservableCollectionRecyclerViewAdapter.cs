@@ -49,6 +49,7 @@ namespace rCloudMobile.Droid.Adapters
             {
                 _items.CollectionChanged +=
                     new NotifyCollectionChangedEventHandler(ItemCollectionChanged);
+                NotifyDataSetChanged();
             }
         }
 
