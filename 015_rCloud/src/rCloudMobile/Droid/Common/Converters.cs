@@ -23,9 +23,9 @@ namespace rCloudMobile.Droid.Common
         public static string DateTimeToHowLongAgoConverter(DateTimeOffset value)
         {
             var valueDateTime = DateTime.MinValue;
-            // The UTC time plus the offset is the wall-clock time at the value's own offset, which
-            // is compared with the device local time.
-            valueDateTime = value.UtcDateTime + value.Offset;
+            // The value is converted to the device's local wall-clock time, which is compared with
+            // the device local time.
+            valueDateTime = value.LocalDateTime;
             var elapsed = DateTime.Now - valueDateTime;
 
             if (elapsed < TimeSpan.FromMinutes(1))
