@@ -58,13 +58,15 @@ namespace rCloudMobile.Droid.Common
             catch (Java.IO.FileNotFoundException ex)
             {
                 App.LogDebugMessage(this.Class.Name +".OnWrite() - EXCEPTION CAUGHT: " + ex.Message);
-                // On any failure OnWriteFinished is never called, and the callback's failure
-                // method is not called either.
+                // On any failure OnWriteFinished is never called; the callback's failure
+                // method is called instead.
+                callback.OnWriteFailed(ex.Message);
                 return;
             }
             catch (System.Exception ex)
             {
                 App.LogDebugMessage(this.Class.Name +".OnWrite() - EXCEPTION CAUGHT: " + ex.Message);
+                callback.OnWriteFailed(ex.Message);
             }
             finally
             {
