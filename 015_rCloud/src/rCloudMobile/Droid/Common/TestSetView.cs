@@ -115,24 +115,22 @@ namespace rCloudMobile.Droid.Common
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && _view != null)
             {
-                // Each accessor may run a lookup here. A view whose layout lacks one of these ids
-                // makes the matching Dispose call throw.
-                PreTestBaselineTitle.Dispose();
-                PreTestBaselineTable.Dispose();
-                PosttestBaselineTitle.Dispose();
-                PressureTargetsTitle.Dispose();
-                PressureTargetsTable.Dispose();
-                TestSetTitle.Dispose();
+                // Each accessor may run a lookup here. A child missing from the layout is skipped.
+                PreTestBaselineTitle?.Dispose();
+                PreTestBaselineTable?.Dispose();
+                PosttestBaselineTitle?.Dispose();
+                PressureTargetsTitle?.Dispose();
+                PressureTargetsTable?.Dispose();
+                TestSetTitle?.Dispose();
             }
 
             base.Dispose(disposing);
         }
 
         /// <summary>
-        /// Equality uses only IdTag, but the hash also mixes in base.GetHashCode(). Equal instances
-        /// can therefore get different hashes, so hashed collections may not find a match.
+        /// Equality and the hash both use only IdTag.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -147,7 +145,7 @@ namespace rCloudMobile.Droid.Common
 
         public override int GetHashCode()
         {
-            return ((unchecked(1304362902 * -1521134295) + base.GetHashCode()) * -1521134295) + EqualityComparer<string>.Default.GetHashCode(IdTag);
+            return unchecked((1304362902 * -1521134295) + EqualityComparer<string>.Default.GetHashCode(IdTag));
         }
     }
 }
