@@ -383,9 +383,10 @@ namespace rCloudMobile.Droid
 
         public static long StartExpandAnimation(this View v)
         {
-            // Measures with match-parent and wrap-content constants passed as measure specs to get
-            // the content height before the view is shown.
-            v.Measure(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+            // Measures at the parent's width with unbounded height to get the content height
+            // before the view is shown.
+            int widthSpec = v.Parent is View parent ? View.MeasureSpec.MakeMeasureSpec(parent.Width, MeasureSpecMode.Exactly) : View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+            v.Measure(widthSpec, View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
             int targetHeight = v.MeasuredHeight;
 
             // Older versions of android (pre API 21) cancel animations for views with a height of 0.
@@ -401,7 +402,8 @@ namespace rCloudMobile.Droid
 
         public static long StartCollapseAnimation(this View v)
         {
-            v.Measure(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+            int widthSpec = v.Parent is View parent ? View.MeasureSpec.MakeMeasureSpec(parent.Width, MeasureSpecMode.Exactly) : View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+            v.Measure(widthSpec, View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
             int initialHeight = v.MeasuredHeight;
 
             // The view starts at full height before shrinking, so it is visible for the first
@@ -1225,18 +1227,14 @@ namespace rCloudMobile.Droid
             var completion = new TaskCompletionSource<object>();
             DM32Manager.Instance.AndroidSyncContext.Post(
                 new SendOrPostCallback(
-                delegate(object d)
+                async delegate(object d)
                 {
                     try
                     {
-                        // The posted callback only starts the task's await on a pool thread and
-                        // completes at once; the returned task finishes when the post runs, not
-                        // when the given task finishes, and its exceptions never reach the
-                        // completion source.
-                        Task.Run(async () =>
-                        {
-                            await task;
-                        });
+                        // The posted callback awaits the given task on the Android sync context;
+                        // the returned task finishes when the given task finishes, and its
+                        // exceptions are passed on through the completion source.
+                        await task;
                         completion.SetResult(true);
                     }
                     catch (Exception ex)
@@ -1265,14 +1263,13 @@ namespace rCloudMobile.Droid
             }
             
             var completion = new TaskCompletionSource<T>();
-            DM32Manager.Instance.AndroidSyncContext.Post(new SendOrPostCallback(delegate (object d)
+            DM32Manager.Instance.AndroidSyncContext.Post(new SendOrPostCallback(async delegate (object d)
             {
                 try
                 {
-                    // Result blocks the UI-thread callback until the task finishes; a fault
-                    // surfaces here as an AggregateException and is passed on through the
-                    // completion source.
-                    var t = task.Result;
+                    // Awaits the task without blocking the UI thread; a fault surfaces here as
+                    // an exception and is passed on through the completion source.
+                    var t = await task;
                     completion.SetResult(t);
                 }
                 catch (Exception ex)
