@@ -232,10 +232,11 @@ namespace rCloudMobile.Droid
         }
 
         bool _initialized = false;
+        bool _skipInitialSelection = false;
         /// <summary>
         /// OnCreateView can run again after OnDestroyView while this instance survives, such as
-        /// when it comes back from the back stack. This flag then skips the whole method, so a
-        /// second view gets no bindings, no spinner adapter and no found controls.
+        /// when it comes back from the back stack. This flag is cleared in OnDestroyView, so a
+        /// second view gets its own bindings, spinner adapter and found controls.
         /// </summary>
         private void SetupBindings(View view)
         {
@@ -307,11 +308,12 @@ namespace rCloudMobile.Droid
                 {
                     // The selection is set before the handler is attached. Android still raises
                     // ItemSelected later when the layout runs, and that sends the chosen or first
-                    // model back to EditDoorFan.Model. With no match, this can overwrite the fan's
-                    // model with the first entry.
+                    // model back to EditDoorFan.Model. With no match, that first event is skipped
+                    // so the fan's model is kept.
                     ModelSpinner.SetSelection(deviceList.IndexOf(selectedModel));
                 }
 
+                _skipInitialSelection = selectedModel == null;
                 ModelSpinner.ItemSelected += ModelSpinner_ItemSelected;
             }
         }
@@ -321,6 +323,11 @@ namespace rCloudMobile.Droid
 
         private void ModelSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
+            if (_skipInitialSelection)
+            {
+                _skipInitialSelection = false;
+                return;
+            }
             var spinner = (Spinner)sender;
             var displayItem = (FanModelDisplayItem)spinner.GetItemAtPosition(e.Position);
             if (displayItem != null)
@@ -378,6 +385,7 @@ namespace rCloudMobile.Droid
             BusyBgFade?.Dispose();
             BusyProgress?.Dispose();
             FlowEPTitleText?.Dispose();
+            _initialized = false;
             base.OnDestroyView();
         }
     }
