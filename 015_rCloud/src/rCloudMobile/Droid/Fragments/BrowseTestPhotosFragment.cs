@@ -33,6 +33,14 @@ namespace rCloudMobile.Droid.Fragments
         public RecyclerView PhotosRecycler { get; private set; }
 
 
+        /// <summary>
+        /// Used when the system re-creates the fragment; the photos are the view model's, as the
+        /// activity passes them.
+        /// </summary>
+        public BrowseTestPhotosFragment() : this(App.Locator.FanTestVM.TestPhotoUris)
+        {
+        }
+
         public BrowseTestPhotosFragment(List<string> imagePaths)
         {
             // Copied so later changes to the caller's list do not alter what is shown.
@@ -87,6 +95,7 @@ namespace rCloudMobile.Droid.Fragments
             activity.SetSupportActionBar(Toolbar);
             activity.SupportActionBar.Title = VMStrings.TestPhotos;
             activity.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+            activity.AddMenuProvider(this, ViewLifecycleOwner);
 
             // The view model outlives this fragment; unsubscribing here and in OnDestroyView keeps
             // a destroyed view from getting image updates.
@@ -148,7 +157,7 @@ namespace rCloudMobile.Droid.Fragments
 
                 if (menu.FindItem(Resource.Id.action_downloadFanTestPhotos) == null)
                 {
-                    menu.Add(Resource.Id.action_downloadFanTestPhotos);
+                    menu.Add(0, Resource.Id.action_downloadFanTestPhotos, 0, VMStrings.DownloadPhotos);
                 }
             }
 
