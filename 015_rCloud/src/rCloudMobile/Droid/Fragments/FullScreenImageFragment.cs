@@ -12,13 +12,21 @@ namespace rCloudMobile.Droid.Fragments
     /// </summary>
     public class FullScreenImageFragment : Fragment
     {
+        private const string ImagePathKey = "image_path";
         private readonly string _imagePath;
         public ImageView Image { get; private set; }
+
+        public FullScreenImageFragment()
+        {
+        }
 
         public FullScreenImageFragment(string imagePath)
         {
             // The constructor keeps its own copy of the path string given to it.
             _imagePath = string.Copy(imagePath);
+            var args = new Bundle();
+            args.PutString(ImagePathKey, _imagePath);
+            Arguments = args;
         }
         
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -28,7 +36,7 @@ namespace rCloudMobile.Droid.Fragments
             Image = view.FindViewById<ImageView>(Resource.Id.iv_image);
             Image.SetScaleType(ImageView.ScaleType.FitCenter);
             // FitCenter keeps the aspect ratio and shows the whole image inside the view.
-            DroidHelpers.LoadImageFilePath(Image, _imagePath);
+            DroidHelpers.LoadImageFilePath(Image, _imagePath ?? Arguments?.GetString(ImagePathKey));
 
             return view;
         }
