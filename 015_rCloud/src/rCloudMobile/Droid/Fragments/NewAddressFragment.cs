@@ -14,12 +14,19 @@ namespace rCloudMobile.Droid.Fragments
 
     public class ImagePagerFragment : AndroidX.Fragment.App.Fragment
     {
+        public ImagePagerFragment()
+        {
+        }
+
         public ImagePagerFragment(List<string> imagePaths, int position)
         {
             // The paths are copied, so later changes to the caller's list do not alter the pager's
             // page count.
             _imagePaths = new List<string>(imagePaths);
             _startPosition = position;
+            Arguments = new Bundle();
+            Arguments.PutStringArrayList(ImagePathsKey, _imagePaths);
+            Arguments.PutInt(StartPositionKey, position);
         }
 
         public AndroidX.ViewPager2.Widget.ViewPager2 ImageViewPager { get; private set; }
@@ -29,6 +36,8 @@ namespace rCloudMobile.Droid.Fragments
             var view = inflater.Inflate(Resource.Layout.fragment_imagepager, container, false);
 
             ImageViewPager = view.FindViewById<AndroidX.ViewPager2.Widget.ViewPager2>(Resource.Id.pdf_image_pager);
+            _imagePaths ??= new List<string>(Arguments.GetStringArrayList(ImagePathsKey));
+            _startPosition = Arguments.GetInt(StartPositionKey);
             var adapter = new ImageStateAdapter(this, _imagePaths);
             ImageViewPager.Adapter = adapter;
             // Passing false jumps straight to the start page without scrolling through the pages
@@ -47,7 +56,9 @@ namespace rCloudMobile.Droid.Fragments
             base.OnDestroyView();
         }
 
-        private readonly List<string> _imagePaths;
+        private const string ImagePathsKey = "imagePaths";
+        private const string StartPositionKey = "startPosition";
+        private List<string> _imagePaths;
         private int _startPosition;
     }
 
@@ -85,16 +96,28 @@ namespace rCloudMobile.Droid.Fragments
         /// The start point and radius give the origin and initial size of the circular reveal, in
         /// the dialog view's coordinates.
         /// </summary>
+        public NewAddressFragment() : base()
+        {
+        }
+
         public NewAddressFragment(int startX, int startY, int startRad) : base()
         {
             _startX = startX;
             _startY = startY;
             _startRadius = startRad;    
+            Arguments ??= new Bundle();
+            Arguments.PutInt(StartXKey, startX);
+            Arguments.PutInt(StartYKey, startY);
+            Arguments.PutInt(StartRadiusKey, startRad);
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+
+            _startX = Arguments.GetInt(StartXKey);
+            _startY = Arguments.GetInt(StartYKey);
+            _startRadius = Arguments.GetInt(StartRadiusKey);
 
             // The view model calls back into this fragment to check the numeric text fields before
             // it saves.
@@ -292,6 +315,9 @@ namespace rCloudMobile.Droid.Fragments
             RevealDialog(view);
         }
 
+        private const string StartXKey = "startX";
+        private const string StartYKey = "startY";
+        private const string StartRadiusKey = "startRadius";
         int _startX;
         int _startY;
         int _startRadius;
