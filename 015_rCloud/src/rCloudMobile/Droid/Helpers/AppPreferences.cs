@@ -201,9 +201,9 @@ namespace rCloudMobile.Droid.Helpers
         }
         public static string SetProp(string PropertyName, string PropertyValue)
         {
-            // The platform set method returns void, so Invoke yields null and ToString throws here
+            // The platform set method returns void, so Invoke yields null and this returns null
             // after the set has run.
-            return SetMethod.Invoke(null, new Java.Lang.String(PropertyName), new Java.Lang.String(PropertyValue)).ToString();
+            return SetMethod.Invoke(null, new Java.Lang.String(PropertyName), new Java.Lang.String(PropertyValue))?.ToString();
         }
     }
 }
