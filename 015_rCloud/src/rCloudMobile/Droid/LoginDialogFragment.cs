@@ -64,6 +64,9 @@ namespace rCloudMobile.Droid
 
             // Data bindings go on before command bindings. SetDataBindings disables the sign-in
             // button, and its LoginInProgress binding then sets the real enabled state.
+            foreach (Binding b in _bindings)
+                b.Detach();
+            _bindings.Clear();
             SetDataBindings();
             // Each handler is removed before it is added, so repeated resumes leave exactly one
             // handler per control.
