@@ -507,8 +507,8 @@ namespace rCloudMobile.Droid
             }
 
             // The view-model handlers are added on each resume and removed in OnPause, so
-            // background events never reach a paused activity. OnCreate also adds them, and one
-            // OnResume adds them again.
+            // background events never reach a paused activity. OnCreate also adds them, and any
+            // earlier copy is removed before they are added again.
             CreateExternalHandlers();
         }
 
@@ -704,6 +704,7 @@ namespace rCloudMobile.Droid
 
         private void CreateExternalHandlers()
         {
+            DestroyExternalHandlers();
             VM.StartSwitchView += VM_StartSwitchView;
             VM.PropertyChanged += VM_PropertyChanged;
             VM.FanTestLocationsLoaded += VM_FanTestLocationsLoaded;
@@ -724,7 +725,7 @@ namespace rCloudMobile.Droid
                 switch (e.PropertyName)
                 {
                     case nameof(VM.OfflineMode):
-                        UpdateUploadsText(!VM.OfflineMode);
+                        RunOnUiThread(() => UpdateUploadsText(!VM.OfflineMode));
                         break;
                     case nameof(VM.UploadsPending):
                         if (VM.UploadsPending)
@@ -744,7 +745,7 @@ namespace rCloudMobile.Droid
                         // again", which is stored under hide_equipment_warning.
                         if (VM.NoEquipmentFound && !App.Preferences.GetBoolean("hide_equipment_warning", false))
                         {
-                            ShowNoEquipmentDialog();
+                            RunOnUiThread(() => ShowNoEquipmentDialog());
                         }
                         break;
                 }
@@ -1229,9 +1230,9 @@ namespace rCloudMobile.Droid
 
         private async Task RequestSaveAppLogAsync()
         {
-            // Below API 23 permissions are granted at install time, so no runtime request is
-            // needed.
-            if ((int)Build.VERSION.SdkInt < 23)
+            // Below API 23 permissions are granted at install time, and from API 29 the user picks
+            // the file's place, so no runtime request is needed.
+            if ((int)Build.VERSION.SdkInt < 23 || (int)Build.VERSION.SdkInt >= 29)
             {
                 //no permission request needed
                 await TryExportLogFileAsync();
@@ -1240,8 +1241,8 @@ namespace rCloudMobile.Droid
             {
                 if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) != (int)Permission.Granted)
                 {
-                    // This method only starts the permission request. The export does not continue
-                    // here by itself once the user responds.
+                    // This method only starts the permission request. The export continues from
+                    // OnRequestPermissionsResult once the user grants it.
                     App.RequestExternalWritePermission(this, ContentLayout);
                 }
                 else
@@ -1664,8 +1665,8 @@ namespace rCloudMobile.Droid
         private async Task SetupMapAsync()
         {
             // This guard stops a second load from starting while one is running, for example when
-            // OnMapReady and FanTestLocationsLoaded arrive together. The flag is cleared only on
-            // the success path.
+            // OnMapReady and FanTestLocationsLoaded arrive together. The flag is cleared when the
+            // load ends, whether it succeeds or fails.
             if (_testMap == null || _loadingMapData)
             {
                 return;
@@ -1797,6 +1798,7 @@ namespace rCloudMobile.Droid
             }
             catch
             {
+                _loadingMapData = false;
                 await App.ShowMessageAsync(VMStrings.SomethingWentWrongMapView, VMStrings.MapViewError);
             }
         }
@@ -1976,6 +1978,11 @@ namespace rCloudMobile.Droid
             }
             else
             {
+                if (requestCode == REQUEST_EXTERNAL_WRITE && grantResults.Length > 0 && grantResults[0] == Permission.Granted)
+                {
+                    _ = TryExportLogFileAsync();
+                }
+
                 base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             }
         }
