@@ -43,7 +43,7 @@ namespace rCloudMobile.Droid
 		public override void OnCreate(Bundle savedInstanceState)
 		{
 			base.OnCreate(savedInstanceState);
-			// Subscribed in OnCreate rather than in OnCreateView, so the handler is attached
+			// Subscribed in OnCreate as well as in OnCreateView, so the handler is attached
 			// before any view exists.
 			VM.MyDoorFans.CollectionChanged += MyDoorFans_CollectionChanged;
 		}
@@ -57,13 +57,13 @@ namespace rCloudMobile.Droid
 			BusyBgFade = view.FindViewById<View>(Resource.Id.busy_bg_fade);
 			BusyProgress = view.FindViewById<ProgressBar>(Resource.Id.busy_progress);
 
-			// The adapter survives view recreation; its click handler is attached once here and
-			// detached in OnDestroyView.
+			// The adapter survives view recreation; its click handler is attached each time a view
+			// is created and detached in OnDestroyView.
 			if (_adapter == null)
 			{
 				_adapter = new SavedFanAdapter(Activity, VM.MyDoorFans);
-				_adapter.EditItemClick += SavedFans_EditItemClick;
 			}
+			_adapter.EditItemClick += SavedFans_EditItemClick;
 
 			MySavedFansList.SetLayoutManager(new LinearLayoutManager(Activity));
 			MySavedFansList.SetAdapter(_adapter);
@@ -73,6 +73,8 @@ namespace rCloudMobile.Droid
 			// the view is destroyed.
 			_bindings.Add(this.SetBinding(() => VM.IsBusy, () => BusyBgFade.Visibility).ConvertSourceToTarget(Common.Converters.BooleanToVisibilityConverter));
 			_bindings.Add(this.SetBinding(() => VM.IsBusy, () => BusyProgress.Visibility).ConvertSourceToTarget(Common.Converters.BooleanToVisibilityConverter));
+			VM.MyDoorFans.CollectionChanged -= MyDoorFans_CollectionChanged;
+			VM.MyDoorFans.CollectionChanged += MyDoorFans_CollectionChanged;
 			SetVisibilityStates();
 			return view;
 		}
