@@ -47,6 +47,10 @@ namespace rCloudMobile.Droid
 		private int _startY;
 		private int _startRadius;
 
+		public NewFanDialog()
+		{
+		}
+
 		/// <summary>
 		/// The start point and radius set where the circular reveal grows from when the dialog
 		/// first lays out.
@@ -225,6 +229,8 @@ namespace rCloudMobile.Droid
 				_bindings[bindingIndex].Detach();
 				_bindings.RemoveAt(bindingIndex);
 			}
+
+			_initialized = false;
 
 			FanModelSpinner.Dispose();
 			NameText.Dispose();
