@@ -96,6 +96,18 @@ namespace rCloudMobile.Droid
             HasOptionsMenu = true;
         }
 
+        private bool _popOnResume;
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            if (_popOnResume)
+            {
+                _popOnResume = false;
+                ParentFragmentManager.PopBackStack();
+            }
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = inflater.Inflate(Resource.Layout.test_location_address_fragment, container, false);
@@ -670,6 +682,14 @@ namespace rCloudMobile.Droid
             // Leaves the screen only when verification produced a location. On failure the form
             // stays open for editing.
             await VM.VerifyLocationAddressAsync(keepGoing: true, logWarnings: true);
+            if (Activity == null || IsStateSaved)
+            {
+                // With the app in the background, a verified address leaves the screen once it
+                // resumes.
+                _popOnResume = Activity != null && VM.FoundLocation != null;
+                return;
+            }
+
             if (VM.FoundLocation != null)
             {
                 Activity.RunOnUiThread(() =>
