@@ -267,7 +267,7 @@ namespace rCloudMobile.Droid
             // Whether the fetch worked is judged from WeatherDataLoaded afterwards, not from this
             // call's result.
             await VM.GetLocationWeatherDataAsync();
-            if (!VM.WeatherDataLoaded)
+            if (!VM.WeatherDataLoaded && Activity != null)
             {
                 // The toast tells a failed fetch while online apart from having no connection at
                 // all, so the user knows whether trying again later can help.
