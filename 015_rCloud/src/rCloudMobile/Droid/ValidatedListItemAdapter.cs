@@ -63,14 +63,16 @@ namespace rCloudMobile.Droid
         }
 
         /// <summary>
-        /// Duplicates are skipped, but NotifyItemInserted still fires for the last position, so the
-        /// view can be told about an insertion that did not happen.
+        /// Duplicates are skipped, and NotifyItemInserted fires only when the item was actually
+        /// added.
         /// </summary>
         public void AddItem(ValidatedListItem item)
         {
             if (!_items.Contains(item))
+            {
                 _items.Add(item);
-            NotifyItemInserted(_items.Count - 1);
+                NotifyItemInserted(_items.Count - 1);
+            }
         }
 
         public void RemoveItemAt(int position)
@@ -240,8 +242,8 @@ namespace rCloudMobile.Droid
         }
 
         /// <summary>
-        /// The early return does not compare IsValidated. Setting the same text on an invalidated
-        /// item therefore leaves it invalidated.
+        /// The early return also compares IsValidated. Setting the same text on an invalidated
+        /// item therefore still validates it.
         /// </summary>
         public void SetItemValidated(int adapterPos, string validationText, int iconResId = 0, int circleBGResId = 0)
         {
@@ -250,6 +252,7 @@ namespace rCloudMobile.Droid
 
             var current = _items[adapterPos];
             if (current.ValidationText == validationText
+                && current.IsValidated
                 && (iconResId == 0 || current.ActionIconResource == iconResId)
                 && (circleBGResId == 0 || current.ActionCircleBackgroundResource == circleBGResId)
                 )
@@ -265,8 +268,8 @@ namespace rCloudMobile.Droid
         }
 
         /// <summary>
-        /// In the same way, an item that is already validated with identical text and ids stays
-        /// validated.
+        /// In the same way, an item that is already validated with identical text and ids is still
+        /// invalidated.
         /// </summary>
         public void SetItemInvalidated(int adapterPos, string validationText, int iconResId = 0, int circleBGResId = 0)
         {
@@ -275,6 +278,7 @@ namespace rCloudMobile.Droid
 
             var current = _items[adapterPos];
             if (current.ValidationText == validationText
+                && !current.IsValidated
                 && (iconResId == 0 || current.ActionIconResource == iconResId)
                 && (circleBGResId == 0 || current.ActionCircleBackgroundResource == circleBGResId)
                 )
