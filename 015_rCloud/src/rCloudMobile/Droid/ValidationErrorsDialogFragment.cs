@@ -16,9 +16,18 @@ namespace rCloudMobile.Droid
     public class ValidationErrorsDialogFragment : DialogFragment
     {
         /// <summary>
-        /// Kept only in memory, not in the saved instance state.
+        /// Kept in memory; a copy is also kept in the fragment arguments for re-creation.
         /// </summary>
         readonly IEnumerable<string> _validationErrors;
+
+        const string ValidationErrorsKey = "validation_errors";
+
+        /// <summary>
+        /// Constructor used by the system when the fragment is re-created
+        /// </summary>
+        public ValidationErrorsDialogFragment()
+        {
+        }
 
         /// <summary>
         /// Constructor
@@ -27,6 +36,9 @@ namespace rCloudMobile.Droid
         public ValidationErrorsDialogFragment(IEnumerable<string> validationErrors)
         {
             _validationErrors = validationErrors;
+            var args = new Bundle();
+            args.PutStringArray(ValidationErrorsKey, validationErrors?.ToArray());
+            Arguments = args;
         }
 
         /// <summary>
@@ -54,7 +66,7 @@ namespace rCloudMobile.Droid
             // ToList copies the errors at creation time; later changes to the source sequence are
             // not shown. Each item is laid out with alert_error_item, and an empty sequence gives
             // an empty list.
-            var errorsAdapter = new ArrayAdapter<string>(Activity, Resource.Layout.alert_error_item, _validationErrors.ToList());
+            var errorsAdapter = new ArrayAdapter<string>(Activity, Resource.Layout.alert_error_item, (_validationErrors ?? Arguments.GetStringArray(ValidationErrorsKey)).ToList());
             ValidationErrorsList.Adapter = errorsAdapter;
 
             return view;
