@@ -177,7 +177,8 @@ namespace rCloudServiceClient.DataModel
                 string[] pca = sample.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
 
                 // All three values must parse, or the sample is dropped without error.
-                if (double.TryParse(pca[0], NumberStyles.Number, Conversion.NeutralNumbersConversionProvider, out prADbl) &&
+                if (pca.Length >= 3 &&
+                    double.TryParse(pca[0], NumberStyles.Number, Conversion.NeutralNumbersConversionProvider, out prADbl) &&
                     double.TryParse(pca[1], NumberStyles.Number, Conversion.NeutralNumbersConversionProvider, out prBDbl) &&
                     double.TryParse(pca[2], NumberStyles.Number, Conversion.NeutralNumbersConversionProvider, out cfmDbl))
                 {
