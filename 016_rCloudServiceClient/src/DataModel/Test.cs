@@ -552,7 +552,7 @@ namespace rCloudServiceClient.DataModel
                     var angle = 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
 
                     //// converting the angle to meters is nontrivial since we don't have a perfect sphere
-                    double a2 = Math.Pow(earthRadiusMeters * earthRadiusMetersMinor * Math.Cos(sLatitude / 180 * Math.PI), 2);
+                    double a2 = Math.Pow(earthRadiusMeters * earthRadiusMeters * Math.Cos(sLatitude / 180 * Math.PI), 2) + Math.Pow(earthRadiusMetersMinor * earthRadiusMetersMinor * Math.Sin(sLatitude / 180 * Math.PI), 2);
                     double b = Math.Pow(earthRadiusMeters * Math.Cos(sLatitude / 180 * Math.PI), 2) + Math.Pow(earthRadiusMetersMinor * Math.Sin(sLatitude / 180 * Math.PI), 2);
                     double radiusOfEarth = Math.Sqrt(a2 / b);
 
