@@ -17,6 +17,9 @@ namespace rCloudServiceClient
 
         #region Sync methods
 
+        // Technician ids whose dependent test-data pull has started but not yet finished.
+        private readonly HashSet<string> _pendingDependentPulls = new HashSet<string>();
+
         /// <summary>
         /// Runs a full pull for the signed-in user. Shared reference tables go first and in
         /// parallel. The technician row comes next, because every per-user pull filters on its Id.
@@ -102,7 +105,8 @@ namespace rCloudServiceClient
 
         /// <summary>
         /// Pulls the technician's tests. The dependent result, fan, range and location tables are
-        /// pulled only when the pull changed the number of local tests.
+        /// pulled only when the pull changed the number of local tests, or when an earlier
+        /// dependent pull for the technician did not finish.
         /// </summary>
         private async Task SyncTestDataAsync(string userId, CancellationToken token)
         {
@@ -127,6 +131,7 @@ namespace rCloudServiceClient
                 || _resnet380BlowerDoorTestTable == null || _resnet380DuctTestTable == null)
                 return;
 
+            bool testTaken = false, tablesTaken = false, fanTaken = false, rangeTaken = false, locationTaken = false;
             try
             {
                 var technician = await GetTechnicianWithCancellationAsync(userId, token);
@@ -137,6 +142,7 @@ namespace rCloudServiceClient
                     // Held until the finally, so other users of this semaphore wait for the whole
                     // test-data pull.
                     await _testSemaphore.WaitAsync();
+                    testTaken = true;
 
                     LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncTestDataAsync - _testTable.Where started");
 
@@ -168,11 +174,12 @@ namespace rCloudServiceClient
 
                     LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncTestDataAsync - Local test count: {localCount}, synced test count: {syncedCount}.");
 
-                    // The dependent tables are pulled only when the count changed. For example, 40
+                    // The dependent tables are pulled only when the count changed or an earlier
+                    // dependent pull for this technician did not finish. For example, 40
                     // tests before and 43 after starts the full pull, while 40 and 40 skips it. An
                     // edit to an existing test leaves the count unchanged, so its dependent rows
                     // are not pulled here.
-                    if (syncedCount == localCount)
+                    if (syncedCount == localCount && !_pendingDependentPulls.Contains(technicianId))
                     {
                         LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncTestDataAsync - No new tests found. No need to sync test data.");
                         _performanceTimer.Stop();
@@ -183,6 +190,7 @@ namespace rCloudServiceClient
                     }
 
                     LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncTestDataAsync - Starting pulling ALL test data tables");
+                    _pendingDependentPulls.Add(technicianId);
 
                     // Every table semaphore is taken before any pull starts, so no other code
                     // touches these tables while the parallel pulls run. The finally releases them
@@ -198,6 +206,7 @@ namespace rCloudServiceClient
                     await _resnet380BlowerTestSemaphore.WaitAsync();
                     await _resnet380DuctTestSemaphore.WaitAsync();
                     await _resnet380_2019BlowerTestSemaphore.WaitAsync();
+                    tablesTaken = true;
                     var allDataTablesTasks = new List<Task>();
                     // Each table is pulled with its own technician-scoped query id, so each keeps
                     // its own incremental position.
@@ -232,6 +241,7 @@ namespace rCloudServiceClient
                     var flowEPFanPullTasks = new List<Task>();
 
                     await _flowEPFanSemaphore.WaitAsync();
+                    fanTaken = true;
 
                     // The fan ids come from the local test table after the pull. They therefore
                     // include tests stored earlier, not only the new ones. Null and empty ids are
@@ -260,6 +270,7 @@ namespace rCloudServiceClient
                     // id list. A fan whose pull failed therefore never reaches this step, because
                     // the exception has already left the method.
                     await _flowEPRangeSemaphore.WaitAsync();
+                    rangeTaken = true;
                     foreach (var fanId in userFlowEPFanIds)
                     {
                         flowEPRangePullTasks.Add(_flowEPRangeTable.PullAsync($"flowEPRanges{fanId}",
@@ -277,6 +288,7 @@ namespace rCloudServiceClient
                     var locationPullTasks = new List<Task>();
 
                     await _locationSemaphore.WaitAsync();
+                    locationTaken = true;
                     foreach (var locationId in userTestLocationIds)
                     {
                         // Each location is pulled one row at a time under its own query id. The
@@ -286,6 +298,7 @@ namespace rCloudServiceClient
                     }
                     await Task.WhenAll(locationPullTasks);
                     LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncTestDataAsync - locationPullTasks time: {_performanceTimer.ElapsedMilliseconds} ms");
+                    _pendingDependentPulls.Remove(technicianId);
 
                 }
                 else
@@ -318,37 +331,37 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // Each Release is guarded by CurrentCount, so an exit before a WaitAsync does not
-                // release a semaphore that was never taken here.
-                if (_testSemaphore.CurrentCount < 1)
+                // Each Release is guarded by a flag set after its WaitAsync, so an exit before a
+                // WaitAsync does not release a semaphore that was never taken here.
+                if (testTaken)
                     _testSemaphore.Release();
-                if (_baselineSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _baselineSemaphore.Release();
-                if (_pressureSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _pressureSemaphore.Release();
-                if (_title24DuctTestSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _title24DuctTestSemaphore.Release();
-                if (_title24BlowerTestSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _title24BlowerTestSemaphore.Release();
-                if (_attmaBlowerTestSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _attmaBlowerTestSemaphore.Release();
-                if (_testDataSetSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _testDataSetSemaphore.Release();
-                if (_locationSemaphore.CurrentCount < 1)
+                if (locationTaken)
                     _locationSemaphore.Release();
-                if (_flowEPFanSemaphore.CurrentCount < 1)
+                if (fanTaken)
                     _flowEPFanSemaphore.Release();
-                if (_flowEPRangeSemaphore.CurrentCount < 1)
+                if (rangeTaken)
                     _flowEPRangeSemaphore.Release();
-                if (_iso9972BlowerTestSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _iso9972BlowerTestSemaphore.Release();
-                if (_exhaustFanTestDataSetSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _exhaustFanTestDataSetSemaphore.Release();
-                if (_resnet380BlowerTestSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _resnet380BlowerTestSemaphore.Release();
-                if (_resnet380DuctTestSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _resnet380DuctTestSemaphore.Release();
-                if (_resnet380_2019BlowerTestSemaphore.CurrentCount < 1)
+                if (tablesTaken)
                     _resnet380_2019BlowerTestSemaphore.Release();
             }
             _performanceTimer.Stop();
@@ -373,6 +386,7 @@ namespace rCloudServiceClient
                 || _testTable == null || _locationTable == null)
                 return;
 
+            bool locationTaken = false;
             try
             {
                 var technician = await GetTechnicianWithCancellationAsync(userId, token);
@@ -386,6 +400,7 @@ namespace rCloudServiceClient
                     // Taken after the API call, so a failure in the lookup leaves the semaphore
                     // untouched. The finally guard then skips the Release.
                     await _locationSemaphore.WaitAsync();
+                    locationTaken = true;
                     foreach (var locationId in userTestLocationIds)
                     {
                         locationPullTasks.Add(_locationTable.PullAsync($"techLocations{locationId}",
@@ -405,7 +420,7 @@ namespace rCloudServiceClient
             }
             finally
             {
-                if (_locationSemaphore.CurrentCount < 1)
+                if (locationTaken)
                     _locationSemaphore.Release();
             }
             LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncTestLocationsAsync - Finished");
@@ -427,14 +442,16 @@ namespace rCloudServiceClient
                 || _doorfanTable == null)
                 return;
 
+            bool doorfanTaken = false;
             try
             {
                 var technician = await GetTechnicianWithCancellationAsync(userId, token);
                 if (technician != null && !string.IsNullOrEmpty(technician.Id))
                 {
                     // Taken only once a valid technician is found. When the technician is missing,
-                    // the finally's CurrentCount check prevents a Release.
+                    // the finally's flag check prevents a Release.
                     await _doorfanSemaphore.WaitAsync();
+                    doorfanTaken = true;
 
                     await _doorfanTable.PullAsync($"techDoorFans{technician.Id}",
                         _doorfanTable.Where(d => d.TechnicianId == technician.Id), token).ConfigureAwait(false);
@@ -451,7 +468,7 @@ namespace rCloudServiceClient
             }
             finally
             {
-                if (_doorfanSemaphore.CurrentCount < 1)
+                if (doorfanTaken)
                     _doorfanSemaphore.Release();
             }
             LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncDoorFansAsync - Finished");
@@ -474,6 +491,7 @@ namespace rCloudServiceClient
                 || _addressTable == null)
                 return;
 
+            bool addressTaken = false;
             try
             {
                 var technician = await GetTechnicianWithCancellationAsync(userId, token);
@@ -482,6 +500,7 @@ namespace rCloudServiceClient
                     // Held only for the single pull and released in the finally, including when
                     // the pull throws or is cancelled.
                     await _addressSemaphore.WaitAsync();
+                    addressTaken = true;
                     await _addressTable.PullAsync($"techAddresses{technician.Id}",
                         _addressTable.Where(s => s.TechnicianId == technician.Id), token).ConfigureAwait(false);
                 }
@@ -497,7 +516,7 @@ namespace rCloudServiceClient
             }
             finally
             {
-                if (_addressSemaphore.CurrentCount < 1)
+                if (addressTaken)
                     _addressSemaphore.Release();
             }
             LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncAddressesAsync - Finished");
