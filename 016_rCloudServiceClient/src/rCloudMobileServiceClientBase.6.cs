@@ -227,6 +227,7 @@ namespace rCloudServiceClient
             }
 
             Test test = null;
+            List<SemaphoreSlim> taken = new List<SemaphoreSlim>();
 
             if (!dontSync)
             {
@@ -248,6 +249,7 @@ namespace rCloudServiceClient
                 // The wait is inside the try, so the finally block can release every semaphore
                 // this method took. A single finally covers all the waits in the body.
                 await _testSemaphore.WaitAsync();
+                taken.Add(_testSemaphore);
 
                 test = await _testTable.LookupAsync(testId).ConfigureAwait(false);
 
@@ -276,12 +278,15 @@ namespace rCloudServiceClient
                 if (!string.IsNullOrEmpty(test.Id))
                 {
                     await _baselineSemaphore.WaitAsync();
+                    taken.Add(_baselineSemaphore);
                     // Baseline, pressure and data-set rows are matched on TestId. An empty result
                     // gives an empty array, not null.
                     test.BaselineTargets = test.BaselineTargets ?? (await _baselineTable.Where(b => (b.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).ToArray();
                     await _pressureSemaphore.WaitAsync();
+                    taken.Add(_pressureSemaphore);
                     test.PressureTargets = test.PressureTargets ?? (await _pressureTable.Where(p => (p.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).ToArray();
                     await _testDataSetSemaphore.WaitAsync();
+                    taken.Add(_testDataSetSemaphore);
                     test.TestDataSets = test.TestDataSets ?? (await _testDataSetTable.Where(p => (p.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).ToArray();
 
                     // TestType is dereferenced without a null check. If the test has no TestTypeId
@@ -290,6 +295,7 @@ namespace rCloudServiceClient
                     if (test.TestType.IsExhaustFanTest)
                     {
                         await _exhaustFanTestDataSetSemaphore.WaitAsync();
+                        taken.Add(_exhaustFanTestDataSetSemaphore);
                         test.ExhaustFanTestDataSets = test.ExhaustFanTestDataSets ?? (await _exhaustFanTestDataSetTable.Where(t => t.TestId == testId).ToListAsync().ConfigureAwait(false)).ToArray();
                     }
 
@@ -301,6 +307,7 @@ namespace rCloudServiceClient
                         if (test.TestType.IsDuctTest)
                         {
                             await _title24DuctTestSemaphore.WaitAsync();
+                            taken.Add(_title24DuctTestSemaphore);
                             // Only the first matching row is attached. When there is none, the
                             // property keeps its existing value.
                             var ductTest = (await _title24DuctTestTable.Where(a => (a.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).FirstOrDefault();
@@ -312,6 +319,7 @@ namespace rCloudServiceClient
                         else
                         {
                             await _title24BlowerTestSemaphore.WaitAsync();
+                            taken.Add(_title24BlowerTestSemaphore);
                             var blowerTest = (await _title24BlowerDoorTestTable.Where(a => (a.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).FirstOrDefault();
                             if (blowerTest != null)
                             {
@@ -322,6 +330,7 @@ namespace rCloudServiceClient
                     else if (test.TestType.IsATTMA)
                     {
                         await _attmaBlowerTestSemaphore.WaitAsync();
+                        taken.Add(_attmaBlowerTestSemaphore);
                         var attmaTest = (await _attmaBlowerDoorTestTable.Where(a => (a.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).FirstOrDefault();
                         if (attmaTest != null)
                         {
@@ -331,6 +340,7 @@ namespace rCloudServiceClient
                     else if (test.TestType.IsISO9972)
                     {
                         await _iso9972BlowerTestSemaphore.WaitAsync();
+                        taken.Add(_iso9972BlowerTestSemaphore);
                         var iso9972Test = (await _iso9972BlowerDoorTestTable.Where(a => (a.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).FirstOrDefault();
                         if (iso9972Test != null)
                         {
@@ -340,6 +350,7 @@ namespace rCloudServiceClient
                     else if (test.TestType.IsRESNET380BlowerDoor)
                     {
                         await _resnet380BlowerTestSemaphore.WaitAsync();
+                        taken.Add(_resnet380BlowerTestSemaphore);
                         var resnet380Test = (await _resnet380BlowerDoorTestTable.Where(r => (r.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).FirstOrDefault();
                         if (resnet380Test != null)
                         {
@@ -349,6 +360,7 @@ namespace rCloudServiceClient
                     else if (test.TestType.IsRESNET380DuctTest)
                     {
                         await _resnet380DuctTestSemaphore.WaitAsync();
+                        taken.Add(_resnet380DuctTestSemaphore);
 
                         var resnet380Test = (await _resnet380DuctTestTable.Where(r => (r.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).FirstOrDefault();
                         if (resnet380Test != null)
@@ -359,6 +371,7 @@ namespace rCloudServiceClient
                     else if (test.TestType.IsRESNET380_2019BlowerDoor)
                     {
                         await _resnet380_2019BlowerTestSemaphore.WaitAsync();
+                        taken.Add(_resnet380_2019BlowerTestSemaphore);
                         var resnet380_2019Test = (await _resnet380_2019BlowerDoorTestTable.Where(r => (r.TestId == test.Id)).ToListAsync().ConfigureAwait(false)).FirstOrDefault();
                         if (resnet380_2019Test != null)
                         {
@@ -373,21 +386,20 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // Each semaphore is released only if its count shows it is held. Semaphores never
-                // taken on this path are skipped, unless another caller is holding them at that
-                // moment.
-                if (_testSemaphore.CurrentCount < 1) { _testSemaphore.Release(); }
-                if (_baselineSemaphore.CurrentCount < 1) { _baselineSemaphore.Release(); }
-                if (_pressureSemaphore.CurrentCount < 1) { _pressureSemaphore.Release(); }
-                if (_testDataSetSemaphore.CurrentCount < 1) { _testDataSetSemaphore.Release(); }
-                if (_exhaustFanTestDataSetSemaphore.CurrentCount < 1) { _exhaustFanTestDataSetSemaphore.Release(); }
-                if (_title24DuctTestSemaphore.CurrentCount < 1) { _title24DuctTestSemaphore.Release(); }
-                if (_title24BlowerTestSemaphore.CurrentCount < 1) { _title24BlowerTestSemaphore.Release(); }
-                if (_attmaBlowerTestSemaphore.CurrentCount < 1) { _attmaBlowerTestSemaphore.Release(); }
-                if (_iso9972BlowerTestSemaphore.CurrentCount < 1) { _iso9972BlowerTestSemaphore.Release(); }
-                if (_resnet380BlowerTestSemaphore.CurrentCount < 1) { _resnet380BlowerTestSemaphore.Release(); }
-                if (_resnet380DuctTestSemaphore.CurrentCount < 1) { _resnet380DuctTestSemaphore.Release(); }
-                if (_resnet380_2019BlowerTestSemaphore.CurrentCount < 1) { _resnet380_2019BlowerTestSemaphore.Release(); }
+                // Each semaphore is released only if this call took it. Semaphores never
+                // taken on this path are skipped.
+                if (taken.Contains(_testSemaphore)) { _testSemaphore.Release(); }
+                if (taken.Contains(_baselineSemaphore)) { _baselineSemaphore.Release(); }
+                if (taken.Contains(_pressureSemaphore)) { _pressureSemaphore.Release(); }
+                if (taken.Contains(_testDataSetSemaphore)) { _testDataSetSemaphore.Release(); }
+                if (taken.Contains(_exhaustFanTestDataSetSemaphore)) { _exhaustFanTestDataSetSemaphore.Release(); }
+                if (taken.Contains(_title24DuctTestSemaphore)) { _title24DuctTestSemaphore.Release(); }
+                if (taken.Contains(_title24BlowerTestSemaphore)) { _title24BlowerTestSemaphore.Release(); }
+                if (taken.Contains(_attmaBlowerTestSemaphore)) { _attmaBlowerTestSemaphore.Release(); }
+                if (taken.Contains(_iso9972BlowerTestSemaphore)) { _iso9972BlowerTestSemaphore.Release(); }
+                if (taken.Contains(_resnet380BlowerTestSemaphore)) { _resnet380BlowerTestSemaphore.Release(); }
+                if (taken.Contains(_resnet380DuctTestSemaphore)) { _resnet380DuctTestSemaphore.Release(); }
+                if (taken.Contains(_resnet380_2019BlowerTestSemaphore)) { _resnet380_2019BlowerTestSemaphore.Release(); }
             }
 
             return test;
