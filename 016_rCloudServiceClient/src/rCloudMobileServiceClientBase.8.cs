@@ -23,12 +23,14 @@ namespace rCloudServiceClient
                 // HEAD asks for headers only, which keeps the reachability probe light.
                 request.Method = "HEAD";
                 tokenSource = new CancellationTokenSource();
+                tokenSource.Token.Register(request.Abort);
 
                 var task = request.GetResponseAsync();
-                // WaitAny returns -1 when the wait runs out first. For example, with msTimeOut
+                // WhenAny returns the delay when the wait runs out first. For example, with msTimeOut
                 // 5000 and no reply after 5 seconds.
-                if (Task.WaitAny(new Task[] { task }, msTimeOut) < 0)
+                if (await Task.WhenAny(task, Task.Delay(msTimeOut)).ConfigureAwait(continueOnCapturedContext: false) != task)
                 {
+                    task.ContinueWith(t => t.Result.Dispose(), TaskContinuationOptions.OnlyOnRanToCompletion);
                     tokenSource.Cancel();
                     throw new System.Exception("The network request timed out. Please check your network connection.");
                 }
