@@ -125,6 +125,7 @@ namespace rCloudServiceClient
 
 			AzureServiceException exceptionToThrow = null;
 			bool skipInsert = false;
+			bool testHeld = false, title24DuctHeld = false, title24BlowerHeld = false, attmaHeld = false, iso9972Held = false, exhaustFanHeld = false, resnet380BlowerHeld = false, resnet380DuctHeld = false, resnet380_2019BlowerHeld = false;
 
 			// A new PendingId is given to each fresh test so that a later retry with the same
 			// object can be spotted as a duplicate.
@@ -173,6 +174,7 @@ namespace rCloudServiceClient
 				if (!skipInsert)
 				{
 					await _testSemaphore.WaitAsync();
+					testHeld = true;
 
 					// The test must be inserted first, because each child record below copies
 					// test.Id and test.TechnicianId after the insert.
@@ -190,6 +192,7 @@ namespace rCloudServiceClient
 						title24DuctData.TechnicianId = test.TechnicianId;
 						title24DuctData.TestId = test.Id;
 						await _title24DuctTestSemaphore.WaitAsync();
+						title24DuctHeld = true;
 						await _title24DuctTestTable.InsertAsync(title24DuctData).ConfigureAwait(false);
 					}
 
@@ -198,6 +201,7 @@ namespace rCloudServiceClient
 						title24BlowerData.TechnicianId = test.TechnicianId;
 						title24BlowerData.TestId = test.Id;
 						await _title24BlowerTestSemaphore.WaitAsync();
+						title24BlowerHeld = true;
 						await _title24BlowerDoorTestTable.InsertAsync(title24BlowerData).ConfigureAwait(false);
 					}
 
@@ -206,6 +210,7 @@ namespace rCloudServiceClient
 						attmaBlowerDoorTest.TechnicianId = test.TechnicianId;
 						attmaBlowerDoorTest.TestId = test.Id;
 						await _attmaBlowerTestSemaphore.WaitAsync();
+						attmaHeld = true;
 						await _attmaBlowerDoorTestTable.InsertAsync(attmaBlowerDoorTest).ConfigureAwait(false);
 					}
 
@@ -214,6 +219,7 @@ namespace rCloudServiceClient
 						iso9972BlowerDoorTest.TechnicianId = test.TechnicianId;
 						iso9972BlowerDoorTest.TestId = test.Id;
 						await _iso9972BlowerTestSemaphore.WaitAsync();
+						iso9972Held = true;
 						await _iso9972BlowerDoorTestTable.InsertAsync(iso9972BlowerDoorTest).ConfigureAwait(false);
 					}
 
@@ -222,6 +228,7 @@ namespace rCloudServiceClient
 					if (exhaustFanTestDataSets != null && exhaustFanTestDataSets.Length > 0)
 					{
 						await _exhaustFanTestDataSetSemaphore.WaitAsync();
+						exhaustFanHeld = true;
 						for (int i = 0; i < exhaustFanTestDataSets.Length; i++)
 						{
 							exhaustFanTestDataSets[i].TechnicianId = test.TechnicianId;
@@ -235,6 +242,7 @@ namespace rCloudServiceClient
 						resnet380BlowerDoorTest.TechnicianId = test.TechnicianId;
 						resnet380BlowerDoorTest.TestId = test.Id;
 						await _resnet380BlowerTestSemaphore.WaitAsync();
+						resnet380BlowerHeld = true;
 						await _resnet380BlowerDoorTestTable.InsertAsync(resnet380BlowerDoorTest).ConfigureAwait(false);
 					}
 
@@ -243,6 +251,7 @@ namespace rCloudServiceClient
 						resnet380DuctTest.TechnicianId = test.TechnicianId;
 						resnet380DuctTest.TestId = test.Id;
 						await _resnet380DuctTestSemaphore.WaitAsync();
+						resnet380DuctHeld = true;
 						await _resnet380DuctTestTable.InsertAsync(resnet380DuctTest).ConfigureAwait(false);
 					}
 
@@ -251,12 +260,14 @@ namespace rCloudServiceClient
 						resnet380_2019BlowerDoorTest.TechnicianId = test.TechnicianId;
 						resnet380_2019BlowerDoorTest.TestId = test.Id;
 						await _resnet380_2019BlowerTestSemaphore.WaitAsync();
+						resnet380_2019BlowerHeld = true;
 						try
 						{
 							await _resnet380_2019BlowerDoorTestTable.InsertAsync(resnet380_2019BlowerDoorTest).ConfigureAwait(false);
 						}
 						catch (Exception)
 						{ 
+							throw;
 						
 					    }
 					}
@@ -352,33 +363,33 @@ namespace rCloudServiceClient
 			{
 				// Any of these semaphores may or may not have been taken, depending on which child
 				// records existed and where an exception stopped the insert. Each one is released
-				// only if its count shows it is held, so a path that never waited leaves it
+				// only if this call took it, so a path that never waited leaves it
 				// untouched.
-				if (_testSemaphore.CurrentCount < 1)
+				if (testHeld)
 					_testSemaphore.Release();
 
-				if (_title24DuctTestSemaphore.CurrentCount < 1)
+				if (title24DuctHeld)
 					_title24DuctTestSemaphore.Release();
 
-				if (_title24BlowerTestSemaphore.CurrentCount < 1)
+				if (title24BlowerHeld)
 					_title24BlowerTestSemaphore.Release();
 
-				if (_attmaBlowerTestSemaphore.CurrentCount < 1)
+				if (attmaHeld)
 					_attmaBlowerTestSemaphore.Release();
 
-				if (_iso9972BlowerTestSemaphore.CurrentCount < 1)
+				if (iso9972Held)
 					_iso9972BlowerTestSemaphore.Release();
 
-				if (_exhaustFanTestDataSetSemaphore.CurrentCount < 1)
+				if (exhaustFanHeld)
 					_exhaustFanTestDataSetSemaphore.Release();
 
-				if (_resnet380BlowerTestSemaphore.CurrentCount < 1)
+				if (resnet380BlowerHeld)
 					_resnet380BlowerTestSemaphore.Release();
 
-				if (_resnet380DuctTestSemaphore.CurrentCount < 1)
+				if (resnet380DuctHeld)
 					_resnet380DuctTestSemaphore.Release();
 
-				if (_resnet380_2019BlowerTestSemaphore.CurrentCount < 1)
+				if (resnet380_2019BlowerHeld)
 					_resnet380_2019BlowerTestSemaphore.Release();
 
 				RemoveCancellationTokenSource("InsertTestAsync");
@@ -392,6 +403,7 @@ namespace rCloudServiceClient
 				//Verify if insert succeeded despite of exception.
 				//This will be result of a cancellation, most likely probable timeout.
 				global::rCloudServiceClient.DataModel.Test savedTest = null;
+				bool verifyTestHeld = false;
 				try
 				{
 					await CheckClientConnectionAsync("InsertTestAsync");
@@ -399,6 +411,7 @@ namespace rCloudServiceClient
 					if (ServiceReachable)
 					{
 						await _testSemaphore.WaitAsync();
+						verifyTestHeld = true;
 						// The query id "techTests" plus the test Id gives this pull its own
 						// incremental-sync key, so it does not disturb the state of any other pull
 						// on the test table.
@@ -418,7 +431,7 @@ namespace rCloudServiceClient
 				}
 				finally
 				{
-					if (_testSemaphore.CurrentCount < 1)
+					if (verifyTestHeld)
 						_testSemaphore.Release();
 				}
 
