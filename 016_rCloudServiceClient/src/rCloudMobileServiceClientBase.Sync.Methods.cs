@@ -40,6 +40,7 @@ namespace rCloudServiceClient
                 return;
             }
 
+            bool preferenceTaken = false;
             try
             {
                 Technician technician;
@@ -54,6 +55,7 @@ namespace rCloudServiceClient
                         // technician is found, nothing is pulled and the finally block finds
                         // nothing to release.
                         await _preferenceSemaphore.WaitAsync();
+                        preferenceTaken = true;
                         // The query ID includes the technician ID, so each technician keeps their
                         // own incremental-pull position in the local store.
                         await this._preferenceTable.PullAsync("techPrefs" + technician.Id,
@@ -79,9 +81,9 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // The release is guarded by CurrentCount, because the wait above is skipped when
-                // no technician is found.
-                if (_preferenceSemaphore.CurrentCount < 1) { _preferenceSemaphore.Release(); }
+                // The release is guarded by a flag, because the wait above is skipped when no
+                // technician is found.
+                if (preferenceTaken) { _preferenceSemaphore.Release(); }
             }
             LogDebugMessage("rCloudMobileServiceClientBase.SyncUserPreferencesAsync - Finished");
         }
@@ -349,6 +351,7 @@ namespace rCloudServiceClient
                 return;
             }
 
+            bool authorityIdTaken = false;
             try
             {
                 Technician technician;
@@ -360,6 +363,7 @@ namespace rCloudServiceClient
                     if (technician != null && !string.IsNullOrEmpty(technician.Id))
                     {
                         await _authorityIdSemaphore.WaitAsync();
+                        authorityIdTaken = true;
                         // The query ID is prefixed per technician, so each technician's authority
                         // IDs keep a separate incremental-pull position.
                         await this._authorityIdTable.PullAsync("techGauges" + technician.Id,
@@ -382,7 +386,7 @@ namespace rCloudServiceClient
             {
                 // The release is guarded because the wait is skipped when the technician lookup
                 // returns null or an empty ID.
-                if (_authorityIdSemaphore.CurrentCount < 1) { _authorityIdSemaphore.Release(); }
+                if (authorityIdTaken) { _authorityIdSemaphore.Release(); }
             }
             LogDebugMessage("rCloudMobileServiceClientBase.SyncAuthorityIdsAsync - Finished");
         }
@@ -408,6 +412,8 @@ namespace rCloudServiceClient
             {
                 return;
             }
+            bool fanTaken = false;
+            bool rangeTaken = false;
             try
             {
                 //Get the factory flow EP's
@@ -433,6 +439,7 @@ namespace rCloudServiceClient
 
 
                 await _flowEPFanSemaphore.WaitAsync();
+                fanTaken = true;
                 // The query ID lets the offline store remember where the last pull of this query
                 // stopped, so later pulls fetch only records changed since then. This ID must stay
                 // different from the per-technician "flowEPFans" IDs so the two stay tracked
@@ -444,6 +451,7 @@ namespace rCloudServiceClient
                 // finally block releases each semaphore separately, because a failure in the fan
                 // pull leaves the range semaphore untaken.
                 await _flowEPRangeSemaphore.WaitAsync();
+                rangeTaken = true;
                 // Ranges are filtered only by company, with no factory-default flag, unlike the
                 // fan query above.
                 await this._flowEPRangeTable.PullAsync("flowEPRanges00000001-0001-0001-0001-000000000001",
@@ -462,11 +470,10 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // Each semaphore is released only when its count is below one. This keeps an early
-                // exit before the matching WaitAsync from pushing the count above its starting
-                // value.
-                if (_flowEPFanSemaphore.CurrentCount < 1) { _flowEPFanSemaphore.Release(); }
-                if (_flowEPRangeSemaphore.CurrentCount < 1) { _flowEPRangeSemaphore.Release(); }
+                // Each semaphore is released only when this call took it. This keeps an early
+                // exit before the matching WaitAsync from releasing a semaphore held elsewhere.
+                if (fanTaken) { _flowEPFanSemaphore.Release(); }
+                if (rangeTaken) { _flowEPRangeSemaphore.Release(); }
             }
             _performanceTimer.Stop();
             LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.SyncFactoryFlowEPFansAsync - Finished. TIME: {_performanceTimer.ElapsedMilliseconds} ms");
@@ -493,6 +500,8 @@ namespace rCloudServiceClient
             {
                 return;
             }
+            bool fanTaken = false;
+            bool rangeTaken = false;
             try
             {
                 Technician technician;
@@ -504,6 +513,7 @@ namespace rCloudServiceClient
                     if (technician != null)
                     {
                         await _flowEPFanSemaphore.WaitAsync();
+                        fanTaken = true;
                         // The per-technician query ID keeps this incremental-pull position
                         // separate from the factory-default pull on the same table.
                         await this._flowEPFanTable.PullAsync(
@@ -513,6 +523,7 @@ namespace rCloudServiceClient
                         // The range pull starts only after the fan pull completes, so the ranges
                         // arrive after the fans they relate to.
                         await _flowEPRangeSemaphore.WaitAsync();
+                        rangeTaken = true;
                         await this._flowEPRangeTable.PullAsync(
                             "flowEPRanges" + technician.Id,
                             _flowEPRangeTable.Where(f => f.TechnicianId == technician.Id),
@@ -534,8 +545,8 @@ namespace rCloudServiceClient
             {
                 // Both semaphores are checked independently, because a failure between the two
                 // pulls leaves only the fan semaphore taken.
-                if (_flowEPFanSemaphore.CurrentCount < 1) { _flowEPFanSemaphore.Release(); }
-                if (_flowEPRangeSemaphore.CurrentCount < 1) { _flowEPRangeSemaphore.Release(); }
+                if (fanTaken) { _flowEPFanSemaphore.Release(); }
+                if (rangeTaken) { _flowEPRangeSemaphore.Release(); }
             }
             LogDebugMessage("rCloudMobileServiceClientBase.SyncFlowEPFansAsync - Finished");
         }
