@@ -28,6 +28,7 @@ namespace rCloudServiceClient
                 throw new ArgumentNullException("testLocationId cannot be null");
 
             List<Test> tests = new List<Test>();
+            bool semaphoresTaken = false;
 
             try
             {
@@ -44,15 +45,11 @@ namespace rCloudServiceClient
 
                 // LocalStore data sync
                 await _testSemaphore.WaitAsync();
-                // The tests are read from the local store table. When dontSync is true they may
-                // not reflect the server.
-                tests = await _testTable.Where(t => t.TestLocationId == testLocationId).ToListAsync().ConfigureAwait(false);
                 // The location semaphore is taken while the test semaphore is already held, and it
                 // stays held until the finally block. Other methods in this class that take both
                 // must not take them in a different order, or two callers could each wait on the
                 // other.
                 await _locationSemaphore.WaitAsync();
-                TestLocation testLocation = await _locationTable.LookupAsync(testLocationId).ConfigureAwait(false);
 
                 // The remaining table semaphores are all taken before the loop and held through
                 // every per-test lookup. A caller that needs any one of these tables waits until
@@ -70,6 +67,12 @@ namespace rCloudServiceClient
                 await _resnet380BlowerTestSemaphore.WaitAsync();
                 await _resnet380DuctTestSemaphore.WaitAsync();
                 await _resnet380_2019BlowerTestSemaphore.WaitAsync();
+                semaphoresTaken = true;
+
+                // The tests are read from the local store table. When dontSync is true they may
+                // not reflect the server.
+                tests = await _testTable.Where(t => t.TestLocationId == testLocationId).ToListAsync().ConfigureAwait(false);
+                TestLocation testLocation = await _locationTable.LookupAsync(testLocationId).ConfigureAwait(false);
 
                 foreach (Test test in tests)
                 {
@@ -97,7 +100,7 @@ namespace rCloudServiceClient
                         test.PressureTargets = test.PressureTargets ?? (await _pressureTable.Where(p => p.TestId == test.Id).ToListAsync().ConfigureAwait(false)).ToArray();
                         test.TestDataSets = test.TestDataSets ?? (await _testDataSetTable.Where(t => t.TestId == test.Id).ToListAsync().ConfigureAwait(false)).ToArray();
 
-                        if (test.TestType.IsExhaustFanTest)
+                        if (test.TestType?.IsExhaustFanTest == true)
                             test.ExhaustFanTestDataSets = test.ExhaustFanTestDataSets ?? (await _exhaustFanTestDataSetTable.Where(t => t.TestId == test.Id).ToListAsync().ConfigureAwait(false)).ToArray();
 
                         // Find relevant test type data
@@ -112,7 +115,7 @@ namespace rCloudServiceClient
 
                         // Title 24 data goes to exactly one table. Building tests use the blower
                         // door table, and all other Title 24 tests use the duct table.
-                        if (test.TestType.IsTitle24)
+                        if (test.TestType?.IsTitle24 == true)
                         {
                             if (test.TestType.IsBuildingTest)
                             {
@@ -128,13 +131,13 @@ namespace rCloudServiceClient
                             }
                         }
 
-                        if (test.TestType.IsATTMA)
+                        if (test.TestType?.IsATTMA == true)
                         {
                             var attmaBDTests = await _attmaBlowerDoorTestTable.Where(a => a.TestId == test.Id).ToListAsync().ConfigureAwait(false);
                             attmaTestData = attmaBDTests.FirstOrDefault<ATTMABlowerDoorTest>();
                         }
 
-                        if (test.TestType.IsISO9972)
+                        if (test.TestType?.IsISO9972 == true)
                         {
                             var iso9972BDTests = await _iso9972BlowerDoorTestTable.Where(a => a.TestId == test.Id).ToListAsync().ConfigureAwait(false);
                             iso9972TestData = iso9972BDTests.FirstOrDefault<ISO9972BlowerDoorTest>();
@@ -210,24 +213,26 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // A semaphore is released only when its count is below one. An exception thrown
-                // partway through the waits therefore does not release the semaphores this call
-                // never reached.
-                if (_testSemaphore.CurrentCount < 1) { _testSemaphore.Release(); }
-                if (_locationSemaphore.CurrentCount < 1) { _locationSemaphore.Release(); }
-                if (_baselineSemaphore.CurrentCount < 1) { _baselineSemaphore.Release(); }
-                if (_pressureSemaphore.CurrentCount < 1) { _pressureSemaphore.Release(); }
-                if (_testDataSetSemaphore.CurrentCount < 1) { _testDataSetSemaphore.Release(); }
-                if (_title24DuctTestSemaphore.CurrentCount < 1) { _title24DuctTestSemaphore.Release(); }
-                if (_title24BlowerTestSemaphore.CurrentCount < 1) { _title24BlowerTestSemaphore.Release(); }
-                if (_attmaBlowerTestSemaphore.CurrentCount < 1) { _attmaBlowerTestSemaphore.Release(); }
-                if (_flowEPFanSemaphore.CurrentCount < 1) { _flowEPFanSemaphore.Release(); }
-                if (_flowEPRangeSemaphore.CurrentCount < 1) { _flowEPRangeSemaphore.Release(); }
-                if (_iso9972BlowerTestSemaphore.CurrentCount < 1) { _iso9972BlowerTestSemaphore.Release(); }
-                if (_exhaustFanTestDataSetSemaphore.CurrentCount < 1) { _exhaustFanTestDataSetSemaphore.Release(); }
-                if (_resnet380BlowerTestSemaphore.CurrentCount < 1) { _resnet380BlowerTestSemaphore.Release(); }
-                if (_resnet380DuctTestSemaphore.CurrentCount < 1) { _resnet380DuctTestSemaphore.Release(); }
-                if (_resnet380_2019BlowerTestSemaphore.CurrentCount < 1) { _resnet380_2019BlowerTestSemaphore.Release(); }
+                // The semaphores are released only when this call took them. It takes them all
+                // together before the first read, so an exception leaves either all or none held.
+                if (semaphoresTaken)
+                {
+                    if (_testSemaphore.CurrentCount < 1) { _testSemaphore.Release(); }
+                    if (_locationSemaphore.CurrentCount < 1) { _locationSemaphore.Release(); }
+                    if (_baselineSemaphore.CurrentCount < 1) { _baselineSemaphore.Release(); }
+                    if (_pressureSemaphore.CurrentCount < 1) { _pressureSemaphore.Release(); }
+                    if (_testDataSetSemaphore.CurrentCount < 1) { _testDataSetSemaphore.Release(); }
+                    if (_title24DuctTestSemaphore.CurrentCount < 1) { _title24DuctTestSemaphore.Release(); }
+                    if (_title24BlowerTestSemaphore.CurrentCount < 1) { _title24BlowerTestSemaphore.Release(); }
+                    if (_attmaBlowerTestSemaphore.CurrentCount < 1) { _attmaBlowerTestSemaphore.Release(); }
+                    if (_flowEPFanSemaphore.CurrentCount < 1) { _flowEPFanSemaphore.Release(); }
+                    if (_flowEPRangeSemaphore.CurrentCount < 1) { _flowEPRangeSemaphore.Release(); }
+                    if (_iso9972BlowerTestSemaphore.CurrentCount < 1) { _iso9972BlowerTestSemaphore.Release(); }
+                    if (_exhaustFanTestDataSetSemaphore.CurrentCount < 1) { _exhaustFanTestDataSetSemaphore.Release(); }
+                    if (_resnet380BlowerTestSemaphore.CurrentCount < 1) { _resnet380BlowerTestSemaphore.Release(); }
+                    if (_resnet380DuctTestSemaphore.CurrentCount < 1) { _resnet380DuctTestSemaphore.Release(); }
+                    if (_resnet380_2019BlowerTestSemaphore.CurrentCount < 1) { _resnet380_2019BlowerTestSemaphore.Release(); }
+                }
 
                 _performanceTimer.Stop();
                 // The source is removed by name. A newer call under the same name would share this
