@@ -557,9 +557,10 @@ namespace RalraRio.DTO
                     double radiusE = 6378135.0;//equatorial
                     double radiusP = 6356750.0;//polar
                     // The radius used depends only on the GPS fix latitude and is built from these
-                    // two axis values. At latitude 0 the ratio nr/dr reduces to radiusP squared,
-                    // so the result there is c times 6356750.
-                    double nr = Math.Pow(radiusE*radiusP * Math.Cos(GpsLat.Value/180.0*Math.PI), 2.0);
+                    // two axis values. At latitude 0 the ratio nr/dr reduces to radiusE squared,
+                    // so the result there is c times 6378135.
+                    double nr = Math.Pow(radiusE*radiusE * Math.Cos(GpsLat.Value/180.0*Math.PI), 2.0)
+                                + Math.Pow(radiusP*radiusP * Math.Sin(GpsLat.Value/180.0*Math.PI), 2.0);
                     double dr = Math.Pow(radiusE*Math.Cos(GpsLat.Value/180.0*Math.PI), 2.0)
                                 + Math.Pow(radiusP*Math.Sin(GpsLat.Value/180.0*Math.PI), 2.0);
                     // The result is the arc length: radius times central angle, in meters.
