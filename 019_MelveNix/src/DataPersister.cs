@@ -139,7 +139,7 @@ namespace MelveNix
 					string resourcesFolder = "Resources";
 					string resourcesFolderPath = Path.Combine(exportFolder, resourcesFolder);
 
-					// The location is set before any copy is attempted, so it stays set even if
+					// The location is set before any copy is attempted, and is cleared again if
 					// the copy below fails.
 					LocationOfResources = resourcesFolderPath;
 					FileOutputForLog += "...LocationOfResources set to: " + resourcesFolderPath;
@@ -190,11 +190,19 @@ namespace MelveNix
 						}
 						catch (Exception ex)
 						{
-							// A failure stops the loop, so files copied before it remain and the
-							// ones after it are never written; the exception is logged rather than
-							// thrown.
+							// A failure stops the loop, so the partly filled folder is removed and
+							// the location cleared, letting a later call copy everything again; the
+							// exception is logged rather than thrown.
 							FileOutputForLog += "...Exception copying resource file: " + filename + ": " + ex.ToString();
 							retVal = false;
+							LocationOfResources = null;
+							try
+							{
+								Directory.Delete(resourcesFolderPath, true);
+							}
+							catch (Exception)
+							{
+							}
 						}
 					}
 					else
