@@ -416,16 +416,16 @@ namespace MelveNix
                                               p.Attribute("usedFor") != null ? p.Attribute("usedFor").Value : "other",
 
                                               idDM32X =
-                                              p.Attribute("DM32XID") == null ? -1 : Convert.ToInt16(p.Attribute("DM32XID").Value, invariantInfo),
+                                              p.Attribute("DM32XID")?.Value,
 
                                               idDM32 =
-                                              p.Attribute("DM32ID") == null ? -1 : Convert.ToInt16(p.Attribute("DM32ID").Value, invariantInfo),
+                                              p.Attribute("DM32ID")?.Value,
 
                                               idDM2 =
-                                              p.Attribute("DM2ID") == null ? -1 : Convert.ToInt16(p.Attribute("DM2ID").Value, invariantInfo),
+                                              p.Attribute("DM2ID")?.Value,
 
                                               airDensity =
-                                              p.Attribute("CalibrationDensity") != null ? Convert.ToDouble(p.Attribute("CalibrationDensity").Value, invariantInfo) : 1.19884,
+                                              p.Attribute("CalibrationDensity")?.Value,
 
                                               calibNotes =
                                               p.Attribute("CalibrationNotes") != null ? p.Attribute("CalibrationNotes").Value : "",
@@ -466,9 +466,10 @@ namespace MelveNix
                             // and not the position.
                             int quickDevIndex = allDevicesRetrieved.ToList().IndexOf(currentDevice);
 
-                            int idIndexDM32X = currentDevice.idDM32X;
-                            int idIndexDM32 = currentDevice.idDM32;
-                            int idIndexDM2 = currentDevice.idDM2;
+                            int idIndexDM32X = currentDevice.idDM32X == null ? -1 : Convert.ToInt16(currentDevice.idDM32X, invariantInfo);
+                            int idIndexDM32 = currentDevice.idDM32 == null ? -1 : Convert.ToInt16(currentDevice.idDM32, invariantInfo);
+                            int idIndexDM2 = currentDevice.idDM2 == null ? -1 : Convert.ToInt16(currentDevice.idDM2, invariantInfo);
+                            double airDensity = currentDevice.airDensity != null ? Convert.ToDouble(currentDevice.airDensity, invariantInfo) : 1.19884;
 
                             // Devices with no ID for any gauge are skipped entirely. They do not
                             // appear in any list, gauge string or dictionary.
@@ -531,7 +532,7 @@ namespace MelveNix
                                 {
                                     // CreateRange rethrows any exception, so one bad Range element
                                     // drops the whole device through the outer catch.
-                                    RangeBase rB = CreateRange(range, idIndexDM32, idIndexDM2, idIndexDM32X, currentDevice.devSerial, currentDevice.isSelf, currentDevice.model, paramVersion, currentDevice.airDensity);
+                                    RangeBase rB = CreateRange(range, idIndexDM32, idIndexDM2, idIndexDM32X, currentDevice.devSerial, currentDevice.isSelf, currentDevice.model, paramVersion, airDensity);
 
                                     if (rB != null)
                                     {
@@ -578,19 +579,19 @@ namespace MelveNix
                                     calibrationDate = DateTimeOffset.MinValue;
                                 }
 
-                                d.SetDeviceCalibrationDetails(currentDevice.calibNotes, "", "", calibrationDate, paramVersion, currentDevice.airDensity);
+                                d.SetDeviceCalibrationDetails(currentDevice.calibNotes, "", "", calibrationDate, paramVersion, airDensity);
 
                                 AddDoorFanToDevicesLists(d, true);
 
                                 //pass on gauges to the AvailableGaugesAndDevices collection
                                 string gauges_list_string = "";
 
-                                // The code checks the "Gauge" descendants for null but loops over
-                                // the "Gauges" elements. A query result is never null, so this
+                                // The code checks the "Gauge" descendants for null and loops over
+                                // them. A query result is never null, so this
                                 // check always passes.
                                 if (currentDevice.gaugesElement != null)
                                 {
-                                    foreach (XElement currentGauge in currentDevice.gauges)
+                                    foreach (XElement currentGauge in currentDevice.gaugesElement)
                                     {
                                         string gId = "";
 
