@@ -65,6 +65,7 @@ namespace MelveNix
             // Serial -1 and the minimum calibration date act as "not set" values.
             GaugeDescriptionBase theNewGauge = new GaugeDescriptionBase();
             theNewGauge.IsPrimary = true;
+            theNewGauge._GaugeModel = gaugeModel;
             theNewGauge.AssociatedDoorFanGroupNumber = -1;
             theNewGauge.AssociatedDoorFanNumber = -1;
             theNewGauge.GaugeLocation = Placement.Indoors;
