@@ -1311,17 +1311,17 @@ namespace WelvaRo
       double refCalcUncertainty, refLowerConf, refUpperConf;
       refCalcUncertainty = refLowerConf = refUpperConf = 0;
 
-      // All three per-area flows are recomputed using AreaMeasurementError, including the floor
-      // and conditioned floor areas.
+      // The envelope per-area flow is recomputed using AreaMeasurementError, and the floor and
+      // conditioned floor areas using FloorAreaMeasurementError.
       this.CalculateFlowPerAreaUncertaintyAndConfidenceLimits( newDisplayableResults.FlowPerEnvelopeAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf );
       newDisplayableResults.FlowPerEnvelopeAreaLowerConfidence = refLowerConf;
       newDisplayableResults.FlowPerEnvelopeAreaUpperConfidence = refUpperConf;
 
-      this.CalculateFlowPerAreaUncertaintyAndConfidenceLimits( newDisplayableResults.FlowPerFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf );
+      this.CalculateFlowPerFloorAreaConfidenceLimits( newDisplayableResults.FlowPerFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf );
       newDisplayableResults.FlowPerFloorAreaLowerConfidence = refLowerConf;
       newDisplayableResults.FlowPerFloorAreaUpperConfidence = refUpperConf;
 
-      this.CalculateFlowPerAreaUncertaintyAndConfidenceLimits( newDisplayableResults.FlowPerConditionedFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf );
+      this.CalculateFlowPerFloorAreaConfidenceLimits( newDisplayableResults.FlowPerConditionedFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf );
       newDisplayableResults.FlowPerConditionedFloorAreaLowerConfidence = refLowerConf;
       newDisplayableResults.FlowPerConditionedFloorAreaUpperConfidence = refUpperConf;
 
@@ -1441,6 +1441,27 @@ namespace WelvaRo
       }
 
       return CalculationErrorCodes.success;
+    }
+
+    /// <summary>
+    /// Same as CalculateFlowPerAreaUncertaintyAndConfidenceLimits, but uses FloorAreaMeasurementError.
+    /// </summary>
+    private CalculationErrorCodes CalculateFlowPerFloorAreaConfidenceLimits( double theFlowPerArea, double incomingReferencePressure, ref double permeabilityUncertainty, ref double lowerConfidence, ref double upperConfidence )
+    {
+      bool bIsValid = false;
+
+      try
+      {
+        bIsValid = DataSetResultsCalculator.CalculateFlowPerAreaUncertainty( incomingReferencePressure, this.SampleRegressionResult, this.FloorAreaMeasurementError, ref permeabilityUncertainty );
+
+        bIsValid = bIsValid && DataSetResultsCalculator.CalculateUpperAndLowerConfidences( permeabilityUncertainty, theFlowPerArea, ref lowerConfidence, ref upperConfidence );
+      }
+      catch( Exception )
+      {
+        bIsValid = false;
+      }
+
+      return bIsValid ? CalculationErrorCodes.success : CalculationErrorCodes.flowPerEnvelopeAreaUncertaintyCalcError;
     }
   }
 }
