@@ -248,7 +248,7 @@ namespace WelvaRo
                     minNeg = (minNeg + minNegAfter) / 2;
                 }
 
-                incomingDataSet.AverageStaticCombinedInfo.SetAverageAndVariability(totalAveragePressureCombined, incomingDataSet.MaxVariabilityOfStaticPressurePointsAfter);
+                incomingDataSet.AverageStaticCombinedInfo.SetAverageAndVariability(totalAveragePressureCombined, skipStaticAfter ? (maxPosBefore - maxNegBefore) : incomingDataSet.MaxVariabilityOfStaticPressurePointsAfter);
                 incomingDataSet.AverageStaticCombinedInfo.SetAveragePosAndNegStaticPressures(avgPosStaticPressure, avgNegStaticPressure);
                 incomingDataSet.AverageStaticCombinedInfo.SetMaxAndMinPosAndNegStaticPressures(maxNeg, minNeg, maxPos, minPos);
 
