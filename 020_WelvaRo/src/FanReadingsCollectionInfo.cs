@@ -98,8 +98,8 @@ namespace WelvaRo
 		}
 
 		/// <summary>
-		/// Flows are recalculated only when one gauge serial is cleared; clearing every serial with
-		/// -1 leaves the stored totals unchanged.
+		/// Flows are recalculated after clearing; clearing every serial with -1 also drops the
+		/// stored totals before recalculating.
 		/// </summary>
 		public void ClearReadings(double baseline, int gaugeSerial = -1, int rangeIndex = -1)
 		{
@@ -110,6 +110,12 @@ namespace WelvaRo
 
 			if (gaugeSerial != -1)
 			{
+				RecalculateFanFlowsInAllReadingsAndTotalsWithBaseline(baseline);
+			}
+			else
+			{
+				_rawTotalFlowByGaugeSerial.Clear();
+				_gaugeTotalFlowByGaugeSerial.Clear();
 				RecalculateFanFlowsInAllReadingsAndTotalsWithBaseline(baseline);
 			}
 		}
