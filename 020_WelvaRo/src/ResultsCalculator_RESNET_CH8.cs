@@ -249,10 +249,10 @@ namespace WelvaRo
                     }
                     else if (combinedAirFlowUncertainty != null && combinedAirFlowUncertainty.Value > standardAccuracyMaximum)
                     {
-                        // A single-point test gets a factor here, but level stays Standard. The
-                        // finally block therefore returns the unadjusted flow.
+                        // A single-point test is Reduced with factor 1+0.1*ref/induced.
                         if (isSinglePoint)
                         {
+                            level = AutoTestAccuracyLevel.Reduced;
                             accuracyAdjustmentFactor = 1 + (0.1 * (referencePressure / inducedPressure));
                         }
                         else
