@@ -1532,7 +1532,7 @@ namespace WelvaRo
             // calculate flow: 
             if (staticResultsFine)
             {
-                List<CalculationErrorCodes> errorsFromFlow = CalculateAndCorrectFlowsForAllSets(incomingStandard, changingStandard);
+                List<CalculationErrorCodes> errorsFromFlow = CalculateAndCorrectFlowsForAllSets(incomingStandard, usingManual, changingStandard);
 
                 // Building information is reapplied and results recalculated only after every
                 // set's flows have recalculated cleanly. Running it earlier would compute results
@@ -2534,7 +2534,7 @@ namespace WelvaRo
                     }
                 }
 
-                retStateDep = true;
+                retStateDep = retStateDep && depressureErrors.Count == 0;
             }
             catch (Exception)
             {
