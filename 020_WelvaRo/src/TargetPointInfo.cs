@@ -512,7 +512,7 @@ namespace WelvaRo
                 RecalculateMeasuredRoomPressureAvgFromFanReadingsCollections(); //keep this in here, since we're only caluclating when needed for final pressure
             }
             //calculate what corrected room pressure will be?
-            CorrectedRoomPressureAvg = MeasuredRoomPressureAvg - calculatedStaticPressureCorrection;
+            CorrectedRoomPressureAvg = MeasuredRoomPressureAvg + calculatedStaticPressureCorrection;
             if (_needsReCalculationOfRawCalculatedFlowAvg)
             {
                 SetRawFlowAverage(); //keep this in here, since we're only caluclating when needed for final pressure
