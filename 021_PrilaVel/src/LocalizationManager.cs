@@ -26,9 +26,7 @@ namespace PrilaVel
     static IFormatProvider _theNumbersConversionProvider;
 
     /// <summary>
-    /// Built lazily from CultureInfo.CurrentCulture, not from the selected culture. The
-    /// CurrentCulture setter clears and rebuilds it, but that rebuild also reads the system
-    /// culture.
+    /// Built lazily from the selected culture. The CurrentCulture setter clears and rebuilds it.
     /// </summary>
     public static NumberFormatInfo CurrentNumberConversionProvider
     {
@@ -36,7 +34,7 @@ namespace PrilaVel
       {
         if (_theNumbersConversionProvider == null)
         {
-          _theNumbersConversionProvider = CultureInfo.CurrentCulture.NumberFormat;
+          _theNumbersConversionProvider = CurrentCulture.NumberFormat;
         }
 
         return (NumberFormatInfo)_theNumbersConversionProvider;
