@@ -78,11 +78,11 @@ namespace PeldaRel.Caching {
 
         public override int GetHashCode() {
             return MinimumConfidence.GetHashCode()
-            ^ Address.GetHashCode()
-            ^ City.GetHashCode()
-            ^ State.GetHashCode()
-            ^ Zipcode.GetHashCode()
-            ^ Country.GetHashCode()
+            ^ (Address?.GetHashCode() ?? 0)
+            ^ (City?.GetHashCode() ?? 0)
+            ^ (State?.GetHashCode() ?? 0)
+            ^ (Zipcode?.GetHashCode() ?? 0)
+            ^ (Country?.GetHashCode() ?? 0)
             ^ MustBeAddress.GetHashCode();
         }
 
