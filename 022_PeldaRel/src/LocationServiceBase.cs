@@ -834,7 +834,7 @@ namespace PeldaRel
                 lr = await
                     BingMapsAddressVerification.VerifyAddressStructuredAsync(address, city, state, zipcode, country);
 
-                if (lr.ResourceSets[0].EstimatedTotal > 0)
+                if (lr != null && lr.ResourceSets[0].EstimatedTotal > 0)
                 {
 
 
