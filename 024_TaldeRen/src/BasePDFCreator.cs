@@ -19,6 +19,7 @@ namespace TaldeRen
     {
         protected CultureInfo _cultureInfo;
         string _qaTitle;
+        private bool _buildingExceptionReport;
         protected string _className = "BasePDFCreator";
 
         protected BasePDFCreator(CultureInfo cultureInfo, IDebugLogger debugLogger, string className, FormatFor formatFor)
@@ -484,6 +485,9 @@ namespace TaldeRen
             // block.
             LogDebugMessage(function, "Exception Thrown: " + exception.Message);
             LogDebugMessage(function, "Stack Trace: " + exception.StackTrace);
+            if (_buildingExceptionReport)
+                return null;
+            _buildingExceptionReport = true;
             try
             {
                 WordDocument document = CreateWordDocumentWithStyles();
@@ -507,12 +511,16 @@ namespace TaldeRen
                     AddPromptAndValueRow(row, LocalizationManager.Translate(_cultureInfo, "ExceptionThrown"), exception.StackTrace);
                 }
 
-                // Goes through the same conversion used for normal reports. A failure there is
-                // turned into another call to this method.
+                // Goes through the same conversion used for normal reports. A failure there calls
+                // this method again, which returns null while a report is already being built.
                 memoryStreamPDFDocument = ConvertWordDocumentToMemoryStream(document, title, subject, author);
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                _buildingExceptionReport = false;
             }
 
             return memoryStreamPDFDocument;
