@@ -64,17 +64,16 @@ namespace TaldeRen
                 }
 
                 // Conversion runs for both branches, so the error report also gets the title, test
-                // type and technician metadata; this call reads test.TestType and test.Technician
-                // directly, so a null test lands in the catch block.
+                // type and technician metadata; a null test passes null test type and technician.
                 rs = ConvertWordDocumentToMemoryStream(wordDocument, QATitle,
-                    TestTypeName(test.TestType), TechnicianName(test.Technician));
+                    TestTypeName(test?.TestType), TechnicianName(test?.Technician));
             }
             catch (Exception e)
             {
                 // Uses null-conditional access on TestType and Technician so that missing parts of
                 // the test do not stop the exception report from being produced.
-                rs = CreateExceptionReportPDF(e, QATitle, test.TestType?.Name,
-                    test.Technician?.FullName, "CreatePDFReport");
+                rs = CreateExceptionReportPDF(e, QATitle, test?.TestType?.Name,
+                    test?.Technician?.FullName, "CreatePDFReport");
             }
 
             return rs;
