@@ -647,12 +647,12 @@ namespace TaldeRen
                 // 4211 Wrapped in line with QA App
                 CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42111"), resnet380_2019BlowerDoorTest.NonDamperedOpenings4211);
 
-                // These four rows reuse the 4212–4215 fields that also feed the rows just below,
-                // so each pair shows the same answer.
-                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42112"), resnet380_2019BlowerDoorTest.FanLouvers4212);
-                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42113"), resnet380_2019BlowerDoorTest.EvaporativeCoolers4213);
-                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42114"), resnet380_2019BlowerDoorTest.Vents4214);
-                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42115"), resnet380_2019BlowerDoorTest.Registers4215);
+                // These four rows read NonDamperedOpenings4211, like the 4211 row above,
+                // so all five 4211 rows show the same answer.
+                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42112"), resnet380_2019BlowerDoorTest.NonDamperedOpenings4211);
+                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42113"), resnet380_2019BlowerDoorTest.NonDamperedOpenings4211);
+                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42114"), resnet380_2019BlowerDoorTest.NonDamperedOpenings4211);
+                CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor42115"), resnet380_2019BlowerDoorTest.NonDamperedOpenings4211);
 
                 CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor4212"), resnet380_2019BlowerDoorTest.FanLouvers4212);
                 CreateComplianceVerificationRow(table.AddRow(), LocalizationManager.Translate(_cultureInfo, "Resnet3802019BlowerDoor4213"), resnet380_2019BlowerDoorTest.EvaporativeCoolers4213);
