@@ -24,6 +24,25 @@ namespace AndroidX.Activity
         public ComponentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : this() { }
         public OnBackPressedDispatcher OnBackPressedDispatcher { get; }
         public override void OnBackPressed() => OnBackPressedDispatcher.OnBackPressed();
+
+        /// <summary>Menu providers take part in the options menu until their owner's view is destroyed.</summary>
+        readonly List<(AndroidX.Core.View.IMenuProvider provider, AndroidX.Lifecycle.ILifecycleOwner owner)> _menuProviders = new List<(AndroidX.Core.View.IMenuProvider, AndroidX.Lifecycle.ILifecycleOwner)>();
+        public void AddMenuProvider(AndroidX.Core.View.IMenuProvider provider, AndroidX.Lifecycle.ILifecycleOwner owner)
+        {
+            _menuProviders.Add((provider, owner));
+            if (OptionsMenu != null) AndroidHost.CreateOptionsMenu(this);
+        }
+        List<AndroidX.Core.View.IMenuProvider> MenuProviders()
+        {
+            _menuProviders.RemoveAll(p => p.owner is AndroidX.Lifecycle.ViewLifecycle v && v.Destroyed);
+            return _menuProviders.Select(p => p.provider).ToList();
+        }
+        internal override void PrepareOptionsMenu(IMenu menu)
+        {
+            foreach (var provider in MenuProviders()) provider.OnCreateMenu(menu, MenuInflater);
+            base.PrepareOptionsMenu(menu);
+        }
+        internal override bool SelectOptionsItem(IMenuItem item) => base.SelectOptionsItem(item) || MenuProviders().Any(p => p.OnMenuItemSelected(item));
     }
 
     public abstract class OnBackPressedCallback : Java.Lang.Object
@@ -48,6 +67,13 @@ namespace AndroidX.Activity
             if (callback != null) callback.HandleOnBackPressed(); else _fallback();
         }
     }
+}
+
+namespace AndroidX.Lifecycle
+{
+    public interface ILifecycleOwner { }
+    /// <summary>The lifecycle of one fragment view, from its creation until it is destroyed.</summary>
+    internal class ViewLifecycle : Java.Lang.Object, ILifecycleOwner { internal bool Destroyed; }
 }
 
 namespace AndroidX.Fragment.App
@@ -100,6 +126,9 @@ namespace AndroidX.Fragment.App
         public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
         public bool IsHidden { get; internal set; }
+        public bool IsStateSaved => Manager?.StateSaved ?? false;
+        internal AndroidX.Lifecycle.ViewLifecycle ViewOwner;
+        public AndroidX.Lifecycle.ILifecycleOwner ViewLifecycleOwner => ViewOwner ?? throw new Java.Lang.IllegalStateException("Can't access the Fragment View's LifecycleOwner when getView() is null");
         public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsAttachedToWindow && View.Visibility == ViewStates.Visible;
 
         public virtual void OnAttach(Context context) { }
@@ -240,6 +269,7 @@ namespace AndroidX.Fragment.App
                     case Fragment.Stage.Created:
                         if (f.ContainerId != 0 && f.Container == null)
                             f.Container = Host.FindViewById<ViewGroup>(f.ContainerId) ?? throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + f.ContainerId.ToString("x") + " for fragment " + f);
+                        f.ViewOwner = new AndroidX.Lifecycle.ViewLifecycle();
                         var view = f.CreateView();
                         f.View = view;
                         if (view != null) { if (f.Container != null && view.Parent == null) f.Container.AddView(view); f.OnViewCreated(view, null); }
@@ -256,6 +286,7 @@ namespace AndroidX.Fragment.App
                         f.OnDestroyView();
                         if (f.View?.Parent is ViewGroup parent) parent.RemoveView(f.View);
                         f.ViewDestroyed();
+                        f.ViewOwner.Destroyed = true; f.ViewOwner = null;
                         f.View = null; f.State = Fragment.Stage.Created; break;
                     case Fragment.Stage.Created: f.OnDestroy(); f.OnDetach(); f.State = Fragment.Stage.None; break;
                 }

@@ -252,6 +252,8 @@ namespace Android.Print
         {
             public PageRange[] WrittenPages { get; private set; }
             public void OnWriteFinished(PageRange[] pages) => WrittenPages = pages;
+            public string Failure { get; private set; }
+            public void OnWriteFailed(string error) => Failure = error;
         }
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Android.App;
 
@@ -130,6 +131,14 @@ namespace Android.OS
         public Bundle() { Values = new Dictionary<string, object>(); }
         public Bundle(Bundle b) { Values = b == null ? new Dictionary<string, object>() : new Dictionary<string, object>(b.Values); }
         internal object Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
+        public void PutString(string key, string value) => Values[key] = value;
+        public string GetString(string key) => Get(key) as string;
+        public void PutInt(string key, int value) => Values[key] = value;
+        public int GetInt(string key) => Get(key) is int i ? i : 0;
+        public void PutStringArray(string key, string[] value) => Values[key] = value?.ToArray();
+        public string[] GetStringArray(string key) => (Get(key) as string[])?.ToArray();
+        public void PutStringArrayList(string key, IList<string> value) => Values[key] = value?.ToList();
+        public IList<string> GetStringArrayList(string key) => (Get(key) as List<string>)?.ToList();
     }
 
     public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33 }

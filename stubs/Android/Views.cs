@@ -24,6 +24,7 @@ namespace Android.Views
     [Flags] public enum ScrollAxis { None = 0, Horizontal = 1, Vertical = 2 }
 
     public interface IViewParent { IViewParent Parent { get; } }
+    public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = int.MinValue }
 
     public class View : Java.Lang.Object
     {
@@ -31,6 +32,7 @@ namespace Android.Views
         public class LayoutChangeEventArgs : EventArgs { public int Left, Top, Right, Bottom; }
         public class SystemUiVisibilityChangeEventArgs : EventArgs { public int Visibility { get; set; } }
         public class ViewAttachedToWindowEventArgs : EventArgs { public View AttachedView { get; set; } }
+        public static class MeasureSpec { public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode; }
 
         bool _enabled = true, _attached;
         ViewStates _visibility;
