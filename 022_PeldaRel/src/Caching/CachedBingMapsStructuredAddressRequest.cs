@@ -66,11 +66,11 @@ namespace PeldaRel.Caching {
         }
 
         public override int GetHashCode() {
-            return Address.GetHashCode()
-            ^ City.GetHashCode()
-            ^ State.GetHashCode()
-            ^ Zipcode.GetHashCode()
-            ^ Country.GetHashCode();
+            return (Address?.GetHashCode() ?? 0)
+            ^ (City?.GetHashCode() ?? 0)
+            ^ (State?.GetHashCode() ?? 0)
+            ^ (Zipcode?.GetHashCode() ?? 0)
+            ^ (Country?.GetHashCode() ?? 0);
         }
         public static bool operator ==(CachedBingMapsStructuredAddressRequest c1, CachedBingMapsStructuredAddressRequest c2) {
             if (ReferenceEquals(c1, null)) {
