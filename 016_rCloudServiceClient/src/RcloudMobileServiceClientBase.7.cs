@@ -421,6 +421,7 @@ namespace rCloudServiceClient
             LogDebugMessage($"rCloudMobileServiceClientBase.CheckDeleteFlowEPFanCopiesAsync(flowEPFan.SerialNumber:{flowEPFan.SerialNumber})");
 
             await _flowEPFanSemaphore.WaitAsync();
+            bool fanTaken = true;
             try
             {
                 // Get all FlowEPFans with the same serial number as this one.
@@ -437,6 +438,7 @@ namespace rCloudServiceClient
                 if (_flowEPFanSemaphore.CurrentCount < 1)
                 {
                     _flowEPFanSemaphore.Release();
+                    fanTaken = false;
                 }
 
                 LogDebugMessage($"{nameof(rCloudMobileServiceClientBase)}.{nameof(CheckDeleteFlowEPFanCopiesAsync)} - Found {flowEPFanList.Count} FlowEPFans for the same fan.");
@@ -461,10 +463,9 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // The CurrentCount check stops a second release when the early release above has
-                // already happened. An extra Release would push the count above its starting
-                // value.
-                if (_flowEPFanSemaphore.CurrentCount < 1)
+                // The flag stops a second release when the early release above has already
+                // happened, even while another caller holds the semaphore by then.
+                if (fanTaken)
                 {
                     _flowEPFanSemaphore.Release();
                 }
