@@ -41,6 +41,7 @@ namespace rCloudServiceClient
                 return;
             }
 
+            List<SemaphoreSlim> taken = new List<SemaphoreSlim>();
             try
             {
                 var technician = await GetTechnicianWithCancellationAsync(userId, token);
@@ -49,6 +50,7 @@ namespace rCloudServiceClient
                     LogDebugMessage($"rCloudMobileServiceClientBase.SyncTestDataByLocationAsync - Got valid technician. Syncing test data for technician {technician.Id}.");
 
                     await _testSemaphore.WaitAsync();
+                    taken.Add(_testSemaphore);
 
                     // Take(0) with IncludeTotalCount reads only the total from the local store, so
                     // no rows are loaded just to count them.
@@ -100,6 +102,7 @@ namespace rCloudServiceClient
                     List<Task> flowEPFanPullTasks = new List<Task>();
 
                     await _flowEPFanSemaphore.WaitAsync();
+                    taken.Add(_flowEPFanSemaphore);
                     foreach (var fanId in userFlowEPFanIds)
                     {
                         // Each fan has its own query id, so its incremental-sync watermark is kept
@@ -116,6 +119,7 @@ namespace rCloudServiceClient
                     List<Task> flowEPRangePullTasks = new List<Task>();
 
                     await _flowEPRangeSemaphore.WaitAsync();
+                    taken.Add(_flowEPRangeSemaphore);
                     foreach (var fanId in userFlowEPFanIds)
                     {
                         // Ranges are selected by their owning fan rather than by their own id.
@@ -134,54 +138,76 @@ namespace rCloudServiceClient
                     {
                         // baseline/pressure for tests
                         await _baselineSemaphore.WaitAsync();
+                        taken.Add(_baselineSemaphore);
                         await _baselineTable.PullAsync($"techBaselines{testId}", _baselineTable.Where(b => b.TestId == testId), token).ConfigureAwait(false);
                         _baselineSemaphore.Release();
+                        taken.Remove(_baselineSemaphore);
 
                         await _pressureSemaphore.WaitAsync();
+                        taken.Add(_pressureSemaphore);
                         await _pressureTable.PullAsync($"techPressures{testId}", _pressureTable.Where(b => b.TestId == testId), token).ConfigureAwait(false);
                         _pressureSemaphore.Release();
+                        taken.Remove(_pressureSemaphore);
 
                         // test data sets
                         await _testDataSetSemaphore.WaitAsync();
+                        taken.Add(_testDataSetSemaphore);
                         await _testDataSetTable.PullAsync($"testSets{testId}", _testDataSetTable.Where(b => b.TestId == testId), token).ConfigureAwait(false);
                         _testDataSetSemaphore.Release();
+                        taken.Remove(_testDataSetSemaphore);
 
                         // title 24 duct and blower Tests
                         await _title24DuctTestSemaphore.WaitAsync();
+                        taken.Add(_title24DuctTestSemaphore);
                         await _title24DuctTestTable.PullAsync($"t24DuctTests{testId}", _title24DuctTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _title24DuctTestSemaphore.Release();
+                        taken.Remove(_title24DuctTestSemaphore);
 
                         await _title24BlowerTestSemaphore.WaitAsync();
+                        taken.Add(_title24BlowerTestSemaphore);
                         await _title24BlowerDoorTestTable.PullAsync($"t24DuctTests{testId}", _title24BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _title24BlowerTestSemaphore.Release();
+                        taken.Remove(_title24BlowerTestSemaphore);
 
                         await _attmaBlowerTestSemaphore.WaitAsync();
+                        taken.Add(_attmaBlowerTestSemaphore);
                         await _attmaBlowerDoorTestTable.PullAsync($"attmaTests{testId}", _attmaBlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _attmaBlowerTestSemaphore.Release();
+                        taken.Remove(_attmaBlowerTestSemaphore);
 
                         // iso tests
                         await _iso9972BlowerTestSemaphore.WaitAsync();
+                        taken.Add(_iso9972BlowerTestSemaphore);
                         await _iso9972BlowerDoorTestTable.PullAsync($"isoTests{testId}", _iso9972BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _iso9972BlowerTestSemaphore.Release();
+                        taken.Remove(_iso9972BlowerTestSemaphore);
 
                         // exhaust Tests
                         await _exhaustFanTestDataSetSemaphore.WaitAsync();
+                        taken.Add(_exhaustFanTestDataSetSemaphore);
                         await _exhaustFanTestDataSetTable.PullAsync($"exhaustSets{testId}", _exhaustFanTestDataSetTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _exhaustFanTestDataSetSemaphore.Release();
+                        taken.Remove(_exhaustFanTestDataSetSemaphore);
 
                         // 380 Blower and Duct Tests
                         await _resnet380BlowerTestSemaphore.WaitAsync();
+                        taken.Add(_resnet380BlowerTestSemaphore);
                         await _resnet380BlowerDoorTestTable.PullAsync($"r380BDTests{testId}", _resnet380BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _resnet380BlowerTestSemaphore.Release();
+                        taken.Remove(_resnet380BlowerTestSemaphore);
 
                         await _resnet380DuctTestSemaphore.WaitAsync();
+                        taken.Add(_resnet380DuctTestSemaphore);
                         await _resnet380DuctTestTable.PullAsync($"r380DuctTests{testId}", _resnet380DuctTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _resnet380DuctTestSemaphore.Release();
+                        taken.Remove(_resnet380DuctTestSemaphore);
 
                         //380 - 2019 Blower Door Tests
                         await _resnet380_2019BlowerTestSemaphore.WaitAsync();
+                        taken.Add(_resnet380_2019BlowerTestSemaphore);
                         await _resnet380_2019BlowerDoorTestTable.PullAsync($"r380_2019BDTests{testId}", _resnet380_2019BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                         _resnet380_2019BlowerTestSemaphore.Release();
+                        taken.Remove(_resnet380_2019BlowerTestSemaphore);
                     }
                 }
                 else
@@ -202,23 +228,23 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // Each semaphore is released only while its count is below one. This keeps a
-                // semaphore this run never reached, because it failed or returned early, from
-                // having its count raised past one.
-                if (_testSemaphore.CurrentCount < 1) _testSemaphore.Release();
-                if (_baselineSemaphore.CurrentCount < 1) _baselineSemaphore.Release();
-                if (_pressureSemaphore.CurrentCount < 1) _pressureSemaphore.Release();
-                if (_testDataSetSemaphore.CurrentCount < 1) _testDataSetSemaphore.Release();
-                if (_title24DuctTestSemaphore.CurrentCount < 1) _title24DuctTestSemaphore.Release();
-                if (_title24BlowerTestSemaphore.CurrentCount < 1) _title24BlowerTestSemaphore.Release();
-                if (_attmaBlowerTestSemaphore.CurrentCount < 1) _attmaBlowerTestSemaphore.Release();
-                if (_flowEPFanSemaphore.CurrentCount < 1) _flowEPFanSemaphore.Release();
-                if (_flowEPRangeSemaphore.CurrentCount < 1) _flowEPRangeSemaphore.Release();
-                if (_iso9972BlowerTestSemaphore.CurrentCount < 1) _iso9972BlowerTestSemaphore.Release();
-                if (_exhaustFanTestDataSetSemaphore.CurrentCount < 1) _exhaustFanTestDataSetSemaphore.Release();
-                if (_resnet380BlowerTestSemaphore.CurrentCount < 1) _resnet380BlowerTestSemaphore.Release();
-                if (_resnet380DuctTestSemaphore.CurrentCount < 1) _resnet380DuctTestSemaphore.Release();
-                if (_resnet380_2019BlowerTestSemaphore.CurrentCount < 1) _resnet380_2019BlowerTestSemaphore.Release();
+                // Each semaphore is released only while this run holds it. A semaphore this run
+                // never reached, because it failed or returned early, or already released in the
+                // loop, is left to whichever caller holds it.
+                if (taken.Contains(_testSemaphore)) _testSemaphore.Release();
+                if (taken.Contains(_baselineSemaphore)) _baselineSemaphore.Release();
+                if (taken.Contains(_pressureSemaphore)) _pressureSemaphore.Release();
+                if (taken.Contains(_testDataSetSemaphore)) _testDataSetSemaphore.Release();
+                if (taken.Contains(_title24DuctTestSemaphore)) _title24DuctTestSemaphore.Release();
+                if (taken.Contains(_title24BlowerTestSemaphore)) _title24BlowerTestSemaphore.Release();
+                if (taken.Contains(_attmaBlowerTestSemaphore)) _attmaBlowerTestSemaphore.Release();
+                if (taken.Contains(_flowEPFanSemaphore)) _flowEPFanSemaphore.Release();
+                if (taken.Contains(_flowEPRangeSemaphore)) _flowEPRangeSemaphore.Release();
+                if (taken.Contains(_iso9972BlowerTestSemaphore)) _iso9972BlowerTestSemaphore.Release();
+                if (taken.Contains(_exhaustFanTestDataSetSemaphore)) _exhaustFanTestDataSetSemaphore.Release();
+                if (taken.Contains(_resnet380BlowerTestSemaphore)) _resnet380BlowerTestSemaphore.Release();
+                if (taken.Contains(_resnet380DuctTestSemaphore)) _resnet380DuctTestSemaphore.Release();
+                if (taken.Contains(_resnet380_2019BlowerTestSemaphore)) _resnet380_2019BlowerTestSemaphore.Release();
             }
             // This point is reached after a normal finish, a caught failure or a cancellation, so
             // the total time covers all three.
@@ -248,6 +274,7 @@ namespace rCloudServiceClient
                 return;
             }
 
+            List<SemaphoreSlim> taken = new List<SemaphoreSlim>();
             try
             {
                 var technician = await GetTechnicianWithCancellationAsync(userId, token);
@@ -256,6 +283,7 @@ namespace rCloudServiceClient
                     LogDebugMessage($"rCloudMobileServiceClientBase.SyncTestDataByTestId - Got valid technician. Syncing test data for technician {technician.Id}.");
 
                     await _testSemaphore.WaitAsync();
+                    taken.Add(_testSemaphore);
                     // The test is pulled first because its location id and fan id are read from
                     // the local copy afterwards.
                     await _testTable.PullAsync("techTests" + testId, _testTable.Where(t => t.Id == testId), token).ConfigureAwait(false);
@@ -265,30 +293,37 @@ namespace rCloudServiceClient
                     string testLocationId = test?.TestLocationId;
 
                     await _locationSemaphore.WaitAsync();
+                    taken.Add(_locationSemaphore);
                     // The location is pulled by the id taken from the test, so this step depends
                     // on the lookup above.
                     await _locationTable.PullAsync("techLocations" + testLocationId, _locationTable.Where(l => l.Id == testLocationId), token).ConfigureAwait(false);
 
                     // baseline/pressure for tests
                     await _baselineSemaphore.WaitAsync();
+                    taken.Add(_baselineSemaphore);
                     // From here on the query ids are built from the test id, so they match the
                     // per-test watermarks used by the location sync for the same tables.
                     await _baselineTable.PullAsync("techBaselines" + testId, _baselineTable.Where(b => b.TestId == testId), token).ConfigureAwait(false);
 
                     await _pressureSemaphore.WaitAsync();
+                    taken.Add(_pressureSemaphore);
                     await _pressureTable.PullAsync("techPressures" + testId, _pressureTable.Where(p => p.TestId == testId), token).ConfigureAwait(false);
 
                     await _testDataSetSemaphore.WaitAsync();
+                    taken.Add(_testDataSetSemaphore);
                     await _testDataSetTable.PullAsync("testSets" + testId, _testDataSetTable.Where(p => p.TestId == testId), token).ConfigureAwait(false);
 
                     // title 24 duct and blower Tests
                     await _title24DuctTestSemaphore.WaitAsync();
+                    taken.Add(_title24DuctTestSemaphore);
                     await _title24DuctTestTable.PullAsync("t24DuctTests" + testId, _title24DuctTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
 
                     await _title24BlowerTestSemaphore.WaitAsync();
+                    taken.Add(_title24BlowerTestSemaphore);
                     await _title24BlowerDoorTestTable.PullAsync("t24DuctTests" + testId, _title24BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
 
                     await _attmaBlowerTestSemaphore.WaitAsync();
+                    taken.Add(_attmaBlowerTestSemaphore);
                     await _attmaBlowerDoorTestTable.PullAsync("attmaTests" + testId, _attmaBlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
 
                     //handling FlowEP Fan and Ranges
@@ -299,32 +334,39 @@ namespace rCloudServiceClient
                     if (!string.IsNullOrWhiteSpace(testFlowEPFanId))
                     {
                         await _flowEPFanSemaphore.WaitAsync();
+                        taken.Add(_flowEPFanSemaphore);
                         await _flowEPFanTable.PullAsync("flowEPFans" + testFlowEPFanId, _flowEPFanTable.Where(l => l.Id == testFlowEPFanId), token).ConfigureAwait(false);
 
                         // The range pull follows the fan pull, which matches the order used in the
                         // location sync.
                         await _flowEPRangeSemaphore.WaitAsync();
+                        taken.Add(_flowEPRangeSemaphore);
                         await _flowEPRangeTable.PullAsync("flowEPRanges" + testFlowEPFanId, _flowEPRangeTable.Where(l => l.FlowEPFanId == testFlowEPFanId), token).ConfigureAwait(false);
                     }
 
                     // iso tests
                     await _iso9972BlowerTestSemaphore.WaitAsync();
+                    taken.Add(_iso9972BlowerTestSemaphore);
                     await _iso9972BlowerDoorTestTable.PullAsync("isoTests" + testId, _iso9972BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
 
                     // exhaust Tests
                     await _exhaustFanTestDataSetSemaphore.WaitAsync();
+                    taken.Add(_exhaustFanTestDataSetSemaphore);
                     await _exhaustFanTestDataSetTable.PullAsync("exhaustSets" + testId, _exhaustFanTestDataSetTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
 
                     // 380 Blower and Duct Tests
 
                     await _resnet380BlowerTestSemaphore.WaitAsync();
+                    taken.Add(_resnet380BlowerTestSemaphore);
                     await _resnet380BlowerDoorTestTable.PullAsync("r380BDTests" + testId, _resnet380BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
 
                     await _resnet380DuctTestSemaphore.WaitAsync();
+                    taken.Add(_resnet380DuctTestSemaphore);
                     await _resnet380DuctTestTable.PullAsync("r380DuctTests" + testId, _resnet380DuctTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
 
                     //380 - 2019 Blower Door Tests
                     await _resnet380_2019BlowerTestSemaphore.WaitAsync();
+                    taken.Add(_resnet380_2019BlowerTestSemaphore);
                     await _resnet380_2019BlowerDoorTestTable.PullAsync("r380_2019BDTests" + testId, _resnet380_2019BlowerDoorTestTable.Where(t => t.TestId == testId), token).ConfigureAwait(false);
                 }
                 else
@@ -347,21 +389,21 @@ namespace rCloudServiceClient
             {
                 // The same release rule applies as in the location sync. This method also waits on
                 // the location semaphore, so it is released here too.
-                if (_testSemaphore.CurrentCount < 1) _testSemaphore.Release();
-                if (_locationSemaphore.CurrentCount < 1) _locationSemaphore.Release();
-                if (_baselineSemaphore.CurrentCount < 1) _baselineSemaphore.Release();
-                if (_pressureSemaphore.CurrentCount < 1) _pressureSemaphore.Release();
-                if (_testDataSetSemaphore.CurrentCount < 1) _testDataSetSemaphore.Release();
-                if (_title24DuctTestSemaphore.CurrentCount < 1) _title24DuctTestSemaphore.Release();
-                if (_title24BlowerTestSemaphore.CurrentCount < 1) _title24BlowerTestSemaphore.Release();
-                if (_attmaBlowerTestSemaphore.CurrentCount < 1) _attmaBlowerTestSemaphore.Release();
-                if (_flowEPFanSemaphore.CurrentCount < 1) _flowEPFanSemaphore.Release();
-                if (_flowEPRangeSemaphore.CurrentCount < 1) _flowEPRangeSemaphore.Release();
-                if (_iso9972BlowerTestSemaphore.CurrentCount < 1) _iso9972BlowerTestSemaphore.Release();
-                if (_exhaustFanTestDataSetSemaphore.CurrentCount < 1) _exhaustFanTestDataSetSemaphore.Release();
-                if (_resnet380BlowerTestSemaphore.CurrentCount < 1) _resnet380BlowerTestSemaphore.Release();
-                if (_resnet380DuctTestSemaphore.CurrentCount < 1) _resnet380DuctTestSemaphore.Release();
-                if (_resnet380_2019BlowerTestSemaphore.CurrentCount < 1) _resnet380_2019BlowerTestSemaphore.Release();
+                if (taken.Contains(_testSemaphore)) _testSemaphore.Release();
+                if (taken.Contains(_locationSemaphore)) _locationSemaphore.Release();
+                if (taken.Contains(_baselineSemaphore)) _baselineSemaphore.Release();
+                if (taken.Contains(_pressureSemaphore)) _pressureSemaphore.Release();
+                if (taken.Contains(_testDataSetSemaphore)) _testDataSetSemaphore.Release();
+                if (taken.Contains(_title24DuctTestSemaphore)) _title24DuctTestSemaphore.Release();
+                if (taken.Contains(_title24BlowerTestSemaphore)) _title24BlowerTestSemaphore.Release();
+                if (taken.Contains(_attmaBlowerTestSemaphore)) _attmaBlowerTestSemaphore.Release();
+                if (taken.Contains(_flowEPFanSemaphore)) _flowEPFanSemaphore.Release();
+                if (taken.Contains(_flowEPRangeSemaphore)) _flowEPRangeSemaphore.Release();
+                if (taken.Contains(_iso9972BlowerTestSemaphore)) _iso9972BlowerTestSemaphore.Release();
+                if (taken.Contains(_exhaustFanTestDataSetSemaphore)) _exhaustFanTestDataSetSemaphore.Release();
+                if (taken.Contains(_resnet380BlowerTestSemaphore)) _resnet380BlowerTestSemaphore.Release();
+                if (taken.Contains(_resnet380DuctTestSemaphore)) _resnet380DuctTestSemaphore.Release();
+                if (taken.Contains(_resnet380_2019BlowerTestSemaphore)) _resnet380_2019BlowerTestSemaphore.Release();
             }
             LogDebugMessage("rCloudMobileServiceClientBase.SyncTestDataByTestId - Finished");
         }
