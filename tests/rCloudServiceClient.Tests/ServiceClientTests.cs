@@ -178,6 +178,25 @@ namespace rCloudServiceClient.Tests
         }
 
         [Fact]
+        public async Task TestDataMissedByAFailedPullArrivesWithTheNextSync()
+        {
+            async Task BackgroundSyncAsync(rCloudMobileServiceClientBase c)
+            {
+                var done = new TaskCompletionSource<bool>();
+                c.BackgroundSyncComplete += (s, e) => done.TrySetResult(true);
+                c.BackgroundSyncTestData();
+                await done.Task;
+            }
+            var targets = Path.Combine(DataDir, "tables", "PressureTarget.json");
+            File.WriteAllText(targets, "[");   // the service cannot read this table during the first sync
+            using var client = await LoggedInAsync();
+            await BackgroundSyncAsync(client);
+            File.WriteAllText(targets, JToken.FromObject(new[] { new { id = "pt-a", TestId = "t-1", TechnicianId = TechId, TargetPa = 50 } }).ToString());
+            await BackgroundSyncAsync(client);
+            Assert.Equal(new[] { "pt-a" }, (await client.LookupTestAsync("t-1", true)).PressureTargets.Select(p => p.Id));
+        }
+
+        [Fact]
         public async Task FanCalibrationIsFoundBySerialAndModel()
         {
             using var client = await LoggedInAsync();
