@@ -37,7 +37,7 @@ public class WelvaRoTests
         return fan;
     }
 
-    static TestDataSetObject DataSet(CalculationStandard standard, IEnumerable<double> readAt, bool pressurize = false, float? fanPressure = null)
+    static TestDataSetObject DataSet(CalculationStandard standard, IEnumerable<double> readAt, bool pressurize = false, float? fanPressure = null, float baseline = 0)
     {
         var env = new WeatherConditionsBase { AtmosphericPressurekPa = 101.325, IndoorTempF = 68, OutdoorTempF = 68, ElevationAboveSeaLevel = 0 };
         var situation = new FlowTestSituationBase();
@@ -51,14 +51,14 @@ public class WelvaRoTests
         RangeInfoBase range = fan.ReturnRangeInfoBaseForID(2);
         for (int i = 0; i < 3; i++)
         {
-            set.AddReadingWithCustomRangeToTargetPointViaRawInfo(ref log, pressurize, true, Serial, 0f, 0f, 1, 2, 0, i, 10, 0,
+            set.AddReadingWithCustomRangeToTargetPointViaRawInfo(ref log, pressurize, true, Serial, baseline, 0f, 1, 2, 0, i, 10, 0,
                 GaugeModelEnum.DM32, true, 1, range, "", isStaticBefore: true);
         }
         foreach (double p in readAt)
         {
             double cfm = 2000 * Math.Pow(p / 50, 0.65);
             // The fan is not self-referenced: pressurizing, its channel also reads the room's pressure.
-            set.AddReadingWithCustomRangeToTargetPointViaRawInfo(ref log, pressurize, true, Serial, (float)(pressurize ? p : -p),
+            set.AddReadingWithCustomRangeToTargetPointViaRawInfo(ref log, pressurize, true, Serial, (float)(pressurize ? p : -p) + baseline,
                 fanPressure ?? (float)(Math.Pow(cfm / 100, 2) + (pressurize ? p : 0)), 1, 2, 0, 0, 10, (float)cfm, GaugeModelEnum.DM32, true, 1, range, "", targetPressure: p);
         }
         foreach (double p in Targets)
@@ -82,6 +82,19 @@ public class WelvaRoTests
         Assert.Equal(Flow50_m3h, set.DataSetResults.FlowResult, Flow50_m3h * 0.02);
         Assert.Equal(1030, set.DataSetResults.EFLAResult, 25.0);
         Assert.All(set.TargetInfoPointSet.ListOfTargetPointInfos, point => Assert.InRange(point.ErrorFromExpectedFlow, -1, 1));
+    }
+
+    [Fact]
+    public void DataSetWithABaseline_GivesTheFlowOfTheBuilding()
+    {
+        // A 3 Pa baseline: the gauge reads the room 3 Pa above the pressure the fan makes.
+        TestDataSetObject set = DataSet(Standard(s => s.IsASTM2019), Targets, baseline: 3f);
+
+        List<CalculationErrorCodes> errors = set.RecalculateFlowAndDataSetResults(false, true, true);
+
+        Assert.Equal(new[] { CalculationErrorCodes.Success }, errors);
+        Assert.Equal(0.65, set.DataSetRegression.Results.CalculatedSlope, 0.01);
+        Assert.Equal(Flow50_m3h, set.DataSetResults.FlowResult, Flow50_m3h * 0.02);
     }
 
     static (List<CalculationErrorCodes> Errors, SummaryResultsObject Summary) Summarize(string calculator, List<TestDataSetObject> sets)
