@@ -52,6 +52,17 @@ namespace CommonCalcApp.Tests
         }
 
         [Fact]
+        public void AttmaEquivalentLeakageArea_IsTheFlowOverCdAndTheVelocityAtTheReferencePressure()
+        {
+            // C = 0.05 m³/s/Paⁿ, n = 0.65: Q50 = 0.05 × 50^0.65 = 0.6358 m³/s; the air speed at 50 Pa
+            // and 1.2 kg/m³ is √(2 × 50 / 1.2) = 9.129 m/s; with Cd = 0.61 the area is 0.1142 m².
+            double eqla = 0;
+            Assert.True(DataSetResultsCalculator.CalculateEQLA_m2_ATTMA(0.05, 50, 0.65, ref eqla, 1.2));
+
+            Assert.Equal(0.05 * Math.Pow(50, 0.65) / (0.61 * Math.Sqrt(2 * 50 / 1.2)), eqla, 9);
+        }
+
+        [Fact]
         public void Confidence_IsZeroBelowThreePointsAndGrowsWithScatter()
         {
             var (pressures, flows) = Readings(0.012, 0.65);
