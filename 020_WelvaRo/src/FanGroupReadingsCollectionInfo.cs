@@ -90,7 +90,7 @@ namespace WelvaRo
 						foreach (var aFanRedCollInfo in aReadingFanDict.Values.ToList())
 						{
 							// Clearing here always uses a zero baseline; FanReadingsCollectionInfo
-							// recalculates flows with it only when a serial is given.
+							// recalculates flows with it.
 							double incomingBaseline = 0;
 							aFanRedCollInfo.ClearReadings(incomingBaseline, gaugeSerial, rangeIndex);
 						}
