@@ -28,6 +28,15 @@ namespace PrilaVel.Tests
             Assert.Equal("Fan pressure, Model 3 range Open (Pa)", prompt);
         }
 
+        [Fact]
+        public void ChosenLanguage_GivesItsNumberFormat()
+        {
+            LocalizationManager.SetCultureBasedOnStringName("de-DE");
+
+            // German writes 1234.5 as 1.234,5.
+            Assert.Equal("1.234,5", 1234.5.ToString("#,0.0", LocalizationManager.CurrentNumberConversionProvider));
+        }
+
         [Theory]
         [InlineData(0)]
         [InlineData(5)]
