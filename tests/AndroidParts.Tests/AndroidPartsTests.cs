@@ -61,6 +61,21 @@ namespace AndroidParts.Tests
         }
 
         [Fact]
+        public async Task MessagesAskedTogetherShowOneAfterAnother()
+        {
+            OpenScreen();
+            var results = new[] { Show("Delete", "Keep"), Show("Save", "Discard"), Show("Send", "Wait") };
+
+            foreach (var (result, pressed) in results.Zip(new[] { "Delete", "Save", "Send" }))
+            {
+                AndroidHost.Idle();
+                var dialog = (AlertDialog)AndroidHost.ShownDialogs.Single();
+                await AndroidHost.RunOnMain(() => dialog.GetButton((int)DialogButtonType.Positive).PerformClick());
+                Assert.Equal(pressed, await result.WaitAsync(TimeSpan.FromSeconds(10)));
+            }
+        }
+
+        [Fact]
         public async Task NoDialogOverAFinishingScreen()
         {
             OpenScreen().Finish();
@@ -123,6 +138,21 @@ namespace AndroidParts.Tests
         }
 
         [Fact]
+        public async Task ACopyWithANewNameLandsInTheGivenFolder()
+        {
+            var root = await CrossFolderInfo.GetFolderFromPathAsync(AppFiles());
+            var folder = await root.CreateFolderAsync("test-" + Guid.NewGuid().ToString("N"));
+            var photos = await folder.CreateFolderAsync("photos");
+            var notes = await folder.CreateTextFileAsync("notes.txt", "first draft");
+
+            var copy = await notes.CopyAsync(photos, "t-1.txt");
+
+            Assert.Equal(Path.Combine(photos.Path, "t-1.txt"), copy.Path);
+            Assert.Equal("first draft", File.ReadAllText(copy.Path));
+            await folder.DeleteAsync();
+        }
+
+        [Fact]
         public async Task MissingEntriesAreNull()
         {
             var root = await CrossFolderInfo.GetFolderFromPathAsync(AppFiles());
@@ -145,15 +175,17 @@ namespace AndroidParts.Tests
             Assert.Equal(address, DroidNetworkHelper.Current.GetWiFiIPAddress());
         }
 
-        [Fact]
-        public void OnCellularTheCarrierIsNamedUnlessWifiStillHasAnAddress()
+        [Theory]
+        [InlineData("192.168.1.20")]
+        [InlineData("192.168.1.200")]
+        public void OnCellularTheCarrierIsNamedUnlessWifiStillHasAnAddress(string address)
         {
             AndroidHost.Device.NetworkOperatorName = "Carrier";
             AndroidHost.Device.UseCellular();
             Assert.Equal("Carrier", DroidNetworkHelper.Current.GetNetworkName());
             Assert.Equal("", DroidNetworkHelper.Current.GetWiFiIPAddress());
 
-            AndroidHost.Device.JoinWifi("\"Workshop\"", IPAddress.Parse("192.168.1.20"));
+            AndroidHost.Device.JoinWifi("\"Workshop\"", IPAddress.Parse(address));
             AndroidHost.Device.UseCellular(keepWifi: true);
             Assert.Equal("Workshop", DroidNetworkHelper.Current.GetNetworkName());
 
