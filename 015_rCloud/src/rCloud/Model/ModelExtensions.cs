@@ -117,8 +117,8 @@ namespace rCloud.Model
                 if (userPhotoUploadsFolder != null)
                 {
                     // Same first-dot rule for the extension as in the local test; a name with no
-                    // dot throws.
-                    String extension = test.Picture.Substring(test.Picture.IndexOf('.'));
+                    // dot gives an empty extension.
+                    String extension = test.Picture.Contains(".") ? test.Picture.Substring(test.Picture.IndexOf('.')) : string.Empty;
                     imageUrl = System.IO.Path.Combine(userPhotoUploadsFolder.Path, test.Id + extension);
                 }
             }
