@@ -1,9 +1,15 @@
 using System;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Android.App;
+using CommonCalcApp;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using rCloud.DataManagement;
+using rCloud.Model;
+using rCloudServiceClient.DataModel;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
 
@@ -84,6 +90,40 @@ namespace rCloud.Tests
             var handed = rCloud.TestDataManager.Instance.Test.TestLocation;
             Assert.Equal("12 Oak Ave", handed.Address1);
             Assert.Equal("12 Oak Ave, Springfield, IL 62704", handed.VerifiedAddress);
+        }
+
+        [Fact]
+        public void AFanShownInCubicMetresPerHourIsStoredBackInCfmWithItsLinkToTheFan()
+        {
+            // Fan 1000 (SelsatoFanId 1), its Open range (id 1), non-polynomial, stored in CFM.
+            var stored = new FlowEPFan { SelsatoFanId = 1, FlowEPRanges = new[] { new FlowEPRange { SelsatoRangeId = 1, FlowEPFanId = "fep-1", N = 0.5, K = 250, A = 10 } } };
+            var shown = new UnitConvertedFlowEPFan(stored, new UnitInfo(Units.CubicMetersPerHour, UnitConvertedFlowEPFan.FlowUnitPropertyName));
+            var saved = shown.ToFlowEPFan().FlowEPRanges.Single();
+            // CFM to m³/h and back gives the stored values again (to the conversion factors' precision).
+            Assert.Equal("fep-1", saved.FlowEPFanId);
+            Assert.Equal(250, saved.K, 4);
+            Assert.Equal(10, saved.A, 4);
+        }
+
+        [Fact]
+        public void ARequestingAppThatAsksForTheSpecificLeakageAreaPerSquareFootGetsIt()
+        {
+            string data = Uri.EscapeDataString(Convert.ToBase64String(Encoding.Unicode.GetBytes(JsonConvert.SerializeObject(IncomingTestState.GetSampleResnetBlowerDoorTestData()))));
+            var request = IncomingTestState.GetIncomingTestStateFromUriString(
+                "rcloud://test?schema_version=1&test_type=1&source_application=Caller&result_requested=slasqft&request_id=r-1&return_uri=caller&data=" + data);
+            // As the accepted request's test starts (IncomingAppDataManager.TryStartTestFromIncomingDataAsync).
+            IncomingAppDataManager.IncomingTestState = request;
+            IncomingAppDataManager.ReturnUri = request.ReturnUri;
+            IncomingAppDataManager.RequestId = request.RequestId;
+            var test = new Test { Resnet380BlowerDoorTest = new Resnet380BlowerDoorTest(), TestDataSets = new[] { new TestDataSet { SpecificLeakageAreaFloor = 0.25 } } };
+
+            var reply = new Uri(IncomingAppDataManager.CreateResponseUri(test));
+            IncomingAppDataManager.Reset();
+
+            Assert.Equal("caller", reply.Scheme);
+            var answer = Convert.FromBase64String(rCloud.Common.HttpUtility.UrlDecode(rCloud.Common.HttpUtility.ParseQueryString(reply.Query)["data"]));
+            var result = JsonConvert.DeserializeObject<RalraRio.DTO.AppToAppFanTestResultDTO>(Encoding.Unicode.GetString(answer));
+            Assert.Equal(0.25, result.Resnet380BlowerDoorTestResults?.SLAsqft);
         }
 
     }
