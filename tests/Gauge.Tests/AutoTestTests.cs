@@ -90,6 +90,42 @@ namespace Gauge.Tests
 		}
 
 		[Fact]
+		public async Task Resetting_a_test_with_only_a_post_test_baseline_clears_that_baseline_and_the_targets()
+		{
+			using var sim = Rig.StartGauge();
+			var gauge = Rig.Connect(sim, new TestManager());
+			var template = new AutoTestTemplate
+			{
+				FirstTargetPressure = 50,
+				LastTargetPressure = 50,
+				MultiPointMinNumTargets = 1,
+				SuggestedTestDirectionSets = new List<TestDirection> { TestDirection.Depressurize },
+				BaselineAfter = true,
+				BaselineMinimumSamples = 1,
+				BaselineMinimumDuration = 2,
+				StandardAccuracyMaximum = 5,
+				ReducedAccuracyMaximum = 10,
+				AccuracyLevelBasedOn = AccuracyLevelBase.BaselineRange,
+				TargetPressureSampleDuration = 2,
+				StabilizationTimeout = 20,
+				DefaultMode = DM32DisplayMode.SafeDisplayModes[3]
+			};
+			var test = new OperatedAutoTest(template, gauge);
+			await test.StartAsync();
+			var set = test.TestSets.Single();
+			var target = set.InducedPressureTargets.Single();
+			Assert.NotNull(set.BaselineAfter);
+
+			// What a restart keeping the pre-test baseline does first; the set has none to keep.
+			test.Reset(true);
+			for (int i = 0; i < 100 && target.Readings.Count > 0; i++) await Task.Delay(50);
+
+			Assert.Empty(set.BaselineResults);
+			Assert.Empty(target.Readings);
+			Assert.Equal(TestTargetCompletionResult.Incomplete, target.Result);
+		}
+
+		[Fact]
 		public async Task A_passive_capture_records_the_exhaust_fan_flow()
 		{
 			using var sim = Rig.StartGauge();
