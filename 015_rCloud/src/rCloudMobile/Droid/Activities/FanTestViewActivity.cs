@@ -69,6 +69,8 @@ namespace rCloudMobile.Droid.Activities
 
             CreateReportPdfViewer();
             RegisterMessaging();
+            FanReportButton.SetCommand(VM.GetFanCertificateCommand);
+            GaugeReportButton.SetCommand(VM.GetGaugeCertificateCommand);
         }
 
         protected override void DisposeAndNullifyViews()
@@ -163,8 +165,9 @@ namespace rCloudMobile.Droid.Activities
         {
             base.OnPostResume();
 
-            // Bindings and the click handler are added here on each resume, and
-            // DetachBindingsAndHandlers removes them.
+            // Bindings and the close handler are added here on each resume, and
+            // DetachBindingsAndHandlers removes them; the report buttons' commands are set once in
+            // OnCreate.
             CreateBindings();
             // Clears out old report files before a new report is built and shared.
             DeleteCachedPdfReportFiles();
@@ -214,8 +217,6 @@ namespace rCloudMobile.Droid.Activities
             AddBinding(this.SetBinding(() => VM.IsBusy, () => BusyProgress.Visibility, BindingMode.Default)
                 .ConvertSourceToTarget(Converters.BooleanToVisibilityConverter));
             
-            FanReportButton.SetCommand(VM.GetFanCertificateCommand);
-            GaugeReportButton.SetCommand(VM.GetGaugeCertificateCommand);
             NotificationCloseButton.Click += NotificationLayout_Click;
         }
 
