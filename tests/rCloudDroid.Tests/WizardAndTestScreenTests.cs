@@ -228,5 +228,26 @@ namespace rCloudDroid.Tests
             Assert.InRange((double)uploaded["AchResult"], BuildingAch50() * 0.97, BuildingAch50() * 1.03);
             Assert.Equal("12 Lark St", (string)ServerTable("TestLocation").Single(l => (string)l["id"] == (string)uploaded["TestLocationId"])["Address1"]);
         }
+
+        [Fact]
+        public async Task C6_OnADm32xDeviceTheLocationListsNoGpsAndEachRowOpensItsOwnPart()
+        {
+            // A DM32X Android device has no GPS: the rows are the address, the building and the conditions.
+            App.IsDM32XAndroid = true;
+            try
+            {
+                var location = await SinglePointTestLocationAsync(_host);
+                var strings = App.AppStrings.TestLocation;
+                await WaitFor(() => location.LocationItems.ChildCount == 3 ? location : null);
+                Assert.DoesNotContain(await AndroidHost.RunOnMain(() => Texts(location.LocationItems)), t => t == strings.GPS);
+                await TapRow(location.LocationItems, strings.Building);
+                await UpAsync(await Fragment<TestLocationBuildingFragment>("buildingFragment"));
+            }
+            finally
+            {
+                App.IsDM32XAndroid = false;
+            }
+            await HomeAsync(_host);
+        }
     }
 }
