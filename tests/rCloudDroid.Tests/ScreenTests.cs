@@ -58,6 +58,25 @@ namespace rCloudDroid.Tests
         }
 
         [Fact]
+        public async Task A3_TheMainPageWarnsOnceThatTheTechnicianHasNoEquipment()
+        {
+            await Screens.HomeAsync(_host);
+            var title = App.AppStrings.Main.NoSavedFansFound;
+            // The view model finds no saved fan: one warning shows, however often the page has been resumed.
+            var warnings = await AndroidHost.RunOnMain(() =>
+            {
+                App.Locator.Main.NoEquipmentFound = true;
+                return AndroidHost.ShownDialogs.OfType<AlertDialog>().Where(d => d.Title == title).ToList();
+            });
+            await Ui(() =>
+            {
+                warnings.ForEach(d => d.GetButton((int)DialogButtonType.Negative).PerformClick());
+                App.Locator.Main.NoEquipmentFound = false;
+            });
+            Assert.Single(warnings);
+        }
+
+        [Fact]
         public async Task B1_AboutShowsTheVersionAndTheDataProviders()
         {
             await _host.SignedInAsync();
