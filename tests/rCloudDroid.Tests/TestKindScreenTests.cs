@@ -259,6 +259,59 @@ namespace rCloudDroid.Tests
             Within3Percent(fanCfm, (double)measured["FlowResult"], "exhaust fan flow submitted");
         }
 
+        [Fact]
+        public async Task D4b_Resnet380TestSubmitsTheChecklistAnswersTheUserGave()
+        {
+            var restore = Building(140, 0.65);
+            try
+            {
+                var preset = App.TemplateData.PresetTemplates.RESNET3802016SPBlowerDoorTest;
+                ShortSampling(preset);
+                var enclosures = await Screens.NewTestAsync(await HomeAsync(_host));
+                await TapTile(enclosures.EnclosuresGrid, App.AppStrings.TestSetup.BlowerDoor);
+                await TapTile((await Top<NewTestSelectStandardActivity>()).StandardsGrid, RCloudStandardNames.RESNET3802016);
+                await TapTile((await Top<NewTestSelectTestPointsActivity>()).TestPointsGrid, App.AppStrings.AutoTest.SinglePoint);
+                var criteria = await Top<NewTestSelectCriteriaActivity>();
+                await Ui(() =>
+                {
+                    criteria.FindViewById<EditText>(Resource.Id.newTestPassFailSetup_amountText).Text = "5";
+                    (criteria.Resnet380FloorAreaText.Text, criteria.Resnet380VolumeText.Text, criteria.Resnet380NumberStoriesText.Text) = ("2000", "16000", "2");
+                    criteria.Resnet380FanLocationSpinner.SetSelection(1);
+                });
+                await Ui(() => criteria.NextButton.PerformClick());
+                var location = await Top<NewTestLocationActivity>();
+                Assert.Same(preset, App.Locator.TestSetup.AutoTestTemplate);
+                await FillLocationAsync(location, "16000", "68", "68", "2000");
+                TechnicianGauge.Connect();
+                await Ui(() => location.NextButton.PerformClick());
+
+                // The user ticks every item of the checklist (a choice item takes its first answer).
+                var checklist = await Top<ComplianceChecklistActivity>();
+                var rows = await WaitFor(() => checklist.ComplianceRecyclerView.ChildCount == preset.ComplianceRequirements.Count
+                    ? Enumerable.Range(0, preset.ComplianceRequirements.Count).Select(checklist.ComplianceRecyclerView.GetChildAt).ToList() : null);
+                foreach (var row in rows)
+                    await Ui(() =>
+                    {
+                        if (row.FindViewById<Spinner>(Resource.Id.complianceMultiChoice_spinner) is Spinner choice) choice.SetSelection(1);
+                        else (row.FindViewById<CheckBox>(Resource.Id.complianceItem_checkBox) ?? row.FindViewById<CheckBox>(Resource.Id.complianceItemSubDescription_checkBox)).PerformClick();
+                    });
+                await WaitFor(() => App.Locator.ComplianceChecklist.TestComplianceItems.All(i => i.IsInCompliance) ? checklist : null);
+                await Ui(() => checklist.NextButton.PerformClick());
+                var equipment = await FanAndRangeAsync(await Top<TestEquipmentActivity>(), "Ring 1");
+                var test = await RunToResultsAsync<SinglePointTestActivity>(equipment);
+
+                await Ui(() => test.AcceptButton.PerformClick());
+                var uploaded = await SubmitAsync("Lark St RESNET 380");
+                // Fan louvers (3.2.12), evaporative coolers (3.2.13) and vents (3.2.14) were ticked: each is sent as ticked.
+                var answers = ServerTable("Resnet380BlowerDoorTest").Single(d => (string)d["TestId"] == (string)uploaded["id"]);
+                Assert.Equal((true, true, true), ((bool)answers["FanLouvers3212"], (bool)answers["EvaporativeCoolers3213"], (bool)answers["Vents3214"]));
+            }
+            finally
+            {
+                restore();
+            }
+        }
+
         /// <summary>
         /// A DM32X of this machine joined to the app's gauge manager in place of the DM32, built as
         /// the DM32XGauge constructor builds it once the licence check has passed (the base part
