@@ -161,6 +161,24 @@ namespace rCloudDroid.Tests
         }
 
         [Fact]
+        public async Task F1c_ANewCertificateAloneIsSavedWithTheFansParameters()
+        {
+            // Only the certificate number is entered: the service gets it with the factory coefficients (Open 300, Ring 1 120, Ring 2 45 CFM).
+            var fanDialog = await NewFanDialogAsync("Certificate fan", "F3300");
+            await Ui(() => fanDialog.FindViewById(Resource.Id.editParametersButton).PerformClick());
+            var editor = await Top<EditFlowEPActivity>();
+            await WaitFor(() => editor.RangesList.ChildCount == 3 ? editor : null);
+            await Ui(() => editor.CertificateNumberText.Text = "C-88");
+            await Ui(() => editor.SaveAllButton.PerformClick());
+            var saved = await WaitFor(() => editor.VM.IsBusy ? null : ServerTable("FlowEPFan").OfType<JObject>().FirstOrDefault(f => (string)f["CertificateNumber"] == "C-88"));
+            Assert.Equal("F3300", (string)saved["SerialNumber"]);
+            var ranges = ServerTable("FlowEPRange").Where(r => (string)r["FlowEPFanId"] == (string)saved["id"]).OrderBy(r => (int)r["SelsatoRangeId"]);
+            Assert.Equal(new[] { 300.0, 120.0, 45.0 }, ranges.Select(r => (double)r["K"]));
+            await Ui(() => AndroidHost.SelectMenuItem(editor, Android.Resource.Id.Home));
+            await Top<UserProfileActivity>();
+        }
+
+        [Fact]
         public async Task F2_Resnet380SinglePointGoesFromTheCriteriaThroughTheChecklistToTheEquipment()
         {
             var enclosures = await NewTestAsync(await HomeAsync(_host));
