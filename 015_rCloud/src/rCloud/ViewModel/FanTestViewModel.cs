@@ -524,7 +524,8 @@ namespace rCloud.ViewModel
 			IsBusy = true;
 			var ln = VMStrings;
 			var fileName = "";
-
+			try
+			{
 			var certificateResult = await UserDataManager.CheckExcaliburDataExistsForFanAsync(fanSerial);
 			if (certificateResult != null)
 			{
@@ -550,8 +551,17 @@ namespace rCloud.ViewModel
 				await App.ShowMessageAsync($"{ln.OneParameter.FanCertificateForSerialNotFound(fanSerial)}{Environment.NewLine}{Environment.NewLine}{ln.SelsatoFanCertificateDisclaimer}", DialogStrings.NotFound);
 			}
 
-			// stop spinner
-			IsBusy = false;
+			}
+			catch (Exception ex)
+			{
+				App.LogAppException(ex);
+				await App.ShowMessageAsync(VMStrings.CertificateFileDownloadError, DialogStrings.Error);
+			}
+			finally
+			{
+				// stop spinner
+				IsBusy = false;
+			}
 		}
 
 		internal async Task GetGaugeCertificateAsync()
@@ -572,7 +582,8 @@ namespace rCloud.ViewModel
 			// start spinner
 			IsBusy = true;
 			string fileName = "";
-
+			try
+			{
 			var certificateResult = await UserDataManager.CheckCalibrationDataExistsForGaugeAsync(gaugeSerial);
 			if (certificateResult != null)
 			{
@@ -598,8 +609,17 @@ namespace rCloud.ViewModel
 				await App.ShowMessageAsync(VMStrings.OneParameter.GaugeCertificateForSerialNotFound(gaugeSerial), DialogStrings.NotFound);
 			}
 
-			// stop spinner
-			IsBusy = false;
+			}
+			catch (Exception ex)
+			{
+				App.LogAppException(ex);
+				await App.ShowMessageAsync(VMStrings.CertificateFileDownloadError, DialogStrings.Error);
+			}
+			finally
+			{
+				// stop spinner
+				IsBusy = false;
+			}
 		}
 		#endregion
 
