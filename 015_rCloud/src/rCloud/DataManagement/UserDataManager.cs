@@ -2132,7 +2132,7 @@ namespace rCloud.DataManagement
 								if (string.IsNullOrEmpty(decryptedTest.TestLocation.MapImageUrl))
 								{
 									decryptedTest.TestLocation.MapImageUrl = string.IsNullOrWhiteSpace(foundLocations[0].ImageUri) ?
-										"" : foundLocations[0].ImageUri.Substring(0, foundLocations[0].ImageUri.IndexOf("&key"));
+										"" : foundLocations[0].ImageUri.IndexOf("&key") < 0 ? foundLocations[0].ImageUri : foundLocations[0].ImageUri.Substring(0, foundLocations[0].ImageUri.IndexOf("&key"));
 								}
 
 								if (decryptedTest.TestLocation.SquareFootage == 0)
