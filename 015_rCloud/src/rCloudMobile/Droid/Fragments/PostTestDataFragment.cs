@@ -142,8 +142,9 @@ namespace rCloudMobile.Droid.Fragments
         {
             await VM.GetLocationWeatherDataAsync();
 
-            // Only a failed load is reported; a successful load shows no message.
-            if (!VM.PostTestWeatherDataLoaded)
+            // Only a failed load is reported, while the fragment is still attached; a successful
+            // load shows no message.
+            if (!VM.PostTestWeatherDataLoaded && Activity != null)
                 Toast.MakeText(Activity, VM.VMStrings.CouldntGetWeather, ToastLength.Short).Show();    // Notify the user some how
         }
     }
