@@ -42,15 +42,15 @@ namespace rCloudMobile.Droid
 			MySavedAddresses = view.FindViewById<RecyclerView>(Resource.Id.my_addresses_list);
 			NoAddressesFound = view.FindViewById<TextView>(Resource.Id.no_addresses_found_text);
 
-			// The adapter is kept across view recreation, so the handler is attached only once;
-			// OnDestroyView detaches it.
+			// The adapter is kept across view recreation; its handler is attached each time a view
+			// is created and OnDestroyView detaches it.
 			if (_adapter == null)
 			{
 				// The adapter is given the view model's collection, and the change handler below
 				// keeps it in step with later edits.
 				_adapter = new SavedAddressAdapter(VM.MyAddresses);
-				_adapter.EditItemClick += EditItemClick;
 			}
+			_adapter.EditItemClick += EditItemClick;
 
 			MySavedAddresses.SetLayoutManager(new LinearLayoutManager(Activity));
 			MySavedAddresses.SetAdapter(_adapter);
