@@ -25,24 +25,28 @@ namespace AndroidX.Activity
         public OnBackPressedDispatcher OnBackPressedDispatcher { get; }
         public override void OnBackPressed() => OnBackPressedDispatcher.OnBackPressed();
 
-        /// <summary>Menu providers take part in the options menu until their owner's view is destroyed.</summary>
+        /// <summary>
+        /// Menu providers take part in the options menu until their owner's view is destroyed; adding or removing one
+        /// makes the menu anew. An item goes to the activity first, then to its fragments, then to the providers.
+        /// </summary>
         readonly List<(AndroidX.Core.View.IMenuProvider provider, AndroidX.Lifecycle.ILifecycleOwner owner)> _menuProviders = new List<(AndroidX.Core.View.IMenuProvider, AndroidX.Lifecycle.ILifecycleOwner)>();
         public void AddMenuProvider(AndroidX.Core.View.IMenuProvider provider, AndroidX.Lifecycle.ILifecycleOwner owner)
         {
             _menuProviders.Add((provider, owner));
             if (OptionsMenu != null) AndroidHost.CreateOptionsMenu(this);
         }
-        List<AndroidX.Core.View.IMenuProvider> MenuProviders()
+        internal void RemoveMenuProviders(AndroidX.Lifecycle.ILifecycleOwner owner)
         {
-            _menuProviders.RemoveAll(p => p.owner is AndroidX.Lifecycle.ViewLifecycle v && v.Destroyed);
-            return _menuProviders.Select(p => p.provider).ToList();
+            if (_menuProviders.RemoveAll(p => p.owner == owner) > 0 && OptionsMenu != null && State == Stage.Resumed) AndroidHost.CreateOptionsMenu(this);
         }
         internal override void PrepareOptionsMenu(IMenu menu)
         {
-            foreach (var provider in MenuProviders()) provider.OnCreateMenu(menu, MenuInflater);
+            foreach (var (provider, _) in _menuProviders.ToList()) provider.OnCreateMenu(menu, MenuInflater);
             base.PrepareOptionsMenu(menu);
         }
-        internal override bool SelectOptionsItem(IMenuItem item) => base.SelectOptionsItem(item) || MenuProviders().Any(p => p.OnMenuItemSelected(item));
+        internal virtual bool SelectFragmentsItem(IMenuItem item) => false;
+        internal override bool SelectOptionsItem(IMenuItem item) =>
+            base.SelectOptionsItem(item) || SelectFragmentsItem(item) || _menuProviders.ToList().Any(p => p.provider.OnMenuItemSelected(item));
     }
 
     public abstract class OnBackPressedCallback : Java.Lang.Object
@@ -73,7 +77,7 @@ namespace AndroidX.Lifecycle
 {
     public interface ILifecycleOwner { }
     /// <summary>The lifecycle of one fragment view, from its creation until it is destroyed.</summary>
-    internal class ViewLifecycle : Java.Lang.Object, ILifecycleOwner { internal bool Destroyed; }
+    internal class ViewLifecycle : Java.Lang.Object, ILifecycleOwner { }
 }
 
 namespace AndroidX.Fragment.App
@@ -98,8 +102,8 @@ namespace AndroidX.Fragment.App
             base.PrepareOptionsMenu(menu);
             foreach (var f in SupportFragmentManager.Added.Where(f => f.HasOptionsMenu && !f.IsHidden).ToList()) f.OnPrepareOptionsMenu(menu);
         }
-        internal override bool SelectOptionsItem(IMenuItem item) =>
-            base.SelectOptionsItem(item) || SupportFragmentManager.Added.Where(f => f.HasOptionsMenu).ToList().Any(f => f.OnOptionsItemSelected(item));
+        internal override bool SelectFragmentsItem(IMenuItem item) =>
+            SupportFragmentManager.Added.Where(f => f.HasOptionsMenu).ToList().Any(f => f.OnOptionsItemSelected(item));
     }
 
     public class Fragment : Java.Lang.Object
@@ -286,7 +290,7 @@ namespace AndroidX.Fragment.App
                         f.OnDestroyView();
                         if (f.View?.Parent is ViewGroup parent) parent.RemoveView(f.View);
                         f.ViewDestroyed();
-                        f.ViewOwner.Destroyed = true; f.ViewOwner = null;
+                        Host.RemoveMenuProviders(f.ViewOwner); f.ViewOwner = null;
                         f.View = null; f.State = Fragment.Stage.Created; break;
                     case Fragment.Stage.Created: f.OnDestroy(); f.OnDetach(); f.State = Fragment.Stage.None; break;
                 }
