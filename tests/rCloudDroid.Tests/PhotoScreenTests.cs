@@ -94,6 +94,13 @@ namespace rCloudDroid.Tests
             var image = (await OnTop(report, Resource.Id.iv_image)).FindViewById<ImageView>(Resource.Id.iv_image);
             var full = await WaitFor(() => image.Drawable as BitmapDrawable);
             Assert.Equal((36, 60), (full.Bitmap.Width, full.Bitmap.Height));
+
+            // Gone from the device again, the photos come back from the storage through the panel's "Download photos".
+            string folder = Path.Combine(UserDataManager.TryGetUserFolderPath(), test.Id);
+            Directory.Delete(folder, true);
+            await Ui(() => AndroidHost.SelectMenuItem(report, Resource.Id.action_downloadFanTestPhotos));
+            var files = await WaitFor(() => !report.VM.IsBusy && Directory.Exists(folder) && Directory.GetFiles(folder) is var f && f.Length == 2 ? f : null);
+            Assert.Equal(new[] { (36, 60), (64, 48) }, files.Select(Image.Identify).Select(i => (i.Width, i.Height)).OrderBy(s => s));
         }
     }
 }
