@@ -6,6 +6,7 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
+using Newtonsoft.Json.Linq;
 using rCloud.DataManagement;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
@@ -131,6 +132,27 @@ namespace rCloudDroid.Tests
             await Ui(() => confirm.GetButton((int)DialogButtonType.Positive).PerformClick());
             await WaitFor(() => Texts(fans).Any(t => t.Contains("Attic fan")) ? null : fans);
             Assert.Contains("Front door fan", await AndroidHost.RunOnMain(() => Texts(fans)));
+        }
+
+        [Fact]
+        public async Task P3b_EditingAFanOfAModelTheAppDoesNotListKeepsItsModel()
+        {
+            // A fan saved with a model that is not in the app's device list (1000, 3000, ...).
+            await HomeAsync(_host);
+            Assert.True(await UserDataManager.AddDoorFanAsync(new rCloud.Displayable.DisplayableDoorFan(new DoorFan { TechnicianId = TechId, Name = "Other model fan", Model = "5000", SerialNumber = "F5000" })));
+            var profile = await ProfileTab(1);
+            var fans = await AndroidHost.RunOnMain(() => profile.FindViewById<RecyclerView>(Resource.Id.my_fans_list));
+            var row = await Row(fans, "Other model fan");
+
+            // The user renames it and saves: the service has the new name and the fan's own model.
+            await Ui(() => row.FindViewById(Resource.Id.SavedFan_EditButton).PerformClick());
+            var edit = await OnTop(profile, Resource.Id.serialLabelText);
+            await Ui(() => Type(edit, (Resource.Id.nameText, "Renamed model fan")));
+            await Ui(() => AndroidHost.SelectMenuItem(edit.FindViewById(Resource.Id.toolbar), Resource.Id.saveMenuItem));
+            var saved = await WaitFor(() => ServerTable("DoorFan").OfType<JObject>().FirstOrDefault(f => (string)f["Name"] == "Renamed model fan"));
+            Assert.Equal("5000", (string)saved["Model"]);
+            await Ui(() => AndroidHost.SelectMenuItem(edit.FindViewById(Resource.Id.toolbar), Android.Resource.Id.Home));
+            await WaitFor(() => edit.Parent == null ? edit : null);
         }
 
         [Fact]
