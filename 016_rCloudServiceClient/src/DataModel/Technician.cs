@@ -100,8 +100,6 @@ namespace rCloudServiceClient.DataModel
             // "TX". With company country "CA" it gives "".
             get
             {
-                // Selsato User Story #31
-
                 if (!string.IsNullOrEmpty(this.CompanyState))
                 {
                     // uses the Company State
