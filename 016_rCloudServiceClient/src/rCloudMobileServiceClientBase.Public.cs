@@ -416,9 +416,8 @@ namespace rCloudServiceClient
 						// incremental-sync key, so it does not disturb the state of any other pull
 						// on the test table.
 						await _testTable.PullAsync("techTests" + test.Id, _testTable.Where(t => t.Id == test.Id), false, CancellationToken.None);
-						var getSavedTest = (await _testTable.Where(t => t.Id == test.Id)
+						savedTest = (await _testTable.Where(t => t.Id == test.Id)
 							.ToEnumerableAsync()).FirstOrDefault();
-						savedTest = getSavedTest;
 					}
 				}
 				catch (MobileServiceInvalidOperationException invalidOpEx)

@@ -85,8 +85,7 @@ namespace rCloudServiceClient
             var ret = new List<TestLocationStats>();
             await _testSemaphore.WaitAsync();
             try {
-                var tasObj = AddOrReplaceCancellationTokenSource("GetUserTestLocationStatsAsync");
-                var token = tasObj.Token;
+                var token = AddOrReplaceCancellationTokenSource("GetUserTestLocationStatsAsync").Token;
                 var technician = await GetTechnicianWithCancellationAsync(AuthenticatedUserId, token);
                 await CheckClientConnectionAsync("GetUserTestLocationStatsAsync");
                 if (!ServiceReachable) {

@@ -38,8 +38,7 @@ namespace rCloudServiceClient
                 {
                     // The task has finished by now, so awaiting only unwraps the result or
                     // rethrows its exception into the catch.
-                    var taskResult = (await task.ConfigureAwait(continueOnCapturedContext: false));
-                    response = (HttpWebResponse)taskResult;
+                    response = (HttpWebResponse)await task.ConfigureAwait(continueOnCapturedContext: false);
 
                     if (response != null)
                         if (response.StatusCode == HttpStatusCode.OK)
