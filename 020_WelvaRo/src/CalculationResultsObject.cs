@@ -985,14 +985,14 @@ namespace WelvaRo
 
         // The EQLA formulas take the intercept in m3/s/Pa^n. Their m2 result is converted to the
         // leakage unit below.
-        double _interceptCL = Conversion.UnitConvert( this.SampleRegressionResult.InterceptCL, Units.Regression, Units.M3PerHourPerPa );
+        double interceptCL = Conversion.UnitConvert( this.SampleRegressionResult.InterceptCL, Units.Regression, Units.M3PerHourPerPa );
         if( isATTMA )
         {
-          successfulCalcs = DataSetResultsCalculator.CalculateEQLA_m2_ATTMA( _interceptCL, incomingReferencePa, SampleRegressionResult.CalculatedSlope, ref testEQLA, StandardDensityOfAirUsed );
+          successfulCalcs = DataSetResultsCalculator.CalculateEQLA_m2_ATTMA( interceptCL, incomingReferencePa, SampleRegressionResult.CalculatedSlope, ref testEQLA, StandardDensityOfAirUsed );
         }
         else
         {
-          successfulCalcs = DataSetResultsCalculator.CalculateEQLA_m2( _interceptCL, incomingReferencePa, SampleRegressionResult.CalculatedSlope, ref testEQLA, StandardDensityOfAirUsed );
+          successfulCalcs = DataSetResultsCalculator.CalculateEQLA_m2( interceptCL, incomingReferencePa, SampleRegressionResult.CalculatedSlope, ref testEQLA, StandardDensityOfAirUsed );
         }
 
         if( successfulCalcs )

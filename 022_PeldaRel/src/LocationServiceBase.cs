@@ -121,7 +121,7 @@ namespace PeldaRel
 
                 foreach (var l in enumerableLocations)
                 {
-                    rCloudServiceClient.DataModel.TestLocation _dataObject = null;
+                    rCloudServiceClient.DataModel.TestLocation cloudLocation = null;
 
                     try
                     {
@@ -130,7 +130,7 @@ namespace PeldaRel
                         // branch.
                         if (ReadyToTryGetLocation == true)
                         {
-                            _dataObject = await _mobileServiceClient.FindVerifiedAddressMatchAsync(l.Address.FormattedAddress,
+                            cloudLocation = await _mobileServiceClient.FindVerifiedAddressMatchAsync(l.Address.FormattedAddress,
                                 suiteNumber, address2);
                         }
 
@@ -139,21 +139,21 @@ namespace PeldaRel
                     {
                         // A cloud service failure is treated as "no match". The map-service data
                         // is then used instead of aborting the whole search.
-                        _dataObject = null;
+                        cloudLocation = null;
                     }
                     
 
 
                     FoundLocation foundLocation;
 
-                    if (_dataObject != null)
+                    if (cloudLocation != null)
                     {
                         try
                         {
                             // If a cloud record cannot be turned into a FoundLocation, that
                             // location is dropped entirely. It is not retried from the map-service
                             // data, and weather is never fetched for it.
-                            foundLocation = new FoundLocation(_dataObject);
+                            foundLocation = new FoundLocation(cloudLocation);
                         }
                         catch
                         {
@@ -281,7 +281,7 @@ namespace PeldaRel
 
             var locations = new List<FoundLocation>();
 
-            rCloudServiceClient.DataModel.TestLocation _dataObject = null;
+            rCloudServiceClient.DataModel.TestLocation cloudLocation = null;
 
 
             CachedAddressSearch cachedAddressSearch = GetCachedAddressSearch(minimumConfidence, mustBeAddress, address, city, state, zipcode, country);
@@ -313,13 +313,13 @@ namespace PeldaRel
                 }
 
          
-                _dataObject = await _mobileServiceClient.FindVerifiedAddressMatchAsync(addressToSearch,suiteNumber,address2);
+                cloudLocation = await _mobileServiceClient.FindVerifiedAddressMatchAsync(addressToSearch,suiteNumber,address2);
             }
 
             }
             catch (rCloudServiceClient.AzureServiceException)
             {
-                _dataObject = null;
+                cloudLocation = null;
             }
 
             FoundLocation foundLocation;
@@ -327,15 +327,15 @@ namespace PeldaRel
             // When the cloud returns a record, it becomes the only result and no map-service
             // lookup is made. If it fails to convert, the result is empty and there is still no
             // fallback.
-            if (_dataObject != null)
+            if (cloudLocation != null)
             {
 
                 try
                 {
-                    foundLocation = new FoundLocation(_dataObject);
+                    foundLocation = new FoundLocation(cloudLocation);
                     // Only a cloud record that carries a non-blank VerifiedAddress is flagged as
                     // map-service verified.
-                    foundLocation.HasBingMapsVerifiedAddress = !string.IsNullOrWhiteSpace(_dataObject.VerifiedAddress);
+                    foundLocation.HasBingMapsVerifiedAddress = !string.IsNullOrWhiteSpace(cloudLocation.VerifiedAddress);
                 }
                 catch
                 {
@@ -353,14 +353,14 @@ namespace PeldaRel
                     if (ReadyToTryGetWeather == true)
                     {
                         // With no stored coordinates, weather falls back to the record's zip code.
-                        if (_dataObject.HasCoordinates == true)
+                        if (cloudLocation.HasCoordinates == true)
                         {
-                            cc = await WeatherService.GetForecastJSONLatLongAsync((double) _dataObject.Lat,
-                                (double) _dataObject.Long);
+                            cc = await WeatherService.GetForecastJSONLatLongAsync((double) cloudLocation.Lat,
+                                (double) cloudLocation.Long);
                         }
                         else
                         {
-                            cc = await WeatherService.GetForecastJSONZipAsync(_dataObject.Zip);
+                            cc = await WeatherService.GetForecastJSONZipAsync(cloudLocation.Zip);
                         }
                     }
 
@@ -431,20 +431,20 @@ namespace PeldaRel
 
                     foreach (var l in enumerableLocations)
                 {
-                        rCloudServiceClient.DataModel.TestLocation _dataObject2 = null;
+                        rCloudServiceClient.DataModel.TestLocation cloudMatch = null;
 
                         try
                         {
                             if (ReadyToTryGetLocation == true)
                             {
-                                _dataObject2 =
+                                cloudMatch =
                                     await
                                         _mobileServiceClient.FindVerifiedAddressMatchAsync(l.Address.FormattedAddress,
                                             suiteNumber, address2);
                             }
                             else
                             {
-                                _dataObject2 = null;
+                                cloudMatch = null;
                             }
                        
 
@@ -455,19 +455,19 @@ namespace PeldaRel
                     }
                     catch (rCloudServiceClient.AzureServiceException)
                     {
-                        _dataObject2 = null;
+                        cloudMatch = null;
                     }
 
 
 
 
 
-                        if (_dataObject2 != null)
+                        if (cloudMatch != null)
                         {
                             try
                             {
-                                foundLocation = new FoundLocation(_dataObject2);
-                                foundLocation.HasBingMapsVerifiedAddress = !string.IsNullOrWhiteSpace(_dataObject2.VerifiedAddress);
+                                foundLocation = new FoundLocation(cloudMatch);
+                                foundLocation.HasBingMapsVerifiedAddress = !string.IsNullOrWhiteSpace(cloudMatch.VerifiedAddress);
                             }
                             catch
                             {

@@ -163,10 +163,10 @@ namespace TaldeRen
 
             // Always true here, so the intercept and slope rows always include leakage-area
             // output.
-            bool _showLeakageArea = true;
+            bool showLeakageArea = true;
 
-            CreateInterceptRow(table, test.CalculatedInterceptResult, _showLeakageArea, LocalizationManager.Translate(_cultureInfo, "Intercept", true));
-            CreateSlopeRow(table, test.CalculatedSlopeResult, _showLeakageArea);
+            CreateInterceptRow(table, test.CalculatedInterceptResult, showLeakageArea, LocalizationManager.Translate(_cultureInfo, "Intercept", true));
+            CreateSlopeRow(table, test.CalculatedSlopeResult, showLeakageArea);
 
             AddSpacerParagraph(section);
             
