@@ -146,18 +146,18 @@ namespace MelveNix
 
 					//Check if files exist already.
 
-					var test = overwriteExistingFiles;
+					var copyAllResources = overwriteExistingFiles;
 					if (!overwriteExistingFiles)
 					{
 						// When not forced, a full copy happens only if the Resources folder is
 						// missing; an existing folder keeps its files.
-						test = !Directory.Exists(resourcesFolderPath);
+						copyAllResources = !Directory.Exists(resourcesFolderPath);
 					}
 
 					var assembly = typeof(DataPersister).GetTypeInfo().Assembly;
 					var resources = assembly.GetManifestResourceNames();
 
-					if (test)
+					if (copyAllResources)
 					{
 						FileOutputForLog += "...about to copy Resources.Files to: " + resourcesFolderPath;
 

@@ -203,50 +203,50 @@ namespace WelvaRo
 		private void RecalculateTotalFlowsOnlyForSerialNumber(int incomingSerial,double incomingBaseline,bool changeBaseline = true)
 		{
 			double rawTotal = 0; //the raw, calculated flow, used for these calcs
-			double noraTotal = 0; //the flow as reported by the gauge
+			double gaugeTotal = 0; //the flow as reported by the gauge
 			int numberOfReadings = 0;
 			if (_gaugePressureReadingsCollectionInfo == null)
 			{_gaugePressureReadingsCollectionInfo = new GaugePressureReadingsCollectionInfo();}
-			foreach (GaugeReadingInfo reignore in _gaugePressureReadingsCollectionInfo.ReturnAutomaticReadingsListForSerial(incomingSerial))
+			foreach (GaugeReadingInfo gaugeReading in _gaugePressureReadingsCollectionInfo.ReturnAutomaticReadingsListForSerial(incomingSerial))
 			{
 				if (changeBaseline)
-				{reignore.ReadingInfoSetBaselineAndCalculateFlow(incomingBaseline);}
+				{gaugeReading.ReadingInfoSetBaselineAndCalculateFlow(incomingBaseline);}
 				else
-				{reignore.ReadingInfoCalculateFlow();}
-				if (reignore.HasLowFanPressure)
+				{gaugeReading.ReadingInfoCalculateFlow();}
+				if (gaugeReading.HasLowFanPressure)
 				{
-					AddLowFanPressureReadingForSerialNumber(reignore, incomingSerial);
+					AddLowFanPressureReadingForSerialNumber(gaugeReading, incomingSerial);
 				}
 				else
 				{
-					double tmpFlow = reignore.RawCalculatedFlow.CalculatedFlow;
+					double tmpFlow = gaugeReading.RawCalculatedFlow.CalculatedFlow;
 					if (tmpFlow > 0.0001)
 					{
 						rawTotal = rawTotal + tmpFlow;
-						noraTotal = noraTotal + reignore.FlowFromGauge;
+						gaugeTotal = gaugeTotal + gaugeReading.FlowFromGauge;
 						numberOfReadings++;
 					}
 				}
 			}
-			foreach (ManuallyEnteredReadingInfo mreignore in _gaugePressureReadingsCollectionInfo.ReturnManualReadingsList(incomingSerial))
+			foreach (ManuallyEnteredReadingInfo manualReading in _gaugePressureReadingsCollectionInfo.ReturnManualReadingsList(incomingSerial))
 			{
 				if (changeBaseline)
-				{mreignore.ReadingInfoSetBaselineAndCalculateFlow(incomingBaseline);}
+				{manualReading.ReadingInfoSetBaselineAndCalculateFlow(incomingBaseline);}
 				else
-				{mreignore.ReadingInfoCalculateFlow();}
-				if (mreignore.HasLowFanPressure)
+				{manualReading.ReadingInfoCalculateFlow();}
+				if (manualReading.HasLowFanPressure)
 				{
-					AddLowFanPressureReadingForSerialNumber(mreignore, incomingSerial);
+					AddLowFanPressureReadingForSerialNumber(manualReading, incomingSerial);
 				}
 				else
 				{
 					// Direct-entry manual readings add up the flow typed in rather than the
 					// calculated flow.
-					double tmpFlow = mreignore.IsDirectEntryFlow ? mreignore.RawCalculatedFlow.DirectEntryFlow : mreignore.RawCalculatedFlow.CalculatedFlow;
+					double tmpFlow = manualReading.IsDirectEntryFlow ? manualReading.RawCalculatedFlow.DirectEntryFlow : manualReading.RawCalculatedFlow.CalculatedFlow;
 					if (tmpFlow > 0.0001)
 					{
 						rawTotal = rawTotal + tmpFlow;
-						noraTotal = noraTotal + mreignore.FlowFromGauge;
+						gaugeTotal = gaugeTotal + manualReading.FlowFromGauge;
 						numberOfReadings++;
 					}
 				}
@@ -258,7 +258,7 @@ namespace WelvaRo
 				if (_rawTotalFlowByGaugeSerial != null)
 				{_rawTotalFlowByGaugeSerial[incomingSerial] = rawTotal / numberOfReadings;}
 				if (_gaugeTotalFlowByGaugeSerial != null)
-				{_gaugeTotalFlowByGaugeSerial[incomingSerial] = noraTotal / numberOfReadings;}
+				{_gaugeTotalFlowByGaugeSerial[incomingSerial] = gaugeTotal / numberOfReadings;}
 			}
 			else
 			{
