@@ -731,12 +731,11 @@ namespace WelvaRo
           }
           else
           {
-            bool fail2;
-            // Despite its name, fail2 is true on success.
-            fail2 = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultPermeabilityUncertainty, FlowPerEnvelopeAreaResult, ref flowResultLowerConfidence, ref flowResultUpperConfidence );
-            this.FlowPerEnvelopeAreaLowerConfidence = fail2 ? flowResultLowerConfidence : 0;
-            this.FlowPerEnvelopeAreaUpperConfidence = fail2 ? flowResultUpperConfidence : ( FlowPerEnvelopeAreaResult * 2 );
-            if( !fail2 )
+            bool confidencesCalculated;
+            confidencesCalculated = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultPermeabilityUncertainty, FlowPerEnvelopeAreaResult, ref flowResultLowerConfidence, ref flowResultUpperConfidence );
+            this.FlowPerEnvelopeAreaLowerConfidence = confidencesCalculated ? flowResultLowerConfidence : 0;
+            this.FlowPerEnvelopeAreaUpperConfidence = confidencesCalculated ? flowResultUpperConfidence : ( FlowPerEnvelopeAreaResult * 2 );
+            if( !confidencesCalculated )
             {
               errorCodeList.Add( CalculationErrorCodes.flowPerEnvelopeAreaUncertaintyCalcError );
               anyFailure = true;
@@ -756,20 +755,20 @@ namespace WelvaRo
           }
           else
           {
-            bool fail2;
-            fail2 = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultPermeabilityUncertainty, FlowPerFloorAreaResult, ref flowResultLowerConfidence, ref flowResultUpperConfidence );
-            FlowPerFloorAreaLowerConfidence = fail2 ? flowResultLowerConfidence : 0;
-            FlowPerFloorAreaUpperConfidence = fail2 ? flowResultUpperConfidence : ( FlowPerFloorAreaResult * 2 );
-            if( !fail2 )
+            bool confidencesCalculated;
+            confidencesCalculated = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultPermeabilityUncertainty, FlowPerFloorAreaResult, ref flowResultLowerConfidence, ref flowResultUpperConfidence );
+            FlowPerFloorAreaLowerConfidence = confidencesCalculated ? flowResultLowerConfidence : 0;
+            FlowPerFloorAreaUpperConfidence = confidencesCalculated ? flowResultUpperConfidence : ( FlowPerFloorAreaResult * 2 );
+            if( !confidencesCalculated )
             {
               errorCodeList.Add( CalculationErrorCodes.flowPerEnvelopeAreaUncertaintyCalcError );
               anyFailure = true;
             }
 
-            fail2 = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultPermeabilityUncertainty, FlowPerConditionedFloorAreaResult, ref flowResultLowerConfidence, ref flowResultUpperConfidence );
-            FlowPerConditionedFloorAreaLowerConfidence = fail2 ? flowResultLowerConfidence : 0;
-            FlowPerConditionedFloorAreaUpperConfidence = fail2 ? flowResultUpperConfidence : ( FlowPerConditionedFloorAreaResult * 2 );
-            if( !fail2 )
+            confidencesCalculated = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultPermeabilityUncertainty, FlowPerConditionedFloorAreaResult, ref flowResultLowerConfidence, ref flowResultUpperConfidence );
+            FlowPerConditionedFloorAreaLowerConfidence = confidencesCalculated ? flowResultLowerConfidence : 0;
+            FlowPerConditionedFloorAreaUpperConfidence = confidencesCalculated ? flowResultUpperConfidence : ( FlowPerConditionedFloorAreaResult * 2 );
+            if( !confidencesCalculated )
             {
               errorCodeList.Add( CalculationErrorCodes.flowPerEnvelopeAreaUncertaintyCalcError );
               anyFailure = true;
@@ -890,13 +889,13 @@ namespace WelvaRo
           }
           else
           {
-            bool fail2;
-            fail2 = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultELAUncertainty, EFLAPerEnvelopeAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
+            bool confidencesCalculated;
+            confidencesCalculated = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultELAUncertainty, EFLAPerEnvelopeAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
             // The limits are chosen by calcLCBool, which is already true inside this branch. A
-            // failed confidence step is reported only through fail2.
+            // failed confidence step is reported only through confidencesCalculated.
             this.EFLAPerEnvelopeAreaLowerConfidence = calcLCBool ? designResultLowerConfidence : 0;
             this.EFLAPerEnvelopeAreaUpperConfidence = calcLCBool ? designResultUpperConfidence : ( EFLAPerEnvelopeAreaResult * 2 );
-            if( !fail2 )
+            if( !confidencesCalculated )
             {
               errorCodeList.Add( CalculationErrorCodes.eflaCalculateUncertaintyAndConfidenceLimitsError );
               anyFailure = true;
@@ -912,11 +911,11 @@ namespace WelvaRo
           }
           else
           {
-            bool fail2;
-            fail2 = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultELAUncertainty, EFLAPerFloorAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
+            bool confidencesCalculated;
+            confidencesCalculated = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( flowResultELAUncertainty, EFLAPerFloorAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
             this.EFLAPerFloorAreaLowerConfidence = calcLCBool ? designResultLowerConfidence : 0;
             this.EFLAPerFloorAreaUpperConfidence = calcLCBool ? designResultUpperConfidence : ( EFLAPerFloorAreaResult * 2 );
-            if( !fail2 )
+            if( !confidencesCalculated )
             {
               errorCodeList.Add( CalculationErrorCodes.eflaCalculateUncertaintyAndConfidenceLimitsError );
               anyFailure = true;
@@ -1031,11 +1030,11 @@ namespace WelvaRo
           }
           else
           {
-            bool fail2;
-            fail2 = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( designResultEQLAUncertainty, EQLAPerEnvelopeAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
+            bool confidencesCalculated;
+            confidencesCalculated = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( designResultEQLAUncertainty, EQLAPerEnvelopeAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
             this.EQLAPerEnvelopeAreaLowerConfidence = calcLCBool ? designResultLowerConfidence : 0;
             this.EQLAPerEnvelopeAreaUpperConfidence = calcLCBool ? designResultUpperConfidence : ( EQLAPerEnvelopeAreaResult * 2 );
-            if( !fail2 )
+            if( !confidencesCalculated )
             {
               errorCodeList.Add( CalculationErrorCodes.eqlaCalculateUncertaintyAndConfidenceLimitsError );
               anyFailure = true;
@@ -1051,11 +1050,11 @@ namespace WelvaRo
           }
           else
           {
-            bool fail2;
-            fail2 = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( designResultEQLAUncertainty, EQLAPerFloorAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
+            bool confidencesCalculated;
+            confidencesCalculated = DataSetResultsCalculator.CalculateUpperAndLowerConfidences( designResultEQLAUncertainty, EQLAPerFloorAreaResult, ref designResultLowerConfidence, ref designResultUpperConfidence );
             this.EQLAPerFloorAreaLowerConfidence = calcLCBool ? designResultLowerConfidence : 0;
             this.EQLAPerFloorAreaUpperConfidence = calcLCBool ? designResultUpperConfidence : ( EQLAPerFloorAreaResult * 2 );
-            if( !fail2 )
+            if( !confidencesCalculated )
             {
               errorCodeList.Add( CalculationErrorCodes.eqlaCalculateUncertaintyAndConfidenceLimitsError );
               anyFailure = true;

@@ -574,14 +574,14 @@ namespace WelvaRo
                     {
                         // The flow is converted from m3/s to the m3/h of the fit's Cenv and then
                         // passed as correctedFlow_m3h.
-                        double flowAvgm3s = Conversion.UnitConvert(t.FlowToPassToRegression_m3s, Units.amSecond, Units.cmsSecond);
+                        double flowAvgm3h = Conversion.UnitConvert(t.FlowToPassToRegression_m3s, Units.amSecond, Units.cmsSecond);
 
                         // When the converted flow is zero, errorCode still holds the value from
                         // the previous step. A failure left there would still be checked below.
-                        if (flowAvgm3s != 0.0)
+                        if (flowAvgm3h != 0.0)
                         {
                             errorCode = CalculationsMultiPoint.CalculateExpectedEnvelopeFlowAndError(TargetSetRegression, t.CorrectedRoomPressureAvg,
-                            correctedFlow_m3h: flowAvgm3s, expectedFlow_m3h: ref flowReturn, errorFromExpected_percent: ref errorReturn);
+                            correctedFlow_m3h: flowAvgm3h, expectedFlow_m3h: ref flowReturn, errorFromExpected_percent: ref errorReturn);
                         }
 
                         t.ExpectedFlowAvg = flowReturn;
