@@ -345,12 +345,12 @@ namespace TaldeRen
             // Factors for a value of 1 give a single ratio to turn CFM per ft² into display flow
             // per display area, as the value cell does; e.g. with CFM and ft² as the display units
             // both factors are 1 and the value is unchanged.
-            double convertToCFM50 = Conversion.UnitConvert((double)1, Units.CFM, _unitSet.FlowUnit.UnitEnum);
-            double convertToSquarePerM2 = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
+            double cfmToDisplayFlow = Conversion.UnitConvert((double)1, Units.CFM, _unitSet.FlowUnit.UnitEnum);
+            double squareFeetToDisplayArea = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
             String specificLeakageUnitMeasurementPerArea = $"{_unitSet.FlowUnit.Display}/{_unitSet.SquarePermeabilityUnit.Display}";
             // Unlike the air-flow row, flowPerArea is read with .Value with no null check, so a
             // null value throws here and the whole report becomes an exception report.
-            double flowConv = flowPerArea.Value * convertToCFM50 / convertToSquarePerM2;
+            double flowConv = flowPerArea.Value * cfmToDisplayFlow / squareFeetToDisplayArea;
             DataSetResultsCalculator.CalculateUpperAndLowerConfidences(flowPerAreaUncert != null ? flowPerAreaUncert.Value / 100 : 0, flowConv,
                 ref lowConf, ref upConf);
             CreateUnconvertedCell(row.Cells[2], lowConf, specificLeakageUnitMeasurementPerArea, _specificLeakageAreaFormat);
@@ -372,8 +372,8 @@ namespace TaldeRen
             String uncertaintyUnits = _unitSet.SquareLeakageUnit.Display;
             // Calls .Value without a null check, so a missing effective leakage area ends in the
             // exception report.
-            double convertElaAreaToCmSquare = Conversion.UnitConvert(effectiveLeakageArea.Value, Units.SquareInches, _unitSet.SquareLeakageUnit.UnitEnum);
-            DataSetResultsCalculator.CalculateUpperAndLowerConfidences(effectiveLeakageAreaUncert != null ? effectiveLeakageAreaUncert.Value / 100 : 0, convertElaAreaToCmSquare,
+            double displayEffectiveLeakageArea = Conversion.UnitConvert(effectiveLeakageArea.Value, Units.SquareInches, _unitSet.SquareLeakageUnit.UnitEnum);
+            DataSetResultsCalculator.CalculateUpperAndLowerConfidences(effectiveLeakageAreaUncert != null ? effectiveLeakageAreaUncert.Value / 100 : 0, displayEffectiveLeakageArea,
                 ref lowConf, ref upConf);
             CreateUnconvertedCell(row.Cells[2], lowConf, uncertaintyUnits, _squareLeakageFormat);
             CreateUnconvertedCell(row.Cells[3], upConf, uncertaintyUnits, _squareLeakageFormat);
@@ -398,15 +398,15 @@ namespace TaldeRen
             }
             CreateSpecificLeakageAreaCell(row.Cells[1], specificLeakageArea);
             double upConf = 0, lowConf = 0;
-            // Despite its name, this factor converts in² to the display leakage-area unit; with the
+            // This factor converts in² to the display leakage-area unit; with the
             // ft² factor the limits are in the value cell's unit, leakage area per envelope or floor area.
-            double convertToCFM50 =
+            double squareInchesToDisplayArea =
                 Conversion.UnitConvert((double)1, Units.SquareInches, _unitSet.SquareLeakageUnit.UnitEnum);
-            double convertToSquarePerM2 = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
+            double squareFeetToDisplayArea = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
             String specificLeakageUnitMeasurementPerArea = $"{_unitSet.SquareLeakageUnit.Display}/{_unitSet.SquarePermeabilityUnit.Display}";
             // Calls .Value without a null check, so a missing specific leakage area ends in the
             // exception report.
-            double specificLeakageAreaConv = specificLeakageArea.Value * convertToCFM50 / convertToSquarePerM2;
+            double specificLeakageAreaConv = specificLeakageArea.Value * squareInchesToDisplayArea / squareFeetToDisplayArea;
             DataSetResultsCalculator.CalculateUpperAndLowerConfidences(specificLeakageAreaUncert != null ? specificLeakageAreaUncert.Value / 100 : 0, specificLeakageAreaConv,
                 ref lowConf, ref upConf);
             CreateUnconvertedCell(row.Cells[2], lowConf, specificLeakageUnitMeasurementPerArea, _specificLeakageAreaFormat);
@@ -529,8 +529,8 @@ namespace TaldeRen
         }
         
         /// <summary>
-        /// Builds one grid for pressureTargets[startIndex..endIndexExclusive]; despite its name,
-        /// endIndexExclusive is the last index included.
+        /// Builds one grid for pressureTargets[startIndex..endIndex]; endIndex is the last index
+        /// included.
         /// </summary>
         private void CreateTestSetResultsTable(WSection section, rCloudTestDTO test,
             rCloudTestDataSetDTO testDataSet, int startIndex, List<rCloudPressureTargetDTO> pressureTargets,
@@ -545,15 +545,15 @@ namespace TaldeRen
 
             // Last index is start plus the column count minus 1, clipped to the list; e.g. start
             // 8, 4 columns, 10 targets: 11 is clipped to 9, so 2 columns.
-            var endIndexExclusive = startIndex + CalculateMaxTestResultsColumns(pressureTargets.Count()) - 1;
-            if (endIndexExclusive >= pressureTargets.Count)
+            var endIndex = startIndex + CalculateMaxTestResultsColumns(pressureTargets.Count()) - 1;
+            if (endIndex >= pressureTargets.Count)
             {
-                endIndexExclusive = pressureTargets.Count - 1;
+                endIndex = pressureTargets.Count - 1;
             }
             var table = AddTableToSection(section, TableStyle_NoBorderLines);
             // The value columns share what is left of 100 after the first column, and the
             // first-column width is then put at the front.
-            var widths = CreateEqualColumnWidths(endIndexExclusive - startIndex + 1, 100f - firstColumnWidth);
+            var widths = CreateEqualColumnWidths(endIndex - startIndex + 1, 100f - firstColumnWidth);
             widths.Insert(0, firstColumnWidth);
             var headerRow = AddFirstRowToTable(section, table, widths);
             AddParagraphToCell(headerRow.Cells[0],
@@ -596,7 +596,7 @@ namespace TaldeRen
             var cell = 1;
             // cell is the table column and i is the target index; column 0 holds the captions, so
             // values start at column 1.
-            for (int i = startIndex; i <= endIndexExclusive; i++)
+            for (int i = startIndex; i <= endIndex; i++)
             {
                 var avgPrA =
                     Conversion.UnitConvert(pressureTargets[i].AvgPrA, Units.Pa, _unitSet.PressureUnit.UnitEnum);
@@ -625,7 +625,7 @@ namespace TaldeRen
                     {
                         AddParagraphToCell(fanTargetRows[fanRange].Cells[cell], "", ParaStyle_NormalText);
                     }
-                    if (i == endIndexExclusive)
+                    if (i == endIndex)
                     {
                         AddBorderToCell(fanTargetRows[fanRange].Cells[cell], BorderStyle.Single, false, false, true);
                     }
@@ -653,7 +653,7 @@ namespace TaldeRen
                 AddBorderToCell(errorsRow.Cells[cell], BorderStyle.Single, false, false, false, true);
                 // The right border is added only on the last column of this grid so the box closes
                 // at the right edge.
-                if (i == endIndexExclusive)
+                if (i == endIndex)
                 {
                     AddBorderToCell(headerRow.Cells[cell], BorderStyle.Single, false, false, true, false);
                     AddBorderToCell(pressureTargetsRow.Cells[cell], BorderStyle.Single, false, false, true, false);
