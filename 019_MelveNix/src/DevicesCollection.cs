@@ -437,9 +437,9 @@ namespace MelveNix
 
                                               rangesElement = p.Descendants("Ranges"),
 
-                                              gauges = p.Descendants("Gauges"),
+                                              gauges = p.Descendants("Gauge"),
 
-                                              gaugesElement = p.Descendants("Gauge"),
+                                              gaugesElement = p.Descendants("Gauges"),
 
                                               dfElement = p
                                           };
@@ -589,9 +589,9 @@ namespace MelveNix
                                 // The code checks the "Gauge" descendants for null and loops over
                                 // them. A query result is never null, so this
                                 // check always passes.
-                                if (currentDevice.gaugesElement != null)
+                                if (currentDevice.gauges != null)
                                 {
-                                    foreach (XElement currentGauge in currentDevice.gaugesElement)
+                                    foreach (XElement currentGauge in currentDevice.gauges)
                                     {
                                         string gId = "";
 
