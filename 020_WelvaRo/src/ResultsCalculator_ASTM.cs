@@ -105,11 +105,11 @@ namespace WelvaRo
                     //Ensure each run has target info calculated
                     foreach (TestDataSetObject aDataSet in resultsToReturn.AllSets)
                     {
-                        if ((object)aDataSet != null)
+                        if (aDataSet != null)
                         {
-                            var standardFromDataSet = (BuildingEnergyCalculationStandard)(object)aDataSet.StandardUsedToCalculateResults;
+                            var standardFromDataSet = (BuildingEnergyCalculationStandard)aDataSet.StandardUsedToCalculateResults;
 
-                            if ((object)standardFromDataSet != null)
+                            if (standardFromDataSet != null)
                             {
                                 // The last non-null set that has a standard decides which standard
                                 // is used for the recalculation that follows.
@@ -137,7 +137,7 @@ namespace WelvaRo
 
                         foreach (TestDataSetObject aDataSet in resultsToReturn.AllSets)
                         {
-                            if((object)aDataSet != null)
+                            if(aDataSet != null)
                             {
                                 // These flags are overwritten on each pass, so only the last
                                 // non-null set decides the test procedure steps.

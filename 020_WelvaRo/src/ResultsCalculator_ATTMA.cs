@@ -81,11 +81,11 @@ namespace WelvaRo
                     //Ensure each run has target info calculated
                     foreach (TestDataSetObject aDataSet in resultsToReturn.AllSets)
                     {
-                        if ((object)aDataSet != null)
+                        if (aDataSet != null)
                         {
-                            var standardFromDataSet = (BuildingEnergyCalculationStandard)(object)aDataSet.StandardUsedToCalculateResults;
+                            var standardFromDataSet = (BuildingEnergyCalculationStandard)aDataSet.StandardUsedToCalculateResults;
 
-                            if ((object)standardFromDataSet != null)
+                            if (standardFromDataSet != null)
                             {
                                 // The last non-null set that has its own standard decides which
                                 // standard is used for the recalculation.

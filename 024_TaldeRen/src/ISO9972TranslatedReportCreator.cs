@@ -345,8 +345,8 @@ namespace TaldeRen
             // Factors for a value of 1 give a single ratio to turn CFM per ft² into display flow
             // per display area, as the value cell does; e.g. with CFM and ft² as the display units
             // both factors are 1 and the value is unchanged.
-            double cfmToDisplayFlow = Conversion.UnitConvert((double)1, Units.CFM, _unitSet.FlowUnit.UnitEnum);
-            double squareFeetToDisplayArea = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
+            double cfmToDisplayFlow = Conversion.UnitConvert(1, Units.CFM, _unitSet.FlowUnit.UnitEnum);
+            double squareFeetToDisplayArea = Conversion.UnitConvert(1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
             String specificLeakageUnitMeasurementPerArea = $"{_unitSet.FlowUnit.Display}/{_unitSet.SquarePermeabilityUnit.Display}";
             // Unlike the air-flow row, flowPerArea is read with .Value with no null check, so a
             // null value throws here and the whole report becomes an exception report.
@@ -401,8 +401,8 @@ namespace TaldeRen
             // This factor converts in² to the display leakage-area unit; with the
             // ft² factor the limits are in the value cell's unit, leakage area per envelope or floor area.
             double squareInchesToDisplayArea =
-                Conversion.UnitConvert((double)1, Units.SquareInches, _unitSet.SquareLeakageUnit.UnitEnum);
-            double squareFeetToDisplayArea = Conversion.UnitConvert((double)1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
+                Conversion.UnitConvert(1, Units.SquareInches, _unitSet.SquareLeakageUnit.UnitEnum);
+            double squareFeetToDisplayArea = Conversion.UnitConvert(1, Units.SquareFeet, _unitSet.SquarePermeabilityUnit.UnitEnum);
             String specificLeakageUnitMeasurementPerArea = $"{_unitSet.SquareLeakageUnit.Display}/{_unitSet.SquarePermeabilityUnit.Display}";
             // Calls .Value without a null check, so a missing specific leakage area ends in the
             // exception report.
@@ -647,7 +647,7 @@ namespace TaldeRen
                 var error = LocalizationManager.Translate(_cultureInfo, "Unknown", true);
                 if (pressureTargets[i].Error.HasValue)
                 {
-                    error = Math.Round((double)pressureTargets[i].Error.Value, 1).ToString("F1", _cultureInfo.NumberFormat) + "%";
+                    error = Math.Round(pressureTargets[i].Error.Value, 1).ToString("F1", _cultureInfo.NumberFormat) + "%";
                 }
                 AddParagraphToCell(errorsRow.Cells[cell], error, ParaStyle_NormalText);
                 AddBorderToCell(errorsRow.Cells[cell], BorderStyle.Single, false, false, false, true);
