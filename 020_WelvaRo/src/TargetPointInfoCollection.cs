@@ -787,7 +787,7 @@ namespace WelvaRo
             {
                 // Not finding a target is reported with the -9999999.0 sentinel rather than an
                 // exception. Callers must check for this value before using the pressure.
-                return -9999999.0;
+                return Constants.PressureErrorReturnValue;
             }
 
             return _correctedRoomPressure;

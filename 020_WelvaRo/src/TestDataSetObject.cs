@@ -652,7 +652,7 @@ namespace WelvaRo
                     theCRP_Pa = this.TargetInfoPointSet.ReturnCorrectedRoomPressureForTargetPoint(selPres);
                     // -9999999.0 is the value returned when the target point has no corrected room
                     // pressure. Any other value, zero included, counts as found.
-                    resultStatus = theCRP_Pa != -9999999.0;
+                    resultStatus = theCRP_Pa != Constants.PressureErrorReturnValue;
                     if (resultStatus)
                     {
                         double forStaticAmt = 0;
