@@ -615,11 +615,11 @@ namespace rCloud.ViewModel
                     ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).FanLouvers4212;
                 }
 
-                var compliance42113 =
+                var compliance4213 =
                   TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet3802019BlowerDoor4213);
-                if (compliance42113 != null)
+                if (compliance4213 != null)
                 {
-                    compliance42113.IsInCompliance =
+                    compliance4213.IsInCompliance =
                     ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).EvaporativeCoolers4213;
                 }
 
