@@ -258,7 +258,7 @@ namespace rCloud.ViewModel
                 if (compliance422 != null)
                 {
                     compliance422.IsInCompliance =
-                    ((rCloudResnet380DuctTest)incomingStateData.Resnet380DuctTestParameters).AirHandler422;
+                    incomingStateData.Resnet380DuctTestParameters.AirHandler422;
                 }
 
                 var compliance4411 =
@@ -266,7 +266,7 @@ namespace rCloud.ViewModel
                 if (compliance4411 != null)
                 {
                     compliance4411.IsInCompliance =
-                    ((rCloudResnet380DuctTest)incomingStateData.Resnet380DuctTestParameters).Vents4411;
+                    incomingStateData.Resnet380DuctTestParameters.Vents4411;
                 }
 
                 var complianceProbeLocation =
@@ -274,7 +274,7 @@ namespace rCloud.ViewModel
                 if (complianceProbeLocation != null)
                 {
                     complianceProbeLocation.UserEnteredString =
-                      ((rCloudResnet380DuctTest)incomingStateData.Resnet380DuctTestParameters).ProbeLocation434;
+                      incomingStateData.Resnet380DuctTestParameters.ProbeLocation434;
                 }
 
                 var complianceTesterLocation =
@@ -282,14 +282,14 @@ namespace rCloud.ViewModel
                 if (complianceTesterLocation != null)
                 {
                     complianceTesterLocation.UserEnteredString =
-                      ((rCloudResnet380DuctTest)incomingStateData.Resnet380DuctTestParameters).TesterLocation434;
+                      incomingStateData.Resnet380DuctTestParameters.TesterLocation434;
                 }
             }
             else if (incomingStateData.Resnet380BlowerDoorTestParameters != null)
             {
                 // The leakage test purpose choice is only filled for single-point tests; for
                 // multi-point tests that item keeps whatever choice it already had.
-                if (!((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).IsMultiPointTest)
+                if (!incomingStateData.Resnet380BlowerDoorTestParameters.IsMultiPointTest)
                 {
                     var complianceLeakage =
                       TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet380BlowerDoor351);
@@ -298,7 +298,7 @@ namespace rCloud.ViewModel
                         // The boolean maps to a choice index: true selects index 1 and false
                         // selects index 0, so the item's choices must be ordered to match.
                         complianceLeakage.SelectedChoiceIndex =
-                        ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).LeakageTestPurpose351
+                        incomingStateData.Resnet380BlowerDoorTestParameters.LeakageTestPurpose351
                           ? 1
                           : 0;
                     }
@@ -309,7 +309,7 @@ namespace rCloud.ViewModel
                 if (complianceDoorAttachedGarage != null)
                 {
                     complianceDoorAttachedGarage.IsInCompliance =
-                     ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).AttachedGarages322;
+                     incomingStateData.Resnet380BlowerDoorTestParameters.AttachedGarages322;
                 }
 
                 var complianceAtticDoor =
@@ -319,7 +319,7 @@ namespace rCloud.ViewModel
                     // The enum value is cast straight to a choice index, so the enum's numeric
                     // values must line up with the order of the choices on this item.
                     complianceAtticDoor.SelectedChoiceIndex =
-                    (int)((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).AtticDoors324;
+                    (int)incomingStateData.Resnet380BlowerDoorTestParameters.AtticDoors324;
                 }
 
                 var complianceBasementDoor =
@@ -327,7 +327,7 @@ namespace rCloud.ViewModel
                 if (complianceBasementDoor != null)
                 {
                     complianceBasementDoor.SelectedChoiceIndex =
-                    (int)((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).BasementDoors325;
+                    (int)incomingStateData.Resnet380BlowerDoorTestParameters.BasementDoors325;
                 }
 
                 var complianceChimneyDamperOpen =
@@ -335,7 +335,7 @@ namespace rCloud.ViewModel
                 if (complianceChimneyDamperOpen != null)
                 {
                     complianceChimneyDamperOpen.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).ChimneyDampers327;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.ChimneyDampers327;
                 }
 
                 var complianceCrawlspace =
@@ -343,7 +343,7 @@ namespace rCloud.ViewModel
                 if (complianceCrawlspace != null)
                 {
                     complianceCrawlspace.SelectedChoiceIndex =
-                    (int)((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).Crawlspaces323;
+                    (int)incomingStateData.Resnet380BlowerDoorTestParameters.Crawlspaces323;
                 }
 
                 var complianceSpaceConditionningDampersClosedAcknowledge =
@@ -351,7 +351,7 @@ namespace rCloud.ViewModel
                 if (complianceSpaceConditionningDampersClosedAcknowledge != null)
                 {
                     complianceSpaceConditionningDampersClosedAcknowledge.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).Dampers3210;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.Dampers3210;
                 }
 
                 var complianceEvaporativeCoolersClosedAcknowledge =
@@ -359,7 +359,7 @@ namespace rCloud.ViewModel
                 if (complianceEvaporativeCoolersClosedAcknowledge != null)
                 {
                     complianceEvaporativeCoolersClosedAcknowledge.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).EvaporativeCoolers3213;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.EvaporativeCoolers3213;
                 }
 
                 var complianceFanLouversClosedAcknowledge =
@@ -367,7 +367,7 @@ namespace rCloud.ViewModel
                 if (complianceFanLouversClosedAcknowledge != null)
                 {
                     complianceFanLouversClosedAcknowledge.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).FanLouvers3212;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.FanLouvers3212;
                 }
 
                 var complianceSoilVentsClosedAcknowledge =
@@ -375,7 +375,7 @@ namespace rCloud.ViewModel
                 if (complianceSoilVentsClosedAcknowledge != null)
                 {
                     complianceSoilVentsClosedAcknowledge.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).Vents3214;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.Vents3214;
                 }
 
                 var compliance329 =
@@ -383,7 +383,7 @@ namespace rCloud.ViewModel
                 if (compliance329 != null)
                 {
                     compliance329.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).Fans329;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.Fans329;
                 }
 
                 var complianceFenestrationInstalled =
@@ -391,7 +391,7 @@ namespace rCloud.ViewModel
                 if (complianceFenestrationInstalled != null)
                 {
                     complianceFenestrationInstalled.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).Fenstration321;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.Fenstration321;
                 }
 
                 var complianceGasVents =
@@ -399,7 +399,7 @@ namespace rCloud.ViewModel
                 if (complianceGasVents != null)
                 {
                     complianceGasVents.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).GasVents328;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.GasVents328;
                 }
 
                 var complianceInteriorDoor =
@@ -407,7 +407,7 @@ namespace rCloud.ViewModel
                 if (complianceInteriorDoor != null)
                 {
                     complianceInteriorDoor.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).InteriorDoors326;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.InteriorDoors326;
                 }
 
                 var complianceNonDamperedOpeningsPresent =
@@ -415,7 +415,7 @@ namespace rCloud.ViewModel
                 if (complianceNonDamperedOpeningsPresent != null)
                 {
                     complianceNonDamperedOpeningsPresent.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).NonDamperedOpenings3211;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.NonDamperedOpenings3211;
                 }
 
                 var complianceRegistersBalanced =
@@ -423,7 +423,7 @@ namespace rCloud.ViewModel
                 if (complianceRegistersBalanced != null)
                 {
                     complianceRegistersBalanced.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).Registers3215;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.Registers3215;
                 }
 
                 var compliancePlumbingDrainClosedAcknowledge =
@@ -431,7 +431,7 @@ namespace rCloud.ViewModel
                 if (compliancePlumbingDrainClosedAcknowledge != null)
                 {
                     compliancePlumbingDrainClosedAcknowledge.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).PlumbingDrains3216;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.PlumbingDrains3216;
                 }
 
                 var complianceCombustionAppliances =
@@ -439,21 +439,21 @@ namespace rCloud.ViewModel
                 if (complianceCombustionAppliances != null)
                 {
                     complianceCombustionAppliances.IsInCompliance =
-                    ((rCloudResnet380BlowerDoorTest)incomingStateData.Resnet380BlowerDoorTestParameters).CombustionAppliances3217;
+                    incomingStateData.Resnet380BlowerDoorTestParameters.CombustionAppliances3217;
                 }
             }
             else if (incomingStateData.Resnet380_2019BlowerDoorTestParameters != null)
             {
                 // Same single-point rule as the older blower door set: multi-point tests leave the
                 // leakage purpose choice untouched.
-                if (!((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).IsMultiPointTest)
+                if (!incomingStateData.Resnet380_2019BlowerDoorTestParameters.IsMultiPointTest)
                 {
                     var complianceLeakage =
                       TestComplianceItems.FirstOrDefault(c => c.Description == AppStrings.Template.Resnet3802019BlowerDoor451);
                     if (complianceLeakage != null)
                     {
                         complianceLeakage.SelectedChoiceIndex =
-                        ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).LeakageTestPurpose451
+                        incomingStateData.Resnet380_2019BlowerDoorTestParameters.LeakageTestPurpose451
                           ? 1
                           : 0;
                     }
@@ -464,7 +464,7 @@ namespace rCloud.ViewModel
                 if (complianceFenestration != null)
                 {
                     complianceFenestration.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Fenstration421;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.Fenstration421;
                 }
 
                 var complianceDoorAttachedGarage =
@@ -472,7 +472,7 @@ namespace rCloud.ViewModel
                 if (complianceDoorAttachedGarage != null)
                 {
                     complianceDoorAttachedGarage.IsInCompliance =
-                     ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).AttachedGarages422;
+                     incomingStateData.Resnet380_2019BlowerDoorTestParameters.AttachedGarages422;
                 }
 
                 var complianceCrawlspace =
@@ -480,7 +480,7 @@ namespace rCloud.ViewModel
                 if (complianceCrawlspace != null)
                 {
                     complianceCrawlspace.SelectedChoiceIndex =
-                    (int)((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Crawlspaces423;
+                    (int)incomingStateData.Resnet380_2019BlowerDoorTestParameters.Crawlspaces423;
                 }
 
                 var complianceAtticDoor =
@@ -488,7 +488,7 @@ namespace rCloud.ViewModel
                 if (complianceAtticDoor != null)
                 {
                     complianceAtticDoor.SelectedChoiceIndex =
-                    (int)((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).AtticDoors424;
+                    (int)incomingStateData.Resnet380_2019BlowerDoorTestParameters.AtticDoors424;
                 }
 
                 var complianceBasementDoor =
@@ -496,7 +496,7 @@ namespace rCloud.ViewModel
                 if (complianceBasementDoor != null)
                 {
                     complianceBasementDoor.SelectedChoiceIndex =
-                    (int)((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).BasementDoors425;
+                    (int)incomingStateData.Resnet380_2019BlowerDoorTestParameters.BasementDoors425;
                 }
 
                 var complianceInteriorDoor =
@@ -504,7 +504,7 @@ namespace rCloud.ViewModel
                 if (complianceInteriorDoor != null)
                 {
                     complianceInteriorDoor.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).InteriorDoors426;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.InteriorDoors426;
                 }
 
                 var complianceChimneyDamperOpen =
@@ -512,7 +512,7 @@ namespace rCloud.ViewModel
                 if (complianceChimneyDamperOpen != null)
                 {
                     complianceChimneyDamperOpen.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).ChimneyDampers427;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.ChimneyDampers427;
                 }
 
                 var complianceGasVents =
@@ -520,7 +520,7 @@ namespace rCloud.ViewModel
                 if (complianceGasVents != null)
                 {
                     complianceGasVents.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).GasVents428;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.GasVents428;
                 }
 
                 var compliance429 =
@@ -528,7 +528,7 @@ namespace rCloud.ViewModel
                 if (compliance429 != null)
                 {
                     compliance429.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Fans429;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.Fans429;
                 }
 
                 var complianceSpaceConditionningDampersClosed =
@@ -536,7 +536,7 @@ namespace rCloud.ViewModel
                 if (complianceSpaceConditionningDampersClosed != null)
                 {
                     complianceSpaceConditionningDampersClosed.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Dampers4210;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.Dampers4210;
                 }
 
                 // One incoming damper flag fills the acknowledgement item and both of its
@@ -546,7 +546,7 @@ namespace rCloud.ViewModel
                 if (complianceSpaceConditionningDamper4210 != null)
                 {
                     complianceSpaceConditionningDamper4210.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Dampers4210;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.Dampers4210;
                 }
 
                 var complianceSpaceConditionningDamper42102 =
@@ -554,7 +554,7 @@ namespace rCloud.ViewModel
                 if (complianceSpaceConditionningDamper42102 != null)
                 {
                     complianceSpaceConditionningDamper42102.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Dampers4210;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.Dampers4210;
                 }
 
                 var complianceNonDamperedOpeningsPresent =
@@ -562,7 +562,7 @@ namespace rCloud.ViewModel
                 if (complianceNonDamperedOpeningsPresent != null)
                 {
                     complianceNonDamperedOpeningsPresent.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).NonDamperedOpenings4211;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.NonDamperedOpenings4211;
                 }
 
                 // The single non-dampered openings flag is copied onto each of the upstream
@@ -572,7 +572,7 @@ namespace rCloud.ViewModel
                 if (complianceUpstreamOpening42111 != null)
                 {
                     complianceUpstreamOpening42111.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).NonDamperedOpenings4211;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.NonDamperedOpenings4211;
                 }
 
                 var complianceUpstreamOpening42112 =
@@ -580,7 +580,7 @@ namespace rCloud.ViewModel
                 if (complianceUpstreamOpening42112 != null)
                 {
                     complianceUpstreamOpening42112.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).NonDamperedOpenings4211;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.NonDamperedOpenings4211;
                 }
 
                 var complianceUpstreamOpening42113 =
@@ -588,7 +588,7 @@ namespace rCloud.ViewModel
                 if (complianceUpstreamOpening42113 != null)
                 {
                     complianceUpstreamOpening42113.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).NonDamperedOpenings4211;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.NonDamperedOpenings4211;
                 }
 
                 var complianceUpstreamOpening42114 =
@@ -596,7 +596,7 @@ namespace rCloud.ViewModel
                 if (complianceUpstreamOpening42114 != null)
                 {
                     complianceUpstreamOpening42114.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).NonDamperedOpenings4211;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.NonDamperedOpenings4211;
                 }
 
                 var complianceUpstreamOpening42115 =
@@ -604,7 +604,7 @@ namespace rCloud.ViewModel
                 if (complianceUpstreamOpening42115 != null)
                 {
                     complianceUpstreamOpening42115.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).NonDamperedOpenings4211;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.NonDamperedOpenings4211;
                 }
 
                 var compliance4212 =
@@ -612,7 +612,7 @@ namespace rCloud.ViewModel
                 if (compliance4212 != null)
                 {
                     compliance4212.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).FanLouvers4212;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.FanLouvers4212;
                 }
 
                 var compliance4213 =
@@ -620,7 +620,7 @@ namespace rCloud.ViewModel
                 if (compliance4213 != null)
                 {
                     compliance4213.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).EvaporativeCoolers4213;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.EvaporativeCoolers4213;
                 }
 
                 var complianceSoilVentsClosedAcknowledge4214 =
@@ -628,7 +628,7 @@ namespace rCloud.ViewModel
                 if (complianceSoilVentsClosedAcknowledge4214 != null)
                 {
                     complianceSoilVentsClosedAcknowledge4214.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Vents4214;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.Vents4214;
                 }
 
                 var complianceRegistersBalanced =
@@ -636,7 +636,7 @@ namespace rCloud.ViewModel
                 if (complianceRegistersBalanced != null)
                 {
                     complianceRegistersBalanced.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).Registers4215;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.Registers4215;
                 }
 
                 var compliancePlumbingDrainClosedAcknowledge =
@@ -644,7 +644,7 @@ namespace rCloud.ViewModel
                 if (compliancePlumbingDrainClosedAcknowledge != null)
                 {
                     compliancePlumbingDrainClosedAcknowledge.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).PlumbingDrains4216;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.PlumbingDrains4216;
                 }
 
                 var complianceCombustionAppliances =
@@ -652,7 +652,7 @@ namespace rCloud.ViewModel
                 if (complianceCombustionAppliances != null)
                 {
                     complianceCombustionAppliances.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).CombustionAppliances4217;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.CombustionAppliances4217;
                 }
 
                 var complianceRequiredAirBypass =
@@ -660,7 +660,7 @@ namespace rCloud.ViewModel
                 if (complianceRequiredAirBypass != null)
                 {
                     complianceRequiredAirBypass.IsInCompliance =
-                    ((rCloudResnet380_2019BlowerDoorTest)incomingStateData.Resnet380_2019BlowerDoorTestParameters).RequiredAirBypass4218;
+                    incomingStateData.Resnet380_2019BlowerDoorTestParameters.RequiredAirBypass4218;
                 }
             }
 

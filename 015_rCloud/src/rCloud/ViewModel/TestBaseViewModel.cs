@@ -1206,7 +1206,7 @@ namespace rCloud.ViewModel
                 }
 
                 App.LogDebugMessage("TestBaseViewModel.InternalPauseTask - Enabling DM32Manager.GaugeMonitor");
-                ((DM32ManagerBase)App.GaugeManager)?.Monitor?.Start();
+                App.GaugeManager?.Monitor?.Start();
 
 
                 App.LogDebugMessage("TestBaseViewModel.InternalPauseTask - Enabling device sleep");
@@ -1229,7 +1229,7 @@ namespace rCloud.ViewModel
 
         /// <summary>
         /// Cancels the test, restarts the monitor and lets the device sleep again. Unlike the pause
-        /// path, this cast and the Monitor access throw if the manager or monitor is null.
+        /// path, the Monitor access throws if the manager or monitor is null.
         /// </summary>
         internal virtual async Task StopTestAsync(bool saveAppState)
         {
@@ -1241,7 +1241,7 @@ namespace rCloud.ViewModel
             }
 
             
-            ((DM32ManagerBase)App.GaugeManager).Monitor.Start();
+            App.GaugeManager.Monitor.Start();
             App.EnableDeviceSleep();
 
             if (saveAppState)
