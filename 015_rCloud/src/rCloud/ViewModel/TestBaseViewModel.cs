@@ -1038,11 +1038,8 @@ namespace rCloud.ViewModel
             
             if (connected)
             {
-                var messageText = App.IsDM32XAndroid ? "DM32X status" : VMStrings.DM32Connection;
-                // In the non-DM32X branch the names are swapped against how they are used:
-                // ShowMessageAsync takes the text first, so dialogTitle here is the body and
-                // messageText is the title.
-                var dialogTitle = App.IsDM32XAndroid ? "DM32X gauge services running. Test is now ready to resume." : VMStrings.ReconnectedReadyToResume;
+                var dialogTitle = App.IsDM32XAndroid ? "DM32X status" : VMStrings.DM32Connection;
+                var messageText = App.IsDM32XAndroid ? "DM32X gauge services running. Test is now ready to resume." : VMStrings.ReconnectedReadyToResume;
 
                 if (_testBase.IsAutoTest && _testBase.State == AutoTestState.Paused)
                 {
@@ -1052,13 +1049,13 @@ namespace rCloud.ViewModel
                     UpdateStatusTexts(statusText);
 
 
-                    await App.ShowMessageAsync(dialogTitle, messageText);
+                    await App.ShowMessageAsync(messageText, dialogTitle);
 
 
                 }
                 else
                 {                  
-                    await App.ShowMessageAsync(dialogTitle, messageText);
+                    await App.ShowMessageAsync(messageText, dialogTitle);
                 }
             }
             else
