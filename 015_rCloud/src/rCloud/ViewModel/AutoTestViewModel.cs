@@ -1036,10 +1036,9 @@ namespace rCloud.ViewModel
                 hasIso9972Test = true;
             }
 
-            var TestReadyToSubmit = new TestSubmissionReadyResult(
+            return new TestSubmissionReadyResult(
                 result, hasFanModel, hasLocation, hasTechnician, hasCompanyInfo,
                 hasAllTestData, hasCompleteTest, hasTitle24Test, hasAttmaTest, hasIso9972Test, true, errorReasons);
-            return TestReadyToSubmit;
         }
 
         internal async System.Threading.Tasks.Task ChangeEquipmentSetupAsync()

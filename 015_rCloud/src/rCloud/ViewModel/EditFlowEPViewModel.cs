@@ -1261,9 +1261,7 @@ namespace rCloud.ViewModel
             var btnNo = new DialogCommand(App.AppStrings.ButtonsAndDialogs.Cancel);
             string msg = App.AppStrings.ButtonsAndDialogs.DiscardChangesQ;
             string title = "";
-            var results = await App.ShowMessageAsync(msg, title, btnYes, btnNo);
-
-            return results;
+            return await App.ShowMessageAsync(msg, title, btnYes, btnNo);
         }
 
         

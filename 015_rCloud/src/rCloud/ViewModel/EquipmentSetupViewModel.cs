@@ -2836,8 +2836,7 @@ namespace rCloud.ViewModel
             // in TestManagerSetTestEquipment, is treated as valid. 1825 days is 5 × 365, so a
             // gauge calibrated 1825 days or more before the test date fails and one calibrated
             // 1824 days before passes.
-            bool validCalibration = gaugeModel != "DM32" || (testDate - gaugeCalibrationDate) < TimeSpan.FromDays(1825);
-            return validCalibration;
+            return gaugeModel != "DM32" || (testDate - gaugeCalibrationDate) < TimeSpan.FromDays(1825);
         }
         #endregion
 

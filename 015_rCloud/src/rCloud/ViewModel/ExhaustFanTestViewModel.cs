@@ -695,9 +695,7 @@ namespace rCloud.ViewModel
                 submissionErrors.Add(VMStrings.TestMissingExhaustFanTestData);
             }
 
-            TestSubmissionReadyResult submissionResult = new TestSubmissionReadyResult(testData, true, true, true, true, true, true, true, true, true, fanTestLocationData, submissionErrors);
-
-            return submissionResult;
+            return new TestSubmissionReadyResult(testData, true, true, true, true, true, true, true, true, true, fanTestLocationData, submissionErrors);
         }
 
         /// <summary>
