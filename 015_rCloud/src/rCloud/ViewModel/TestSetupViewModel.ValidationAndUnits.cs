@@ -8,6 +8,7 @@ using rCloud.DataManagement;
 using rCloud.Model;
 using rCloud.StringClasses;
 using rCloud.TestClasses;
+using rCloudServiceClient.DataModel;
 using RalraRio.Enums;
 using System;
 using System.Collections.Generic;
@@ -164,14 +165,14 @@ namespace rCloud.ViewModel
         {
             var success = false;
             bool numberStoriesValidation;
-            if (NumberOfStories != null && !(NumberOfStories < 1) && !(NumberOfStories > 200))
+            if (NumberOfStories != null && !(NumberOfStories < 1) && !(NumberOfStories > Resnet380BlowerDoorTest.NumberOfStoriesMaximum))
             {
                 numberStoriesValidation = true;
             }
             else
             {
                 numberStoriesValidation = false;
-                var numberStoriesMessage = ErrorStrings.OneParameter.NumberStoriesRangeError(200.ToString());
+                var numberStoriesMessage = ErrorStrings.OneParameter.NumberStoriesRangeError(Resnet380BlowerDoorTest.NumberOfStoriesMaximum.ToString());
                 ComplianceValidationErrors.Add(numberStoriesMessage);
             }
 
@@ -400,8 +401,8 @@ namespace rCloud.ViewModel
             _squareNumberFormat = UnitsManager.CurrentUnitSet.SquareInputUnit.GetNumericStringFormat();
             _volumeNumberFormat = UnitsManager.CurrentUnitSet.CubicUnit.GetNumericStringFormat();
 
-            _floorAreaMin = Conversion.UnitConvert(1, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
-            _floorAreaMax = Conversion.UnitConvert(9999999, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
+            _floorAreaMin = Conversion.UnitConvert(TestLocation.SquareFootageMin, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
+            _floorAreaMax = Conversion.UnitConvert(TestLocation.SquareFootageMax, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
             // The lower bound is kept at 1 or more, so a zero or sub-unit value never passes the
             // range check in any unit system.
             if(_floorAreaMin < 1)
@@ -409,16 +410,16 @@ namespace rCloud.ViewModel
                 _floorAreaMin = 1;
             }
 
-            _volumeMin = Conversion.UnitConvert(1, Units.CUBIC_FOOT, targetunits.CubicUnit.UnitEnum);
-            _volumeMax = Conversion.UnitConvert(999999999, Units.CUBIC_FOOT, targetunits.CubicUnit.UnitEnum);
+            _volumeMin = Conversion.UnitConvert(TestLocation.VolumeMin, Units.CUBIC_FOOT, targetunits.CubicUnit.UnitEnum);
+            _volumeMax = Conversion.UnitConvert(TestLocation.VolumeMax, Units.CUBIC_FOOT, targetunits.CubicUnit.UnitEnum);
             if(_volumeMin < 1)
             {
                 _volumeMin = 1;
             }
             // Envelope area has a minimum of 6 sq ft before conversion, while floor area has 1. In
             // square metres that is about 0.56, which is raised to 1.
-            _envelopeMin = Conversion.UnitConvert(6, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
-            _envelopeMax = Conversion.UnitConvert(99999999, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
+            _envelopeMin = Conversion.UnitConvert(TestLocation.EnvelopeAreaMin, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
+            _envelopeMax = Conversion.UnitConvert(TestLocation.EnvelopeAreaMax, Units.SQ_FOOT, targetunits.SquareInputUnit.UnitEnum);
             if (_envelopeMin < 1)
             {
                 _envelopeMin = 1;
