@@ -560,7 +560,7 @@ namespace rCloud.ViewModel
 
             Messenger.Default.Register<SelectedRangeChangedMessage>(
                 this,
-                (handler) =>
+                (msg) =>
                 {
                     SelectedRangeChanged();
                 });
@@ -1224,18 +1224,18 @@ namespace rCloud.ViewModel
                 // any is missing, null is returned.
                 if (TestSetupVM.AttmaTestMethod != null && TestSetupVM.AttmaBuildingUse != null)
                 {
-                    var airPermTargetInLiters = airPermeabilityTarget;
+                    var airPermTargetInCfmPerSqFt = airPermeabilityTarget;
                     // Convert from current target units to the units stored with the test data
                     if (UnitsManager.CurrentUnitSet.FlowPerAreaUnit.UnitEnum != Units.CubicFootPerMinutePerFeetSquared)
                     {
-                        airPermTargetInLiters = Conversion.UnitConvert(airPermeabilityTarget,
+                        airPermTargetInCfmPerSqFt = Conversion.UnitConvert(airPermeabilityTarget,
                             UnitsManager.CurrentUnitSet.FlowPerAreaUnit.UnitEnum,
                             Units.CubicFootPerMinutePerFeetSquared);
                     }
 
                     attmaBlowerDoorData = new ATTMABlowerDoorTest
                     {
-                        AirPermeabilityTarget = airPermTargetInLiters,
+                        AirPermeabilityTarget = airPermTargetInCfmPerSqFt,
                         ATTMATestMethod = TestSetupVM.AttmaTestMethod.EnumATTMATestMethod,
                         BuildingUse = TestSetupVM.AttmaBuildingUse.EnumBuildingUse,
                         LegalPlot = TestSetupVM.AttmaLegalPlotNumber,
@@ -1264,8 +1264,8 @@ namespace rCloud.ViewModel
             if (testResults?.ISO9972Result != null)
             {
                  var displayResults = testResults.ISO9972Result;
-                 var unitConverter = UnitsManager.RCloudNativeUnits;
-                 var convertedResults =  displayResults.ReturnSummaryResultsInDisplayUnits(unitConverter);
+                 var nativeUnits = UnitsManager.RCloudNativeUnits;
+                 var convertedResults =  displayResults.ReturnSummaryResultsInDisplayUnits(nativeUnits);
                 
                 // This value is read from the display results, not the native-unit converted set
                 // used by most of the fields below.
@@ -1345,10 +1345,10 @@ namespace rCloud.ViewModel
             {
                 if (!blowerDoorData.IsMultiPointTest)
                 {
-                    var tempVal = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor351);
+                    var leakageTestPurposeCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor351);
                     // Only choice index 2 marks the leakage test purpose as true. This choice is
                     // read only for single-point tests.
-                    if (tempVal != null) { blowerDoorData.LeakageTestPurpose351 = (tempVal.SelectedChoiceIndex == 2); }
+                    if (leakageTestPurposeCheckItem != null) { blowerDoorData.LeakageTestPurpose351 = (leakageTestPurposeCheckItem.SelectedChoiceIndex == 2); }
                 }
 
                 var singleFamilyAttachedGarageCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet380BlowerDoor322);
@@ -1452,10 +1452,10 @@ namespace rCloud.ViewModel
             {
                 if (!blowerDoorData.IsMultiPointTest)
                 {
-                    var tempVal = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet3802019BlowerDoor451);
+                    var leakageTestPurposeCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet3802019BlowerDoor451);
                     // Only choice index 2 sets the leakage test purpose, and only for single-point
                     // tests.
-                    if (tempVal != null) { blowerDoorData.LeakageTestPurpose451 = (tempVal.SelectedChoiceIndex == 2); }
+                    if (leakageTestPurposeCheckItem != null) { blowerDoorData.LeakageTestPurpose451 = (leakageTestPurposeCheckItem.SelectedChoiceIndex == 2); }
                 }
 
                 var fenestrationCheckItem = ComplianceChecklistVM.TestComplianceItems.FirstOrDefault(c => c.Description == rCloudMobile.Droid.App.AppStrings.Template.Resnet3802019BlowerDoor421);
