@@ -279,8 +279,8 @@ namespace rCloud.ViewModel
 
 		public async Task SetCurrentFanTestAsync(FanTest fanTest)
 		{
-			var kn = fanTest != null ? fanTest.Title : "null";
-			App.LogDebugMessage($"{CLASSNAME}.SetCurrentFanTestAsync(fanTest:{kn})");
+			var fanTestTitle = fanTest != null ? fanTest.Title : "null";
+			App.LogDebugMessage($"{CLASSNAME}.SetCurrentFanTestAsync(fanTest:{fanTestTitle})");
 			if (fanTest == null)
 			{
 				_currentFanTest = null;
