@@ -718,22 +718,22 @@ namespace rCloud.ViewModel
     {
       Units testSetupSnapshotUnit = App.Locator.TestSetup.PreviouslySetFlowPerAreaUnits;
 
-      UnitInfo CubicUnit = UnitsManager.CurrentUnitSet.CubicUnit;
-      UnitInfo FlowPerAreaUnit = new UnitInfo(testSetupSnapshotUnit);
-      UnitInfo FlowUnit = UnitsManager.CurrentUnitSet.FlowUnit;
-      UnitInfo LinearUnit = UnitsManager.CurrentUnitSet.LinearUnit;
-      UnitInfo MassFlowUnit = UnitsManager.CurrentUnitSet.MassFlowUnit;
-      UnitInfo MassUnit = UnitsManager.CurrentUnitSet.MassUnit;
-      UnitInfo PressureUnit = UnitsManager.CurrentUnitSet.PressureUnit;
-      UnitInfo SquareInputUnit = UnitsManager.CurrentUnitSet.SquareInputUnit;
-      UnitInfo SquareLeakageUnit = UnitsManager.CurrentUnitSet.SquareLeakageUnit;
-      UnitInfo SquarePermeabilityUnit = UnitsManager.CurrentUnitSet.SquarePermeabilityUnit;
-      UnitInfo TemperatureUnit = UnitsManager.CurrentUnitSet.TemperatureUnit;
-      UnitType UnitsType = UnitsManager.CurrentUnitSet.UnitsType;
-      UnitInfo VelocityUnit = UnitsManager.CurrentUnitSet.VelocityUnit;
+      UnitInfo cubicUnit = UnitsManager.CurrentUnitSet.CubicUnit;
+      UnitInfo flowPerAreaUnit = new UnitInfo(testSetupSnapshotUnit);
+      UnitInfo flowUnit = UnitsManager.CurrentUnitSet.FlowUnit;
+      UnitInfo linearUnit = UnitsManager.CurrentUnitSet.LinearUnit;
+      UnitInfo massFlowUnit = UnitsManager.CurrentUnitSet.MassFlowUnit;
+      UnitInfo massUnit = UnitsManager.CurrentUnitSet.MassUnit;
+      UnitInfo pressureUnit = UnitsManager.CurrentUnitSet.PressureUnit;
+      UnitInfo squareInputUnit = UnitsManager.CurrentUnitSet.SquareInputUnit;
+      UnitInfo squareLeakageUnit = UnitsManager.CurrentUnitSet.SquareLeakageUnit;
+      UnitInfo squarePermeabilityUnit = UnitsManager.CurrentUnitSet.SquarePermeabilityUnit;
+      UnitInfo temperatureUnit = UnitsManager.CurrentUnitSet.TemperatureUnit;
+      UnitType unitsType = UnitsManager.CurrentUnitSet.UnitsType;
+      UnitInfo velocityUnit = UnitsManager.CurrentUnitSet.VelocityUnit;
 
-      UnitSet u = new UnitSet(UnitsType, MassUnit, LinearUnit, SquareInputUnit, SquareLeakageUnit, SquarePermeabilityUnit, CubicUnit, FlowUnit, TemperatureUnit, PressureUnit, MassFlowUnit, FlowPerAreaUnit, VelocityUnit);
-      UnitsManager.ApplyUnitSet(u);
+      UnitSet unitSet = new UnitSet(unitsType, massUnit, linearUnit, squareInputUnit, squareLeakageUnit, squarePermeabilityUnit, cubicUnit, flowUnit, temperatureUnit, pressureUnit, massFlowUnit, flowPerAreaUnit, velocityUnit);
+      UnitsManager.ApplyUnitSet(unitSet);
     }
 
     /// <summary>
