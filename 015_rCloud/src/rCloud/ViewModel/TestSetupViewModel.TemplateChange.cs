@@ -217,20 +217,20 @@ namespace rCloud.ViewModel
             // Pass/fail selections are remembered by index, not by object, because the template
             // change replaces the choice lists with new instances. Index 0 is the fallback when no
             // prior match exists.
-            var passFailResultUnit = 0;
+            var passFailResultUnitIndex = 0;
             if (PassFailResultUnitChoices.Count > 0)
             {
                 var prior = PassFailResultUnitChoices.FirstOrDefault(c => c.ResultUnit?.Name == SelectedPassFailResultUnit?.ResultUnit?.Name);
                 if (prior != null)
                 {
-                    passFailResultUnit = PassFailResultUnitChoices.IndexOf(prior);
+                    passFailResultUnitIndex = PassFailResultUnitChoices.IndexOf(prior);
                 }
             }
-            var passFailDeterminer = 0;
+            var passFailDeterminerIndex = 0;
             if (PassFailDeterminerChoices.Count > 0 && SelectedPassFailDeterminer != null)
             {
                 var prior = PassFailDeterminerChoices.FirstOrDefault(c => c.DisplayString == SelectedPassFailDeterminer.DisplayString && c.PassFailDeterminer == SelectedPassFailDeterminer.PassFailDeterminer);
-                if (prior != null) { passFailDeterminer = PassFailDeterminerChoices.IndexOf(prior); }
+                if (prior != null) { passFailDeterminerIndex = PassFailDeterminerChoices.IndexOf(prior); }
             }
             // Only the enum value of the fan location and pressurization type is kept. The
             // matching option object is looked up again after the reset, so the selection refers
@@ -278,8 +278,8 @@ namespace rCloud.ViewModel
             {
                 // If the new template offers fewer choices than the old index, the first choice is
                 // used. The determiner falls back to null when its list is empty.
-                this.SelectedPassFailResultUnit = PassFailResultUnitChoices.Count > passFailResultUnit ? PassFailResultUnitChoices[passFailResultUnit] : PassFailResultUnitChoices[0];
-                this.SelectedPassFailDeterminer = PassFailDeterminerChoices.Count > passFailDeterminer ? PassFailDeterminerChoices[passFailDeterminer] : PassFailDeterminerChoices.Count > 0 ? PassFailDeterminerChoices[0] : null;
+                this.SelectedPassFailResultUnit = PassFailResultUnitChoices.Count > passFailResultUnitIndex ? PassFailResultUnitChoices[passFailResultUnitIndex] : PassFailResultUnitChoices[0];
+                this.SelectedPassFailDeterminer = PassFailDeterminerChoices.Count > passFailDeterminerIndex ? PassFailDeterminerChoices[passFailDeterminerIndex] : PassFailDeterminerChoices.Count > 0 ? PassFailDeterminerChoices[0] : null;
             }
             else
             {
@@ -531,8 +531,8 @@ namespace rCloud.ViewModel
         {
             
 
-            var passFailResultUnit = 0;
-            var passFailDeterminer = 0;
+            var passFailResultUnitIndex = 0;
+            var passFailDeterminerIndex = 0;
 
             if (PassFailResultUnitChoices.Count > 0 && SelectedPassFailResultUnit != null)
             {
@@ -540,20 +540,20 @@ namespace rCloud.ViewModel
                 var prior = PassFailResultUnitChoices.FirstOrDefault(r => r.ResultUnit.Name == SelectedPassFailResultUnit.ResultUnit.Name);
                 if (prior != null)
                 {
-                    passFailResultUnit = PassFailResultUnitChoices.IndexOf(prior);
+                    passFailResultUnitIndex = PassFailResultUnitChoices.IndexOf(prior);
                 }
             }
 
             if (PassFailDeterminerChoices.Count > 0 && SelectedPassFailDeterminer != null)
             {
                 var prior = PassFailDeterminerChoices.FirstOrDefault(c => c.DisplayString == SelectedPassFailDeterminer.DisplayString && c.PassFailDeterminer == SelectedPassFailDeterminer.PassFailDeterminer);
-                if (prior != null) { passFailDeterminer = PassFailDeterminerChoices.IndexOf(prior); }
+                if (prior != null) { passFailDeterminerIndex = PassFailDeterminerChoices.IndexOf(prior); }
             }
 
             if (PassFailResultUnitChoices.Count > 0)
             {
-                this.SelectedPassFailResultUnit = PassFailResultUnitChoices.Count > passFailResultUnit ? PassFailResultUnitChoices[passFailResultUnit] : PassFailResultUnitChoices[0];
-                this.SelectedPassFailDeterminer = PassFailDeterminerChoices.Count > passFailDeterminer ? PassFailDeterminerChoices[passFailDeterminer] : PassFailDeterminerChoices.Count > 0 ? PassFailDeterminerChoices[0] : null;
+                this.SelectedPassFailResultUnit = PassFailResultUnitChoices.Count > passFailResultUnitIndex ? PassFailResultUnitChoices[passFailResultUnitIndex] : PassFailResultUnitChoices[0];
+                this.SelectedPassFailDeterminer = PassFailDeterminerChoices.Count > passFailDeterminerIndex ? PassFailDeterminerChoices[passFailDeterminerIndex] : PassFailDeterminerChoices.Count > 0 ? PassFailDeterminerChoices[0] : null;
             }
             else
             {
