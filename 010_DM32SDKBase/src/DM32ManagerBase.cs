@@ -566,7 +566,7 @@ namespace DM32SDKBase
 					}
 				}
 
-				// Remove any "1000" entries if a 1000/2000 (SR_37 - DM32X Support) entry exists - 
+				// Remove any "1000" entries if a 1000/2000 (DM32X Support) entry exists - 
 				if (latestFWList.Any(d => d.Name == "1000/2000"))
 				{
 					var gauge1000 = latestFWList.FirstOrDefault(d => d.Name == "1000");
@@ -615,7 +615,7 @@ namespace DM32SDKBase
 					}
 				}
 
-				// Remove any "1000" entries if a 1000/2000 (SR_37 - DM32X Support) entry exists - 
+				// Remove any "1000" entries if a 1000/2000 (DM32X Support) entry exists - 
 				if (latestFWCompatibleList.Any(d => d.Name == "1000/2000"))
 				{
 					var gauge1000 = latestFWCompatibleList.FirstOrDefault(d => d.Name == "1000");

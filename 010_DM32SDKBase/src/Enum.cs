@@ -66,7 +66,7 @@ namespace DM32SDKBase
 		Ranges5000 = 57,
 		Ranges6000 = 58,
 		Ranges500 = 59,
-		RangesFlowBox = 60 // SR_89 The device list is updated
+		RangesFlowBox = 60
 	}
 
 	public enum DM32ResultType

@@ -123,7 +123,7 @@ namespace DM32SDKBase
 							_manager.ManagedGauges[i]?.GetSerialNumber();
 						}
 
-						// (SR_25) If _disposeDisconnected is true, dispose disconnected gauges immediately - 
+						// If _disposeDisconnected is true, dispose disconnected gauges immediately - 
 						if (_disposeDisconnected)
 						{
 							if (_manager.ManagedGauges.Count > 0 && _manager.ManagedGauges[i].IsInitialized && !_manager.ManagedGauges[i].IsConnected)
