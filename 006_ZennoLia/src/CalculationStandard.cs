@@ -71,35 +71,35 @@ namespace ZennoLia
 		{
 			bool isDuct = IsDucts;
 
-			double slope = 0.65;
+			double slope = Constants.DefaultNForHouse;
 
 			// Order matters here. A RESNET, IECC 2012 or Title 24 duct test takes 0.6 in this
 			// branch before the residential or commercial duct checks are reached.
 			if ((IsRESNETChapter8 || (IsIECC_Residential && _year == 2012) || IsCATitle24) && isDuct)
 			{
-				slope = 0.6;
+				slope = Constants.DefaultNForResidentialDucts;
 			}
 			else if (IsResidentialDucts)
 			{
-				slope = 0.6;
+				slope = Constants.DefaultNForResidentialDucts;
 			}
 			else if (IsCommercialDucts)
 			{
-				slope = 0.65;
+				slope = Constants.DefaultNForDucts;
 			}
 			else if (IsFire)
 			{
 				// Fire suppression enclosures default to an exponent of 0.5. Every other case uses
 				// 0.65.
-				slope = 0.50;
+				slope = Constants.DefaultNForFire;
 			}
 			else if (IsDoorFanTest)
 			{
-				slope = 0.65;
+				slope = Constants.DefaultNForHouse;
 			}
 			else
 			{
-				slope = 0.65;
+				slope = Constants.DefaultNForHouse;
 			}
 			return slope;
 		}
@@ -196,50 +196,50 @@ namespace ZennoLia
 			// This is the default density in kg/m³ for any standard not matched below. Because the
 			// first matching branch wins, USACE only gets 1.2041 if none of the earlier door-fan
 			// groups match.
-			double retVal = 1.202;
+			double retVal = Constants.StandardDensityOfAir;
 			if (IsDucts)
 			{
 				if (IsRESNETChapter8 || IsRESNET380 || IsCATitle24)
 				{
-					retVal = 1.2041;
+					retVal = Constants.StandardDensityOfAirASTM;
 				}
 				else if (IsSMACNA || IsRESDUCT || IsICC380_Commercial || IsICC380_Residential || IsIECC_Commercial || IsIECC_Residential)
 				{
-					retVal = 1.2041;
+					retVal = Constants.StandardDensityOfAirASTM;
 				}
 			}
 			else if (IsFire)
 			{
 				if (IsNFPA) //uses standard temp and pressure TPS
 				{
-					retVal = 1.202;
+					retVal = Constants.StandardDensityOfAirNFPA;
 				}
 				else if (IsISO) //woburn lab condition
 				{
-					retVal = 1.205;
+					retVal = Constants.StandardDensityOfAirISOFire;
 				}
 			}
 			else if (IsDoorFanTest)
 			{
 				if (IsAnyASTME779 || IsRESNET || IsCATitle24 || IsICC380_Commercial || IsICC380_Residential || IsIECC_Commercial || IsIECC_Residential)
 				{
-					retVal = 1.2041;
+					retVal = Constants.StandardDensityOfAirASTM;
 				}
 				else if (IsAnyEN13829)
 				{
-					retVal = 1.2041;
+					retVal = Constants.StandardDensityOfAirEN13829;
 				}
 				else if (IsAnyISO9972)
 				{
-					retVal = 1.2038;
+					retVal = Constants.StandardDensityOfAirISO9972;
 				}
 				else if (IsUSACE)
 				{
-					retVal = 1.2041;
+					retVal = Constants.StandardDensityOfAirUSACE;
 				}
 				else if (IsATTMA)
 				{
-					retVal = 1.19884;
+					retVal = Constants.StandardDensityOfAirATTMA;
 				}
 			}
 			return retVal;
@@ -254,7 +254,7 @@ namespace ZennoLia
 			{
 				if (IsATTMA)
 				{
-					retVal = 0.50;
+					retVal = Constants.StandardHumidityATTMA;
 				}
 			}
 			return retVal;
