@@ -1058,7 +1058,7 @@ namespace CommonCalcApp
         {
             get
             {
-                return AirDensityOnBarometric(20, 0, 101325);
+                return AirDensityOnBarometric(Constants.StandardTemperature, Constants.StandardHumidity, Constants.StandardPressure);
             }
         }
 
@@ -1111,7 +1111,7 @@ namespace CommonCalcApp
                 throw new ArgumentOutOfRangeException("temp", "Parameter 'temp' must be greater than -273.");
 
             // Pa
-            double PressCurv = AltitudePressure(elevation) / 101325;
+            double PressCurv = AltitudePressure(elevation) / Constants.StandardPressure;
 
             return 1.2041 * PressCurv * (293 / (temp + 273));
         }
@@ -1126,7 +1126,7 @@ namespace CommonCalcApp
 			if (!Height.HasValue)
 				Height = 0;
 
-            return 101325 * Math.Pow(1 - Height.Value * 0.0065 / 293, 5.2553);
+            return Constants.StandardPressure * Math.Pow(1 - Height.Value * 0.0065 / 293, 5.2553);
 		}
 		#endregion
 

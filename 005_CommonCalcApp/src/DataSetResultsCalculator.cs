@@ -130,7 +130,7 @@ namespace CommonCalcApp
         /// <param name="slopeN"></param>
         /// <param name="equlaResult"></param>
         /// <returns></returns>
-        public static bool CalculateEQLA_m2(double interceptC_m3s, double incomingEQLARefPa, double slopeN, ref double equlaResult, double incomingStandardDensityOfAir = 1.202d)
+        public static bool CalculateEQLA_m2(double interceptC_m3s, double incomingEQLARefPa, double slopeN, ref double equlaResult, double incomingStandardDensityOfAir = Constants.StandardDensityOfAir)
         {
             bool results = false;
 
@@ -156,7 +156,7 @@ namespace CommonCalcApp
         /// <param name="equlaResult"></param>
         /// <param name="incomingStandardDensityOfAir"></param>
         /// <returns></returns>
-        public static bool CalculateEQLA_m2_ATTMA(double interceptCL_m3s, double incomingEQLARefPa, double slopeN, ref double equlaResult, double incomingStandardDensityOfAir = 1.19884d)
+        public static bool CalculateEQLA_m2_ATTMA(double interceptCL_m3s, double incomingEQLARefPa, double slopeN, ref double equlaResult, double incomingStandardDensityOfAir = Constants.StandardDensityOfAirATTMA)
         {
             bool results = false;
 
@@ -294,7 +294,7 @@ namespace CommonCalcApp
         /// <param name="incomingSlopeN"></param>
         /// <param name="incomingStandardDensityOfAir"></param>
         /// <returns></returns>
-        public static double? ReturnEFLA_m2(double interceptC_m3s, double incomingEFLARefPa, double incomingSlopeN, double incomingStandardDensityOfAir = 1.202d)
+        public static double? ReturnEFLA_m2(double interceptC_m3s, double incomingEFLARefPa, double incomingSlopeN, double incomingStandardDensityOfAir = Constants.StandardDensityOfAir)
         {
             // The slope is rounded to 4 decimals for the pressure exponent only.
             double localSlopeN = Math.Round(incomingSlopeN, 4);
@@ -316,7 +316,7 @@ namespace CommonCalcApp
         /// <param name="incomingSlopeN"></param>
         /// <param name="incomingStandardDensityOfAir"></param>
         /// <returns></returns>
-        public static double? ReturnEFLA_fromFlow_m2(double corrected_flow_m3s, double measuredTargetPa, double incomingEFLARefPa, double incomingSlopeN, double incomingStandardDensityOfAir = 1.202d)
+        public static double? ReturnEFLA_fromFlow_m2(double corrected_flow_m3s, double measuredTargetPa, double incomingEFLARefPa, double incomingSlopeN, double incomingStandardDensityOfAir = Constants.StandardDensityOfAir)
         {
             double localSlopeN = Math.Round(incomingSlopeN, 4);
 

@@ -67,7 +67,7 @@ namespace CommonCalcApp
                 {
                     // The flow counts as maximal at or above the range limit in CFM, or above
                     // 99999 m3/h, the same value used for an invalid coefficient.
-                    localIsMaxFlow = (localCalcedFlowCFM >= rangeObject.MaxFlowCFM) || (localCalcedFlow > 99999);
+                    localIsMaxFlow = (localCalcedFlowCFM >= rangeObject.MaxFlowCFM) || (localCalcedFlow > Constants.TooHighFlow);
                     calcFlowObj.SetCalculatedFlowAndLowFPNegFP(localCalcedFlow, localLowFP, localNegFP, calcFlowObj.FanPressure,
                         localNegFPAdjustedFP, localIsMaxFlow);
                 }
@@ -75,7 +75,7 @@ namespace CommonCalcApp
                 {
                     localCalcedFlow = calcFlowObj.DirectEntryFlow;
                     localCalcedFlowCFM = Conversion.UnitConvert(localCalcedFlow, Units.CubicMetersPerHour, Units.CFM);
-                    localIsMaxFlow = (localCalcedFlowCFM >= rangeObject.MaxFlowCFM) || (localCalcedFlow > 99999);
+                    localIsMaxFlow = (localCalcedFlowCFM >= rangeObject.MaxFlowCFM) || (localCalcedFlow > Constants.TooHighFlow);
                     calcFlowObj.SetDirectEntryFlow(localCalcedFlow, localIsMaxFlow);
                 }
 
@@ -137,7 +137,7 @@ namespace CommonCalcApp
                 // A negative coefficient term flags the flow as 99999 instead of computing it.
                 if ((localK + (theFanPressure * localK3)) < 0)
                 {
-                    tempCalcedFlow = 99999d;
+                    tempCalcedFlow = Constants.TooHighFlow;
                 }
                 else if ((theFanPressure - (theRoomPressure * K1)) < 0)
                 {
