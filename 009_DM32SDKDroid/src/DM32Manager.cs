@@ -369,7 +369,7 @@ namespace DM32SDK.Droid
             if (response.Contains("LAUNCHING"))
             {
                 // A launching app has no serial yet, so a fixed placeholder serial is used.
-                serial = "500000";
+                serial = DM32GaugeBase.DM32XDefaultSerialNumber;
                 Logger.LogDebugMessage("DM32Manager.Droid.ParseDiscoverResponse_DM32X - DM32X Gauge App is launching");
             }
             else

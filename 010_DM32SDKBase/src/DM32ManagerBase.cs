@@ -159,7 +159,7 @@ namespace DM32SDKBase
 					{
 						try
 						{
-							if (ManagedGauges[i].ConnectionName == gauge.ConnectionName || (ManagedGauges[i].SerialNumber == gauge.SerialNumber && gauge.SerialNumber != "500000"))
+							if (ManagedGauges[i].ConnectionName == gauge.ConnectionName || (ManagedGauges[i].SerialNumber == gauge.SerialNumber && gauge.SerialNumber != DM32GaugeBase.DM32XDefaultSerialNumber))
 							{
 								matchingGauge = ManagedGauges[i];
 								break;
