@@ -2144,7 +2144,7 @@ namespace AutoTestManagement
                 index++;
                 pressures[index].PrA = gaugeProps.PressureA;
                 pressures[index].PrB = gaugeProps.PressureB;
-                pressures[index].Err = Math.Pow(Math.Abs(pressures[index].PrA) - targetPressure, 2) / (double)numSamples;
+                pressures[index].Err = Math.Pow(Math.Abs(pressures[index].PrA) - targetPressure, 2) / numSamples;
 
                 sumErr += pressures[index].Err;
                 pressures[index].RMS = Math.Pow(sumErr, 0.5);

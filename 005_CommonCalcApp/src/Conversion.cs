@@ -1188,7 +1188,7 @@ namespace CommonCalcApp
 			if (altitudeFeet.HasValue)
 			{
 				if (altitudeFeet.Value > ElevationThresholdFeet)
-					return 1 + (0.000006 * (double)altitudeFeet.Value);
+					return 1 + (0.000006 * altitudeFeet.Value);
 				else
 					return 1; 
 			}

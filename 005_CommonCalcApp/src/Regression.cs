@@ -53,7 +53,7 @@ namespace CommonCalcApp
             if (xArray.Length != yArray.Length) { throw new ArgumentException("Array Length Mismatch"); }
             if (xArray.Length < 2) { throw new ArgumentException("Arrays too short."); }
 
-            double length = (double)xArray.Length;
+            double length = xArray.Length;
 
             double xyTotal = 0;
             double xTotal = 0;
@@ -748,7 +748,7 @@ namespace CommonCalcApp
             {
                 refPaValue = Math.Abs(refPaValue);
             }
-            double minNumberOfValuesInBothSets = Math.Min((double)minNumberOfValuesInRange, minNumberOfValuesInRange2);
+            double minNumberOfValuesInBothSets = Math.Min(minNumberOfValuesInRange, minNumberOfValuesInRange2);
             // Floored at 2, so PseudoTInv gets at least one degree of freedom and never falls back
             // to 0.
             if (minNumberOfValuesInBothSets < 2)

@@ -89,7 +89,7 @@ namespace DialogService.Droid
         {
             // When the current activity is finishing, no pop-up is built and ShowMessageAsync
             // returns "".
-            if ((AppCompatActivityBase.CurrentActivity as Android.App.Activity)?.IsFinishing == true)
+            if (AppCompatActivityBase.CurrentActivity?.IsFinishing == true)
                 return null;
 
             TaskCompletionSource<string> tcs = new TaskCompletionSource<string>();

@@ -12,7 +12,7 @@ namespace DM32SDK.Droid
         /// runs base setup before throwing.
         /// </summary>
         public DM32Gauge(DM32ClientType clientConnection, DM32Manager manager, string serial, string connectionName = null)
-            : base(clientConnection, (DM32ManagerBase)manager, serial, connectionName)
+            : base(clientConnection, manager, serial, connectionName)
         {
             if (!manager.IsAuthorized())
             {
