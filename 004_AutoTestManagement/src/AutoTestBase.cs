@@ -2383,7 +2383,7 @@ namespace AutoTestManagement
             // This flag is the inverse of the tubing setting. The branches below use it to pick
             // the simple sign rule (negative means depressurize, positive means pressurize)
             // instead of the rule that combines sign, selection and gauge location.
-            bool isTubingSetForHouseForLogic = !isTubingSetForHouse;
+            bool isTubingNotSetForHouse = !isTubingSetForHouse;
 
             // While the second set of a dual-direction multipoint test is running, the required
             // direction is already known from the first set. A measured pressure that points the
@@ -2424,7 +2424,7 @@ namespace AutoTestManagement
                 // overwrites the direction, title and text chosen by the depressurize branch.
                 if (!isDualDirMPDetectedCorrectDirection) // If a dual direction MP test is in progress, the test direction is known, so this check doesn't apply
                 {
-                    if (isTubingSetForHouseForLogic)
+                    if (isTubingNotSetForHouse)
                     {
                         depressurizeDetected = avgRoomPressure < 0; // Avg pressure measured on A probe is negitive
                     }
@@ -2441,7 +2441,7 @@ namespace AutoTestManagement
                         {
                             warningText = TestBaseStrings.TestDirectionScenario1;
                         }
-                        else if (isTubingSetForHouseForLogic)
+                        else if (isTubingNotSetForHouse)
                         {
                             warningText = "The negative induced pressure and the gauge's outside location suggests a depressurize test.";
                         }
@@ -2451,7 +2451,7 @@ namespace AutoTestManagement
                         }
                     }
 
-                    if (isTubingSetForHouseForLogic)
+                    if (isTubingNotSetForHouse)
                     {
                         pressurizeDetected = avgRoomPressure > 0; // Avg pressure measured on A probe is positive
                     }
@@ -2468,7 +2468,7 @@ namespace AutoTestManagement
                         {
                             warningText = TestBaseStrings.TestDirectionScenario3;
                         }
-                        else if (isTubingSetForHouseForLogic)
+                        else if (isTubingNotSetForHouse)
                         {
                             warningText = "The positive induced pressure and the gauge's outside location suggests a pressurize test.";
                         }

@@ -36,7 +36,7 @@ namespace CommonCalcApp
 
                 // True means flow must be computed from pressures; a direct-entry flow skips the
                 // pressure calculation.
-                bool localCalcAlreadySet = !calcFlowObj.HasDirectEntryFlow;
+                bool localCalcNeeded = !calcFlowObj.HasDirectEntryFlow;
                 double localCalcedFlow = 0d;
                 double localCalcedFlowCFM = 0d;
                 bool localLowFP = false;
@@ -44,7 +44,7 @@ namespace CommonCalcApp
                 bool localIsMaxFlow = false;
                 double localNegFPAdjustedFP = 0d;
 
-                if (localCalcAlreadySet)
+                if (localCalcNeeded)
                 {
                     double localRoomPressure = calcFlowObj.RoomPressureMeasured;
 
@@ -263,9 +263,9 @@ namespace CommonCalcApp
         public static double ExtrapolateToPressure(double flowToExtrapolate, double slopeN,
                                                    double referencePressureOfFlow, double incomingAtPressure)
         {
-            var thp = Math.Abs(incomingAtPressure);
-            var thto = Math.Abs(referencePressureOfFlow);
-            return flowToExtrapolate * Math.Pow(thp / thto, slopeN);
+            var atPressure = Math.Abs(incomingAtPressure);
+            var referencePressure = Math.Abs(referencePressureOfFlow);
+            return flowToExtrapolate * Math.Pow(atPressure / referencePressure, slopeN);
         }
 
         /// <summary>

@@ -87,8 +87,8 @@ namespace ZennoLia
             {
                 return false;
             }
-            State_AdminDivision1 rb = value as State_AdminDivision1;
-            return IsEqual(rb);
+            State_AdminDivision1 aState = value as State_AdminDivision1;
+            return IsEqual(aState);
         }
 
         public bool Equals(State_AdminDivision1 aState)
