@@ -26,8 +26,7 @@ namespace NetworkHelper.Droid
 
         static INetworkHelper CreateNetworkHelper()
         {
-            NetworkHelper nh = new NetworkHelper();
-            return nh;
+            return new NetworkHelper();
         }
         
         public string GetWiFiIPAddress()
