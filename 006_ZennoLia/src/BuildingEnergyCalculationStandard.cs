@@ -113,19 +113,19 @@ namespace ZennoLia
                 _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.EN13829SE, DoorFanTestStandard.EN13829SE, 2012));
                 _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.EN13829DE, DoorFanTestStandard.EN13829DE, 2012));
                 _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.EN13829NL, DoorFanTestStandard.EN13829NL, 2012));
-                var disc = new BuildingEnergyCalculationStandard(ProtocolNameKeys.CATITLE24, DoorFanTestStandard.CATitle24, 2019);
-                _theBuildingCalculationStandards.Add(disc);
+                var std = new BuildingEnergyCalculationStandard(ProtocolNameKeys.CATITLE24, DoorFanTestStandard.CATitle24, 2019);
+                _theBuildingCalculationStandards.Add(std);
                 _theBuildingCalculationStandards.Add(new BuildingEnergyCalculationStandard(ProtocolNameKeys.USACE, DoorFanTestStandard.USACE, 2012));
                 // Both RESNET entries share an enum, year and display keys, and differ only in the
                 // test procedure steps set next.
-                disc = new BuildingEnergyCalculationStandard(ProtocolNameKeys.RESNETSP, DoorFanTestStandard.RESNETChapter8, 2000,
+                std = new BuildingEnergyCalculationStandard(ProtocolNameKeys.RESNETSP, DoorFanTestStandard.RESNETChapter8, 2000,
                         "ProtocolRESNETName", "ProtocolRESNETDescription");
-                disc.SetTestProcedureStepsChoice(TestProcedureSteps.SinglePointWithBaselineBefore);
-                _theBuildingCalculationStandards.Add(disc);
-                disc = new BuildingEnergyCalculationStandard(ProtocolNameKeys.RESNETRP, DoorFanTestStandard.RESNETChapter8, 2000,
+                std.SetTestProcedureStepsChoice(TestProcedureSteps.SinglePointWithBaselineBefore);
+                _theBuildingCalculationStandards.Add(std);
+                std = new BuildingEnergyCalculationStandard(ProtocolNameKeys.RESNETRP, DoorFanTestStandard.RESNETChapter8, 2000,
                         "ProtocolRESNETName", "ProtocolRESNETDescription");
-                disc.SetTestProcedureStepsChoice(TestProcedureSteps.RepeatedSinglePoint);
-                _theBuildingCalculationStandards.Add(disc);
+                std.SetTestProcedureStepsChoice(TestProcedureSteps.RepeatedSinglePoint);
+                _theBuildingCalculationStandards.Add(std);
             }
 
             return _theBuildingCalculationStandards;
