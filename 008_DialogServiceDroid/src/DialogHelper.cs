@@ -164,8 +164,9 @@ namespace DialogService.Droid
 
         public async Task WaitForDialogCompletionAsync()
         {
-            // Waiting is skipped when the previous task was cancelled or faulted, or its dialog is
-            // disposed, so a stale entry cannot block new pop-ups.
+            // Waits while the current pop-up's task is still running, and again for any pop-up
+            // shown meanwhile, so queued callers show theirs one after another. A completed task or
+            // a disposed dialog does not block new pop-ups.
             while (Info?.Tcs != null && !Info.Tcs.Task.IsCompleted && !Info.IsDialogDisposed)
             {
                 await Info.Tcs.Task;
