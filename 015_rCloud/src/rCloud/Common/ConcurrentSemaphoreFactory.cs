@@ -56,13 +56,13 @@ namespace rCloud.Common
             if (ContainsKey(key))
             {
                 // Check if we can release the semaphore
-                SemaphoreSlim removedSemaphore = null;
+                SemaphoreSlim semaphore = null;
                 // The semaphore stays in the dictionary, so a later WaitAsync on this key waits on
                 // the same one. A caller already waiting on it is woken by the Release below.
-                if (TryGetValue(key, out removedSemaphore) && removedSemaphore.CurrentCount < _maxCount)
+                if (TryGetValue(key, out semaphore) && semaphore.CurrentCount < _maxCount)
                 {
                     // Release semaphore
-                    removedSemaphore.Release();
+                    semaphore.Release();
                 }
 
                 App.LogDebugMessage($"{CLASSNAME}.Release(key:{key} - removing SemaphoreSlim completed");
