@@ -103,24 +103,24 @@ namespace rCloud.DataManagement
             }
 
             await _credentialsGate.WaitAsync();
-            SQLiteConnection _secureConnection = null;
+            SQLiteConnection secureConnection = null;
             try
             {
                 // The gate keeps concurrent callers from using or closing the connection of
                 // another call.
-                _secureConnection = await Instance.OpenSecureConnectionAsync();
-                lock (_secureConnection)
+                secureConnection = await Instance.OpenSecureConnectionAsync();
+                lock (secureConnection)
                 {
                     // Acts as an upsert keyed on ResourceName. A new resource is inserted and an
                     // existing one is updated, so two rows never share a ResourceName through this
                     // path.
-                    if (_secureConnection.Table<UserCredential>().FirstOrDefault(u => u.ResourceName == credentials.ResourceName) == null)
+                    if (secureConnection.Table<UserCredential>().FirstOrDefault(u => u.ResourceName == credentials.ResourceName) == null)
                     {
-                        _secureConnection.Insert(credentials);
+                        secureConnection.Insert(credentials);
                     }
                     else
                     {
-                        _secureConnection.Update(credentials);
+                        secureConnection.Update(credentials);
                     }
                 }
             }
@@ -130,7 +130,7 @@ namespace rCloud.DataManagement
             }
             // Runs after the catch, so the connection is closed even when the insert or update
             // threw.
-            await Instance.CloseSecureConnectionAsync(_secureConnection);
+            await Instance.CloseSecureConnectionAsync(secureConnection);
             _credentialsGate.Release();
             return;
         }
@@ -146,14 +146,14 @@ namespace rCloud.DataManagement
             }
 
             await _credentialsGate.WaitAsync();
-            SQLiteConnection _secureConnection = null;
+            SQLiteConnection secureConnection = null;
             try
             {
-                _secureConnection = await Instance.OpenSecureConnectionAsync();
-                lock (_secureConnection)
+                secureConnection = await Instance.OpenSecureConnectionAsync();
+                lock (secureConnection)
                 {
                     // Returns null when no row matches the name.
-                    credential = _secureConnection.Table<UserCredential>().FirstOrDefault(u => u.ResourceName == resourceName);
+                    credential = secureConnection.Table<UserCredential>().FirstOrDefault(u => u.ResourceName == resourceName);
                 }
             }
             catch (Exception ex)
@@ -162,7 +162,7 @@ namespace rCloud.DataManagement
                 // A failed lookup is returned as null, the same as "not found".
                 credential = null;
             }
-            await Instance.CloseSecureConnectionAsync(_secureConnection);
+            await Instance.CloseSecureConnectionAsync(secureConnection);
             _credentialsGate.Release();
             return credential;
         }
@@ -177,23 +177,23 @@ namespace rCloud.DataManagement
             }
 
             await _credentialsGate.WaitAsync();
-            SQLiteConnection _secureConnection = null;
+            SQLiteConnection secureConnection = null;
             try
             {
-                _secureConnection = await Instance.OpenSecureConnectionAsync();
-                lock (_secureConnection)
+                secureConnection = await Instance.OpenSecureConnectionAsync();
+                lock (secureConnection)
                 {
-                    UserCredential savedCreds = _secureConnection.Table<UserCredential>().FirstOrDefault(u => u.ResourceName == resourceName);
+                    UserCredential savedCreds = secureConnection.Table<UserCredential>().FirstOrDefault(u => u.ResourceName == resourceName);
                     // Deleting a name that is not saved does nothing and raises no error.
                     if (savedCreds != null)
-                        _secureConnection.Delete(savedCreds);
+                        secureConnection.Delete(savedCreds);
                 }
             }
             catch (Exception ex)
             {
                 App.LogDebugMessage($"{CLASSNAME}.RemoveCredentialAsync - Exception: {ex.Message}");
             }
-            await Instance.CloseSecureConnectionAsync(_secureConnection);
+            await Instance.CloseSecureConnectionAsync(secureConnection);
             _credentialsGate.Release();
             return;
         }
@@ -208,21 +208,21 @@ namespace rCloud.DataManagement
             }
 
             await _credentialsGate.WaitAsync();
-            SQLiteConnection _secureConnection = null;
+            SQLiteConnection secureConnection = null;
             try
             {
-                _secureConnection = await Instance.OpenSecureConnectionAsync();
-                lock (_secureConnection)
+                secureConnection = await Instance.OpenSecureConnectionAsync();
+                lock (secureConnection)
                 {
                     // Empties the credential table but keeps the table itself.
-                    _secureConnection.DeleteAll<UserCredential>();
+                    secureConnection.DeleteAll<UserCredential>();
                 }
             }
             catch (Exception ex)
             {
                 App.LogDebugMessage($"{CLASSNAME}.RemoveAllAsync - Exception: {ex.Message}");
             }
-            await Instance.CloseSecureConnectionAsync(_secureConnection);
+            await Instance.CloseSecureConnectionAsync(secureConnection);
             _credentialsGate.Release();
             return;
         }
