@@ -24,7 +24,6 @@ namespace rCloud.Model
             {
                 // The converted elevation is held as a whole number, so it is rounded to the
                 // nearest integer before the cast.
-                var rounding = unitSet.LinearUnit.GetNumberOfRoundingDecimals(false);
                 UnitConvertedElevation = source.Elevation == null
                     ? null
                     : (int?) Math.Round(
@@ -109,7 +108,6 @@ namespace rCloud.Model
         {
             if (unitSet.LinearUnit.UnitEnum != LinearUnit.UnitEnum)
             {
-                var rounding = unitSet.LinearUnit.GetNumberOfRoundingDecimals(false);
                 UnitConvertedElevation = Elevation == null
                     ? null
                     : (int?) Math.Round(
