@@ -814,7 +814,7 @@ namespace rCloud.DataManagement
 				// negative or zero ratio. The value is rounded to 6 places.
 				if (test.AdjustedFlowResult > 0d && test.EnvelopeSurfaceArea > 0)
 				{
-					double cfmsqft = test.AdjustedFlowResult / (double)test.EnvelopeSurfaceArea;
+					double cfmsqft = test.AdjustedFlowResult / test.EnvelopeSurfaceArea;
 					result.CFMsqft = Math.Round(cfmsqft, 6);
 				}
 			}

@@ -466,7 +466,7 @@ namespace rCloud.DataManagement
 			if (matchingAddress != null)
 			{
 				// A new wrapper is returned, so edits do not change the list entry.
-				displayAddress = new DisplayableSavedAddress((SavedAddress)matchingAddress);
+				displayAddress = new DisplayableSavedAddress(matchingAddress);
 			}
 
 			return displayAddress;
@@ -513,7 +513,7 @@ namespace rCloud.DataManagement
 				{
 					bool dontSync = !(Droid.App.IsOnline);
 
-					await Instance.AzureService.InsertSavedAddressAsync((SavedAddress)address, dontSync);
+					await Instance.AzureService.InsertSavedAddressAsync(address, dontSync);
 					inserted = true;
 
 					// notify any subscribers
@@ -533,7 +533,7 @@ namespace rCloud.DataManagement
 		{
 			bool dontSync = !(Droid.App.IsOnline);
 
-			var deleted = await Instance.AzureService.DeleteSavedAddressAsync((SavedAddress)address, dontSync);
+			var deleted = await Instance.AzureService.DeleteSavedAddressAsync(address, dontSync);
 
 			if (deleted)
 			{
@@ -548,7 +548,7 @@ namespace rCloud.DataManagement
 		{
 			bool dontSync = !(Droid.App.IsOnline);
 
-			await Instance.AzureService.UpdateSavedAddressAsync((SavedAddress)address, dontSync);
+			await Instance.AzureService.UpdateSavedAddressAsync(address, dontSync);
 
 			// notify any subscribers
 			Messenger.Default.Send(new UserSettingsAddressesUpdatedMessage(SavedDataChangeType.Update));
@@ -677,7 +677,7 @@ namespace rCloud.DataManagement
 				{
 					bool dontSync = !(Droid.App.IsOnline);
 
-					await Instance.AzureService.InsertDoorFanAsync((DoorFan)fan, dontSync);
+					await Instance.AzureService.InsertDoorFanAsync(fan, dontSync);
 					inserted = true;
 				}
 				catch
@@ -705,14 +705,14 @@ namespace rCloud.DataManagement
 				}
 			}
 
-			return await Instance.AzureService.DeleteDoorFanAsync((DoorFan)fan, dontSync);
+			return await Instance.AzureService.DeleteDoorFanAsync(fan, dontSync);
 		}
 
 		public static async Task UpdateDoorfanAsync(DisplayableDoorFan fan)
 		{
 			bool dontSync = !(Droid.App.IsOnline);
 
-			await Instance.AzureService.UpdateDoorFanAsync((DoorFan)fan, dontSync);
+			await Instance.AzureService.UpdateDoorFanAsync(fan, dontSync);
 		}
 
 		public static async Task<bool> DoorFanExists(string fanModel)
@@ -2137,7 +2137,7 @@ namespace rCloud.DataManagement
 
 								if (decryptedTest.TestLocation.SquareFootage == 0)
 								{
-									decryptedTest.TestLocation.SquareFootage = (double)foundLocations[0].SquareFootage;
+									decryptedTest.TestLocation.SquareFootage = foundLocations[0].SquareFootage;
 								}
 
 								// A year of 0 or -1 counts as unknown and is replaced with the

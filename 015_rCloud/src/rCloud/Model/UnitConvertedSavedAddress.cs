@@ -175,7 +175,7 @@ namespace rCloud.Model
 	    {
 	        // The clone shares the same UnitInfo instances rather than copies, and its values stay
 	        // in the current units.
-	        var newObj = new UnitConvertedSavedAddress((SavedAddress) base.Clone(), LinearUnit, SquareInputUnit, CubicUnit);
+	        var newObj = new UnitConvertedSavedAddress(base.Clone(), LinearUnit, SquareInputUnit, CubicUnit);
 	        return newObj;
 	    }
 		
@@ -247,7 +247,7 @@ namespace rCloud.Model
         /// Shared empty placeholder in the native units, so no values change when it is built.
         /// </summary>
         public static UnitConvertedSavedAddress None =
-            new UnitConvertedSavedAddress((SavedAddress)DisplayableSavedAddress.None, UnitsManager.RCloudNativeUnits);
+            new UnitConvertedSavedAddress(DisplayableSavedAddress.None, UnitsManager.RCloudNativeUnits);
 
         /// <summary>
         /// Hides the base event, so listeners subscribed through the base type do not receive

@@ -996,22 +996,22 @@ namespace rCloud.TestClasses
             WeatherConditionsBase before = new WeatherConditionsBase
             {
                 AtmosphericPressurekPa = inputs.AtmosphericPressure,
-                IndoorTempF = (float)inputs.IndoorTemperature,
-                OutdoorTempF = (float)inputs.OutdoorTemperature,
+                IndoorTempF = inputs.IndoorTemperature,
+                OutdoorTempF = inputs.OutdoorTemperature,
                 ElevationAboveSeaLevel = Conversion.UnitConvert(inputs.Elevation, Units.Foot, Units.Meter)
             };
             WeatherConditionsBase after = new WeatherConditionsBase
             {
                 AtmosphericPressurekPa = inputs.AtmosphericPressure,
-                IndoorTempF = (float)inputs.PostTestIndoorTemperature,
-                OutdoorTempF = (float)inputs.PostTestOutdoorTemperature,
+                IndoorTempF = inputs.PostTestIndoorTemperature,
+                OutdoorTempF = inputs.PostTestOutdoorTemperature,
                 ElevationAboveSeaLevel = Conversion.UnitConvert(inputs.Elevation, Units.Foot, Units.Meter)
             };
             WeatherConditionsBase average = new WeatherConditionsBase
             {
                 AtmosphericPressurekPa = inputs.AtmosphericPressure,
-                IndoorTempF = (float)((inputs.IndoorTemperature + inputs.PostTestIndoorTemperature) / 2),
-                OutdoorTempF = (float)((inputs.OutdoorTemperature + inputs.PostTestOutdoorTemperature) / 2),
+                IndoorTempF = (inputs.IndoorTemperature + inputs.PostTestIndoorTemperature) / 2,
+                OutdoorTempF = (inputs.OutdoorTemperature + inputs.PostTestOutdoorTemperature) / 2,
                 ElevationAboveSeaLevel = Conversion.UnitConvert(inputs.Elevation, Units.Foot, Units.Meter)
             };
 
