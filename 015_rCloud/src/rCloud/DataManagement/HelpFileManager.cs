@@ -62,15 +62,15 @@ namespace rCloud.DataManagement
                 string indexJson = JsonConvert.SerializeObject(HelpFileIndex);
                 // GetHelpFileFolderAsync returns null when there is no user folder path. Reading
                 // .Path then throws, and the catch below logs it, so the index is not saved.
-                string _helpFileDirectory = (await GetHelpFileFolderAsync()).Path;
-                string _helpFileIndexFilePath = Path.Combine(_helpFileDirectory, HelpFileIndexFile);
-                if (!System.IO.File.Exists(_helpFileIndexFilePath))
+                string helpFileDirectory = (await GetHelpFileFolderAsync()).Path;
+                string helpFileIndexFilePath = Path.Combine(helpFileDirectory, HelpFileIndexFile);
+                if (!System.IO.File.Exists(helpFileIndexFilePath))
                 {
                     // Creates the file and closes it at once so the handle is released before
                     // WriteAllText opens the same path.
-                    File.CreateText(_helpFileIndexFilePath).Dispose();
+                    File.CreateText(helpFileIndexFilePath).Dispose();
                 }
-                System.IO.File.WriteAllText(_helpFileIndexFilePath, indexJson);
+                System.IO.File.WriteAllText(helpFileIndexFilePath, indexJson);
                 App.LogDebugMessage("HelpFileManager: SaveHelpFileIndex completed");
             }
             catch (Exception ex)
@@ -355,10 +355,10 @@ namespace rCloud.DataManagement
                 // index file, a missing folder or a read error leaves an empty index rather than
                 // null. ContainsKey is then safe to call in the other methods.
                 HelpFileIndex = new Dictionary<string, HelpFileVersionDTO>();
-                string _helpFileDirectory = (await GetHelpFileFolderAsync()).Path;
+                string helpFileDirectory = (await GetHelpFileFolderAsync()).Path;
                 // ReadAllText throws when the index file does not exist yet, as on first run. The
                 // catch below logs that and keeps the empty index.
-                string indexJson = System.IO.File.ReadAllText(Path.Combine(_helpFileDirectory, HelpFileIndexFile));
+                string indexJson = System.IO.File.ReadAllText(Path.Combine(helpFileDirectory, HelpFileIndexFile));
                 // An empty or whitespace-only file leaves the empty dictionary in place, because
                 // deserializing blank text gives null rather than an empty dictionary.
                 if (!string.IsNullOrWhiteSpace(indexJson))
