@@ -708,7 +708,7 @@ namespace rCloud
                         // A missing result is replaced by an empty regression so that the fields
                         // below still get values, typically zeros, instead of throwing. The same
                         // applies in the E779 branch below.
-                        results = new ICCRESNET380_CalculationResultsObject(new RegressionResult(), null, 1.202, 1.0);
+                        results = new ICCRESNET380_CalculationResultsObject(new RegressionResult(), null, AstmConstants.StandardDensityOfAir, 1.0);
                     }
                     UnitSet resultUnits = results.ResultsUnitSet;
 
@@ -792,7 +792,7 @@ namespace rCloud
                     CalculationResultsObject results = testResults.ASTME779Result.AllSets[testSetIndex].DataSetResults;
                     if (testResults.ASTME779Result.AllSets[testSetIndex].DataSetResults == null)
                     {
-                        results = new CalculationResultsObject(new RegressionResult(), null, 1.202);
+                        results = new CalculationResultsObject(new RegressionResult(), null, AstmConstants.StandardDensityOfAir);
                     }
 
                     UnitSet resultUnits = results.ResultsUnitSet;

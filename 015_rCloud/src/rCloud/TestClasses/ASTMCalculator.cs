@@ -90,14 +90,14 @@ namespace rCloud.TestClasses
             // normalised to 1.202 using the inside density. Pressurization below swaps the roles
             // of inside and outside.
             envToOutDensity = astmTheairCorrectDensityInside / astmTheairCorrectDensityOutside;
-            envToInDensity = Math.Sqrt(1.202/ astmTheairCorrectDensityInside);
+            envToInDensity = Math.Sqrt(AstmConstants.StandardDensityOfAir/ astmTheairCorrectDensityInside);
 
             airDensityCorrectedResultFlow = originalFlow * envToOutDensity * envToInDensity;
           }
           else
           {
             envToOutDensity = astmTheairCorrectDensityOutside / astmTheairCorrectDensityInside;
-            envToInDensity = Math.Sqrt(1.202 / astmTheairCorrectDensityOutside);
+            envToInDensity = Math.Sqrt(AstmConstants.StandardDensityOfAir / astmTheairCorrectDensityOutside);
             airDensityCorrectedResultFlow = originalFlow * envToOutDensity * envToInDensity;
           }
         }
@@ -178,11 +178,11 @@ namespace rCloud.TestClasses
       {
         // The intercept is converted to CL using outside density for depressurization and inside
         // density for pressurization, raised to the power (1 − n).
-        CL = regResult.Results.Intercept * Math.Pow((astmTheairCorrectDensityOutside / 1.202), 1 - regResult.Results.CalculatedSlope);
+        CL = regResult.Results.Intercept * Math.Pow((astmTheairCorrectDensityOutside / AstmConstants.StandardDensityOfAir), 1 - regResult.Results.CalculatedSlope);
       }
       else
       {
-        CL = regResult.Results.Intercept * Math.Pow((astmTheairCorrectDensityInside / 1.202), 1 - regResult.Results.CalculatedSlope);
+        CL = regResult.Results.Intercept * Math.Pow((astmTheairCorrectDensityInside / AstmConstants.StandardDensityOfAir), 1 - regResult.Results.CalculatedSlope);
       }
       regResult.Results.InterceptCL = CL;
       correctedC = CommonCalcApp.Conversion.UnitConvert(CL, Units.L_s_Pa_RefPres, Units.m3perSecPascal);

@@ -218,7 +218,7 @@ namespace rCloud.TestClasses
         height = incomingInputs.BuildingStories * 8 * tempDiff;
       }
 
-      return (height <= 1180/*For 50 pascals*/);
+      return (height <= AstmConstants.MaxHeightTempDiffFtF/*For 50 pascals*/);
     }
 
 
@@ -237,7 +237,7 @@ namespace rCloud.TestClasses
         var n = (pressN + depresN) / 2;
         // The exponent and correlation checks use the mean of the first pressurize and first
         // depressurize sets, and need both of those to be calculated.
-        if (n < 0.5 || n > 1.0)
+        if (n < AstmConstants.MinSlope || n > AstmConstants.MaxSlope)
         {
           ExponentInCompliance = false;
         }
@@ -257,7 +257,7 @@ namespace rCloud.TestClasses
         //average R between push and pull
         var pressR = incomingResult.PressurizeResults.RegressionResult.Results.CorrelationR;
         var depresR = incomingResult.DePressurizeResults.RegressionResult.Results.CorrelationR;
-        if (((pressR + depresR) / 2) < 0.98)
+        if (((pressR + depresR) / 2) < AstmConstants.MinAvgCorrelation)
         {
           CorrelationInCompliance = false;
         }
@@ -293,7 +293,7 @@ namespace rCloud.TestClasses
 
       //Wind Speed Single Story; no tesect less than 1 minute wind speed 4 m/s mean
 
-      WindSpeedInCompliance = (theCalculationInputs.AverageWindSpeed <= 4);
+      WindSpeedInCompliance = (theCalculationInputs.AverageWindSpeed <= AstmConstants.MaxAverageWindSpeed);
 
       //bias length has to be >= 10s in ASTM.
       var forwardElement = 0;
@@ -310,7 +310,7 @@ namespace rCloud.TestClasses
         backwardElement = theCalculationInputs.TestSets.Where(t => t.StaticInfoPointsBefore.Count > 0).Min(t => t.StaticInfoPointsBefore.Min(s => s.SecondsPointMeasuredOver));
       }
 
-      ASTMBiasLengthInCompliance = ((backwardElement >= 10) && (forwardElement >= 10));
+      ASTMBiasLengthInCompliance = ((backwardElement >= AstmConstants.MinBaselineSeconds) && (forwardElement >= AstmConstants.MinBaselineSeconds));
 
 
       //point count must be >= 5
@@ -321,10 +321,10 @@ namespace rCloud.TestClasses
       pointCount = theCalculationInputs.TestSets.Select(t => t.TargetInfoPoints).Min(p => p.Count);
       pointLength = theCalculationInputs.SecondsEachFlowPointMeasuredFor;
 
-      ASTMPointCountInCompliance = (pointCount >= 5);
+      ASTMPointCountInCompliance = (pointCount >= AstmConstants.MinTestPointsTaken);
 
       //flow lngth >= 10s in astm.
-      ASTMFlowLengthInCompliance = (pointLength >= 10);
+      ASTMFlowLengthInCompliance = (pointLength >= AstmConstants.MinFlowLengthSeconds);
 
       //Every one of the compliance factors has to be true for ASTM complaince.
       var myResults = ((BothDirectionsInCompliance) && (ExponentInCompliance) && (CorrelationInCompliance) && (OutsideTempInCompliance) &&
