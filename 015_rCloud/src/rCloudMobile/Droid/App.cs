@@ -581,7 +581,7 @@ namespace rCloudMobile.Droid
 		{
 			// This intent names the system Settings tethering screen directly by class name.
 			Intent tetherSettingsIntent = new Intent().SetClassName("com.android.settings", "com.android.settings.TetherSettings");
-			((Android.Content.Context)AppCompatActivityBase.CurrentActivity).StartActivity(tetherSettingsIntent);
+			AppCompatActivityBase.CurrentActivity.StartActivity(tetherSettingsIntent);
 		}
 
 		public static string GetWiFiIPAddress()
@@ -813,7 +813,7 @@ namespace rCloudMobile.Droid
 		internal static void GoToDeviceLocationPermissions()
         {
 			Intent locationIntent = new Intent(Android.Provider.Settings.ActionLocationSourceSettings);
-            ((Android.App.Activity)AppCompatActivityBase.CurrentActivity).StartActivity(locationIntent);
+            AppCompatActivityBase.CurrentActivity.StartActivity(locationIntent);
 		}
 
 		internal static bool IsLocationServicesEnabled()
@@ -1524,7 +1524,7 @@ namespace rCloudMobile.Droid
 			Intent viewActivity = new Intent(Android.App.Application.Context, typeof(PdfViewerActivity));
 			viewActivity.PutExtra("FilePath", filePath);
 			viewActivity.PutExtra("FileName", fileName);
-			((Android.Content.Context)AppCompatActivityBase.CurrentActivity).StartActivity(viewActivity);
+			AppCompatActivityBase.CurrentActivity.StartActivity(viewActivity);
 		}
 
 		private static void OpenPdfFileExternalApp(string filePath)
@@ -1597,7 +1597,7 @@ namespace rCloudMobile.Droid
         {
 			Intent viewActivity = new Intent(Android.App.Application.Context, typeof(WebViewActivity));
 			viewActivity.PutExtra("Url", url);
-			((Android.Content.Context)AppCompatActivityBase.CurrentActivity).StartActivity(viewActivity);
+			AppCompatActivityBase.CurrentActivity.StartActivity(viewActivity);
         }
 
         internal static void UpdateCurrentView()

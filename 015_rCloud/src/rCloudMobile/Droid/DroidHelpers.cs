@@ -586,7 +586,7 @@ namespace rCloudMobile.Droid
                     }
                     if (image != null && bmp != null)
                     {
-                        ((Activity) AppCompatActivityBase.CurrentActivity).RunOnUiThread(() =>
+                        AppCompatActivityBase.CurrentActivity.RunOnUiThread(() =>
                         {
                             image.SetImageBitmap(bmp);
                         });

@@ -53,7 +53,7 @@ namespace rCloudMobile.Droid
         /// </summary>
         private void CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ((Activity)MvvmLightAppCompat.Views.AppCompatActivityBase.CurrentActivity).RunOnUiThread(NotifyDataSetChanged);
+            MvvmLightAppCompat.Views.AppCompatActivityBase.CurrentActivity.RunOnUiThread(NotifyDataSetChanged);
         }
 
         #region BaseExpandableListAdapter overrides

@@ -1481,7 +1481,7 @@ namespace rCloudMobile.Droid
 
                 // Moving the panel down by its own height places it just below the bottom edge. It
                 // stays in the layout but out of view.
-                UploadsLayout.TranslationY = (float)_uploadsHeight;
+                UploadsLayout.TranslationY = _uploadsHeight;
 
                 var contentParams = (ViewGroup.MarginLayoutParams)ContentLayout.LayoutParameters;
                 contentParams.SetMargins(contentParams.LeftMargin, contentParams.TopMargin, contentParams.RightMargin, 0);

@@ -383,13 +383,13 @@ namespace rCloudMobile.Droid.Activities
 					if (preTestBaselineRow == null)
 					{
 						// Create Baseline Before check_boxData Row
-						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, (double)preTestBaseline.BaselineRange);
+						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 
 						testSetView.PreTestBaselineTable.AddView(tableRow);
 					}
 					else
 					{
-						UpdateBaselineTableDataRow(preTestBaselineRow, preTestBaseline.AverageBaseline, (double)preTestBaseline.BaselineRange);
+						UpdateBaselineTableDataRow(preTestBaselineRow, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 					}
 				}
 				else if (preTestBaselineRow != null)
@@ -409,14 +409,14 @@ namespace rCloudMobile.Droid.Activities
 					if (postTestBaselineRow == null)
 					{
 						// Create Baseline After check_boxData Row
-						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, (double)postTestBaseline.BaselineRange);
+						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 
 						// Add Rows to TableView
 						testSetView.PostTestBaselineTable.AddView(tableRow);
 					}
 					else
 					{
-						UpdateBaselineTableDataRow(postTestBaselineRow, postTestBaseline.AverageBaseline, (double)postTestBaseline.BaselineRange);
+						UpdateBaselineTableDataRow(postTestBaselineRow, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 					}
 				}
 				else if (postTestBaselineRow != null)
@@ -440,13 +440,13 @@ namespace rCloudMobile.Droid.Activities
 					if (preTestBaselineRow == null)
 					{
 						// Create Baseline Before check_boxData Row
-						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, (double)preTestBaseline.BaselineRange);
+						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 
 						testSetView.PreTestBaselineTable.AddView(tableRow);
 					}
 					else
 					{
-						UpdateBaselineTableDataRow(preTestBaselineRow, preTestBaseline.AverageBaseline, (double)preTestBaseline.BaselineRange);
+						UpdateBaselineTableDataRow(preTestBaselineRow, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 					}
 				}
 				else // Baseline after reading
@@ -461,14 +461,14 @@ namespace rCloudMobile.Droid.Activities
 					if (postTestBaselineRow == null)
 					{
 						// Create Baseline After check_boxData Row
-						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, (double)postTestBaseline.BaselineRange);
+						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 
 						// Add Rows to TableView
 						testSetView.PostTestBaselineTable.AddView(tableRow);
 					}
 					else
 					{
-						UpdateBaselineTableDataRow(postTestBaselineRow, postTestBaseline.AverageBaseline, (double)postTestBaseline.BaselineRange);
+						UpdateBaselineTableDataRow(postTestBaselineRow, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 					}
 				}
 			}
@@ -801,7 +801,7 @@ namespace rCloudMobile.Droid.Activities
 					// Five parent steps climb from the table up to the test set card. The scroll
 					// target is the card's top, plus a fixed pixel offset, plus the row's bottom
 					// within the table.
-					var yPos = ((View)(e.Parent.Parent.Parent.Parent.Parent as CardView)).Top + (260) + e.Child.Bottom;
+					var yPos = (e.Parent.Parent.Parent.Parent.Parent as CardView).Top + (260) + e.Child.Bottom;
 					CardScroller.SmoothScrollTo(0, yPos);
 				}
 			});
@@ -1131,13 +1131,13 @@ namespace rCloudMobile.Droid.Activities
 					if (preTestBaselineRow == null)
 					{
 						// Create Baseline Before check_boxData Row
-						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, (double)preTestBaseline.BaselineRange);
+						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 
 						testSetView.PreTestBaselineTable.AddView(tableRow);
 					}
 					else
 					{
-						UpdateBaselineTableDataRow(preTestBaselineRow, preTestBaseline.AverageBaseline, (double)preTestBaseline.BaselineRange);
+						UpdateBaselineTableDataRow(preTestBaselineRow, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 					}
 				}
 				else if (preTestBaselineRow != null)
@@ -1157,14 +1157,14 @@ namespace rCloudMobile.Droid.Activities
 					if (postTestBaselineRow == null)
 					{
 						// Create Baseline After check_boxData Row
-						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, (double)postTestBaseline.BaselineRange);
+						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 
 						// Add Rows to TableView
 						testSetView.PostTestBaselineTable.AddView(tableRow);
 					}
 					else
 					{
-						UpdateBaselineTableDataRow(postTestBaselineRow, postTestBaseline.AverageBaseline, (double)postTestBaseline.BaselineRange);
+						UpdateBaselineTableDataRow(postTestBaselineRow, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 					}
 				}
 				else if (postTestBaselineRow != null)

@@ -85,7 +85,7 @@ namespace rCloudMobile.Droid.Activities
             TestSetsSamples.Dispose();
             _testSetsSamples = null;
 
-            ((Java.Lang.Object)TestStatusText).Dispose();
+            TestStatusText.Dispose();
             _testStatusText = null;
 
             // The getter runs again here because the field was just nulled, so a fresh wrapper is
@@ -93,19 +93,19 @@ namespace rCloudMobile.Droid.Activities
             TestStatusText.Dispose();
             _testStatusText = null;
 
-            ((Java.Lang.Object)ChannelADisplay).Dispose();
+            ChannelADisplay.Dispose();
             _channelADisplay = null;
 
-            ((Java.Lang.Object)ChannelAUnit).Dispose();
+            ChannelAUnit.Dispose();
             _channelAUnit = null;
 
-            ((Java.Lang.Object)ChannelBDisplay).Dispose();
+            ChannelBDisplay.Dispose();
             _channelBDisplay = null;
 
-            ((Java.Lang.Object)ChannelBUnit).Dispose();
+            ChannelBUnit.Dispose();
             _channelBUnit = null;
 
-            ((Java.Lang.Object)TestSetsCard).Dispose();
+            TestSetsCard.Dispose();
             _testSetsCard = null;
             
             base.DisposeAndNullifyViews();

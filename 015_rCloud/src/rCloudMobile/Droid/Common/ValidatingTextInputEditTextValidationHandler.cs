@@ -23,7 +23,7 @@ namespace rCloudMobile.Droid.Common
 
         protected override string GetFieldValue()
         {
-            return ((EditText)Field).Text;
+            return Field.Text;
         }
 
         protected override void MarkInvalid(string errorMessage)
@@ -33,7 +33,7 @@ namespace rCloudMobile.Droid.Common
             // The TextInputLayout is found through the accessibility parent. If the layout wraps
             // the field in something else, the base class still marks it invalid but no inline
             // error is shown.
-            if (((EditText)Field).ParentForAccessibility is TextInputLayout textInputLayout)
+            if (Field.ParentForAccessibility is TextInputLayout textInputLayout)
             {
                 // An empty message would clear the error text, so the default message is used
                 // instead.
@@ -48,7 +48,7 @@ namespace rCloudMobile.Droid.Common
         {
             base.MarkValid();
 
-            if (((EditText)Field).ParentForAccessibility is TextInputLayout textInputLayout)
+            if (Field.ParentForAccessibility is TextInputLayout textInputLayout)
                 textInputLayout.Error = null;
         }
     }
