@@ -797,14 +797,14 @@ namespace rCloudMobile.Droid
 				Snackbar.Make(view, "rCloud needs permission to save the log file to Downloads.", Snackbar.LengthIndefinite)
 						.SetAction(Resource.String.str_ok, (obj) =>
 						{
-							activity.RequestPermissions(new string[] { Manifest.Permission.WriteExternalStorage }, 0);
+							activity.RequestPermissions(new string[] { Manifest.Permission.WriteExternalStorage }, MainActivity.REQUEST_EXTERNAL_WRITE);
 						})
 						.Show();
 			}
 			else
 			{
 				// Permission has not been granted yet. Request it directly.
-				activity.RequestPermissions(new string[] { Manifest.Permission.WriteExternalStorage }, 0);
+				activity.RequestPermissions(new string[] { Manifest.Permission.WriteExternalStorage }, MainActivity.REQUEST_EXTERNAL_WRITE);
 			}
 
 

@@ -1105,7 +1105,7 @@ namespace rCloudMobile.Droid
                     {
                         // View type 0 is the grid cell and 1 is the list row, as set by
                         // ApplyGridView and ApplyListView.
-                        _adapter.SetViewType(0);
+                        _adapter.SetViewType(TestCategoryAdapter.GRIDVIEWTYPE);
                         _adapter.NotifyDataSetChanged();
                     }
                 }
@@ -1146,7 +1146,7 @@ namespace rCloudMobile.Droid
 
                     if(_adapter != null)
                     {
-                        _adapter.SetViewType(1);
+                        _adapter.SetViewType(TestCategoryAdapter.LISTVIEWTYPE);
                         _adapter.NotifyDataSetChanged();
                     }
                 }

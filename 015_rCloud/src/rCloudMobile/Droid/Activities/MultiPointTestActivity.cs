@@ -703,7 +703,7 @@ namespace rCloudMobile.Droid.Activities
 			// The row id is the index passed in, and the four cells derive their ids from it.
 			// UpdatePressureTargetTableDataRow depends on this 100/200/300/400 scheme to find them
 			// again.
-			TableRow pressureTargetTableDataRow = new TableRow(this) {Id = index, LayoutParameters = new TableLayout.LayoutParams(-1,-2)};
+			TableRow pressureTargetTableDataRow = new TableRow(this) {Id = index, LayoutParameters = new TableLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)};
 
 			TextView pressureTargetValue = new TextView(this) { Id = 100 + index, Text = result.TargetPressure.ToString(UnitsManager.PressureNumberFormat, TranslationManager.CurrentCulture.NumberFormat) };
 			pressureTargetTableDataRow.AddView(pressureTargetValue);
@@ -825,7 +825,7 @@ namespace rCloudMobile.Droid.Activities
 			// The before and after rows get different ids, which keeps their cell ids (732/832 and
 			// 733/833) apart.
 			int tableRowId = baselineOrder == BaselineOrder.BaselineBefore ? _baselineBeforeDataRowId : _baselineAfterDataRowId;
-			TableRow baselineDataRow = new TableRow(this) {Id = tableRowId, LayoutParameters = new TableLayout.LayoutParams(-1,-2)};
+			TableRow baselineDataRow = new TableRow(this) {Id = tableRowId, LayoutParameters = new TableLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)};
 
 			TextView baselineAvg = new TextView(this) { Id = 700 + baselineDataRow.Id, Text = baselineAverage.ToString(UnitsManager.PressureAverageNumberFormat, TranslationManager.CurrentCulture.NumberFormat) };
 			baselineDataRow.AddView(baselineAvg);
@@ -939,7 +939,7 @@ namespace rCloudMobile.Droid.Activities
 				var testSetCard = CreateMPTestSetCard(i, VM.AutoTestTemplate.BaselineBefore, VM.AutoTestTemplate.BaselineAfter, VM.AutoTestData.UnitConvertedTestSets[i].TestDirection);
 				if (CardStack != null)
 				{
-					var layoutParams = new LinearLayout.LayoutParams(-1, -2);
+					var layoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 					layoutParams.SetMargins(0, 0, 0, DroidHelpers.DpsToPixels(this, 8));
 					CardStack.AddView(testSetCard, 0, layoutParams);
 				}

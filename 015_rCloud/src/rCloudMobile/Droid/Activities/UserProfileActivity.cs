@@ -217,17 +217,17 @@ namespace rCloudMobile.Droid.Activities
 				{
 					if (tabKey == VMStrings.MyAddresses)
 					{
-						ProfilePager.SetCurrentItem(2, false);
+						ProfilePager.SetCurrentItem(ADDRESSESPAGEINDEX, false);
 					}
 					else if (tabKey == VMStrings.MyDoorFans)
 					{
-						ProfilePager.SetCurrentItem(1, false);
+						ProfilePager.SetCurrentItem(FANSPAGEINDEX, false);
 					}
 					else
 					{
 						// Any title other than fans or addresses falls back to the personal
 						// details page.
-						ProfilePager.SetCurrentItem(0, false);
+						ProfilePager.SetCurrentItem(MEPAGEINDEX, false);
 					}
 				}
 			}
