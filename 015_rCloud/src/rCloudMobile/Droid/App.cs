@@ -917,8 +917,8 @@ namespace rCloudMobile.Droid
 					FileInfo fileInfo = new FileInfo(fileResult.FullPath);
 					if (fileInfo.Exists)
 					{
-						CrossFileInfo jpfInfo = new CrossFileInfo(fileInfo);
-						result.Add(jpfInfo);
+						CrossFileInfo crossFileInfo = new CrossFileInfo(fileInfo);
+						result.Add(crossFileInfo);
 					}
 				}
 			}

@@ -678,14 +678,14 @@ namespace rCloudMobile.Droid
 
             if (navView != null)
             {
-                var addButton = navView.Menu.FindItem(Resource.Id.nav_save_log);
+                var existingSaveLogItem = navView.Menu.FindItem(Resource.Id.nav_save_log);
 
                 // The save-log menu item is shown only to technicians whose email ends with the
                 // given domain. A null email leaves the comparison not true, so the item is
                 // removed.
                 if (VM.CurrentTechnician?.EmailAddress.EndsWith("@selsato.com") != true)
                 {
-                    if (addButton != null)
+                    if (existingSaveLogItem != null)
                     {
                         navView.Menu.RemoveItem(Resource.Id.nav_save_log);
                     }
@@ -693,11 +693,11 @@ namespace rCloudMobile.Droid
                 else
                 {
                     // If an earlier drawer opening removed the item, it is added again here.
-                    var nav_add_locations = addButton ?? navView.Menu.Add(Resource.Id.nav_save_log);
+                    var saveLogItem = existingSaveLogItem ?? navView.Menu.Add(Resource.Id.nav_save_log);
 
-                    if (nav_add_locations == null) { return; }
+                    if (saveLogItem == null) { return; }
 
-                    nav_add_locations.SetVisible(true);
+                    saveLogItem.SetVisible(true);
                 }
             }
         }
@@ -1312,9 +1312,9 @@ namespace rCloudMobile.Droid
                 intent.PutExtra(Intent.ExtraStream, fileUri);
 
                 // The MIME type for the picker is taken from the provider URI's type.
-                var contentResolver = ContentResolver.GetType(fileUri);
+                var mimeType = ContentResolver.GetType(fileUri);
 
-                intent.SetType(contentResolver);
+                intent.SetType(mimeType);
                 intent.PutExtra(Intent.ExtraTitle, outFile.Name);
                 intent.PutExtra(EXTRA_LOGFILEPATH, outFile.AbsolutePath);
                 StartActivityForResult(intent, CREATE_LOG_FILE, new Bundle(intent.Extras));

@@ -190,10 +190,10 @@ namespace rCloudMobile.Droid
         /// <param name="e"></param>
         private void BuildingTypeSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            var selectedItem = sender as Spinner;
+            var spinner = sender as Spinner;
             // The value is read from the spinner's own adapter, so it always matches one of the
             // strings in BuildingTypes.
-            var val = (string)selectedItem.GetItemAtPosition(e.Position);
+            var val = (string)spinner.GetItemAtPosition(e.Position);
             VM.LocationBuildingType = val;
         }
 

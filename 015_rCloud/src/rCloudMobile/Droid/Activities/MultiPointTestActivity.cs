@@ -588,8 +588,8 @@ namespace rCloudMobile.Droid.Activities
 						//Accuracy Level
 						var eqla = VMStrings.OneParameter.EquivalentLeakageAreaAtNPa(VM.AutoTestTemplate.EqlaRefPressure.ToString());
 						var eqlaResult = VM.AutoTestData.UnitConvertedEqlAResult.ToString(UnitsManager.SquareLeakageNumberFormat, TranslationManager.CurrentCulture.NumberFormat);
-						var EqlaResultUnit = VM.AutoTestData.SquareLeakageUnitDisplay;
-						AccuracyLevelResultText.Text = $"{eqla}: {eqlaResult} {EqlaResultUnit}";
+						var eqlaResultUnit = VM.AutoTestData.SquareLeakageUnitDisplay;
+						AccuracyLevelResultText.Text = $"{eqla}: {eqlaResult} {eqlaResultUnit}";
 
 						//Adjustemtn factor
 						var ach = VMStrings.TwoParameter.AirChangesAtNPaNN(VM.AutoTestTemplate.FanFlowRefPressure.ToString(), VM.AutoTestTemplate.FanFlowRefPressure.ToString());
@@ -832,8 +832,8 @@ namespace rCloudMobile.Droid.Activities
 
 			// The range is shown with the plain pressure format here. UpdateBaselineTableDataRow
 			// later rewrites it with the average format.
-			TextView baselineRange_ = new TextView(this) { Id = 800 + baselineDataRow.Id, Text = baselineRange.ToString(UnitsManager.PressureNumberFormat, TranslationManager.CurrentCulture.NumberFormat) };
-			baselineDataRow.AddView(baselineRange_);
+			TextView baselineRangeView = new TextView(this) { Id = 800 + baselineDataRow.Id, Text = baselineRange.ToString(UnitsManager.PressureNumberFormat, TranslationManager.CurrentCulture.NumberFormat) };
+			baselineDataRow.AddView(baselineRangeView);
 			return baselineDataRow;
 		}
 

@@ -44,8 +44,8 @@ namespace rCloudMobile.Droid.Activities
             TestTemplateSelectionItem[] enclosureTypes = null;
             // Only enclosure types that have at least one template get a tile; the order of the
             // tiles is fixed below, not taken from the template list.
-            var f = TemplateCollection.GetTestTypes().Select(t => t.EnclosureType);
-            enclosureTypes = GetTemplateEnclosureTypeItems(f).ToArray();
+            var templateEnclosureTypes = TemplateCollection.GetTestTypes().Select(t => t.EnclosureType);
+            enclosureTypes = GetTemplateEnclosureTypeItems(templateEnclosureTypes).ToArray();
 
             // enclosureTypes is never null after ToArray; an empty array still gets an adapter and
             // shows an empty grid.

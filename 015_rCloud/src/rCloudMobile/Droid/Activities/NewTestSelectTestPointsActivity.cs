@@ -112,7 +112,7 @@ namespace rCloudMobile.Droid.Activities
         {
             var list = new List<TestTemplateSelectionItem>();
             var standardLabel = VM.VMStrings.SinglePoint;
-            var iecCLabel = VM.VMStrings.MultiPoint;
+            var multiPointLabel = VM.VMStrings.MultiPoint;
             var repeatedStandardLabel = VM.VMStrings.RepeatedSinglePoint;
 
             // For an IECC house test the labels carry the code edition, for example "(2012) " plus
@@ -120,7 +120,7 @@ namespace rCloudMobile.Droid.Activities
             if (standard.Standard == RCloudStandard.IECC && standard.EnclosureType == EnclosureType.House)
             {
                 standardLabel = "(2012) " + VM.VMStrings.SinglePoint;
-                iecCLabel = "(2015) " + VM.VMStrings.MultiPoint;
+                multiPointLabel = "(2015) " + VM.VMStrings.MultiPoint;
                 repeatedStandardLabel = "(2015) " + VM.VMStrings.RepeatedSinglePoint;
             }
 
@@ -148,7 +148,7 @@ namespace rCloudMobile.Droid.Activities
             }
             else if (testPointTypes.Contains(TestPoints.MultiPoint))
             {
-                list.Add(new TestTemplateSelectionItem(Resource.Drawable.multi_point_icon, iecCLabel, true));
+                list.Add(new TestTemplateSelectionItem(Resource.Drawable.multi_point_icon, multiPointLabel, true));
             }
 
             if (testPointTypes.Contains(TestPoints.RepeatedSinglePoint))
