@@ -382,7 +382,7 @@ namespace rCloudMobile.Droid.Activities
 					//Add/Update baseline summary row
 					if (preTestBaselineRow == null)
 					{
-						// Create Baseline Before check_boxData Row
+						// Create Baseline Before Data Row
 						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 
 						testSetView.PreTestBaselineTable.AddView(tableRow);
@@ -408,7 +408,7 @@ namespace rCloudMobile.Droid.Activities
 					// Add/update baseline summary row
 					if (postTestBaselineRow == null)
 					{
-						// Create Baseline After check_boxData Row
+						// Create Baseline After Data Row
 						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 
 						// Add Rows to TableView
@@ -439,7 +439,7 @@ namespace rCloudMobile.Droid.Activities
 					// Add/update baseline row
 					if (preTestBaselineRow == null)
 					{
-						// Create Baseline Before check_boxData Row
+						// Create Baseline Before Data Row
 						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 
 						testSetView.PreTestBaselineTable.AddView(tableRow);
@@ -460,7 +460,7 @@ namespace rCloudMobile.Droid.Activities
 					// Add/update baseline row
 					if (postTestBaselineRow == null)
 					{
-						// Create Baseline After check_boxData Row
+						// Create Baseline After Data Row
 						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 
 						// Add Rows to TableView
@@ -1130,7 +1130,7 @@ namespace rCloudMobile.Droid.Activities
 					//Add/Update baseline summary row
 					if (preTestBaselineRow == null)
 					{
-						// Create Baseline Before check_boxData Row
+						// Create Baseline Before Data Row
 						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineBefore, preTestBaseline.AverageBaseline, preTestBaseline.BaselineRange);
 
 						testSetView.PreTestBaselineTable.AddView(tableRow);
@@ -1156,7 +1156,7 @@ namespace rCloudMobile.Droid.Activities
 					// Add/update baseline summary row
 					if (postTestBaselineRow == null)
 					{
-						// Create Baseline After check_boxData Row
+						// Create Baseline After Data Row
 						var tableRow = CreateBaselineTableDataRow(BaselineOrder.BaselineAfter, postTestBaseline.AverageBaseline, postTestBaseline.BaselineRange);
 
 						// Add Rows to TableView
