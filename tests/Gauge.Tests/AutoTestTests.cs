@@ -49,28 +49,31 @@ namespace Gauge.Tests
 			DM32Manager.Instance.UIContext = TaskScheduler.Default;
 		}
 
+		/// <summary>A single-point depressurize test at 50 Pa with short baselines and samples.</summary>
+		static AutoTestTemplate SinglePointTemplate() => new AutoTestTemplate
+		{
+			TestPointsType = TestPoints.SinglePoint,
+			FirstTargetPressure = 50,
+			LastTargetPressure = 50,
+			MultiPointMinNumTargets = 1,
+			SuggestedTestDirectionSets = new List<TestDirection> { TestDirection.Depressurize },
+			BaselineMinimumSamples = 1,
+			BaselineMinimumDuration = 2,
+			StandardAccuracyMaximum = 5,
+			ReducedAccuracyMaximum = 10,
+			AccuracyLevelBasedOn = AccuracyLevelBase.BaselineRange,
+			TargetPressureSampleDuration = 2,
+			StabilizationTimeout = 20,
+			DefaultMode = DM32DisplayMode.SafeDisplayModes[3]
+		};
+
 		[Fact]
 		public async Task A_single_point_test_takes_a_baseline_seeks_holds_and_records_the_target()
 		{
 			using var sim = Rig.StartGauge();
 			var gauge = Rig.Connect(sim, new TestManager());
-			var template = new AutoTestTemplate
-			{
-				TestPointsType = TestPoints.SinglePoint,
-				FirstTargetPressure = 50,
-				LastTargetPressure = 50,
-				MultiPointMinNumTargets = 1,
-				SuggestedTestDirectionSets = new List<TestDirection> { TestDirection.Depressurize },
-				BaselineBefore = true,
-				BaselineMinimumSamples = 1,
-				BaselineMinimumDuration = 2,
-				StandardAccuracyMaximum = 5,
-				ReducedAccuracyMaximum = 10,
-				AccuracyLevelBasedOn = AccuracyLevelBase.BaselineRange,
-				TargetPressureSampleDuration = 2,
-				StabilizationTimeout = 20,
-				DefaultMode = DM32DisplayMode.SafeDisplayModes[3]
-			};
+			var template = SinglePointTemplate();
+			template.BaselineBefore = true;
 			var test = new OperatedAutoTest(template, gauge);
 
 			await test.StartAsync();
@@ -94,22 +97,8 @@ namespace Gauge.Tests
 		{
 			using var sim = Rig.StartGauge();
 			var gauge = Rig.Connect(sim, new TestManager());
-			var template = new AutoTestTemplate
-			{
-				FirstTargetPressure = 50,
-				LastTargetPressure = 50,
-				MultiPointMinNumTargets = 1,
-				SuggestedTestDirectionSets = new List<TestDirection> { TestDirection.Depressurize },
-				BaselineAfter = true,
-				BaselineMinimumSamples = 1,
-				BaselineMinimumDuration = 2,
-				StandardAccuracyMaximum = 5,
-				ReducedAccuracyMaximum = 10,
-				AccuracyLevelBasedOn = AccuracyLevelBase.BaselineRange,
-				TargetPressureSampleDuration = 2,
-				StabilizationTimeout = 20,
-				DefaultMode = DM32DisplayMode.SafeDisplayModes[3]
-			};
+			var template = SinglePointTemplate();
+			template.BaselineAfter = true;
 			var test = new OperatedAutoTest(template, gauge);
 			await test.StartAsync();
 			var set = test.TestSets.Single();
