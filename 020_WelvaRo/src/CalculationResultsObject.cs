@@ -1316,11 +1316,11 @@ namespace WelvaRo
       newDisplayableResults.FlowPerEnvelopeAreaLowerConfidence = refLowerConf;
       newDisplayableResults.FlowPerEnvelopeAreaUpperConfidence = refUpperConf;
 
-      this.CalculateFlowPerFloorAreaConfidenceLimits( newDisplayableResults.FlowPerFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf );
+      this.CalculateFlowPerAreaUncertaintyAndConfidenceLimits( newDisplayableResults.FlowPerFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf, this.FloorAreaMeasurementError );
       newDisplayableResults.FlowPerFloorAreaLowerConfidence = refLowerConf;
       newDisplayableResults.FlowPerFloorAreaUpperConfidence = refUpperConf;
 
-      this.CalculateFlowPerFloorAreaConfidenceLimits( newDisplayableResults.FlowPerConditionedFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf );
+      this.CalculateFlowPerAreaUncertaintyAndConfidenceLimits( newDisplayableResults.FlowPerConditionedFloorAreaResult, this.ReferencePaFlowPerArea, ref refCalcUncertainty, ref refLowerConf, ref refUpperConf, this.FloorAreaMeasurementError );
       newDisplayableResults.FlowPerConditionedFloorAreaLowerConfidence = refLowerConf;
       newDisplayableResults.FlowPerConditionedFloorAreaUpperConfidence = refUpperConf;
 
@@ -1418,15 +1418,15 @@ namespace WelvaRo
 
     /// <summary>
     /// Computes the per-area flow uncertainty at the given pressure, then its limits. Both steps
-    /// must succeed for the result to be success. AreaMeasurementError is always the error used.
+    /// must succeed for the result to be success. AreaMeasurementError is the error used unless another is given.
     /// </summary>
-    protected CalculationErrorCodes CalculateFlowPerAreaUncertaintyAndConfidenceLimits( double theFlowPerArea, double incomingReferencePressure, ref double permeabilityUncertainty, ref double lowerConfidence, ref double upperConfidence )
+    protected CalculationErrorCodes CalculateFlowPerAreaUncertaintyAndConfidenceLimits( double theFlowPerArea, double incomingReferencePressure, ref double permeabilityUncertainty, ref double lowerConfidence, ref double upperConfidence, double? areaMeasurementError = null )
     {
       bool bIsValid = false;
 
       try
       {
-        bIsValid = DataSetResultsCalculator.CalculateFlowPerAreaUncertainty( incomingReferencePressure, this.SampleRegressionResult, this.AreaMeasurementError, ref permeabilityUncertainty );
+        bIsValid = DataSetResultsCalculator.CalculateFlowPerAreaUncertainty( incomingReferencePressure, this.SampleRegressionResult, areaMeasurementError ?? this.AreaMeasurementError, ref permeabilityUncertainty );
 
         bIsValid = bIsValid && DataSetResultsCalculator.CalculateUpperAndLowerConfidences( permeabilityUncertainty, theFlowPerArea, ref lowerConfidence, ref upperConfidence );
       }
@@ -1440,27 +1440,6 @@ namespace WelvaRo
       }
 
       return CalculationErrorCodes.success;
-    }
-
-    /// <summary>
-    /// Same as CalculateFlowPerAreaUncertaintyAndConfidenceLimits, but uses FloorAreaMeasurementError.
-    /// </summary>
-    private CalculationErrorCodes CalculateFlowPerFloorAreaConfidenceLimits( double theFlowPerArea, double incomingReferencePressure, ref double permeabilityUncertainty, ref double lowerConfidence, ref double upperConfidence )
-    {
-      bool bIsValid = false;
-
-      try
-      {
-        bIsValid = DataSetResultsCalculator.CalculateFlowPerAreaUncertainty( incomingReferencePressure, this.SampleRegressionResult, this.FloorAreaMeasurementError, ref permeabilityUncertainty );
-
-        bIsValid = bIsValid && DataSetResultsCalculator.CalculateUpperAndLowerConfidences( permeabilityUncertainty, theFlowPerArea, ref lowerConfidence, ref upperConfidence );
-      }
-      catch( Exception )
-      {
-        bIsValid = false;
-      }
-
-      return bIsValid ? CalculationErrorCodes.success : CalculationErrorCodes.flowPerEnvelopeAreaUncertaintyCalcError;
     }
   }
 }
