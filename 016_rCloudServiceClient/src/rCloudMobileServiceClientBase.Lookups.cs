@@ -388,18 +388,7 @@ namespace rCloudServiceClient
             {
                 // Each semaphore is released only if this call took it. Semaphores never
                 // taken on this path are skipped.
-                if (taken.Contains(_testSemaphore)) { _testSemaphore.Release(); }
-                if (taken.Contains(_baselineSemaphore)) { _baselineSemaphore.Release(); }
-                if (taken.Contains(_pressureSemaphore)) { _pressureSemaphore.Release(); }
-                if (taken.Contains(_testDataSetSemaphore)) { _testDataSetSemaphore.Release(); }
-                if (taken.Contains(_exhaustFanTestDataSetSemaphore)) { _exhaustFanTestDataSetSemaphore.Release(); }
-                if (taken.Contains(_title24DuctTestSemaphore)) { _title24DuctTestSemaphore.Release(); }
-                if (taken.Contains(_title24BlowerTestSemaphore)) { _title24BlowerTestSemaphore.Release(); }
-                if (taken.Contains(_attmaBlowerTestSemaphore)) { _attmaBlowerTestSemaphore.Release(); }
-                if (taken.Contains(_iso9972BlowerTestSemaphore)) { _iso9972BlowerTestSemaphore.Release(); }
-                if (taken.Contains(_resnet380BlowerTestSemaphore)) { _resnet380BlowerTestSemaphore.Release(); }
-                if (taken.Contains(_resnet380DuctTestSemaphore)) { _resnet380DuctTestSemaphore.Release(); }
-                if (taken.Contains(_resnet380_2019BlowerTestSemaphore)) { _resnet380_2019BlowerTestSemaphore.Release(); }
+                foreach (var semaphore in taken) semaphore.Release();
             }
 
             return test;

@@ -231,20 +231,7 @@ namespace rCloudServiceClient
                 // Each semaphore is released only while this run holds it. A semaphore this run
                 // never reached, because it failed or returned early, or already released in the
                 // loop, is left to whichever caller holds it.
-                if (taken.Contains(_testSemaphore)) _testSemaphore.Release();
-                if (taken.Contains(_baselineSemaphore)) _baselineSemaphore.Release();
-                if (taken.Contains(_pressureSemaphore)) _pressureSemaphore.Release();
-                if (taken.Contains(_testDataSetSemaphore)) _testDataSetSemaphore.Release();
-                if (taken.Contains(_title24DuctTestSemaphore)) _title24DuctTestSemaphore.Release();
-                if (taken.Contains(_title24BlowerTestSemaphore)) _title24BlowerTestSemaphore.Release();
-                if (taken.Contains(_attmaBlowerTestSemaphore)) _attmaBlowerTestSemaphore.Release();
-                if (taken.Contains(_flowEPFanSemaphore)) _flowEPFanSemaphore.Release();
-                if (taken.Contains(_flowEPRangeSemaphore)) _flowEPRangeSemaphore.Release();
-                if (taken.Contains(_iso9972BlowerTestSemaphore)) _iso9972BlowerTestSemaphore.Release();
-                if (taken.Contains(_exhaustFanTestDataSetSemaphore)) _exhaustFanTestDataSetSemaphore.Release();
-                if (taken.Contains(_resnet380BlowerTestSemaphore)) _resnet380BlowerTestSemaphore.Release();
-                if (taken.Contains(_resnet380DuctTestSemaphore)) _resnet380DuctTestSemaphore.Release();
-                if (taken.Contains(_resnet380_2019BlowerTestSemaphore)) _resnet380_2019BlowerTestSemaphore.Release();
+                foreach (var semaphore in taken) semaphore.Release();
             }
             // This point is reached after a normal finish, a caught failure or a cancellation, so
             // the total time covers all three.
@@ -387,23 +374,9 @@ namespace rCloudServiceClient
             }
             finally
             {
-                // The same release rule applies as in the location sync. This method also waits on
-                // the location semaphore, so it is released here too.
-                if (taken.Contains(_testSemaphore)) _testSemaphore.Release();
-                if (taken.Contains(_locationSemaphore)) _locationSemaphore.Release();
-                if (taken.Contains(_baselineSemaphore)) _baselineSemaphore.Release();
-                if (taken.Contains(_pressureSemaphore)) _pressureSemaphore.Release();
-                if (taken.Contains(_testDataSetSemaphore)) _testDataSetSemaphore.Release();
-                if (taken.Contains(_title24DuctTestSemaphore)) _title24DuctTestSemaphore.Release();
-                if (taken.Contains(_title24BlowerTestSemaphore)) _title24BlowerTestSemaphore.Release();
-                if (taken.Contains(_attmaBlowerTestSemaphore)) _attmaBlowerTestSemaphore.Release();
-                if (taken.Contains(_flowEPFanSemaphore)) _flowEPFanSemaphore.Release();
-                if (taken.Contains(_flowEPRangeSemaphore)) _flowEPRangeSemaphore.Release();
-                if (taken.Contains(_iso9972BlowerTestSemaphore)) _iso9972BlowerTestSemaphore.Release();
-                if (taken.Contains(_exhaustFanTestDataSetSemaphore)) _exhaustFanTestDataSetSemaphore.Release();
-                if (taken.Contains(_resnet380BlowerTestSemaphore)) _resnet380BlowerTestSemaphore.Release();
-                if (taken.Contains(_resnet380DuctTestSemaphore)) _resnet380DuctTestSemaphore.Release();
-                if (taken.Contains(_resnet380_2019BlowerTestSemaphore)) _resnet380_2019BlowerTestSemaphore.Release();
+                // The same release rule applies as in the location sync, the location semaphore
+                // included.
+                foreach (var semaphore in taken) semaphore.Release();
             }
             LogDebugMessage("rCloudMobileServiceClientBase.SyncTestDataByTestId - Finished");
         }
