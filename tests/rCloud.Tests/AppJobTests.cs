@@ -93,6 +93,21 @@ namespace rCloud.Tests
         }
 
         [Fact]
+        public async Task TheMapOfATestWithNoGpsFixAndNoLocationOpensNothing()
+        {
+            // A test the service does not hold: its lookup fails, so it stays without a location.
+            var fanTest = new FanTest { Test = new Test { Id = "t-none" } };
+            var vm = App.Locator.FanTestVM;
+            await vm.SetCurrentFanTestAsync(fanTest);
+            int started = AndroidHost.Device.StartedIntents.Count;
+
+            vm.LaunchMapCommand.Execute(null);
+
+            Assert.Same(fanTest, vm.CurrentFanTest);
+            Assert.Equal(started, AndroidHost.Device.StartedIntents.Count);
+        }
+
+        [Fact]
         public void AFanShownInCubicMetresPerHourIsStoredBackInCfmWithItsLinkToTheFan()
         {
             // Fan 1000 (SelsatoFanId 1), its Open range (id 1), non-polynomial, stored in CFM.

@@ -358,7 +358,7 @@ namespace rCloud.ViewModel
 			else
 			{
 				// the test location has verified, place Address (or identifiable name) and GPS or something is wrong
-				if (CurrentFanTest.Test.TestLocation.HasCoordinates && CurrentFanTest.Test.TestLocation.Lat != 0 && CurrentFanTest.Test.TestLocation.Long != 0)
+				if (CurrentFanTest.Test.TestLocation != null && CurrentFanTest.Test.TestLocation.HasCoordinates && CurrentFanTest.Test.TestLocation.Lat != 0 && CurrentFanTest.Test.TestLocation.Long != 0)
 				{
 					// use the verified, place Address and GPS
 					latCoord = CurrentFanTest.Test.TestLocation.Lat.Value;
