@@ -38,6 +38,25 @@ namespace rCloud.Tests
         }
 
         [Fact]
+        public async Task GoingOfflineWhileTheSignInFormShowsPutsTheOfflineNoticeInItsPlace()
+        {
+            await Rig.MainPageAsync();
+            await App.Locator.Main.SignOutAsync();
+            await Rig.Until(() => App.LoginUIVisible);
+            var main = App.Locator.Main;
+
+            // The network monitor's probe reports the change from a pool thread (NetworkMonitor.CheckNetworkStatus).
+            await Task.Run(() => App.SetIsOnlineAsync(false));
+            await Rig.Until(() => main.LoginImpossible && !main.IsBusyNetwork);
+            bool formShown = await AndroidHost.RunOnMain(() => App.LoginUIVisible);
+
+            await Task.Run(() => App.SetIsOnlineAsync(true));
+            await Rig.Until(() => !main.LoginImpossible && !main.IsBusyNetwork && App.LoginUIVisible);
+            await Rig.SignInAsync();
+            Assert.False(formShown);
+        }
+
+        [Fact]
         public async Task RefreshBringsATestAddedOnAnotherDevice()
         {
             await Rig.MainPageAsync();

@@ -1612,12 +1612,14 @@ namespace rCloud.ViewModel
                 App.LogDebugMessage($"MainViewModel.InternalOnlineStatusMessageReceivedAsync - Exception: {e.Message}");
             }
 
-            bool loginVisible = false;
-            // App.LoginUIVisible is read through the UI dispatcher.
+            // App.LoginUIVisible is read through the UI dispatcher. Off the UI thread the read is
+            // only queued, so it is awaited.
+            var loginVisibleRead = new TaskCompletionSource<bool>();
             MvvmLightAppCompat.Threading.DispatcherHelper.CheckBeginInvokeOnUI(() =>
             {
-                loginVisible = App.LoginUIVisible;
+                loginVisibleRead.SetResult(App.LoginUIVisible);
             });
+            bool loginVisible = await loginVisibleRead.Task;
 
             if (wasOffline)
             {
