@@ -159,8 +159,8 @@ namespace WelvaRo
 
         /// <summary>
         /// Averages the base EFLA-per-floor-area figures over the non-null pressurize and
-        /// depressurize sets. Both flags end up true unless an exception is thrown, even when the
-        /// base call fails or the summary is based on the difference.
+        /// depressurize sets. Both flags end up false, and false is returned, when the base call
+        /// fails, the summary is based on the difference, or an exception is thrown.
         /// </summary>
         protected override bool CalculatePressurizeDepressurizeSummaries()
         {
@@ -249,6 +249,11 @@ namespace WelvaRo
 
                     #endregion sets up the required list of values for the calculation of: Mean SLA_D whether the pressurized build-up method is used or the depressurize build-up method is used.
 
+                }
+                else
+                {
+                    pressureSummaryCalculated = false;
+                    depressureSummaryCalculated = false;
                 }
             }
             catch (Exception)
