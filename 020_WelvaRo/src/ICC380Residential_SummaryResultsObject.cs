@@ -131,8 +131,8 @@ namespace WelvaRo
 
         /// <summary>
         /// The storey count is applied in three steps: an integer of at least 1 goes into the
-        /// building information, a double of at least 1 goes to the base calculation, and then the
-        /// raw value entered is reapplied. For example, 2.5 sends 2, then 2.5, then 2.5.
+        /// building information, a double of at least 1 goes to the base calculation, and then that
+        /// double is reapplied. For example, 2.5 sends 2, then 2.5, then 2.5; 0 sends 1 each time.
         /// </summary>
         protected override List<CalculationErrorCodes> SetBuildingInfoAndCalculateResultsForAllSets(CalculationStandard incomingStandard, double anEnvelopeArea, double aFloorArea, double aVolume, double aConditionedFloorArea, double numberOfStoreys = 1.0, double aVolumeMeasError = 0.0, double anAreaMeasError = 0.0, double aFloorAreaMeasError = 0.0, bool changingStandard = true, bool usingManual = false)
         {
@@ -150,9 +150,9 @@ namespace WelvaRo
             List<CalculationErrorCodes> results = base.SetBuildingInfoAndCalculateResultsForAllSets(incomingStandard, anEnvelopeArea, aFloorArea, aVolume, aConditionedFloorArea, doubleNumOfStoreys, aVolumeMeasError, anAreaMeasError, aFloorAreaMeasError, changingStandard, usingManual);
 
             // This call must stay after the base calculation. It sets NumberOfStoreys to the
-            // unclamped value entered and rescales the normalized results already computed, so a
-            // value below 1 passes through here unchanged.
-            SetNumberOfStoreys(numberOfStoreys);
+            // value entered, clamped to at least 1, and rescales the normalized results already
+            // computed.
+            SetNumberOfStoreys(doubleNumOfStoreys);
 
             return results;
         }

@@ -154,6 +154,25 @@ public class WelvaRoTests
         }
     }
 
+    [Theory]
+    [InlineData(0)]
+    [InlineData(-1)]
+    public void ICCSummaryWithFewerThanOneStorey_NormalizesAsOneStorey(double storeys)
+    {
+        BuildingEnergyCalculationStandard standard = ResultsCalculator_ICCRESNET380_Residential.StandardInUse;
+        var sets = new List<TestDataSetObject> { DataSet(standard, Targets), DataSet(standard, Targets, pressurize: true) };
+
+        List<CalculationErrorCodes> errors = ResultsCalculator_ICCRESNET380_Residential.CalculateSummaryResults(sets, out ICC380Residential_SummaryResultsObject icc, 300, 150, 400, storeys);
+
+        // 2000 CFM at 50 Pa with n = 0.65 is 2000 x 0.08^0.65 = 387 CFM (0.183 m³/s) at 4 Pa, a
+        // leakage area of 0.183 x sqrt(1.2 / (2 x 4)) = 0.0708 m² = 708 cm²: over 150 m² of floor,
+        // 4.72 cm²/m². Fewer than one storey counts as one, and 1^0.4 = 1, so the normalized
+        // leakage area is that same 4.72.
+        Assert.Equal(new[] { CalculationErrorCodes.Success }, errors);
+        Assert.Equal(4.72, icc.OverallSpecificLeakageAreaResult, 0.1);
+        Assert.Equal(4.72, icc.OverallNormalizedLeakageAreaResult, 0.1);
+    }
+
     [Fact]
     public void CalculatorsOneAfterAnother_EachSummarizeWithTheirOwnStandard()
     {
