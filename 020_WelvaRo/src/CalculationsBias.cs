@@ -431,16 +431,17 @@ namespace WelvaRo
                 // Both values are negative, so Math.Min keeps the most negative reading.
                 if (maxNegBias != -99999 && maxNegBias != 0) { passedInMaxNegBias = Math.Min(maxNegBias, passedInMaxNegBias); }
 
-                passedInMinPosBias = Math.Min(minPosBias, passedInMinPosBias);
+                if (listPosBias.Count > 0) { passedInMinPosBias = Math.Min(minPosBias, passedInMinPosBias); }
                 passedInMaxPosBias = Math.Max(maxPosBias, passedInMaxPosBias);
 
                 // Each merge is a pairwise mean, so later lists carry more weight. For example,
-                // lists averaging 1, 2 and 4 merge to ((1 + 2) / 2 + 4) / 2 = 3, not 7/3.
+                // lists averaging 1, 2 and 4 merge to ((1 + 2) / 2 + 4) / 2 = 3, not 7/3. A list
+                // with no readings of one sign leaves that sign's merged average as it was.
                 if (double.IsNaN(passedInAvgPosBias)) { passedInAvgPosBias = avgPosBias; }
-                else { passedInAvgPosBias = (avgPosBias + passedInAvgPosBias) / 2; }
+                else if (!double.IsNaN(avgPosBias)) { passedInAvgPosBias = (avgPosBias + passedInAvgPosBias) / 2; }
 
                 if (double.IsNaN(passedInAvgNegBias)) { passedInAvgNegBias = avgNegBias; }
-                else { passedInAvgNegBias = (avgNegBias + passedInAvgNegBias) / 2; }
+                else if (!double.IsNaN(avgNegBias)) { passedInAvgNegBias = (avgNegBias + passedInAvgNegBias) / 2; }
 
                 if (double.IsNaN(passedInAverageBias)) { passedInAverageBias = averagePresssure; }
                 else { passedInAverageBias = (averagePresssure + passedInAverageBias) / 2; }

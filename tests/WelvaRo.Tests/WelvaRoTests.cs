@@ -97,6 +97,27 @@ public class WelvaRoTests
         Assert.Equal(Flow50_m3h, set.DataSetResults.FlowResult, Flow50_m3h * 0.02);
     }
 
+    [Fact]
+    public void StaticReadingListsOfOneSign_MergeWithoutLosingTheOtherSign()
+    {
+        // Starting values as a static point passes them: "nothing seen" extremes, NaN averages.
+        double minBias = 99999, maxBias = -99999, minNeg = 99999, maxNeg = -99999, minPos = 99999, maxPos = -99999;
+        double avgPos = double.NaN, avgNeg = double.NaN, avg = double.NaN, range = 0, greatest = 0;
+
+        // 2, 4 and -6: positives average 3, negatives -6, least positive 2.
+        CalculationsBias.ComputeStaticAverages(new[] { 2.0, 4.0, -6.0 }, ref minBias, ref maxBias, ref minNeg, ref maxNeg, ref minPos, ref maxPos, ref avgPos, ref avgNeg, ref avg, ref range, ref greatest);
+        // Only 5: positives merge to (5 + 3) / 2 = 4; negatives keep -6.
+        CalculationsBias.ComputeStaticAverages(new[] { 5.0 }, ref minBias, ref maxBias, ref minNeg, ref maxNeg, ref minPos, ref maxPos, ref avgPos, ref avgNeg, ref avg, ref range, ref greatest);
+        Assert.Equal(4.0, avgPos, 1e-9);
+        Assert.Equal(-6.0, avgNeg, 1e-9);
+
+        // Only -2: negatives merge to (-2 - 6) / 2 = -4; positives keep 4, least positive 2.
+        CalculationsBias.ComputeStaticAverages(new[] { -2.0 }, ref minBias, ref maxBias, ref minNeg, ref maxNeg, ref minPos, ref maxPos, ref avgPos, ref avgNeg, ref avg, ref range, ref greatest);
+        Assert.Equal(4.0, avgPos, 1e-9);
+        Assert.Equal(-4.0, avgNeg, 1e-9);
+        Assert.Equal(2.0, minPos, 1e-9);
+    }
+
     static (List<CalculationErrorCodes> Errors, SummaryResultsObject Summary) Summarize(string calculator, List<TestDataSetObject> sets)
     {
         switch (calculator)
