@@ -215,8 +215,8 @@ namespace WelvaRo
             {
                 if (theReading.IsManual)
                 {
-                    // Once any manual reading arrives, the point stays in manual mode. Nothing
-                    // here sets the flag back to false except a new instance.
+                    // Once any manual reading arrives, the point stays in manual mode. Only setting
+                    // a new readings collection sets the flag again.
                     UsingManualDataEntry = true;
                 }
 
@@ -304,6 +304,7 @@ namespace WelvaRo
             // starts from defaults. ClearReadings also clears readings in the current collection.
             ClearReadings();
             StaticGroupReadingsCollection = fanGroupReadingsCollection;
+            UsingManualDataEntry = usingManualEntry;
             ComputeAveragesByReadingForAllGaugeSerials(usingManualEntry, forStaticPoint: true);
         }
 

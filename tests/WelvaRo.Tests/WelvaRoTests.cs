@@ -118,6 +118,24 @@ public class WelvaRoTests
         Assert.Equal(2.0, minPos, 1e-9);
     }
 
+    [Fact]
+    public void StaticPointGivenAManualReading_AveragesIt()
+    {
+        DoorFanInfoBase fan = Fan();
+        string log = "";
+        var readings = new FanGroupReadingsCollectionInfo(new List<DoorFanGroupBase> { new DoorFanGroupBase(new List<DoorFanInfoBase> { fan }, ref log) });
+        ManuallyEnteredReadingInfo reading = ManuallyEnteredReadingInfo.ReturnEmptyReadingFromRawInfo(Serial, 1, 1, 2, GaugeModelEnum.DM32, true, fan.ReturnRangeInfoBaseForID(2));
+        reading.SetLiveMeasuredValues(-4f, 0f, 0, 0f, 0, 10);
+        readings.AddGaugeReading(reading, ref log, needToPutIntoRangeSpecificCollections: false);
+        var point = new StaticPointInfo();
+
+        point.SetReadingsCollection(readings, usingManualEntry: true);
+
+        // The one reading, -4 Pa, is the average and the negative average.
+        Assert.Equal(-4.0, point.AverageStaticPressure, 1e-6);
+        Assert.Equal(-4.0, point.AvgNegStaticPressure, 1e-6);
+    }
+
     static (List<CalculationErrorCodes> Errors, SummaryResultsObject Summary) Summarize(string calculator, List<TestDataSetObject> sets)
     {
         switch (calculator)
