@@ -320,7 +320,7 @@ namespace WelvaRo
             double _varMin = 99999;
             double _varMax = -99999;
             double _posMin = 99999;
-            double _negMax = -99999;
+            double _negMax = 99999;
             double _posMax = -99999;
             double _negMin = 99999;
 
@@ -385,7 +385,7 @@ namespace WelvaRo
                 MaxPosStaticPressure = _posMax == -99999 ? 0.0 : _posMax;
                 MinPosStaticPressure = _posMin == 99999 ? 0.0 : _posMin;
 
-                double _negMaxInternal = _negMax == -99999 ? 0.0 : _negMax;
+                double _negMaxInternal = _negMax == 99999 ? 0.0 : _negMax;
                 _negMax = _negMaxInternal;
                 double _negMaxlChecker = _negMaxInternal;
 

@@ -136,6 +136,25 @@ public class WelvaRoTests
         Assert.Equal(-4.0, point.AvgNegStaticPressure, 1e-6);
     }
 
+    [Fact]
+    public void StaticPointOfNegativeReadings_GivesTheirExtremes()
+    {
+        DoorFanInfoBase fan = Fan();
+        string log = "";
+        var point = new StaticPointInfo(new List<DoorFanGroupBase> { new DoorFanGroupBase(new List<DoorFanInfoBase> { fan }, ref log) }, false);
+        foreach (float p in new[] { -3f, -5f })
+        {
+            GaugeReadingInfo reading = GaugeReadingInfo.ReturnEmptyReadingFromRawInfo(Serial, 1, 1, 2, GaugeModelEnum.DM32, true, fan.ReturnRangeInfoBaseForID(2));
+            reading.SetLiveMeasuredValues(p, 0f, 0, 0f, 0, 10);
+            point.AddGaugeReading(reading, ref log);
+        }
+
+        // -3 and -5: average -4, the reading nearest zero -3, the most negative -5.
+        Assert.Equal(-4.0, point.AvgNegStaticPressure, 1e-6);
+        Assert.Equal(-3.0, point.MinNegStaticPressure, 1e-6);
+        Assert.Equal(-5.0, point.MaxNegStaticPressure, 1e-6);
+    }
+
     static (List<CalculationErrorCodes> Errors, SummaryResultsObject Summary) Summarize(string calculator, List<TestDataSetObject> sets)
     {
         switch (calculator)
