@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using rCloud.DataManagement;
 using rCloudMobile.Droid;
 using rCloudMobile.Droid.Activities;
+using rCloudMobile.Droid.Helpers;
 using rCloudServiceClient.DataModel;
 using Syncfusion.SfPdfViewer.Android;
 using static rCloudDroid.Tests.AppHost;
@@ -216,6 +217,21 @@ namespace rCloudDroid.Tests
             var saved = await UserDataManager.GetUserPreferencesAsync();
             Assert.Equal((CommonCalcApp.UnitType.Metric, "de-DE"), (saved.UnitsTypeEnum, saved.PreferredLanguageCode));
             await Change(metric[0], metric[1], "CFM");
+        }
+
+        [Fact]
+        public void P6_ValuesPutThroughThePreferencesWrapperAreSavedByItsApplyAndCommit()
+        {
+            // The wrapper is used as the editor: values put on it, then saved by its own Apply or Commit.
+            var prefs = new AppPreferences(_host.App);
+            prefs.PutString("p6_name", "Ann");
+            prefs.PutInt("p6_count", 3);
+            prefs.Apply();
+            prefs.PutBoolean("p6_flag", true);
+            Assert.True(prefs.Commit());
+
+            var read = new AppPreferences(_host.App);
+            Assert.Equal(("Ann", 3, true), (read.GetString("p6_name", null), read.GetInt("p6_count", 0), read.GetBoolean("p6_flag", false)));
         }
     }
 }

@@ -32,6 +32,14 @@ namespace rCloudMobile.Droid.Helpers
         /// </summary>
         ISharedPreferences _sharedPrefs => _context.GetSharedPreferences("AppPreferences", FileCreationMode.Private);
 
+        ISharedPreferencesEditor _editor;
+
+        /// <summary>
+        /// The one editor that the Put, Remove and Clear calls on this wrapper fill and that its
+        /// Apply and Commit save.
+        /// </summary>
+        ISharedPreferencesEditor _sharedPrefsEditor => _editor ?? (_editor = _sharedPrefs.Edit());
+
         /// <inheritdoc />
         public IDictionary<string, object> All => _sharedPrefs.All;
 
@@ -108,63 +116,61 @@ namespace rCloudMobile.Droid.Helpers
         /// <inheritdoc />
         public void Apply()
         {
-            // Each editor call opens a new editor, so Apply and Commit here save nothing put
-            // through the Put methods; chain Apply or Commit on the editor those return.
-            _sharedPrefs.Edit().Apply();
+            _sharedPrefsEditor.Apply();
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor Clear()
         {
-            return _sharedPrefs.Edit().Clear();
+            return _sharedPrefsEditor.Clear();
         }
 
         /// <inheritdoc />
         public bool Commit()
         {
-            return _sharedPrefs.Edit().Commit();
+            return _sharedPrefsEditor.Commit();
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor PutBoolean(string key, bool value)
         {
-            return _sharedPrefs.Edit().PutBoolean(key, value);
+            return _sharedPrefsEditor.PutBoolean(key, value);
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor PutFloat(string key, float value)
         {
-            return _sharedPrefs.Edit().PutFloat(key, value);
+            return _sharedPrefsEditor.PutFloat(key, value);
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor PutInt(string key, int value)
         {
-            return _sharedPrefs.Edit().PutInt(key, value);
+            return _sharedPrefsEditor.PutInt(key, value);
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor PutLong(string key, long value)
         {
-            return _sharedPrefs.Edit().PutLong(key, value);
+            return _sharedPrefsEditor.PutLong(key, value);
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor PutString(string key, string value)
         {
-            return _sharedPrefs.Edit().PutString(key, value);
+            return _sharedPrefsEditor.PutString(key, value);
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values)
         {
-            return _sharedPrefs.Edit().PutStringSet(key, values);
+            return _sharedPrefsEditor.PutStringSet(key, values);
         }
 
         /// <inheritdoc />
         public ISharedPreferencesEditor Remove(string key)
         {
-            return _sharedPrefs.Edit().Remove(key);
+            return _sharedPrefsEditor.Remove(key);
         }
 
         /// <summary>
