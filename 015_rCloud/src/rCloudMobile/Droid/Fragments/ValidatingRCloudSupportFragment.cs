@@ -43,10 +43,10 @@ namespace rCloudMobile.Droid.Fragments
 
         public override void OnDestroyView()
         {
-            // The fields are disposed before the base teardown, which runs bindings detach and the
-            // subclass DisposeViews.
-            DisposeValidatingTextInputs();
+            // The fields are disposed after the base teardown, which detaches the bindings to them
+            // and runs the subclass DisposeViews.
             base.OnDestroyView();
+            DisposeValidatingTextInputs();
         }
 
         private void DisposeValidatingTextInputs()
