@@ -47,9 +47,8 @@ namespace rCloudMobile.Droid.Activities
         {
             base.OnResumeFragments();
 
-            // This reads SelectedTemplateStandard before the null check below, so a null selection
-            // throws here rather than leaving the grid empty.
-            var standardName = RCloudStandardNames.StandardTypeToString(VM.SelectedTemplateStandard.Standard);
+            // With no selected standard the title carries no standard name.
+            var standardName = VM.SelectedTemplateStandard != null ? RCloudStandardNames.StandardTypeToString(VM.SelectedTemplateStandard.Standard) : "";
             TitleText.Text = standardName + " - " + VMStrings.SelectStandardVariant;
 
             TestTemplateSelectionItem[] items = null;
