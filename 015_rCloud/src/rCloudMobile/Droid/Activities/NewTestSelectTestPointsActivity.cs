@@ -56,14 +56,13 @@ namespace rCloudMobile.Droid.Activities
             TestTemplateSelectionItem[] testPointTypes = null;
             var standardEnclosureLabel = "";
 
-            // SelectedTemplateStandard is dereferenced here before the null check further down, so
-            // it must already be set when this screen resumes.
-            if (VM.SelectedTemplateStandard.HasVariants)
+            // With no selected standard the label stays empty.
+            if (VM.SelectedTemplateStandard?.HasVariants == true)
             {
                 standardEnclosureLabel = RCloudStandardNames.StandardVariantWithEnclosureString(VM.SelectedTemplateStandardVariant.Variant,
                     VM.SelectedTemplateStandard.EnclosureType);
             }
-            else
+            else if (VM.SelectedTemplateStandard != null)
             {
                 standardEnclosureLabel = RCloudStandardNames.StandardWithEnclosureString(VM.SelectedTemplateStandard.Standard,
                     VM.SelectedTemplateStandard.EnclosureType);
@@ -93,7 +92,7 @@ namespace rCloudMobile.Droid.Activities
         /// </summary>
         public override System.Threading.Tasks.Task<bool> BackPressed()
         {
-            if (VM.SelectedTemplateStandard.HasVariants)
+            if (VM.SelectedTemplateStandard?.HasVariants == true)
             {
                 VM.GoToNewTestSelectVariantPageCommand.Execute(null);
             }
