@@ -109,7 +109,7 @@ namespace rCloudMobile.Droid.Activities
             {
                 if (menu.FindItem(Resource.Id.action_show_photos) == null)
                 {
-                    menu.Add(Resource.Id.action_show_photos);
+                    menu.Add(0, Resource.Id.action_show_photos, 0, VMStrings.ViewPhotos);
                 }
             }
             else
