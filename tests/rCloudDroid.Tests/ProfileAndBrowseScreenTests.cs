@@ -59,6 +59,38 @@ namespace rCloudDroid.Tests
         }
 
         [Fact]
+        public async Task P1b_AClosedReportIsNotLoadedAgainWhenTheReportIsOpenedOnceMore()
+        {
+            var main = await HomeAsync(_host);
+            var location = await Row(main.LocationItems, "1 Main St");
+            await Ui(() => location.PerformClick());
+            var browse = await Top<BrowseTestsActivity>();
+            var group = await WaitFor(() => browse.TestsList.ChildCount > 0 ? browse.TestsList.GetChildAt(0) : null);
+            await Ui(() => browse.TestsList.PerformItemClick(group, 0, 0));
+            async Task<(FanTestViewActivity, SfPdfViewer)> OpenReport()
+            {
+                var test = await WaitFor(() => browse.TestsList.ChildCount > 1 ? browse.TestsList.GetChildAt(1) : null);
+                await Ui(() => browse.TestsList.PerformItemClick(test, 1, 0));
+                var report = await WaitFor(() => AndroidHost.TopActivity is FanTestViewActivity r && !r.IsFinishing ? r : null);
+                return (report, await WaitFor(() => report.FrameLayout.GetChildAt(0) is SfPdfViewer v && v.Document != null ? v : null));
+            }
+
+            // The report is opened and closed with the up arrow: its viewer is emptied.
+            var (first, firstViewer) = await OpenReport();
+            await WaitFor(() => first.VM.IsBusy ? null : first);
+            await Ui(() => AndroidHost.SelectMenuItem(first, Android.Resource.Id.Home));
+            await WaitFor(() => AndroidHost.TopActivity == browse && firstViewer.Document == null ? browse : null);
+
+            // Opened once more, the new screen shows the report and the closed one's viewer stays empty.
+            var (second, _) = await OpenReport();
+            Assert.NotSame(first, second);
+            await WaitFor(() => second.VM.IsBusy ? null : second);
+            await Task.Delay(300);
+            await Ui(() => { });
+            Assert.Null(firstViewer.Document);
+        }
+
+        [Fact]
         public async Task P2_ATestKeptWhileOfflineIsUploadedLaterFromTheOfflineTestsScreen()
         {
             await HomeAsync(_host);

@@ -181,6 +181,7 @@ namespace rCloudMobile.Droid.Activities
         {
             base.OnDestroy();
             UnregisterMessaging();
+            VM.PdfReportStreamLoaded -= VM_PdfReportStreamLoaded;
             UnloadReportView();
         }
 
