@@ -651,6 +651,11 @@ namespace DM32SDK.Droid
             // returned for this command.
             ClearBuffer();
 
+            // Drops a signal left by an earlier command whose wait timed out (set after the
+            // timeout, or by its late callback), so the waits below wait for this command's own.
+            _sendDone.Reset();
+            _receiveDone.Reset();
+
             // Begin sending the data to the remote device.
             _clientSocket.BeginSend(rawData, 0, rawData.Length, SocketFlags.None, SendCallback, _clientSocket);
 
@@ -666,8 +671,7 @@ namespace DM32SDK.Droid
 
             if (!success)
             {
-                // Sets the event after a timeout. A late SendCallback then finds it already set,
-                // and the next command's wait is not released early by a stale signal.
+                // Sets the event after a timeout. The next command resets it before it sends.
                 if (!_sendDone.SafeWaitHandle.IsClosed)
                     _sendDone.Set();
                 DM32Manager.Logger.LogDebugMessage(string.Format("{0}.SendCommandInternal({1}) - TCP send error from {2}", GetType().Name, opCode + data, _hostEndPoint));
