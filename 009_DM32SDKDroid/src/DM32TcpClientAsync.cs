@@ -471,14 +471,14 @@ namespace DM32SDK.Droid
             catch (SocketException e)
             {
                 // These errors are matched by message text, not by error code. Listed errors are
-                // logged and the chunk is still added to the buffer; any other SocketException is
-                // rethrown on the thread-pool thread.
+                // logged by message and any other SocketException by its code; either way the
+                // chunk is still added to the buffer, and the waiting command ends without a reply.
                 if (e.Message == "Network subsystem is down" || e.Message == "The socket has been shut down" || e.Message == "Connection timed out" || e.Message == "Connection reset by peer" || e.Message == "The socket is not connected" || e.Message == "interrupted")
                 {
                     DM32Manager.Logger.LogDebugMessage("DM32TcpClientAsync.SendCallback() - EXCEPTION: " + e.Message);
                 }
                 else
-                    throw;
+                    DM32Manager.Logger.LogDebugMessage("DM32TcpClientAsync.ReceiveCallback() - SOCKET EXCEPTION: " + e.SocketErrorCode);
             }
             catch (Exception e)
             {
@@ -530,7 +530,7 @@ namespace DM32SDK.Droid
                     DM32Manager.Logger.LogDebugMessage("DM32TcpClientAsync.SendCallback() - EXCEPTION: " + e.Message);
                 }
                 else
-                    throw;
+                    DM32Manager.Logger.LogDebugMessage("DM32TcpClientAsync.SendCallback() - SOCKET EXCEPTION: " + e.SocketErrorCode);
             }
             catch (Exception e)
             {
@@ -799,7 +799,7 @@ namespace DM32SDK.Droid
                     DM32Manager.Logger.LogDebugMessage("DM32TcpClientAsync.ClearBufferRecCallback() - EXCEPTION: " + e.Message);
                 }
                 else
-                    throw;
+                    DM32Manager.Logger.LogDebugMessage("DM32TcpClientAsync.ClearBufferRecCallback() - SOCKET EXCEPTION: " + e.SocketErrorCode);
             }
             catch (Exception e)
             {
