@@ -550,7 +550,8 @@ namespace DM32SDK.Droid
                         {
                             EnableBroadcast = true
                         };
-                        sockets.Add(socket);
+                        lock (sockets)
+                            sockets.Add(socket);
                         socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                         // Binding to each local IPv4 address sends the broadcast out of every
                         // interface.
