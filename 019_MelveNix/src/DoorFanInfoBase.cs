@@ -675,9 +675,9 @@ namespace MelveNix {
 			DF.DeviceIndexInDM2 = incoming.DeviceIndexInDM2;
 			DF.DeviceIndexInDM32X = incoming.DeviceIndexInDM32X;
 			DF.DeviceIsSelfReferencing = incoming.DeviceIsSelfReferencing;
-			// The gauge object itself is shared with the source fan, not copied, so later gauge
-			// changes affect both fans.
-			DF.SetGaugeForDoorFan(incoming._theGauge);
+			// The clone gets its own copy of the gauge, so its number, group and later gauge
+			// changes stay off the source fan's gauge.
+			DF.SetGaugeForDoorFan(incoming._theGauge?.Copy());
 
 			List<RangeBase> incomingDevices = incoming.RangesForDevice == null ? new List<RangeBase>() : incoming.RangesForDevice.ToList();
 

@@ -59,6 +59,15 @@ namespace MelveNix
         }   // end of AssociatedLiveGauge
 
 
+        /// <summary>
+        /// A separate description with the same values, for a door fan cloned from another.
+        /// </summary>
+        public GaugeDescriptionBase Copy()
+        {
+            return (GaugeDescriptionBase)MemberwiseClone();
+        }   // end of Copy
+
+
         //Get default PRIMARY gauge based on kind we want (dm2, dm32, dm32x) 
         public static GaugeDescriptionBase ReturnDefaultPrimaryGauge(GaugeModelEnum gaugeModel)
         {

@@ -264,6 +264,22 @@ public class WelvaRoTests
         Assert.Equal(tooHighFlow, reading.RawCalculatedFlow.HasTooHighFlow);
     }
 
+    [Fact]
+    public void ClonedFan_GetsItsOwnGauge()
+    {
+        DoorFanInfoBase fan = Fan();
+        DoorFanInfoBase second = DoorFanInfoBase.NewDoorFanWithClonedFanInfo(fan);
+
+        second.Number = 2;
+        second.GaugeSerialNumber = 444444;
+        second.IsPrimary = false;
+
+        Assert.Equal(Serial, fan.GaugeSerialNumber);
+        Assert.True(fan.IsPrimary);
+        Assert.Equal(444444, second.GaugeSerialNumber);
+        Assert.False(second.IsPrimary);
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
