@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -158,6 +159,26 @@ namespace rCloud.Tests
             var answer = Convert.FromBase64String(rCloud.Common.HttpUtility.UrlDecode(rCloud.Common.HttpUtility.ParseQueryString(reply.Query)["data"]));
             var result = JsonConvert.DeserializeObject<RalraRio.DTO.AppToAppFanTestResultDTO>(Encoding.Unicode.GetString(answer));
             Assert.Equal(0.25, result.Resnet380BlowerDoorTestResults?.SLAsqft);
+        }
+
+        [Fact]
+        public async Task AFileThatCannotBeWrittenIsKeptAsItWasWhenEncryptingFails()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "rcloud-encrypt-" + Guid.NewGuid().ToString("N") + ".db");
+            File.WriteAllText(path, "saved credentials");
+            try
+            {
+                // Another reader holds the file open, sharing it for reading only: it reads but can't be written.
+                using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Assert.False(await rCloud.Common.FileEncryption.EncryptFileAsync(path));
+                }
+                Assert.Equal("saved credentials", File.ReadAllText(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
     }

@@ -23,6 +23,7 @@ namespace rCloud.Common
             }
             var result = true;
             byte[] fileStreamBytes = null;
+            var writeStarted = false;
             try
             {
                 using (var readStream = File.OpenRead(filePath))
@@ -67,6 +68,7 @@ namespace rCloud.Common
                         {
                             rCloudMobile.Droid.App.LogDebugMessage($"{nameof(FileEncryption)}.{nameof(EncryptFileAsync)} - writeStream created");
 
+                            writeStarted = true;
                             await writeStream.WriteAsync(encryptedBytes, 0, encryptedBytes.Length);
                             await writeStream.FlushAsync();
 
@@ -79,9 +81,12 @@ namespace rCloud.Common
             catch (Exception ex)
             {
                 rCloudMobile.Droid.App.LogDebugMessage($"{nameof(FileEncryption)}.{nameof(EncryptFileAsync)} - Exception: " + ex.Message);
-                // Any encryption or write failure deletes the file, so the caller loses the
-                // original rather than keeping a plaintext copy.
-                File.Delete(filePath);
+                // An encryption or write failure keeps the original: a file the write had begun to
+                // overwrite gets its plaintext bytes back, so the caller still has its data.
+                if (writeStarted)
+                {
+                    File.WriteAllBytes(filePath, fileStreamBytes);
+                }
                 result = false;
             }
 
