@@ -80,7 +80,7 @@ namespace PeldaRel
 
             // A cache hit returns the stored list itself. The caller shares that list with the
             // cache and with later callers.
-            CachedLocationSearch cachedLocationSearch = GetCachedLocationSearch(minimumConfidence,address, lat, lon);
+            CachedLocationSearch cachedLocationSearch = GetCachedLocationSearch(minimumConfidence, mustBeAddress, address, lat, lon);
 
             if (cachedLocationSearch != null)
             {
@@ -260,7 +260,7 @@ namespace PeldaRel
             if (locations.Count > 0)
             {
 
-                CachedLocationSearch ch = new CachedLocationSearch(locations,minimumConfidence, address, lat, lon);
+                CachedLocationSearch ch = new CachedLocationSearch(locations,minimumConfidence, mustBeAddress, address, lat, lon);
                 AddLocationSearchToCache(ch);
 
             }
@@ -1009,15 +1009,15 @@ namespace PeldaRel
 
 
         /// <summary>
-        /// The key covers the confidence level, address and coordinates.
+        /// The key covers the confidence level, mustBeAddress, address and coordinates.
         /// </summary>
-        CachedLocationSearch GetCachedLocationSearch(BingMapsResponseConfidence minimumConfidence, string address = null, double? lat = null,
+        CachedLocationSearch GetCachedLocationSearch(BingMapsResponseConfidence minimumConfidence, bool mustBeAddress, string address = null, double? lat = null,
             double? lon = null)
         {
 
             CachedLocationSearch returnValue;
 
-            int tempCacheKey = CachedLocationSearch.GenerateCacheKeyFromInputs(minimumConfidence,address, lat, lon);
+            int tempCacheKey = CachedLocationSearch.GenerateCacheKeyFromInputs(minimumConfidence, mustBeAddress, address, lat, lon);
 
             if (_cache.Keys<int>().Contains(tempCacheKey))
             {

@@ -78,6 +78,17 @@ namespace PeldaRel.Tests
         }
 
         [Fact]
+        public async Task ASearchWithoutAStreetGivesThePostcodeOnlyWhenAnAddressIsNotRequired()
+        {
+            // No street: the parts go to the free-text search, which finds the postcode area, no address.
+            var anyPlace = await _service.FindLocationsByAddressAsync("", "Springfield", "IL", "62704", "United States", "", "", BingMapsResponseConfidence.Low, false);
+            var addressOnly = await _service.FindLocationsByAddressAsync("", "Springfield", "IL", "62704", "United States", "", "", BingMapsResponseConfidence.Low, true);
+
+            Assert.Equal("Springfield, IL 62704", Assert.Single(anyPlace).Location.Address.FormattedAddress);
+            Assert.Empty(addressOnly);
+        }
+
+        [Fact]
         public async Task FindsTheLocationAtAGpsPosition()
         {
             var found = await _service.FindLocationByGeopositionAsync(new GeoPositionBase { Latitude = 40.0, Longitude = -84.14 }, BingMapsResponseConfidence.Low);

@@ -17,8 +17,9 @@ namespace PeldaRel.Caching {
             return GenerateKeyFromStrings(confidence.Name, address, city, state, zip, country, mustBeAddress.ToString());
         }
 
-        public static int GenerateKeyFromLocationSearch(BingMapsResponseConfidence confidence, string address, double? lat, double? lon) {
-            var int1 = GenerateKeyFromStrings(confidence.Name, address);
+        public static int GenerateKeyFromLocationSearch(BingMapsResponseConfidence confidence, bool mustBeAddress, string address, double? lat, double? lon) {
+            // mustBeAddress takes part as "True" or "False", as in the address search key.
+            var int1 = GenerateKeyFromStrings(confidence.Name, address, mustBeAddress.ToString());
             // A missing coordinate contributes 1 in place of a hash.
             var int2 = 1;
             var int3 = 1;

@@ -13,10 +13,12 @@ namespace PeldaRel.Caching {
         public readonly double? Longitude;
         public readonly BingMapsResponseConfidence MinimumConfidence;
         public readonly List<FoundLocation> Result;
+        public readonly bool MustBeAddress;
 
-        public CachedLocationSearch(List<FoundLocation> result, BingMapsResponseConfidence minimumConfidence, string address = null, double? lat = null, double? lon = null) {
+        public CachedLocationSearch(List<FoundLocation> result, BingMapsResponseConfidence minimumConfidence, bool mustBeAddress, string address = null, double? lat = null, double? lon = null) {
             Result = result;
             MinimumConfidence = minimumConfidence;
+            MustBeAddress = mustBeAddress;
             Address = address;
             Latitude = lat;
             Longitude = lon;
@@ -42,7 +44,8 @@ namespace PeldaRel.Caching {
             if (MinimumConfidence == ac.MinimumConfidence
             && Address == ac.Address
             && Latitude == ac.Latitude
-            && Longitude == ac.Longitude) {
+            && Longitude == ac.Longitude
+            && MustBeAddress == ac.MustBeAddress) {
                 return true;
             }
 
@@ -58,7 +61,8 @@ namespace PeldaRel.Caching {
             if (MinimumConfidence == c.MinimumConfidence
             && Address == c.Address
             && Latitude == c.Latitude
-            && Longitude == c.Longitude) {
+            && Longitude == c.Longitude
+            && MustBeAddress == c.MustBeAddress) {
                 return true;
             }
 
@@ -69,7 +73,8 @@ namespace PeldaRel.Caching {
             return MinimumConfidence.GetHashCode()
             ^ (Address?.GetHashCode() ?? 0)
             ^ Latitude.GetHashCode()
-            ^ Longitude.GetHashCode();
+            ^ Longitude.GetHashCode()
+            ^ MustBeAddress.GetHashCode();
         }
 
         public static bool operator ==(CachedLocationSearch c1, CachedLocationSearch c2) {
@@ -101,15 +106,15 @@ namespace PeldaRel.Caching {
         public int CacheKey {get;}
 
         public int CreateCacheKey() {
-            return GenerateCacheKeyFromInputs(MinimumConfidence, Address, Latitude, Longitude);
+            return GenerateCacheKeyFromInputs(MinimumConfidence, MustBeAddress, Address, Latitude, Longitude);
         }
 
         /// <summary>
         /// Static so a caller can compute the key from raw inputs before any entry exists. It must
         /// stay in step with CreateCacheKey.
         /// </summary>
-        public static int GenerateCacheKeyFromInputs(BingMapsResponseConfidence minimumConfidence, string address = null, double? lat = null, double? lon = null) {
-            return CacheUtils.GenerateKeyFromLocationSearch(minimumConfidence, address, lat, lon);
+        public static int GenerateCacheKeyFromInputs(BingMapsResponseConfidence minimumConfidence, bool mustBeAddress, string address = null, double? lat = null, double? lon = null) {
+            return CacheUtils.GenerateKeyFromLocationSearch(minimumConfidence, mustBeAddress, address, lat, lon);
         }
     }
 }
