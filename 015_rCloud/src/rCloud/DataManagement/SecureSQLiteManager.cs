@@ -20,10 +20,9 @@ namespace rCloud.DataManagement
         const string CLASSNAME = "SecureSQLiteManager";
 
         /// <summary>
-        /// Static, so every subclass shares one connection, while the open and decrypted flags
-        /// belong to each instance.
+        /// Belongs to each instance, like its database path and its open and decrypted flags.
         /// </summary>
-        protected static SQLiteConnection _secureConnection;
+        protected SQLiteConnection _secureConnection;
 
         protected abstract string FileName { get; }
         protected abstract string DatabasePath { get; }
@@ -111,7 +110,7 @@ namespace rCloud.DataManagement
             {
                 return null;
             }
-            // Returns the shared connection without checking that decryption or the open ever
+            // Returns the open connection without checking that decryption or the open ever
             // succeeded.
             if (IsAlreadyOpenConnectionToDatabase)
             {
@@ -166,7 +165,7 @@ namespace rCloud.DataManagement
                     secureConnection.Close();
                     secureConnection.Dispose();
                 }
-                // Clears the local parameter, and the static _secureConnection when it holds this
+                // Clears the local parameter, and the _secureConnection field when it holds this
                 // disposed connection.
                 if (_secureConnection == secureConnection)
                 {
