@@ -182,7 +182,7 @@ namespace rCloudDroid.Tests
             var edit = await OnTop(profile, Resource.Id.serialLabelText);
             await Ui(() => Type(edit, (Resource.Id.nameText, "Renamed model fan")));
             await Ui(() => AndroidHost.SelectMenuItem(edit.FindViewById(Resource.Id.toolbar), Resource.Id.saveMenuItem));
-            var saved = await WaitFor(() => ServerTable("DoorFan").OfType<JObject>().FirstOrDefault(f => (string)f["Name"] == "Renamed model fan"));
+            var saved = await WaitFor(() => App.Locator.UserProfile.IsBusy ? null : ServerTable("DoorFan").OfType<JObject>().FirstOrDefault(f => (string)f["Name"] == "Renamed model fan"));
             Assert.Equal("5000", (string)saved["Model"]);
             await Ui(() => AndroidHost.SelectMenuItem(edit.FindViewById(Resource.Id.toolbar), Android.Resource.Id.Home));
             await WaitFor(() => edit.Parent == null ? edit : null);
