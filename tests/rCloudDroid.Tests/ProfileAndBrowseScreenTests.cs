@@ -32,8 +32,8 @@ namespace rCloudDroid.Tests
             _host = host;
         }
 
-        [Fact]
-        public async Task P1_BrowseTheTestsOfALocationAndOpenATestsReport()
+        /// <summary>From the home screen, opens the location "1 Main St" and expands its first group of tests.</summary>
+        async Task<BrowseTestsActivity> BrowseTheTestsOfTheFirstLocationAsync()
         {
             var main = await HomeAsync(_host);
             var location = await Row(main.LocationItems, "1 Main St");
@@ -42,6 +42,13 @@ namespace rCloudDroid.Tests
             var browse = await Top<BrowseTestsActivity>();
             var group = await WaitFor(() => browse.TestsList.ChildCount > 0 ? browse.TestsList.GetChildAt(0) : null);
             await Ui(() => browse.TestsList.PerformItemClick(group, 0, 0));
+            return browse;
+        }
+
+        [Fact]
+        public async Task P1_BrowseTheTestsOfALocationAndOpenATestsReport()
+        {
+            var browse = await BrowseTheTestsOfTheFirstLocationAsync();
             var test = await WaitFor(() => browse.TestsList.ChildCount > 1 ? browse.TestsList.GetChildAt(1) : null);
             var shown = await AndroidHost.RunOnMain(() => Texts(browse.TestsList));
             await Ui(() => browse.TestsList.PerformItemClick(test, 1, 0));
@@ -61,12 +68,7 @@ namespace rCloudDroid.Tests
         [Fact]
         public async Task P1b_AClosedReportIsNotLoadedAgainWhenTheReportIsOpenedOnceMore()
         {
-            var main = await HomeAsync(_host);
-            var location = await Row(main.LocationItems, "1 Main St");
-            await Ui(() => location.PerformClick());
-            var browse = await Top<BrowseTestsActivity>();
-            var group = await WaitFor(() => browse.TestsList.ChildCount > 0 ? browse.TestsList.GetChildAt(0) : null);
-            await Ui(() => browse.TestsList.PerformItemClick(group, 0, 0));
+            var browse = await BrowseTheTestsOfTheFirstLocationAsync();
             async Task<(FanTestViewActivity, SfPdfViewer)> OpenReport()
             {
                 var test = await WaitFor(() => browse.TestsList.ChildCount > 1 ? browse.TestsList.GetChildAt(1) : null);
