@@ -447,9 +447,8 @@ namespace rCloudServiceClient
 		}
 
 		/// <summary>
-		/// Validation errors are thrown to the caller. Once validation passes, every failure,
-		/// including a wrapped insert error, is caught and only logged, so the caller cannot tell
-		/// the fan was not saved.
+		/// Validation errors are thrown to the caller, and so is a failed local insert, wrapped in
+		/// AzureServiceException. Push failures are only logged.
 		/// </summary>
 		public async Task InsertDoorFanAsync(global::rCloudServiceClient.DataModel.DoorFan doorFan, bool dontSync)
 		{
@@ -507,6 +506,8 @@ namespace rCloudServiceClient
 			catch (Exception ex)
 			{
 				LogDebugMessage("rCloudMobileServiceClientBase.InsertDoorFanAsync - EXCEPTION: " + ex.Message);
+				if (ex is AzureServiceException)
+					throw;
 			}
 			finally
 			{
@@ -515,7 +516,7 @@ namespace rCloudServiceClient
 		}
 
 		/// <summary>
-		/// This works like InsertDoorFanAsync: argument errors are thrown, while insert and push
+		/// This works like InsertDoorFanAsync: argument and insert errors are thrown, while push
 		/// failures are only logged.
 		/// </summary>
 		public async Task InsertSavedAddressAsync(global::rCloudServiceClient.DataModel.SavedAddress address, bool dontSync)
@@ -571,6 +572,8 @@ namespace rCloudServiceClient
 			catch (Exception ex)
 			{
 				LogDebugMessage("rCloudMobileServiceClientBase.InsertSavedAddressAsync - EXCEPTION: " + ex.Message);
+				if (ex is AzureServiceException)
+					throw;
 			}
 			finally
 			{

@@ -123,6 +123,7 @@ namespace rCloudServiceClient.Tests
             var fan = new DoorFan { TechnicianId = TechId, Model = "Model4", SerialNumber = "D9", Name = "New" };
             await client.InsertDoorFanAsync(fan, false);
             Assert.Equal("New", (string)ServerRow("DoorFan", fan.Id)["Name"]);
+            await Assert.ThrowsAsync<AzureServiceException>(() => client.InsertDoorFanAsync(fan, false));
             fan = await client.GetUserDoorFanAsync(fan.Id, true);
             fan.Name = "Renamed";
             await client.UpdateDoorFanAsync(fan, false);
@@ -133,6 +134,7 @@ namespace rCloudServiceClient.Tests
 
             var address = new SavedAddress { TechnicianId = TechId, Name = "Site", Address = "2 Side St", City = "Town", Country = "US" };
             await client.InsertSavedAddressAsync(address, false);
+            await Assert.ThrowsAsync<AzureServiceException>(() => client.InsertSavedAddressAsync(address, false));
             address = (await client.GetUserSavedAddressesAsync(true)).Single(a => a.Id == address.Id);
             address.City = "City";
             await client.UpdateSavedAddressAsync(address, false);
