@@ -842,9 +842,9 @@ namespace CommonCalcApp
         {
             // ASpec 8825149
             double innerSqrtComp = Math.Pow(Math.Log(refPa / roomPressureAvg), 2);
-            // Squaring a square root returns its non-negative argument, so comp1 is ln(refPa / P)²
-            // plus the squared bias index.
-            double comp1 = Math.Pow(Math.Sqrt(innerSqrtComp + Math.Pow(precisionIndexQ1Bias, 2)), 2);
+            // The bias index holds at the room pressure and grows with ln(refPa / P) when carried
+            // to refPa, as the two-station indices are weighted by their log ratios.
+            double comp1 = (1 + innerSqrtComp) * Math.Pow(precisionIndexQ1Bias, 2);
             double comp2 = Math.Pow(student_t_95Factor, 2) * Math.Pow(precisionIndexQ1, 2);
             // At refPa equal to the room pressure, the log term vanishes and this matches sqrt(B²
             // + t²·S²) from the caller.

@@ -46,6 +46,14 @@ namespace CommonCalcApp.Tests
         }
 
         [Fact]
+        public void SingleStationUncertainty_CarriedToTheReferencePressure_GrowsTheBiasByTheLogRatio()
+        {
+            // Room pressure 25 Pa, reference 50 Pa: ln 2 = 0.6931. Bias 0.02, precision 0.01, t = 2:
+            // √((1 + 0.4805) × 0.0004 + 4 × 0.0001) = √0.00099218 = 0.031499.
+            Assert.Equal(0.031499, Regression.CalculateSingleStationUncertaintyAtRef(50, 25, 0.01, 0.02, 2), 6);
+        }
+
+        [Fact]
         public void Regression_RefusesUnpairedValues()
         {
             Assert.Throws<Exception>(() => new Regression().GenerateStandardRegression(new[] { 10.0, 20.0 }, new[] { 1.0 }, 0.65));
